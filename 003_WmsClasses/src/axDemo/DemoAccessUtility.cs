@@ -1,0 +1,7 @@
+namespace axDemo
+{
+    /// <summary>
+    /// Parameterless, returns nothing; any void no-argument method can be assigned.
+    /// </summary>
+    public delegate void DestructorDelegate();
+}
