@@ -6,7 +6,7 @@ namespace clsXML_Functions
     /// Adds no members of its own; each derived handler inherits its storage, logging and database
     /// helpers through this class.
     /// </summary>
-    public class clsMELVIFEN_ClaseBase_Wst : clsMELVIFEN_Json_Entrante
+    public class clsMELVIFEN_ClaseBase_Wst : clsFHL_Json_Entrante
     {
         public clsMELVIFEN_ClaseBase_Wst() : this("")
         {

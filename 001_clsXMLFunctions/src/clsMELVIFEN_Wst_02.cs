@@ -49,12 +49,12 @@ public class clsMELVIFEN_Wst_02 : clsMELVIFEN_ClaseBase_Wst
         bool GuardaEnTablas_MELVIFEN_Wst_02()
         {
 
-            clsMELVIFEN_Log.Log("INICIA PROCESO GuardaEnTablas_MELVIFEN_Wst_02");
+            clsFHL_Log.Log("INICIA PROCESO GuardaEnTablas_MELVIFEN_Wst_02");
             // ARITHABORT is switched on in the same batch because the procedure runs under this
             // connection's settings.
             Sentencia = "SET ARITHABORT ON;EXEC sp_MELVIFEN_Wst_02 ";
             ParamAdd("@ID_Json_Entrante");
-            clsMELVIFEN_Log.Log("TERMINA PROCESO GuardaEnTablas_MELVIFEN_Wst_02: " + Sentencia);
+            clsFHL_Log.Log("TERMINA PROCESO GuardaEnTablas_MELVIFEN_Wst_02: " + Sentencia);
 
             return ExecConResultadoStd();
         }
@@ -63,12 +63,12 @@ public class clsMELVIFEN_Wst_02 : clsMELVIFEN_ClaseBase_Wst
         bool MELVIFEN_Wst02_Genera_OrdenSalida()
         {
 
-            clsMELVIFEN_Log.Log("INICIA PROCESO MELVIFEN_Wst02_Genera_OrdenSalida");
+            clsFHL_Log.Log("INICIA PROCESO MELVIFEN_Wst02_Genera_OrdenSalida");
             Sentencia = "EXEC sp_MELVIFEN_Wst02_Genera_OrdenSalida ";
             // Uses the same incoming-JSON id as the table save, so it only finds data once that
             // save has succeeded.
             ParamAdd("@ID_Json_Entrante");
-            clsMELVIFEN_Log.Log("TERMINA PROCESO MELVIFEN_Wst02_Genera_OrdenSalida: " + Sentencia);
+            clsFHL_Log.Log("TERMINA PROCESO MELVIFEN_Wst02_Genera_OrdenSalida: " + Sentencia);
 
             return ExecConResultadoStd();
         }

@@ -50,10 +50,10 @@ public class clsMELVIFEN_Wst_03 : clsMELVIFEN_ClaseBase_Wst
         bool MELVIFEN_Wst03_ConsultaReferencia()
         {
 
-            clsMELVIFEN_Log.Log("INICIA PROCESO MELVIFEN_Wst03_ConsultaReferencia");
+            clsFHL_Log.Log("INICIA PROCESO MELVIFEN_Wst03_ConsultaReferencia");
             Sentencia = "EXEC sp_MELVIFEN_WST03_ConsultaEstatus ";
             ParamAdd("@Incidencia");
-            clsMELVIFEN_Log.Log("TERMINA PROCESO MELVIFEN_Wst03_ConsultaReferencia: " + Sentencia);
+            clsFHL_Log.Log("TERMINA PROCESO MELVIFEN_Wst03_ConsultaReferencia: " + Sentencia);
 
             return ExecConResultadoStatus();
         }

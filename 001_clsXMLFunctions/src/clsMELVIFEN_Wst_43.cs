@@ -212,7 +212,7 @@ public class clsMELVIFEN_Wst_43 : clsMELVIFEN_ClaseBase_Wst
             }
             catch (Exception ex)
             {
-                clsMELVIFEN_Log.Log(ex.Message.ToString());
+                clsFHL_Log.Log(ex.Message.ToString());
                 tVal = "";
             }
 
@@ -248,7 +248,7 @@ public class clsMELVIFEN_Wst_43 : clsMELVIFEN_ClaseBase_Wst
             }
             catch (Exception ex)
             {
-                clsMELVIFEN_Log.Log(ex.Message.ToString());
+                clsFHL_Log.Log(ex.Message.ToString());
                 tVal = "";
             }
             return tVal;

@@ -237,7 +237,7 @@ public class clsMELVIFEN_Wst_44 : clsMELVIFEN_ClaseBase_Wst
             }
             catch (Exception ex)
             {
-                clsMELVIFEN_Log.Log(ex.Message.ToString());
+                clsFHL_Log.Log(ex.Message.ToString());
                 tVal = "";
             }
 
@@ -276,7 +276,7 @@ public class clsMELVIFEN_Wst_44 : clsMELVIFEN_ClaseBase_Wst
             }
             catch (Exception ex)
             {
-                clsMELVIFEN_Log.Log(ex.Message.ToString());
+                clsFHL_Log.Log(ex.Message.ToString());
                 tVal = "";
             }
             return tVal;

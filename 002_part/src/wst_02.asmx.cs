@@ -17,10 +17,10 @@ public class Wst_02 : System.Web.Services.WebService
     public string FHL_Wst_02(string UUID, string JsonWst_02)
     {
         clsFHL_Log.Log("INICIA CONSUMO FHL_Wst_02");
-        clsXML_Functions.clsFHL_Wst_02 Objeto01Wst_02 = new clsXML_Functions.clsFHL_Wst_02();
+        clsXML_Functions.clsMELVIFEN_Wst_02 Objeto01Wst_02 = new clsXML_Functions.clsMELVIFEN_Wst_02();
         // Every method reads the database name from the "db" app setting on each call; a missing
         // key yields null rather than an error here.
-        Objeto01Wst_02.clsBaseDeDatos = ConfigurationManager.AppSettings.Get("db");
+        Objeto01Wst_02.BaseDeDatos = ConfigurationManager.AppSettings.Get("db");
         // The outgoing JSON is written under the application's root folder on the server, resolved
         // per request from the web context.
         Objeto01Wst_02.Json_Ruta_Saliente = Server.MapPath("~");
@@ -39,7 +39,7 @@ public class Wst_02 : System.Web.Services.WebService
     public string FHL_Wst_43(string tipo, string ID_Incidencia)
     {
         clsFHL_Log.Log("INICIO ACTUALIZACIÓN DE INVENTARIO POR TICKET");
-        clsXML_Functions.clsFHL_Wst_43 objetoWst_43 = new clsXML_Functions.clsFHL_Wst_43();
+        clsXML_Functions.clsMELVIFEN_Wst_43 objetoWst_43 = new clsXML_Functions.clsMELVIFEN_Wst_43();
         objetoWst_43.BasedeDatos = ConfigurationManager.AppSettings.Get("db");
         clsFHL_Log.Log("INICIA PROCESA ACTUALIZACIÓN DE INVENTARIO POR TICKET");
         string text = objetoWst_43.ProcesaActualizaStock(tipo, ID_Incidencia);
@@ -50,8 +50,8 @@ public class Wst_02 : System.Web.Services.WebService
     public string FHL_Wst_03(string UUID, string referencia)
     {
         clsFHL_Log.Log("INICIA CONSUMO FHL_Wst_03");
-        clsXML_Functions.clsFHL_Wst_03 Objeto01Wst_03 = new clsXML_Functions.clsFHL_Wst_03();
-        Objeto01Wst_03.clsBaseDeDatos = ConfigurationManager.AppSettings.Get("db");
+        clsXML_Functions.clsMELVIFEN_Wst_03 Objeto01Wst_03 = new clsXML_Functions.clsMELVIFEN_Wst_03();
+        Objeto01Wst_03.BaseDeDatos = ConfigurationManager.AppSettings.Get("db");
         Objeto01Wst_03.Json_Ruta_Saliente = Server.MapPath("~");
         clsFHL_Log.Log("INICIA PROCESA FHL_Wst_03");
         // Unlike FHL_Wst_02, no outgoing JSON is saved after processing, even though the output
@@ -65,7 +65,7 @@ public class Wst_02 : System.Web.Services.WebService
     public string FHL_Wst_44()
     {
         clsFHL_Log.Log("INICIO ACTUALIZACIÓN DE INVENTARIO ");
-        clsXML_Functions.clsFHL_Wst_44 objetoWst_44 = new clsXML_Functions.clsFHL_Wst_44();
+        clsXML_Functions.clsMELVIFEN_Wst_44 objetoWst_44 = new clsXML_Functions.clsMELVIFEN_Wst_44();
         objetoWst_44.BasedeDatos = ConfigurationManager.AppSettings.Get("db");
         clsFHL_Log.Log("INICIA PROCESA ACTUALIZACIÓN DE INVENTARIO");
         // Takes no ticket, so this updates stock for all incidents rather than one.

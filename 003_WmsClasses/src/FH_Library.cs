@@ -8,7 +8,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Data.SqlClient;
 using System.Web.SessionState;
-using Wms_Classes.Clases;
 
 public class clsFHL_CargaObjetos : clsFHL_ClaseBase
 {

@@ -1,13 +1,11 @@
 using System;
 using System.Data.SqlClient;
-using FH.Utils.DatabaseHelperSql;
-using FH.Utils.BLUtilities;
 
 /// <summary>
 /// Data class for customs status of an import shipment; Guarda sends its properties as parameters
 /// of one stored procedure.
 /// </summary>
-public class clsB2B_3B18_Imp_Aduana_Estatus : clsMELVIFEN_ClaseBase
+public class clsB2B_3B18_Imp_Aduana_Estatus : clsFHL_ClaseBase
     {
         public clsB2B_3B18_Imp_Aduana_Estatus()
         {

@@ -23,7 +23,7 @@ public class clsFHL_Ax_Gasto : clsFHL_ClaseBase {
 
     // Variables de la conexión
     private clsFHL_AxDataAccess oAxData;
-    private clsFHL_Incidencia oIncidencia = new clsFHL_Incidencia();
+    private clsMELVIFEN_Incidencia oIncidencia = new clsMELVIFEN_Incidencia();
 
     /// <summary>
     /// Constructor de la clase.
@@ -72,7 +72,7 @@ public class clsFHL_Ax_Gasto : clsFHL_ClaseBase {
     /// </summary>
     public bool generaSolicitudDeposito() {
         bool blnResultado = false;
-        oIncidencia = new clsFHL_Incidencia(ID_Incidencia);
+        oIncidencia = new clsMELVIFEN_Incidencia(ID_Incidencia);
         int iPersonaEntidad = oIncidencia.ID_PersonaEntidad();
         BaseDeDatos = oIncidencia.Pem_BaseDatos();
         switch (iPersonaEntidad) {
@@ -166,7 +166,7 @@ public class clsFHL_Ax_Gasto : clsFHL_ClaseBase {
             bitacora(MensajeDeResultado);
             return blnResultado;
         }
-        oIncidencia = new clsFHL_Incidencia(ID_Incidencia);
+        oIncidencia = new clsMELVIFEN_Incidencia(ID_Incidencia);
         int iPersonaEntidad = oIncidencia.ID_PersonaEntidad();
         switch (iPersonaEntidad) {
             case 2899: // OCURRE

@@ -10,7 +10,8 @@ public class clsFHL_Bitacora_Base
     public enum TipoProceso
     {
         WMS_Movil,
-        clsFHL_WS_Interfaz
+        clsMELVIFEN_WS_Interfaz,
+        pagesLoad
     }
     public static void Escribe(string sMensaje)
     {
@@ -36,7 +37,7 @@ public class clsFHL_Bitacora_Base
                 DateTime.Now.ToString("yyyy") + Path.DirectorySeparatorChar + DateTime.Now.ToString("MM") + Path.DirectorySeparatorChar +
                  DateTime.Now.ToString("yyyyMMdd") + ".txt";
             ; break;
-            case TipoProceso.clsFHL_WS_Interfaz:
+            case TipoProceso.clsMELVIFEN_WS_Interfaz:
             bitacoraPath = @"c:" + Path.DirectorySeparatorChar + "tmp" + Path.DirectorySeparatorChar + "Bitacora" 
                 + Path.DirectorySeparatorChar + BaseDeDatosBitacora + Path.DirectorySeparatorChar + "Interfaz" + Path.DirectorySeparatorChar +
                 "OUT" + Path.DirectorySeparatorChar + DateTime.Now.ToString("yyyy") + Path.DirectorySeparatorChar + DateTime.Now.ToString("MM") + Path.DirectorySeparatorChar +

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Web;
 using System.Data;
-using FENRADEX.Clases;
 
 public class clsFHL_Cat_GestionParametro
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using FENRADEX.Clases;
 
 public class clsFHL_Cat_Giro
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Web;
 using System.Data;
-using FENRADEX.Clases;
 
 public class clsFHL_Cat_GrupoImpuesto
 {

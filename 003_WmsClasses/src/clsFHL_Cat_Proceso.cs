@@ -29,7 +29,7 @@ public class clsFHL_Cat_Proceso : clsFHL_ClaseBase
     /// </summary>
     public DataSet CargaProceso()
     {
-        clsFHL_Incidencia oIncidencia = new clsFHL_Incidencia(ID_Incidencia);
+        clsMELVIFEN_Incidencia oIncidencia = new clsMELVIFEN_Incidencia(ID_Incidencia);
         BaseDeDatos = oIncidencia.Pem_BaseDatos();
 
         Sentencia = "EXEC sp_FHL_ProcesoCabConsulta ";

@@ -7,7 +7,7 @@ using FlexCel.XlsAdapter;
 /// <summary>
 /// Descripción breve de clsFHL_Imp_Referencia
 /// </summary>
-public class clsFHL_Imp_Referencia : clsFHL_ClaseBase_Importacion
+public class clsFHL_Imp_Referencia : clsMELVIFEN_ClaseBase_Importacion
 {
     public int lineaCabecera { get; set; }
 

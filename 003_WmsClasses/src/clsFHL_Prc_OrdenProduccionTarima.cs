@@ -4,7 +4,6 @@ using System.Data;
 
 using System.Data.SqlTypes;
 using System.Data.SqlClient;
-using FYG.Data;
 
 
 public class clsFHL_Prc_OrdenProduccionTarima

@@ -2457,17 +2457,17 @@ public class clsFHL_Prc_OrdenSalida : clsFHL_ClaseBase
         {
             ID = int.Parse(lds_OrdenSalida.LastTable().Rows[0]["ID_XML_Saliente"].ToString());
 
-            clsFHL_WS_Interfaz ws = new clsFHL_WS_Interfaz();
+            clsMELVIFEN_WS_Interfaz ws = new clsMELVIFEN_WS_Interfaz();
             ws.BaseDeDatos = "FH_BOSTON";
             ws.stringXML = lds_OrdenSalida.LastTable().Rows[0]["XML"].ToString();
 
             if (lds_OrdenSalida.LastTable().Rows[0]["Transaccion"].ToString().Trim() == "Wst_02R")
             {
-                ws.MetodoWebService = clsFHL_WS_Interfaz.Metodos.FHL_Wst_02R;
+                ws.MetodoWebService = clsMELVIFEN_WS_Interfaz.Metodos.MELVIFEN_Wst_02R;
             }
             if (lds_OrdenSalida.LastTable().Rows[0]["Transaccion"].ToString().Trim() == "Wst_43R")
             {
-                ws.MetodoWebService = clsFHL_WS_Interfaz.Metodos.FHL_Wst_43R;
+                ws.MetodoWebService = clsMELVIFEN_WS_Interfaz.Metodos.MELVIFEN_Wst_43R;
             }
 
             ws.ID_Incidencia = ID_Incidencia;
@@ -2508,7 +2508,7 @@ public class clsFHL_Prc_OrdenSalida : clsFHL_ClaseBase
                 try
                 {
 
-                    clsXML_Functions.clsFHL_XML_Entrante oXML = new clsXML_Functions.clsFHL_XML_Entrante();
+                    clsXML_Functions.clsMELVIFEN_XML_Entrante oXML = new clsXML_Functions.clsMELVIFEN_XML_Entrante();
                     oXML.BaseDeDatos = BasedeDatos;
                     oXML.ID_PersonaUsuario = ID_PersonaUsuario;
                     oXML.strXML = ws.Respuesta;

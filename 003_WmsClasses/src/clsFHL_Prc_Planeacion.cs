@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 
-using Procesos;
 
 public class clsFHL_Prc_Planeacion
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using FHCommon;
 using System.Web;
 using FlexCel.Report;
 using System.Web.UI;
@@ -1666,7 +1665,7 @@ public class clsFHL_prc_OrdenEntrada : clsFHL_ClaseBase
         lds_Ordenentrada = GeneraSet();
         if (lds_Ordenentrada.Tables[0].Rows.Count > 0)
         {
-            clsFHL_WS_Interfaz lInterfaz = new clsFHL_WS_Interfaz();
+            clsMELVIFEN_WS_Interfaz lInterfaz = new clsMELVIFEN_WS_Interfaz();
             lInterfaz.BaseDeDatos = "FH_BOSTON";
             // The row index here is the row count of table 0, used as a table index; with one row
             // in table 0 this reads table 0, and with more rows it reads a later table, so the
@@ -1692,7 +1691,7 @@ public class clsFHL_prc_OrdenEntrada : clsFHL_ClaseBase
                 Sentencia = "exec sp_FHL_ObtieneMensajeAEnviar @id_incidencia ='" + EscapaSql(ID_Incidencia) + "', @Id_PersonaUsuario =" + ID_PersonaUsuario.ToString();
                 lds_Ordenentrada = GeneraSet();
                 lInterfaz.stringXML = lds_Ordenentrada.Tables[lds_Ordenentrada.Tables.Count - 1].Rows[0]["XML"].ToString();
-                lInterfaz.MetodoWebService = clsFHL_WS_Interfaz.Metodos.FHL_Wst_02R;
+                lInterfaz.MetodoWebService = clsMELVIFEN_WS_Interfaz.Metodos.MELVIFEN_Wst_02R;
             }
             // This check reads table 0 of whatever set is current, which after the Wst_02R branch
             // is the re-fetched message set, not the first one.
@@ -1709,7 +1708,7 @@ public class clsFHL_prc_OrdenEntrada : clsFHL_ClaseBase
                 Sentencia = "exec sp_FHL_ObtieneMensajeAEnviar @id_incidencia ='" + EscapaSql(ID_Incidencia) + "', @Id_PersonaUsuario =" + ID_PersonaUsuario.ToString();
                 lds_Ordenentrada = GeneraSet();
                 lInterfaz.stringXML = lds_Ordenentrada.Tables[lds_Ordenentrada.Tables.Count - 1].Rows[0]["XML"].ToString();
-                lInterfaz.MetodoWebService = clsFHL_WS_Interfaz.Metodos.FHL_Wst_43R;
+                lInterfaz.MetodoWebService = clsMELVIFEN_WS_Interfaz.Metodos.MELVIFEN_Wst_43R;
             }
             // An empty ID_XML_Saliente leaves idXmlS at 0, which is then passed to
             // sp_FHL_ActualizaXMLSaliente if a reply is stored.
@@ -1762,7 +1761,7 @@ public class clsFHL_prc_OrdenEntrada : clsFHL_ClaseBase
                 {
                     try
                     {
-                        clsFHL_XML_Entrante loXML = new clsFHL_XML_Entrante();
+                        clsMELVIFEN_XML_Entrante loXML = new clsMELVIFEN_XML_Entrante();
                         loXML.BaseDeDatos = this.BasedeDatos;
                         loXML.ID_PersonaUsuario = this.ID_PersonaUsuario;
                         loXML.strXML = lInterfaz.Respuesta;

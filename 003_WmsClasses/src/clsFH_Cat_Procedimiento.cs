@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Web;
-using FHL = FHLSP;
 using System.Data.SqlClient;
 
 /// <summary>

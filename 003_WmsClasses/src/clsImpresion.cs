@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 
-using Transportbase;
-using Transportbase.Data;
 
 using CrystalDecisions.CrystalReports.Engine;
 using CrystalDecisions.Shared;

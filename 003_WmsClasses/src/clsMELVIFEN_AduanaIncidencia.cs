@@ -7,7 +7,7 @@ using System.Data;
 /// Builds EXEC statements as text for the stored procedures and runs them through the base class
 /// helpers.
 /// </summary>
-public class clsMELVIFEN_AduanaIncidencia : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_AduanaIncidencia : clsFHL_ClaseBase
 {
     // Variables Globales...
     public clsMELVIFEN_AduanaIncidencia() { }

@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 
-public class clsMELVIFEN_AxOperador : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_AxOperador : clsFHL_ClaseBase
 {
     public clsMELVIFEN_AxOperador()
     {

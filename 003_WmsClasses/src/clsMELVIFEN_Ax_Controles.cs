@@ -4,7 +4,7 @@ using System.Reflection;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 
-public class clsMELVIFEN_Ax_Controles : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_Ax_Controles : clsFHL_ClaseBase
 {
     private clsMELVIFEN_Incidencia oIncidencia;
     clsMELVIFEN_AduanaIncidencia rc = new clsMELVIFEN_AduanaIncidencia();

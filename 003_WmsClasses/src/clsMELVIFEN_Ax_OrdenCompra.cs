@@ -87,28 +87,28 @@ public class clsMELVIFEN_Ax_OrdenCompra : clsMELVIFEN_AxDataAccess
         foreach (var item in lstOrdenCompra)
         {
             Sentencia =
-            clsMELVIFEN_ClaseBase.RemoverUltimaComa(
+            clsFHL_ClaseBase.RemoverUltimaComa(
             "exec sp_MELVIFEN_Ax_ExportaOrdenCompra " +
-            clsMELVIFEN_ClaseBase.validarParametro("@Tipo", "2", false) +
-            clsMELVIFEN_ClaseBase.validarParametro("@ID_OrdenCompra", item.ID_OrdenCompra.ToString(), false) +
-            clsMELVIFEN_ClaseBase.validarParametro("@Oc_ID_Empresa", item.Oc_ID_Empresa.ToString(), false) +
-            clsMELVIFEN_ClaseBase.validarParametro("@Oc_ID_PersonaUsuario", HttpContext.Current.Session["Id_Persona"].ToString().Trim(), false) +
-            clsMELVIFEN_ClaseBase.validarParametro("@Oc_NuOrdenCompra", item.Oc_NuOrdenCompra, true) +
-            clsMELVIFEN_ClaseBase.validarParametro("@Oc_NuProveedor", item.Oc_NumeroProveedor, true) +
-            clsMELVIFEN_ClaseBase.validarParametro("@Oc_NombreProveedor", item.Oc_NombreProveedor, true) +
-            clsMELVIFEN_ClaseBase.validarParametro("@Oc_TipoProveedor", item.Oc_TipoProveedor.ToString(), false) +
-            clsMELVIFEN_ClaseBase.validarParametro("@Oc_Archivos", item.Oc_Archivos.ToString(), false) +
-            clsMELVIFEN_ClaseBase.validarParametro("@Oc_FechaEntrega", item.Oc_FechaEntrega.HasValue ? item.Oc_FechaEntrega.Value.ToShortDateString() : "", true) +   // Campo DeliveryDate
-            clsMELVIFEN_ClaseBase.validarParametro("@Oc_FechaAlta", item.Oc_FechaAlta.HasValue ? item.Oc_FechaAlta.Value.ToShortDateString() : "", true) +          // Campo CreatedDate
-            clsMELVIFEN_ClaseBase.validarParametro("@Oc_MontoTotal", item.Oc_MontoTotal.ToString(), false) +
-            clsMELVIFEN_ClaseBase.validarParametro("@Oc_Cuenta", item.Oc_Empresa, true) +
-            clsMELVIFEN_ClaseBase.validarParametro("@Oc_deServicio", item.Oc_deServicio.ToString(), false) +
-            clsMELVIFEN_ClaseBase.validarParametro("@Oc_RFC_Proveedor", item.Oc_RFC_Proveedor, true) +
-            clsMELVIFEN_ClaseBase.validarParametro("@Oc_Importe", item.Oc_Importe.ToString(), false) +
-            clsMELVIFEN_ClaseBase.validarParametro("@Oc_Solicitante", item.Oc_Solicitante, true) +
-            clsMELVIFEN_ClaseBase.validarParametro("@Oc_Concepto", item.Oc_Concepto, true) +
-            clsMELVIFEN_ClaseBase.validarParametro("@Oc_CuentaContable", item.Oc_CuentaContable, true) +
-            clsMELVIFEN_ClaseBase.validarParametro("@Oc_ID_Estatus", item.Oc_ID_Estatus.ToString(), false)
+            clsFHL_ClaseBase.validarParametro("@Tipo", "2", false) +
+            clsFHL_ClaseBase.validarParametro("@ID_OrdenCompra", item.ID_OrdenCompra.ToString(), false) +
+            clsFHL_ClaseBase.validarParametro("@Oc_ID_Empresa", item.Oc_ID_Empresa.ToString(), false) +
+            clsFHL_ClaseBase.validarParametro("@Oc_ID_PersonaUsuario", HttpContext.Current.Session["Id_Persona"].ToString().Trim(), false) +
+            clsFHL_ClaseBase.validarParametro("@Oc_NuOrdenCompra", item.Oc_NuOrdenCompra, true) +
+            clsFHL_ClaseBase.validarParametro("@Oc_NuProveedor", item.Oc_NumeroProveedor, true) +
+            clsFHL_ClaseBase.validarParametro("@Oc_NombreProveedor", item.Oc_NombreProveedor, true) +
+            clsFHL_ClaseBase.validarParametro("@Oc_TipoProveedor", item.Oc_TipoProveedor.ToString(), false) +
+            clsFHL_ClaseBase.validarParametro("@Oc_Archivos", item.Oc_Archivos.ToString(), false) +
+            clsFHL_ClaseBase.validarParametro("@Oc_FechaEntrega", item.Oc_FechaEntrega.HasValue ? item.Oc_FechaEntrega.Value.ToShortDateString() : "", true) +   // Campo DeliveryDate
+            clsFHL_ClaseBase.validarParametro("@Oc_FechaAlta", item.Oc_FechaAlta.HasValue ? item.Oc_FechaAlta.Value.ToShortDateString() : "", true) +          // Campo CreatedDate
+            clsFHL_ClaseBase.validarParametro("@Oc_MontoTotal", item.Oc_MontoTotal.ToString(), false) +
+            clsFHL_ClaseBase.validarParametro("@Oc_Cuenta", item.Oc_Empresa, true) +
+            clsFHL_ClaseBase.validarParametro("@Oc_deServicio", item.Oc_deServicio.ToString(), false) +
+            clsFHL_ClaseBase.validarParametro("@Oc_RFC_Proveedor", item.Oc_RFC_Proveedor, true) +
+            clsFHL_ClaseBase.validarParametro("@Oc_Importe", item.Oc_Importe.ToString(), false) +
+            clsFHL_ClaseBase.validarParametro("@Oc_Solicitante", item.Oc_Solicitante, true) +
+            clsFHL_ClaseBase.validarParametro("@Oc_Concepto", item.Oc_Concepto, true) +
+            clsFHL_ClaseBase.validarParametro("@Oc_CuentaContable", item.Oc_CuentaContable, true) +
+            clsFHL_ClaseBase.validarParametro("@Oc_ID_Estatus", item.Oc_ID_Estatus.ToString(), false)
             );
             GeneraSet();
         }
@@ -124,17 +124,17 @@ public class clsMELVIFEN_Ax_OrdenCompra : clsMELVIFEN_AxDataAccess
 
         BaseDeDatos = HttpContext.Current.Session["sBase"].ToString().Trim();
         Sentencia =
-        clsMELVIFEN_ClaseBase.RemoverUltimaComa(
+        clsFHL_ClaseBase.RemoverUltimaComa(
         "exec sp_MELVIFEN_Ax_ExportaOrdenCompra " +
-        clsMELVIFEN_ClaseBase.validarParametro("@Tipo", "1", false) +
-        clsMELVIFEN_ClaseBase.validarParametro("@ID_OrdenCompra", ID_OrdenCompra.ToString(), false) +
-        clsMELVIFEN_ClaseBase.validarParametro("@Oc_ID_Empresa", Oc_ID_Empresa.ToString(), false) +
-        clsMELVIFEN_ClaseBase.validarParametro("@Oc_NuOrdenCompra", Oc_NuOrdenCompra, true) +
-        clsMELVIFEN_ClaseBase.validarParametro("@Oc_NuProveedor", Oc_NumeroProveedor, true) +
-        clsMELVIFEN_ClaseBase.validarParametro("@Oc_NombreProveedor", Oc_NombreProveedor, true) +
-        clsMELVIFEN_ClaseBase.validarParametro("@Oc_Archivos", Oc_Archivos.ToString(), false) +
-        clsMELVIFEN_ClaseBase.validarParametro("@Oc_deServicio", Oc_deServicio.ToString(), false) +
-        clsMELVIFEN_ClaseBase.validarParametro("@ID_Persona", ID_Persona.ToString(), false)
+        clsFHL_ClaseBase.validarParametro("@Tipo", "1", false) +
+        clsFHL_ClaseBase.validarParametro("@ID_OrdenCompra", ID_OrdenCompra.ToString(), false) +
+        clsFHL_ClaseBase.validarParametro("@Oc_ID_Empresa", Oc_ID_Empresa.ToString(), false) +
+        clsFHL_ClaseBase.validarParametro("@Oc_NuOrdenCompra", Oc_NuOrdenCompra, true) +
+        clsFHL_ClaseBase.validarParametro("@Oc_NuProveedor", Oc_NumeroProveedor, true) +
+        clsFHL_ClaseBase.validarParametro("@Oc_NombreProveedor", Oc_NombreProveedor, true) +
+        clsFHL_ClaseBase.validarParametro("@Oc_Archivos", Oc_Archivos.ToString(), false) +
+        clsFHL_ClaseBase.validarParametro("@Oc_deServicio", Oc_deServicio.ToString(), false) +
+        clsFHL_ClaseBase.validarParametro("@ID_Persona", ID_Persona.ToString(), false)
         );
         return GeneraSet();
     }
@@ -213,7 +213,7 @@ public class clsMELVIFEN_Ax_OrdenCompra : clsMELVIFEN_AxDataAccess
                 string Concepto = Ejecuta_FuncionAX(2, "AXNET_DAO",
                                "GetItemGroupPO", ConsultaParametros_FuncionAX("AXNET_DAO", "GetItemGroupPO", lst_Parametros)).ToString();
 
-                OrdenCompra.Oc_CuentaContable = clsMELVIFEN_ClaseBase.Obten_ValueArray(Concepto, 0, ' ');
+                OrdenCompra.Oc_CuentaContable = clsFHL_ClaseBase.Obten_ValueArray(Concepto, 0, ' ');
                 OrdenCompra.Oc_Concepto = OrdenCompra.Oc_CuentaContable != null ? Concepto.Remove(0, OrdenCompra.Oc_CuentaContable.Trim().Length).Trim() : "";
             }
 

@@ -88,10 +88,10 @@ public class clsMELVIFEN_Ax_Proveedor: clsMELVIFEN_Ax_OrdenCompra
         public DataSet ConsultaProveedoresWMS()
          {
             BaseDeDatos = "Expediente";
-            Sentencia = clsMELVIFEN_ClaseBase.RemoverUltimaComa(
+            Sentencia = clsFHL_ClaseBase.RemoverUltimaComa(
             "exec sp_Ax_Proveedores " +
-            clsMELVIFEN_ClaseBase.validarParametro("@Tipo", "1", false) +
-            clsMELVIFEN_ClaseBase.validarParametro("@Prov_ID_Empresa", Prov_ID_Empresa.ToString(), false)
+            clsFHL_ClaseBase.validarParametro("@Tipo", "1", false) +
+            clsFHL_ClaseBase.validarParametro("@Prov_ID_Empresa", Prov_ID_Empresa.ToString(), false)
             );
             return GeneraSet();
         }

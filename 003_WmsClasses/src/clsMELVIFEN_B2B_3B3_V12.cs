@@ -8,7 +8,7 @@ using System.Data.SqlClient;
 /// <summary>
 /// Descripción breve de clsMELVIFEN_B2B_3B3_V12
 /// </summary>
-public class clsMELVIFEN_B2B_3B3_V12 : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_B2B_3B3_V12 : clsFHL_ClaseBase
 {
     public clsMELVIFEN_B2B_3B3_V12()
     {

@@ -3,13 +3,12 @@ using System.Linq;
 using System.Data;
 using System.Data.SqlClient;
 using System.IO;
-using ATEB.Traductor;
 
     /// <summary>
     /// Builds one 3B3 shipment-status message: inserts the header row, writes a pipe-delimited TXT,
     /// translates it to XML and registers the XML, all inside one transaction.
     /// </summary>
-    public class clsMELVIFEN_B2B_3b3_v11_01 : clsMELVIFEN_ClaseBase
+    public class clsMELVIFEN_B2B_3b3_v11_01 : clsFHL_ClaseBase
     {
 
 
@@ -242,12 +241,12 @@ using ATEB.Traductor;
                 // read below still throws and aborts the run.
                 try
                 {
-                    clsMELVIFEN_Bitacora_Base.Escribe("ds.Tables[0].Rows[0][\"C3B3_SSHDateTimeEvent_GMT\"].ToString()");
-                    clsMELVIFEN_Bitacora_Base.Escribe(ds.Tables[0].Rows[0]["C3B3_SSHDateTimeEvent_GMT"].ToString());
+                    clsFHL_Bitacora_Base.Escribe("ds.Tables[0].Rows[0][\"C3B3_SSHDateTimeEvent_GMT\"].ToString()");
+                    clsFHL_Bitacora_Base.Escribe(ds.Tables[0].Rows[0]["C3B3_SSHDateTimeEvent_GMT"].ToString());
                 }
                 catch (Exception ex)
                 {
-                    clsMELVIFEN_Bitacora_Base.Escribe(ex.Message);
+                    clsFHL_Bitacora_Base.Escribe(ex.Message);
                 }
                 String SSHDateTimeEvent = ds.Tables[0].Rows[0]["C3B3_SSHDateTimeEvent_GMT"].ToString();
                 SSHDateTimeEvent = DateTime.Parse(SSHDateTimeEvent).ToString("yyyy-MM-dd HH:mm:ss");

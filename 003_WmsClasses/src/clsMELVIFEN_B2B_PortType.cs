@@ -5,7 +5,7 @@ using System.Data.SqlClient;
 /// <summary>
 /// Summary description for clsMELVIFEN_B2B_PortType
 /// </summary>
-public class clsMELVIFEN_B2B_PortType : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_B2B_PortType : clsFHL_ClaseBase
 {
 	public clsMELVIFEN_B2B_PortType()
 	{

@@ -5,7 +5,7 @@ using System.Data.SqlClient;
 /// <summary>
 /// Summary description for clsMELVIFEN_B2B_ShipmentStatus
 /// </summary>
-public class clsMELVIFEN_B2B_ShipmentStatus : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_B2B_ShipmentStatus : clsFHL_ClaseBase
 {
 	public clsMELVIFEN_B2B_ShipmentStatus()
 	{

@@ -5,7 +5,7 @@ using System.Web;
 /// <summary>
 /// Fuel catalogue built on the shared base class, which holds the statement and runs it.
 /// </summary>
-public class clsMELVIFEN_Cat_Combustible: clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_Cat_Combustible: clsFHL_ClaseBase
 {
     #region Propiedades
     public int ID_Combustible { get; set; }

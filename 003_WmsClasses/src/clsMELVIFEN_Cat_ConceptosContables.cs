@@ -6,7 +6,7 @@ using System.Web;
 /// Accounting concepts. A nonzero ID_PersonaEntidad reads the combo from that entity's database
 /// instead of the session's.
 /// </summary>
-public class clsMELVIFEN_Cat_ConceptosContables : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_Cat_ConceptosContables : clsFHL_ClaseBase
 {
     #region Propiedades
     public int ID_PersonaEntidad { get; set; }

@@ -5,7 +5,7 @@ using System.Data;
 /// Catalogue of documents; each query method sets the inherited Sentencia and returns what
 /// GeneraSet yields for it.
 /// </summary>
-public class clsMELVIFEN_Cat_Documento:clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_Cat_Documento:clsFHL_ClaseBase
 {
 	private int lID_Documento = 0;
 

@@ -4,7 +4,7 @@ using System.Data;
 /// Companies; CargaCombo uses the local BasedeDatos, while CargaComboAx uses the inherited
 /// BaseDeDatos and Sentencia.
 /// </summary>
-public class clsMELVIFEN_Cat_Empresa:clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_Cat_Empresa:clsFHL_ClaseBase
 {
     DataAccess loData = new DataAccess();
 

@@ -6,7 +6,7 @@ using System.Data;
 /// Business entities. When ID_PersonaEntidad is non-zero, the queries run against that entity's own
 /// server and database, looked up in MELVIFEN_PersonaEntidad.
 /// </summary>
-public class clsMELVIFEN_Cat_EntidadNegocio : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_Cat_EntidadNegocio : clsFHL_ClaseBase
 {
     #region Private Variables
 

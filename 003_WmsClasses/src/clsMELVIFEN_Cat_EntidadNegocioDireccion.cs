@@ -1,13 +1,12 @@
 using System;
 using System.Data;
 using System.Web;
-using FH.Seguridad.Security;
 using System.Web.Security; 
 
 /// <summary>
 /// Entidad de Catalogos la cual maneja la informacion de EntidadNegocio
 /// </summary>
-    public class clsMELVIFEN_Cat_EntidadNegocioDireccion:clsMELVIFEN_ClaseBase
+    public class clsMELVIFEN_Cat_EntidadNegocioDireccion:clsFHL_ClaseBase
     {
         #region Variables
         private int lI_OptWeb;

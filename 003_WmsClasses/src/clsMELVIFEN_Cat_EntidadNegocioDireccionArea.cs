@@ -4,7 +4,7 @@ using System.Data;
 /// <summary>
 /// Summary description for clsMELVIFEN_Cat_EntidadNegocioDireccionArea
 /// </summary>
-public class clsMELVIFEN_Cat_EntidadNegocioDireccionArea : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_Cat_EntidadNegocioDireccionArea : clsFHL_ClaseBase
 {
     public clsMELVIFEN_Cat_EntidadNegocioDireccionArea()
     {

@@ -1,7 +1,6 @@
 using System; 
 using System.Data; 
 using System.Web; 
-using CallTraduction;
 
 /// <summary>
 /// Summary description for clsMELVIFEN_Cat_EntidadNegocioTipo

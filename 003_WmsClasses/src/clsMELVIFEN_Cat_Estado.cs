@@ -5,7 +5,7 @@ using System.Web;
 /// <summary>
 /// Summary description for clsMELVIFEN_Cat_Estado
 /// </summary>
-public class clsMELVIFEN_Cat_Estado: clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_Cat_Estado: clsFHL_ClaseBase
 {
     /// <summary>
     /// Builds state and city queries in one of two places. It uses the session's database when

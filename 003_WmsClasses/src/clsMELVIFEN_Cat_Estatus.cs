@@ -4,7 +4,7 @@ using System.Data;
 /// <summary>
 /// Summary description for clsMELVIFEN_Cat_Estatus
 /// </summary>
-public class clsMELVIFEN_Cat_Estatus : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_Cat_Estatus : clsFHL_ClaseBase
 {
     /// <summary>
     /// Status catalogue built on the base class's Sentencia and GeneraSet. Text fields have no

@@ -8,7 +8,7 @@ using System.Data;
 /// <summary>
 /// Summary description for clsMELVIFEN_Cat_ManifiestoTipo
 /// </summary>
-public class clsMELVIFEN_Cat_ManifiestoTipo : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_Cat_ManifiestoTipo : clsFHL_ClaseBase
 {
     
     public clsMELVIFEN_Cat_ManifiestoTipo() { }

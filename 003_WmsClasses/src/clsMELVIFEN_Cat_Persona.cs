@@ -9,7 +9,7 @@ using System.Data;
 /// <summary>
 /// Summary description for clsMELVIFEN_Cat_Persona
 /// </summary>
-public class clsMELVIFEN_Cat_Persona : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_Cat_Persona : clsFHL_ClaseBase
 {    
 
     public clsMELVIFEN_Cat_Persona() { }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 
-public class clsMELVIFEN_Cat_PersonaFisica: clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_Cat_PersonaFisica: clsFHL_ClaseBase
 {
     #region "Propiedades" 
     int li_ID_ParentescoBeneficiario = 0, li_ID_PersonaFisica = 0, li_ID_RelacionLaboral = 0, li_ID_EstadoCivil = 0, li_ID_PersonaUsuario = 0
@@ -107,7 +107,7 @@ public class clsMELVIFEN_Cat_PersonaFisica: clsMELVIFEN_ClaseBase
         // RemoverUltimaComa trims the comma that validarParametro leaves after its last parameter.
         // The image and vendor parameters are appended afterwards with their own leading comma, so
         // they must stay outside this call.
-        string ls_parametros = clsMELVIFEN_ClaseBase.RemoverUltimaComa(
+        string ls_parametros = clsFHL_ClaseBase.RemoverUltimaComa(
               "@tipo = 1"
             +",@ID_PersonaFisica = '" + ID_PersonaFisica.ToString().Trim() + "'"
             +",@PerF_Nombre = '" + PerF_Nombre.ToString().Trim().Replace("'","''") +"'"
@@ -158,8 +158,8 @@ public class clsMELVIFEN_Cat_PersonaFisica: clsMELVIFEN_ClaseBase
             +",@PerF_CorreoElectronico='" + PerF_CorreoElectronico.Trim().Replace("'", "''") + " '"
             + ",@PerF_CuentaBancaria=" + PerF_CuentaBancaria.ToString() + " "
             + ",@PerF_MotivoSalida = '" + PerF_MotivoSalida.ToString().Trim().Replace("'", "''") +"',"
-            + clsMELVIFEN_ClaseBase.validarParametro("@PerF_CuentaBancaria_Numero", PerF_CuentaBancaria_Numero, true)
-            + clsMELVIFEN_ClaseBase.validarParametro("@PerF_CuentaBancaria_Estatus", PerF_CuentaBancaria_Estatus, true));
+            + clsFHL_ClaseBase.validarParametro("@PerF_CuentaBancaria_Numero", PerF_CuentaBancaria_Numero, true)
+            + clsFHL_ClaseBase.validarParametro("@PerF_CuentaBancaria_Estatus", PerF_CuentaBancaria_Estatus, true));
 
         // @PerF_Imagen is added only when the value is non-blank, so an empty image leaves the
         // stored path to the procedure's default instead of sending ''.
@@ -527,10 +527,10 @@ public class clsMELVIFEN_Cat_PersonaFisica: clsMELVIFEN_ClaseBase
     {
          // The mail's @PUESTO comes from PerF_Observaciones and @AREA from PerF_Nota, so callers
          // must load those two properties with the position and area before calling.
-         Sentencia = "exec sp_MELVIFEN_EnviaCorreo_Personal_NuevoIngreso "+clsMELVIFEN_ClaseBase.RemoverUltimaComa(
-             clsMELVIFEN_ClaseBase.validarParametro("@NOMBRE", PerF_Nombre, true)
-             +clsMELVIFEN_ClaseBase.validarParametro("@PUESTO", PerF_Observaciones, true)
-             +clsMELVIFEN_ClaseBase.validarParametro("@AREA", PerF_Nota,true));
+         Sentencia = "exec sp_MELVIFEN_EnviaCorreo_Personal_NuevoIngreso "+clsFHL_ClaseBase.RemoverUltimaComa(
+             clsFHL_ClaseBase.validarParametro("@NOMBRE", PerF_Nombre, true)
+             +clsFHL_ClaseBase.validarParametro("@PUESTO", PerF_Observaciones, true)
+             +clsFHL_ClaseBase.validarParametro("@AREA", PerF_Nota,true));
         // This path uses the base class Sentencia and GeneraSet rather than loData and
         // BasedeDatos, so the database selection comes from the base class.
         GeneraSet();

@@ -3,9 +3,9 @@ using System.Data;
 
 /// <summary>
 /// Kit and kit component queries, run through the Sentencia and GeneraSet members of
-/// clsMELVIFEN_ClaseBase.
+/// clsFHL_ClaseBase.
 /// </summary>
-public class clsMELVIFEN_Cat_ProductoKit : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_Cat_ProductoKit : clsFHL_ClaseBase
 {
 
     int lI_ID_ProductoKit;

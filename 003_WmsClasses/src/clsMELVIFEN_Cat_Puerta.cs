@@ -4,7 +4,7 @@ using System.Data;
 /// <summary>
 /// Dock door lookup; unset filters are sent as NULL so they do not restrict the result.
 /// </summary>
-public class clsMELVIFEN_Cat_Puerta : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_Cat_Puerta : clsFHL_ClaseBase
 {
     public clsMELVIFEN_Cat_Puerta()
     {

@@ -6,7 +6,7 @@ using System.Data;
 /// <summary>
 /// The service-type catalog; it goes to the client's own server when ID_PersonaEntidad is non-zero.
 /// </summary>
-public class clsMELVIFEN_Cat_TipoServicioDistribucion : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_Cat_TipoServicioDistribucion : clsFHL_ClaseBase
 {
     public int TipoConsulta { get; set; }
     public string BasedeDatos { get { return BaseDeDatos; } set { this.BaseDeDatos = value; } }

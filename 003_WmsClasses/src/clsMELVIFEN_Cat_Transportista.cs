@@ -7,7 +7,7 @@ using System.Data;
 /// Carrier catalog; some methods use a private DataAccess and others use the base class
 /// Sentencia/GeneraSet.
 /// </summary>
-public class clsMELVIFEN_Cat_Transportista : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_Cat_Transportista : clsFHL_ClaseBase
 {
 	//Propiedades general
 	

@@ -1,12 +1,11 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
-using Wms_Classes.Method;
 
 /// <summary>
 /// Descripción breve de clsMELVIFEN_Cat_UnidadMedida
 /// </summary>
-public class clsMELVIFEN_Cat_UnidadMedida:clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_Cat_UnidadMedida:clsFHL_ClaseBase
 {
     private int lIID_UnidadMedida;
     private int lIID_PersonaUsuario;

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
-using Wms_Classes.Method;
 
 /// <summary>
 /// Descripción breve de clsMELVIFEN_Cat_ValorGrupo

@@ -1,9 +1,8 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
-using Wms_Classes.Method;
 
-public class clsMELVIFEN_Cat_Vehiculo : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_Cat_Vehiculo : clsFHL_ClaseBase
 {
     #region variables
     int lIID_Vehicuo;

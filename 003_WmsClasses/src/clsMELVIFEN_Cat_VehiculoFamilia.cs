@@ -3,7 +3,6 @@ using System.Linq;
 using System.Web;
 using System.Data;
 using System.Data.SqlClient;
-using Wms_Classes.Method;
 
 /// <summary>
 /// Summary description for clsMELVIFEN_Cat_VehiculoFamilia

@@ -1,13 +1,11 @@
 using System;
 using System.Web;
 using System.Data;
-using Wms_Classes.Method;
-using CF = Wms_Classes.Method.ClassFunctions;
 
 /// <summary>
 /// Summary description for clsMELVIFEN_Cat_VehiculoTipo
 /// </summary>
-public class clsMELVIFEN_Cat_VehiculoTipo:clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_Cat_VehiculoTipo:clsFHL_ClaseBase
 {
     public clsMELVIFEN_Cat_VehiculoTipo()
 	{

@@ -1,6 +1,5 @@
 using System.Data;
 using System.Data.SqlClient; 
-using Wms_Classes.Method;
 
 /// <summary>
 /// Descripción breve de clsMELVIFEN_Cat_ViaComunicacion

@@ -10,7 +10,7 @@ using FlexCel.Core;
 /// Base for spreadsheet imports: column layouts are 1-based arrays whose index is the sheet column
 /// number, and row errors go to column columnaEcribirError.
 /// </summary>
-public class clsMELVIFEN_ClaseBase_Importacion : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_ClaseBase_Importacion : clsFHL_ClaseBase
 {
     protected string errorDeValidacion;
 

@@ -10,7 +10,7 @@ using System.IO;
 /// filled either by Edi_945_CargaDesdeIncidencia or by the caller, and ToString() produces either
 /// the whole interchange or the list of validation errors.
 /// </summary>
-public class clsMELVIFEN_EDI_Writer : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_EDI_Writer : clsFHL_ClaseBase
 {
     public enum Isa01 { 
         ISA01_00_No_Authorization_Information_Present = 0,
@@ -947,7 +947,7 @@ public class clsMELVIFEN_EDI_Writer : clsMELVIFEN_ClaseBase
     /// <returns>Indicador de éxito en la generación del archivo.</returns>
     public bool generaTxt() 
     {
-        clsMELVIFEN_Cat_GestionParametro param = new clsMELVIFEN_Cat_GestionParametro(BaseDeDatos,"ID_Edi_945_RutaArchivo");
+        clsFHL_Cat_GestionParametro param = new clsFHL_Cat_GestionParametro(BaseDeDatos,"ID_Edi_945_RutaArchivo");
         string ediTxtDirectorio = param.ObtieneParametroString().Trim();
         return generaTxt(ediTxtDirectorio);
     }
@@ -959,7 +959,7 @@ public class clsMELVIFEN_EDI_Writer : clsMELVIFEN_ClaseBase
     /// <returns>Indicador de éxito en la generación del archivo.</returns>
     private bool generaTxt(string ediTxtDirectorio)
     {
-        clsMELVIFEN_Cat_GestionParametro param = new clsMELVIFEN_Cat_GestionParametro(BaseDeDatos, "ID_Edi_945_ExtensionArchivo");
+        clsFHL_Cat_GestionParametro param = new clsFHL_Cat_GestionParametro(BaseDeDatos, "ID_Edi_945_ExtensionArchivo");
         string ediTxtExtension = param.ObtieneParametroString().Trim();
         // Hyphens in the order ID become underscores. For example, "OS-12" with ID 57 and
         // extension "txt" gives Edi_945_OS_12_57.txt.

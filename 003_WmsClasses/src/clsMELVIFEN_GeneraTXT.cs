@@ -1,12 +1,13 @@
 using System;
 using System.IO;
 using System.Data;
+using Wms_Classes;
 
 /// <summary>
 /// Writes the text files of inbound and outbound orders from the first column of each result row,
 /// keeps a backup copy under a per-database folder, and registers EDI 944/945 files for sending.
 /// </summary>
-public class clsMELVIFEN_GeneraTXT : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_GeneraTXT : clsFHL_ClaseBase
 {
     public clsMELVIFEN_GeneraTXT() {}
 

@@ -1,13 +1,12 @@
 using System;
 using System.IO;
 using ICSharpCode.SharpZipLib.Zip;
-using ICSharpCode.SharpZipLib.Checksums;
 
 /// <summary>
 /// Packs every file in ArchivosAComprimir into a single zip at RutaZip, each file stored by its
 /// bare name.
 /// </summary>
-public class clsMELVIFEN_GeneraZip : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_GeneraZip : clsFHL_ClaseBase
 {
     public clsMELVIFEN_GeneraZip() {}
 

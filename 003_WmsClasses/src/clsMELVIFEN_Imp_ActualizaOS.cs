@@ -17,7 +17,7 @@ public class clsMELVIFEN_Imp_ActualizaOS
     
     private DataAccess oData = new DataAccess();
     private ClsUtilities oUtl = new ClsUtilities();
-    private clsMELVIFEN_Bitacora oBit = new clsMELVIFEN_Bitacora();
+    private clsFHL_Bitacora oBit = new clsFHL_Bitacora();
 
     private string m_strSQL = "";
     private string m_strServer = "";

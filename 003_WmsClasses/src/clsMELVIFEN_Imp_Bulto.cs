@@ -7,7 +7,7 @@ using FlexCel.Core;
 using FlexCel.XlsAdapter;
 using AjaxControlToolkit;
 
-public class clsMELVIFEN_Imp_Bulto : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_Imp_Bulto : clsFHL_ClaseBase
 {
     public String savePath = "c:\\tmp\\";
 

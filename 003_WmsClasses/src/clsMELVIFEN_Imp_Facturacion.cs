@@ -8,7 +8,6 @@ using System.IO;
 
 using AjaxControlToolkit;
 
-using CallTraduction;
 using FlexCel.XlsAdapter;
 
 public class clsMELVIFEN_Imp_Facturacion

@@ -23,7 +23,7 @@ public class clsMELVIFEN_Imp_Manifiesto
     System.Data.SqlClient.SqlConnection m_Coneccion;
     DataAccess oData = new DataAccess();
     ClsUtilities   oUtl = new ClsUtilities();
-    clsMELVIFEN_Bitacora oBit = new clsMELVIFEN_Bitacora();
+    clsFHL_Bitacora oBit = new clsFHL_Bitacora();
     string m_strSQL = "";
     string m_strServer = "";
     string m_strDataBase = "";

@@ -16,7 +16,6 @@ using fc = FlexCel.Core;
 using Interop.AxaptaCOMConnector;
 using System.Xml.Serialization;
 using System.Net.Security;
-using SyvaTo.CallOperADTJDUNAFXX;
 
 
 public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importacion

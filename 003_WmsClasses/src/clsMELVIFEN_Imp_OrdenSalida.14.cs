@@ -3,7 +3,6 @@ using System.Linq;
 using System.Web;
 using System.Data;
 using System.Data.SqlClient;
-using merqMensajes;
 
 /// <summary>
 /// Importación de Salidas de Almacén

@@ -5,7 +5,6 @@ using System.Web.UI;
 using System.Data;
 using System.Data.SqlClient;
 using System.IO;
-using FENRADEX.Utilerias;
 using FlexCel.Core;
 using FlexCel.Render;
 using FlexCel.Report;

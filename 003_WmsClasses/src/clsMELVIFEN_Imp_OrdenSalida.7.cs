@@ -1,5 +1,4 @@
 using System;
-using FENRADEX.DataAccess;
 using System.Data;
 using System.Data.SqlClient;
 using FlexCel.Core;

@@ -16,7 +16,7 @@ using AjaxControlToolkit;
 
 #endregion
 
-public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
+public partial class clsMELVIFEN_Imp_Producto : clsFHL_ClaseBase
 
 {
     #region Importa Productos desde Excel

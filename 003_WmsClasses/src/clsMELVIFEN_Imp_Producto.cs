@@ -4,14 +4,13 @@ using System.Drawing;
 using System.Web.UI.WebControls;
 using System.Data;
 using System.Data.SqlClient;
-using CallTraduction;
 using AjaxControlToolkit;
 using FlexCel.XlsAdapter;
 
 /// <summary>
 ///  Importar archivos
 /// </summary>
-public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
+public partial class clsMELVIFEN_Imp_Producto : clsFHL_ClaseBase
 {
     DataAccess oData = new DataAccess();
     ClsUtilities oUtl = new ClsUtilities();

@@ -9,7 +9,7 @@ using FlexCel.XlsAdapter;
 /// <summary>
 /// Descripción breve de clsMELVIFEN_Imp_ProductoPrecio
 /// </summary>
-public class clsMELVIFEN_Imp_ProductoPrecio : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_Imp_ProductoPrecio : clsFHL_ClaseBase
 {
     //Parámetros
     public string carpetaGuardaArchivo { get; set; }

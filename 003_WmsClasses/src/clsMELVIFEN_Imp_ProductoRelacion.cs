@@ -12,10 +12,9 @@ using FlexCel.Core;
 using FlexCel.Render;
 using FlexCel.Pdf;
 using System.Globalization;
-using WMSTransaccionesWCF;
 
 
-public class clsMELVIFEN_Imp_ProductoRelacion : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_Imp_ProductoRelacion : clsFHL_ClaseBase
 {
     public clsMELVIFEN_Imp_ProductoRelacion()
     {

@@ -10,7 +10,7 @@ using FlexCel;
 using FlexCel.XlsAdapter;
 using AjaxControlToolkit;
 
-public class clsMELVIFEN_Imp_ValeCombustible : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_Imp_ValeCombustible : clsFHL_ClaseBase
 {
     int columnaEcribirError { get; set; }
     public clsMELVIFEN_Imp_ValeCombustible()

@@ -4,7 +4,7 @@ using System.Data;
 using System.Web;
 
 
-public class clsMELVIFEN_Incidencia : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_Incidencia : clsFHL_ClaseBase
 {
     public clsMELVIFEN_Incidencia()
     {

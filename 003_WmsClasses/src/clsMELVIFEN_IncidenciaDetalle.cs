@@ -4,7 +4,7 @@ using System.Data;
 using System.Web;
 
 
-public class clsMELVIFEN_IncidenciaDetalle : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_IncidenciaDetalle : clsFHL_ClaseBase
 {
 
     public clsMELVIFEN_IncidenciaDetalle()

@@ -6,7 +6,7 @@ using System.Data;
 /// linked to an incident. Every value comes from the properties below, so they must all be set
 /// before a call. The text goes into Sentencia and is run by GeneraSet from the base class.
 /// </summary>
-public class clsMELVIFEN_IncidenciaDocumento : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_IncidenciaDocumento : clsFHL_ClaseBase
 {
 	public clsMELVIFEN_IncidenciaDocumento()
 	{

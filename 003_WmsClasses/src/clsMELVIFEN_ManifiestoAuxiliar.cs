@@ -6,7 +6,7 @@ using System.Data;
 /// Links helpers to a manifest; adding and disabling use the same procedure and differ only in
 /// status.
 /// </summary>
-public class clsMELVIFEN_ManifiestoAuxiliar : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_ManifiestoAuxiliar : clsFHL_ClaseBase
 {
     public clsMELVIFEN_ManifiestoAuxiliar() { }
 

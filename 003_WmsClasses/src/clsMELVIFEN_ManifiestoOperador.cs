@@ -6,7 +6,7 @@ using System.Data;
 /// Links drivers and vehicles to an incident manifest; the same procedure adds, when the key is
 /// NULL, and disables, with status 2.
 /// </summary>
-public class clsMELVIFEN_ManifiestoOperador : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_ManifiestoOperador : clsFHL_ClaseBase
 {
     public clsMELVIFEN_ManifiestoOperador() { }
 

@@ -7,7 +7,7 @@ using System.Runtime.CompilerServices;
 /// Queries and saves work orders; empty text and non-positive ids are left out so the procedures
 /// use their defaults.
 /// </summary>
-public class clsMELVIFEN_OrdenTrabajo : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_OrdenTrabajo : clsFHL_ClaseBase
 {
     // Variables Globales...
     public SqlTransaction stranValidaPaso;

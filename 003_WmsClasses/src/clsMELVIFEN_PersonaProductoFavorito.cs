@@ -4,7 +4,7 @@ using System.Data;
 /// <summary>
 /// Records a product as a person's favourite and lists those favourites.
 /// </summary>
-public class clsMELVIFEN_PersonaProductoFavorito : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_PersonaProductoFavorito : clsFHL_ClaseBase
 {
     public int ID_PersonaProductoFavorito { get; set; }
     public int ID_Estatus { get; set; }

@@ -8,7 +8,7 @@ using System.Reflection;
 /// <summary>
 /// Summary description for clsMELVIFEN_Prc_Guia_NL
 /// </summary>
-public class clsMELVIFEN_Prc_Guia_NL : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_Prc_Guia_NL : clsFHL_ClaseBase
 {
     public clsMELVIFEN_Prc_Guia_NL() {
     }

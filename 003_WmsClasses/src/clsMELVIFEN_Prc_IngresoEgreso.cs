@@ -1,13 +1,12 @@
 using System;
 using System.Data;
 using System.Web;
-using Quaroto.ProcesaFormas.DBObject;
 
 /// <summary>
 /// Data access for income and expense entries tied to an incident. Every call builds a T-SQL EXEC
 /// string in Sentencia and runs it through the base class.
 /// </summary>
-public class clsMELVIFEN_Prc_IngresoEgreso: clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_Prc_IngresoEgreso: clsFHL_ClaseBase
 {
     public clsMELVIFEN_Prc_IngresoEgreso()
 	{

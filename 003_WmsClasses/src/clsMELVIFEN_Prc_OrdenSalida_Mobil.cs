@@ -5,7 +5,7 @@ using System.Web;
 /// <summary>
 /// Descripción breve de clsMELVIFEN_Prc_OrdenSalida_Mobil
 /// </summary>
-        public class clsMELVIFEN_Prc_OrdenSalida_Mobil : clsMELVIFEN_ClaseBase
+        public class clsMELVIFEN_Prc_OrdenSalida_Mobil : clsFHL_ClaseBase
         {
             #region Variables de Estado
 
@@ -172,7 +172,7 @@ using System.Web;
             {
                 // Only the exact text "1" allows editing. A missing parameter or any other value,
                 // such as "true" or " 1", denies it.
-                String ValorParametro = clsMELVIFEN_Cat_GestionParametro.ObtieneParametro("ID_Editar_OS_Entidad_Origen");
+                String ValorParametro = clsFHL_Cat_GestionParametro.ObtieneParametro("ID_Editar_OS_Entidad_Origen");
                 return (ValorParametro == "1");
             }
 

@@ -3,7 +3,6 @@ using System.Data;
 
 using System.Drawing;
 using System.Drawing.Imaging;
-using FENRADEX.Generales;
 using System.Runtime.Serialization.Json;
 using iTextSharp.text.pdf.qrcode;
 

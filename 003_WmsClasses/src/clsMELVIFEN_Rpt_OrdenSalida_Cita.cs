@@ -7,7 +7,7 @@ using System.IO;
 /// Builds one text file per section of a delivery key, zips them into one archive and then deletes
 /// the text files.
 /// </summary>
-public class clsMELVIFEN_Rpt_OrdenSalida_Cita : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_Rpt_OrdenSalida_Cita : clsFHL_ClaseBase
 {
     public clsMELVIFEN_Rpt_OrdenSalida_Cita()
         : base()

@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 
-public class clsMELVIFEN_TransaccionMonitoreo : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_TransaccionMonitoreo : clsFHL_ClaseBase
 {
     /// <summary>
     /// The database name is fixed at construction.

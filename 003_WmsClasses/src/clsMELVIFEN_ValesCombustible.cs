@@ -1,7 +1,7 @@
 using System;
 using System.Data.OleDb;
 
-public class clsMELVIFEN_ValesCombustible : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_ValesCombustible : clsFHL_ClaseBase
 {
     public clsMELVIFEN_ValesCombustible() : base()
     {   

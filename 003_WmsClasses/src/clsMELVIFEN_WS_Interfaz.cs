@@ -11,7 +11,7 @@ using System.IO;
 /// Sends a prepared XML body inside a SOAP envelope to the partner service and reads the status
 /// from its reply.
 /// </summary>
-public class clsMELVIFEN_WS_Interfaz : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_WS_Interfaz : clsFHL_ClaseBase
 {
     // Variables Globales...
     private String _Mensaje = "";
@@ -97,10 +97,10 @@ public class clsMELVIFEN_WS_Interfaz : clsMELVIFEN_ClaseBase
 	string smPrevioBitacora = null;
         // The log path and process type are shared static state, so they are saved here and
         // restored before returning, leaving the caller's log settings as they were.
-        smPrevioBitacora = clsMELVIFEN_Bitacora_Base.bitacoraPath;
-        clsMELVIFEN_Bitacora_Base.TipoProceso? tpReentrada = clsMELVIFEN_Bitacora_Base.TipoProcesoActual;
-        clsMELVIFEN_Bitacora_Base.TipoProcesoActual = clsMELVIFEN_Bitacora_Base.TipoProceso.clsMELVIFEN_WS_Interfaz;
-        clsMELVIFEN_Bitacora_Base.Escribe("ID_Incidencia : " + ID_Incidencia);
+        smPrevioBitacora = clsFHL_Bitacora_Base.bitacoraPath;
+        clsFHL_Bitacora_Base.TipoProceso? tpReentrada = clsFHL_Bitacora_Base.TipoProcesoActual;
+        clsFHL_Bitacora_Base.TipoProcesoActual = clsFHL_Bitacora_Base.TipoProceso.clsMELVIFEN_WS_Interfaz;
+        clsFHL_Bitacora_Base.Escribe("ID_Incidencia : " + ID_Incidencia);
 
         //Declaracion de Variables
         bool blBien = true;
@@ -119,21 +119,21 @@ public class clsMELVIFEN_WS_Interfaz : clsMELVIFEN_ClaseBase
                 break;
         }
 
-        clsMELVIFEN_Bitacora_Base.Escribe("MetodoWebService : " + XML);
+        clsFHL_Bitacora_Base.Escribe("MetodoWebService : " + XML);
 
 
 
         try
         {
             String _url = "https://gateway.partner.example:4080/int/services/SOAP/Mexico3PL/v1";
-            clsMELVIFEN_Bitacora_Base.Escribe("_url : " + _url);
+            clsFHL_Bitacora_Base.Escribe("_url : " + _url);
             String _action = "http://integration.partner.example/int/services/mexico3pl/v1/MEXICO3PLPortType/" + XML;
-            clsMELVIFEN_Bitacora_Base.Escribe("_action : " + _action);
+            clsFHL_Bitacora_Base.Escribe("_action : " + _action);
 
             String authString = "USUARIO_SERVICIO:CONTRASENA_SERVICIO";
             auth = "Basic " + Base64Encode(authString);
-            clsMELVIFEN_Bitacora_Base.Escribe("Mensaje : " + ID_Incidencia);
-            clsMELVIFEN_Bitacora_Base.Escribe(stringXML);
+            clsFHL_Bitacora_Base.Escribe("Mensaje : " + ID_Incidencia);
+            clsFHL_Bitacora_Base.Escribe(stringXML);
 
 
             // The envelope is built from stringXML; the ArchivoXML argument is not used for the
@@ -162,8 +162,8 @@ public class clsMELVIFEN_WS_Interfaz : clsMELVIFEN_ClaseBase
                 using (StreamReader rd = new StreamReader(webResponse.GetResponseStream()))
                 {
                     soapResult = rd.ReadToEnd();
-                    clsMELVIFEN_Bitacora_Base.Escribe("Respuesta : " + ID_Incidencia);
-                    clsMELVIFEN_Bitacora_Base.Escribe(soapResult);
+                    clsFHL_Bitacora_Base.Escribe("Respuesta : " + ID_Incidencia);
+                    clsFHL_Bitacora_Base.Escribe(soapResult);
 
                 }
                 Respuesta = soapResult;
@@ -174,12 +174,12 @@ public class clsMELVIFEN_WS_Interfaz : clsMELVIFEN_ClaseBase
         {
 
             ErrorInterFaz = ex.Message;
-            clsMELVIFEN_Bitacora_Base.Escribe("Respuesta : " + ID_Incidencia);
-            clsMELVIFEN_Bitacora_Base.Escribe(ErrorInterFaz);
+            clsFHL_Bitacora_Base.Escribe("Respuesta : " + ID_Incidencia);
+            clsFHL_Bitacora_Base.Escribe(ErrorInterFaz);
             blBien = false;
         }
-        clsMELVIFEN_Bitacora_Base.bitacoraPath = smPrevioBitacora;
-        clsMELVIFEN_Bitacora_Base.TipoProcesoActual = tpReentrada;
+        clsFHL_Bitacora_Base.bitacoraPath = smPrevioBitacora;
+        clsFHL_Bitacora_Base.TipoProcesoActual = tpReentrada;
         return blBien;
 
     }

@@ -8,7 +8,7 @@ using System.Net.Mail;
 /// <summary>
 /// Summary description for WST_ClaseBase
 /// </summary>
-public class clsMELVIFEN_Wst_ClaseBase : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_Wst_ClaseBase : clsFHL_ClaseBase
 {
     public clsMELVIFEN_Wst_ClaseBase()
         : base()
@@ -227,7 +227,7 @@ public class clsMELVIFEN_Wst_ClaseBase : clsMELVIFEN_ClaseBase
     {
         // A separate instance, so this object's BaseDeDatos and Resultado are untouched. Sessions
         // are always checked in "FH_ADS".
-        var loData = new clsMELVIFEN_ClaseBase();
+        var loData = new clsFHL_ClaseBase();
         loData.BaseDeDatos = "FH_ADS";
         loData.Sentencia = "EXEC sp_MELVIFEN_WST_ValidaSesion @Wst_Ses_UUID = " + (UUID == null || UUID.Trim().Length == 0 ? "NULL" : "'" + UUID.Trim().Replace("'", "''") + "'");
         // The session is valid whenever the call succeeds. If the user id cannot be read, the

@@ -4,7 +4,7 @@ using System.IO;
 /// <summary>
 /// Stores an outgoing XML file's name and content through sp_MELVIFEN_XML_Saliente.
 /// </summary>
-public class clsMELVIFEN_XML_Saliente : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_XML_Saliente : clsFHL_ClaseBase
 {
     public clsMELVIFEN_XML_Saliente()
         : base()

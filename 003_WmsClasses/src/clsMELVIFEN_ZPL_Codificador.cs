@@ -4,7 +4,7 @@ using System;
 /// Builds a ZPL label program: each command method appends its text to the running buffer and also
 /// returns it, and ToString gives the whole buffer.
 /// </summary>
-public class clsMELVIFEN_ZPL_Codificador : clsMELVIFEN_ClaseBase
+public class clsMELVIFEN_ZPL_Codificador : clsFHL_ClaseBase
 {
     private string codigoZPL;
     /// <summary>

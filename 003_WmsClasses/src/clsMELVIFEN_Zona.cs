@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using DataAccess_Net;
 using System.Web;
 
 

@@ -310,7 +310,7 @@ public class ClsUtilities
     public void EnviaReporte(string Cuenta, string Reporte, string CuerpodelMensaje)
     {
         cls_FHL_Cat_Reporte_Destinatarios oReporteDestinatario = new cls_FHL_Cat_Reporte_Destinatarios();
-        clsFHL_Cat_Menu oReportes = new clsFHL_Cat_Menu();
+        clsMELVIFEN_Cat_Menu oReportes = new clsMELVIFEN_Cat_Menu();
         string  destinatarios = "";
         try
         {
@@ -350,7 +350,7 @@ public class ClsUtilities
     public void EnviaReporte(string Cuenta, string Reporte, System.IO.MemoryStream memArch, string CuerpoMensaje)
     {
         cls_FHL_Cat_Reporte_Destinatarios oReporteDestinatario = new cls_FHL_Cat_Reporte_Destinatarios();
-        clsFHL_Cat_Menu oReportes = new clsFHL_Cat_Menu();
+        clsMELVIFEN_Cat_Menu oReportes = new clsMELVIFEN_Cat_Menu();
         string destinatarios = "";
         try
         {

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using FHLlibrary;
 using System.Net.Mail;
 using System.Web.UI.WebControls;
 using System.Data.SqlClient;
@@ -45,7 +44,7 @@ public class cls_MELVIFEN_Prc_OrdenEmbarque
     string m_ID_IncidenciaSalida = "";
 
     System.Data.DataSet ds = new System.Data.DataSet(); 
-    DataAccess loData = new FHLlibrary.DataAccess();
+    DataAccess loData = new DataAccess();
 
     public cls_MELVIFEN_Prc_OrdenEmbarque()
     {

@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 
-public class cls_MELVIFEN_Prc_OrdenRecepcion : clsMELVIFEN_ClaseBase
+public class cls_MELVIFEN_Prc_OrdenRecepcion : clsFHL_ClaseBase
 {
     public cls_MELVIFEN_Prc_OrdenRecepcion()
     {

@@ -5,7 +5,7 @@ using System.Data;
 /// <summary>
 /// Descripción breve de cls_Test_Class
 /// </summary>
-public class cls_Test_Class : clsMELVIFEN_ClaseBase
+public class cls_Test_Class : clsFHL_ClaseBase
 {
     public cls_Test_Class()
     {

@@ -14,7 +14,7 @@ namespace WMS_m
     {
         protected void Page_Load(object sender, EventArgs e)
         {
-            clsMELVIFEN_Bitacora_Base.TipoProcesoActual = clsMELVIFEN_Bitacora_Base.TipoProceso.pagesLoad;
+            clsFHL_Bitacora_Base.TipoProcesoActual = clsFHL_Bitacora_Base.TipoProceso.pagesLoad;
             if (!IsPostBack)
             {
                 cargaGridOrdenSalida();

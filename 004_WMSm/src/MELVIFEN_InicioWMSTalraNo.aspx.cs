@@ -38,7 +38,7 @@ namespace WMS_m
             {
                 int _i;
 
-                clsMELVIFEN_Prc_OrdenSalida_Mobil_TalraNo oData = new clsMELVIFEN_Prc_OrdenSalida_Mobil_TalraNo(Session["sBase"].ToString().Trim());
+                clsFHL_Prc_OrdenSalida_Mobil_TalraNo oData = new clsFHL_Prc_OrdenSalida_Mobil_TalraNo(Session["sBase"].ToString().Trim());
                 oData.ID_PersonaUsuario = int.TryParse(Session["ID_Persona"].ToString(), out _i) ? _i : _i;
                 oData.ID_Roll = int.TryParse(Session["sRol"].ToString(), out _i) ? _i : _i;
                 oData.busquedaBus = txtBuscaOrdenSalida.Value.Trim();

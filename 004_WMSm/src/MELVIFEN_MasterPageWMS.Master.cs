@@ -16,8 +16,8 @@ namespace WMS_m
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            clsMELVIFEN_Bitacora_Base.TipoProcesoActual = clsMELVIFEN_Bitacora_Base.TipoProceso.pagesLoad;
-            clsMELVIFEN_Bitacora_Base.BaseDeDatosBitacora = Session["sBase"].ToString().Trim();
+            clsFHL_Bitacora_Base.TipoProcesoActual = clsFHL_Bitacora_Base.TipoProceso.pagesLoad;
+            clsFHL_Bitacora_Base.BaseDeDatosBitacora = Session["sBase"].ToString().Trim();
             if (!IsPostBack)
             {
                 try

@@ -35,7 +35,7 @@ namespace WMS_m
         {
             DataSet ds = new DataSet();
             string lsIDIncidencia = "";
-            clsMELVIFEN_Prc_Seguimiento oSeg = new clsMELVIFEN_Prc_Seguimiento();
+            clsFHL_Prc_Seguimiento oSeg = new clsFHL_Prc_Seguimiento();
             oSeg.BasedeDatos = Session["sBase"].ToString();
 
             //si el usuario puso - en la referencia, dejamos su captura original

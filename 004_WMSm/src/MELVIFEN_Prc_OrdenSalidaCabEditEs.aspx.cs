@@ -177,10 +177,10 @@ namespace WMS_m
                 string intID_EntidadNegocio = txtID_EntidadNegocioClienteDestino.Value.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries)[1];
                 string strID_EntidadNegocioDireccion = txtID_EntidadNegocioDireccionDestino.Value.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries)[0];
 
-                cls_MELVIFEN_Combos.EntidadNegocio_CargaClienteDestino(ddl_ID_EntidadNegocioClienteDestino, intID_EntidadNegocio);
-                cls_MELVIFEN_Combos.setValue(ddl_ID_EntidadNegocioClienteDestino, strID_EntidadNegocioCliente);
-                cls_MELVIFEN_Combos.EntidadNegocioDireccion_CargaCombo(ddl_ID_EntidadNegocioDireccionDestino, strID_EntidadNegocioCliente);
-                cls_MELVIFEN_Combos.setValue(ddl_ID_EntidadNegocioDireccionDestino, strID_EntidadNegocioDireccion);
+                cls_FHL_Combos.EntidadNegocio_CargaClienteDestino(ddl_ID_EntidadNegocioClienteDestino, intID_EntidadNegocio);
+                cls_FHL_Combos.setValue(ddl_ID_EntidadNegocioClienteDestino, strID_EntidadNegocioCliente);
+                cls_FHL_Combos.EntidadNegocioDireccion_CargaCombo(ddl_ID_EntidadNegocioDireccionDestino, strID_EntidadNegocioCliente);
+                cls_FHL_Combos.setValue(ddl_ID_EntidadNegocioDireccionDestino, strID_EntidadNegocioDireccion);
             }
         }
         #endregion
@@ -219,25 +219,25 @@ namespace WMS_m
             {
                 Session["txtOsa_Referencia"] = txtOsa_Referencia.Value.Trim();
             }
-            cls_MELVIFEN_Combos.setValue(ddl_ID_Estatus, oOS.ID_Estatus);
-            cls_MELVIFEN_Combos.setValue(ddl_ID_Cedis, oOS.ID_Cedis);
-            cls_MELVIFEN_Combos.setValue(ddl_ID_Prioridad, oOS.ID_Prioridad);
-            cls_MELVIFEN_Combos.setValue(ddl_ID_ProcedimientoAlmacen, oOS.ID_ProcedimientoAlmacen);
-            cls_MELVIFEN_Combos.setValue(ddl_ID_ProcedimientoDistribucion, oOS.ID_ProcedimientoDistribucion);
-            cls_MELVIFEN_Combos.setValue(ddl_ID_Transportista, oOS.ID_Transportista);
+            cls_FHL_Combos.setValue(ddl_ID_Estatus, oOS.ID_Estatus);
+            cls_FHL_Combos.setValue(ddl_ID_Cedis, oOS.ID_Cedis);
+            cls_FHL_Combos.setValue(ddl_ID_Prioridad, oOS.ID_Prioridad);
+            cls_FHL_Combos.setValue(ddl_ID_ProcedimientoAlmacen, oOS.ID_ProcedimientoAlmacen);
+            cls_FHL_Combos.setValue(ddl_ID_ProcedimientoDistribucion, oOS.ID_ProcedimientoDistribucion);
+            cls_FHL_Combos.setValue(ddl_ID_Transportista, oOS.ID_Transportista);
             txtOsa_Observaciones.Value = oOS.Osa_Observaciones == null ? "" : oOS.Osa_Observaciones.Trim();
-            cls_MELVIFEN_Combos.EntidadNegocio_CargaClienteDestino(ddl_ID_EntidadNegocioClienteOrigen, oOS.ID_EntidadNegocioClienteOrigen.ToString());
-            cls_MELVIFEN_Combos.setValue(ddl_ID_EntidadNegocioClienteOrigen, oOS.ID_EntidadNegocioClienteOrigen);
-            cls_MELVIFEN_Combos.EntidadNegocioDireccion_CargaCombo(ddl_ID_EntidadNegocioDireccionOrigen, ddl_ID_EntidadNegocioClienteOrigen.SelectedValue);
-            cls_MELVIFEN_Combos.setValue(ddl_ID_EntidadNegocioDireccionOrigen, oOS.ID_EntidadNegocioDireccionOrigen);
+            cls_FHL_Combos.EntidadNegocio_CargaClienteDestino(ddl_ID_EntidadNegocioClienteOrigen, oOS.ID_EntidadNegocioClienteOrigen.ToString());
+            cls_FHL_Combos.setValue(ddl_ID_EntidadNegocioClienteOrigen, oOS.ID_EntidadNegocioClienteOrigen);
+            cls_FHL_Combos.EntidadNegocioDireccion_CargaCombo(ddl_ID_EntidadNegocioDireccionOrigen, ddl_ID_EntidadNegocioClienteOrigen.SelectedValue);
+            cls_FHL_Combos.setValue(ddl_ID_EntidadNegocioDireccionOrigen, oOS.ID_EntidadNegocioDireccionOrigen);
             CargaContacto_Origen();
-            cls_MELVIFEN_Combos.EntidadNegocio_CargaClienteDestino(ddl_ID_EntidadNegocioClienteDestino, oOS.ID_EntidadNegocioClienteDestino.ToString());
-            cls_MELVIFEN_Combos.setValue(ddl_ID_EntidadNegocioClienteDestino, oOS.ID_EntidadNegocioClienteDestino);
-            cls_MELVIFEN_Combos.EntidadNegocioDireccion_CargaCombo(ddl_ID_EntidadNegocioDireccionDestino, ddl_ID_EntidadNegocioClienteDestino.SelectedValue);
-            cls_MELVIFEN_Combos.setValue(ddl_ID_EntidadNegocioDireccionDestino, oOS.ID_EntidadNegocioDireccionDestino);
-            cls_MELVIFEN_Combos.EntidadNegocioDireccion_CargaContacto(txtOsa_ContactoEntrega, ddl_ID_EntidadNegocioClienteDestino.SelectedValue, ddl_ID_EntidadNegocioDireccionDestino.SelectedValue);
-            cls_MELVIFEN_Combos.EntidadNegocio_Carga_EntidadNegocioTipo(ddl_ID_EntidadNegocioRelacionada, 3, oOS.ID_EntidadNegocioRelacionada.ToString());
-            cls_MELVIFEN_Combos.setValue(ddl_ID_EntidadNegocioRelacionada, oOS.ID_EntidadNegocioRelacionada);
+            cls_FHL_Combos.EntidadNegocio_CargaClienteDestino(ddl_ID_EntidadNegocioClienteDestino, oOS.ID_EntidadNegocioClienteDestino.ToString());
+            cls_FHL_Combos.setValue(ddl_ID_EntidadNegocioClienteDestino, oOS.ID_EntidadNegocioClienteDestino);
+            cls_FHL_Combos.EntidadNegocioDireccion_CargaCombo(ddl_ID_EntidadNegocioDireccionDestino, ddl_ID_EntidadNegocioClienteDestino.SelectedValue);
+            cls_FHL_Combos.setValue(ddl_ID_EntidadNegocioDireccionDestino, oOS.ID_EntidadNegocioDireccionDestino);
+            cls_FHL_Combos.EntidadNegocioDireccion_CargaContacto(txtOsa_ContactoEntrega, ddl_ID_EntidadNegocioClienteDestino.SelectedValue, ddl_ID_EntidadNegocioDireccionDestino.SelectedValue);
+            cls_FHL_Combos.EntidadNegocio_Carga_EntidadNegocioTipo(ddl_ID_EntidadNegocioRelacionada, 3, oOS.ID_EntidadNegocioRelacionada.ToString());
+            cls_FHL_Combos.setValue(ddl_ID_EntidadNegocioRelacionada, oOS.ID_EntidadNegocioRelacionada);
             txtOsa_FechaEmbarque.Value = oOS.Osa_FechaEmbarque.ToString("dd/MM/yyyy HH:mm");
             txtOsa_FechaCompromisoInicio.Value = oOS.Osa_FechaCompromisoInicio.ToString("dd/MM/yyyy HH:mm");
             txtOsa_FechaCompromisoTermino.Value = oOS.Osa_FechaCompromisoTermino.ToString("dd/MM/yyyy HH:mm");
@@ -276,23 +276,23 @@ namespace WMS_m
         }
         private void cargaCombos()
         {
-            cls_MELVIFEN_Combos.Cedis_CargaCombo(ddl_ID_Cedis);
-            cls_MELVIFEN_Combos.Prioridad_CargaCombo(ddl_ID_Prioridad);
-            cls_MELVIFEN_Combos.Procedimiento_CargaCombo_TipoSalida(ddl_ID_ProcedimientoAlmacen);
-            cls_MELVIFEN_Combos.Procedimiento_CargaCombo_TipoDistribucion(ddl_ID_ProcedimientoDistribucion);
-            cls_MELVIFEN_Combos.Estatus_CargaCombo_12(ddl_ID_Estatus);
-            cls_MELVIFEN_Combos.EntidadNegocio_CargaClienteOrigen(ddl_ID_EntidadNegocioClienteOrigen);
+            cls_FHL_Combos.Cedis_CargaCombo(ddl_ID_Cedis);
+            cls_FHL_Combos.Prioridad_CargaCombo(ddl_ID_Prioridad);
+            cls_FHL_Combos.Procedimiento_CargaCombo_TipoSalida(ddl_ID_ProcedimientoAlmacen);
+            cls_FHL_Combos.Procedimiento_CargaCombo_TipoDistribucion(ddl_ID_ProcedimientoDistribucion);
+            cls_FHL_Combos.Estatus_CargaCombo_12(ddl_ID_Estatus);
+            cls_FHL_Combos.EntidadNegocio_CargaClienteOrigen(ddl_ID_EntidadNegocioClienteOrigen);
             CargaCombo_EntidadNegocioDireccion_Origen();
             CargaContacto_Origen();
-            cls_MELVIFEN_Combos.Transportista_CargaCombo(ddl_ID_Transportista);
+            cls_FHL_Combos.Transportista_CargaCombo(ddl_ID_Transportista);
         }
         private void CargaContacto_Origen()
         {
-            cls_MELVIFEN_Combos.EntidadNegocioDireccion_CargaContacto(txtContacto, ddl_ID_EntidadNegocioClienteOrigen.SelectedValue, ddl_ID_EntidadNegocioDireccionOrigen.SelectedValue);
+            cls_FHL_Combos.EntidadNegocioDireccion_CargaContacto(txtContacto, ddl_ID_EntidadNegocioClienteOrigen.SelectedValue, ddl_ID_EntidadNegocioDireccionOrigen.SelectedValue);
         }
         private void CargaCombo_EntidadNegocioDireccion_Origen()
         {
-            cls_MELVIFEN_Combos.EntidadNegocioDireccion_CargaCombo(ddl_ID_EntidadNegocioDireccionOrigen, ddl_ID_EntidadNegocioClienteOrigen.SelectedValue);
+            cls_FHL_Combos.EntidadNegocioDireccion_CargaCombo(ddl_ID_EntidadNegocioDireccionOrigen, ddl_ID_EntidadNegocioClienteOrigen.SelectedValue);
             CargaContacto_Origen();
         }
         #endregion
@@ -581,12 +581,12 @@ namespace WMS_m
         }
         private void CargaCombo_EntidadNegocioDireccion_Destino()
         {
-            cls_MELVIFEN_Combos.EntidadNegocioDireccion_CargaCombo(ddl_ID_EntidadNegocioDireccionDestino, ddl_ID_EntidadNegocioClienteDestino.SelectedValue);
-            cls_MELVIFEN_Combos.EntidadNegocioDireccion_CargaContacto(txtOsa_ContactoEntrega, ddl_ID_EntidadNegocioClienteDestino.SelectedValue, ddl_ID_EntidadNegocioDireccionDestino.SelectedValue);
+            cls_FHL_Combos.EntidadNegocioDireccion_CargaCombo(ddl_ID_EntidadNegocioDireccionDestino, ddl_ID_EntidadNegocioClienteDestino.SelectedValue);
+            cls_FHL_Combos.EntidadNegocioDireccion_CargaContacto(txtOsa_ContactoEntrega, ddl_ID_EntidadNegocioClienteDestino.SelectedValue, ddl_ID_EntidadNegocioDireccionDestino.SelectedValue);
         }
         protected void ddl_ID_EntidadNegocioDireccionDestino_SelectedIndexChanged(object sender, EventArgs e)
         {
-            cls_MELVIFEN_Combos.EntidadNegocioDireccion_CargaContacto(txtOsa_ContactoEntrega, ddl_ID_EntidadNegocioClienteDestino.SelectedValue, ddl_ID_EntidadNegocioDireccionDestino.SelectedValue);
+            cls_FHL_Combos.EntidadNegocioDireccion_CargaContacto(txtOsa_ContactoEntrega, ddl_ID_EntidadNegocioClienteDestino.SelectedValue, ddl_ID_EntidadNegocioDireccionDestino.SelectedValue);
             calculaTiempoEstimadoServicio();
         }
         protected void ddl_ID_EntidadNegocioClienteOrigen_SelectedIndexChanged(object sender, EventArgs e)
@@ -761,10 +761,10 @@ namespace WMS_m
                 this.txtEnd_Calle.Value = "";
                 this.txtEnd_Contacto.Value = "";
                 this.txtEnd_CP.Value = "";
-                cls_MELVIFEN_Combos.EntidadNegocioDireccion_CargaCombo(ddl_ID_EntidadNegocioDireccionDestino, ddl_ID_EntidadNegocioClienteDestino.SelectedValue);
+                cls_FHL_Combos.EntidadNegocioDireccion_CargaCombo(ddl_ID_EntidadNegocioDireccionDestino, ddl_ID_EntidadNegocioClienteDestino.SelectedValue);
                 // After a save the destination list is reloaded and the new address selected, so
                 // the following order save uses it.
-                cls_MELVIFEN_Combos.setValue(ddl_ID_EntidadNegocioDireccionDestino, oENDir.ID_EntidadNegocioDireccion);
+                cls_FHL_Combos.setValue(ddl_ID_EntidadNegocioDireccionDestino, oENDir.ID_EntidadNegocioDireccion);
                 clsMELVIFEN_Utils.muestraExito(this, oENDir.MensajeDeResultado);
             }
             else
@@ -774,7 +774,7 @@ namespace WMS_m
         }
         protected void imgBuscaDestino_Click(object sender, ImageClickEventArgs e)
         {
-            Wms_Classes.cls_MELVIFEN_Combos.EntidadNegocio_CargaClienteDestino(ddl_ID_EntidadNegocioClienteDestino, txtBuscaDestino.Value);
+            Wms_Classes.cls_FHL_Combos.EntidadNegocio_CargaClienteDestino(ddl_ID_EntidadNegocioClienteDestino, txtBuscaDestino.Value);
             CargaCombo_EntidadNegocioDireccion_Destino();
             clsMELVIFEN_Utils.registraScript(this, "$('html,body').animate({scrollTop: $('#divEntrega').offset().top - 105},'slow');");
             calculaTiempoEstimadoServicio();
@@ -846,7 +846,7 @@ namespace WMS_m
         }
         protected void imgBuscaEntidadNegocioRelacionada_Click(object sender, ImageClickEventArgs e)
         {
-            cls_MELVIFEN_Combos.EntidadNegocio_Carga_EntidadNegocioTipo(ddl_ID_EntidadNegocioRelacionada, 3, this.txtBuscaEntidadNegocioRelacionada.Value.Trim());
+            cls_FHL_Combos.EntidadNegocio_Carga_EntidadNegocioTipo(ddl_ID_EntidadNegocioRelacionada, 3, this.txtBuscaEntidadNegocioRelacionada.Value.Trim());
         }
         protected void imgSeguimiento_Click(object sender, ImageClickEventArgs e)
         {
@@ -1248,7 +1248,7 @@ namespace WMS_m
         #endregion<Validar Recolecciones de Maletas>
 
         #region<WS>
-        public class Producto_Disponible : clsMELVIFEN_ClaseBase
+        public class Producto_Disponible : clsFHL_ClaseBase
         {
             public int ID_Producto { get; set; }
             public string Prd_ClaveProducto { get; set; }
@@ -1302,7 +1302,7 @@ namespace WMS_m
         #endregion
 
         #region <DatosEntrega>
-        public class DatosEntrega : clsMELVIFEN_ClaseBase
+        public class DatosEntrega : clsFHL_ClaseBase
         {
             public string ID_Incidencia { get; set; }
             public int ID_EntidadNegocio { get; set; }

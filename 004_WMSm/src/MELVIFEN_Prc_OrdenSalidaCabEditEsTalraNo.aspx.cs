@@ -81,7 +81,7 @@ namespace WMS_m
         protected DataGrid grdFavorito;
         protected ImageButton imgGuardaFavorito;
 
-        clsMELVIFEN_Prc_OrdenSalida_Mobil_TalraNo osa = new clsMELVIFEN_Prc_OrdenSalida_Mobil_TalraNo();
+        clsFHL_Prc_OrdenSalida_Mobil_TalraNo osa = new clsFHL_Prc_OrdenSalida_Mobil_TalraNo();
         DataSet ds = new DataSet();
 
         protected void Page_Load(object sender, EventArgs e)

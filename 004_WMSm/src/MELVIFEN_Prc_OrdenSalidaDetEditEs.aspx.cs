@@ -76,7 +76,7 @@ namespace WMS_m
 
         protected void imgBuscaProducto_Click(object sender, ImageClickEventArgs e)
         {
-            cls_MELVIFEN_Combos.Producto_CargaCombo(ddl_ID_Producto, txtBuscaProducto.Value.Trim());
+            cls_FHL_Combos.Producto_CargaCombo(ddl_ID_Producto, txtBuscaProducto.Value.Trim());
             // More than one item means the search matched products beyond the first entry, so the
             // quantity is preset to 1.
             if (ddl_ID_Producto.Items.Count > 1)

@@ -44,7 +44,7 @@ namespace WMS_m
                 System.Data.DataSet ds = new System.Data.DataSet();
                 String sID_Incidencia = "";
 
-                clsMELVIFEN_Prc_Seguimiento oSeguimiento = new clsMELVIFEN_Prc_Seguimiento();
+                clsFHL_Prc_Seguimiento oSeguimiento = new clsFHL_Prc_Seguimiento();
 
                 oSeguimiento.BasedeDatos = Session["sBase"].ToString();
                 // An id without a dash gets the session entity as a prefix. For example, "33971"
@@ -135,7 +135,7 @@ namespace WMS_m
         protected void CargaMaletas()
         {
             System.Data.DataSet ds = new System.Data.DataSet();
-            clsMELVIFEN_Prc_Seguimiento oCatMaleta = new clsMELVIFEN_Prc_Seguimiento();
+            clsFHL_Prc_Seguimiento oCatMaleta = new clsFHL_Prc_Seguimiento();
             
             oCatMaleta.BasedeDatos = Session["sBase"].ToString();
             ds = oCatMaleta.ConsultaMaletas();

@@ -3,22 +3,18 @@ using System.Data;
 using System.Data.SqlClient;
 using SD = System.Drawing;
 using System.Web;
-using CallTraduction;
 using ICSharpCode.SharpZipLib.Zip;
 using System.IO;
 using System.Web.UI;
-using FH.BusinessLogic.Filtros;
 using FlexCel.XlsAdapter;
 using FlexCel.Core;
 using AjaxControlToolkit;
 using System.Data.OleDb;
 using System.Web.UI.WebControls;
-using Norma.Negocio.Operacion;
-using FH.DAO.Importacion;
 
 namespace FH_WMS
 {
-    public partial class clsFHL_Imp_OrdenSalida : clsFHL_ClaseBase_Importacion
+    public partial class clsFHL_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importacion
     {
         private static string EscapaSql(string valor)
         {

@@ -8,9 +8,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Data.SqlClient;
 using Wms_Classes;
-using FENRADEX.FW.Sistema;
-using FENRADEX.GE.Catalogos;
-using FENRADEX.Seguridad.Usuarios;
 using System.Web.Configuration;
 using System.Web.SessionState;
 using FlexCel.Core;
@@ -22,7 +19,7 @@ using FlexCel.XlsAdapter.Preconstruido;
 
 namespace Wms_Classes
 {
-	public class clsFHL_Imp_Entidad_Negocio : clsFHL_ClaseBase_Importacion
+	public class clsFHL_Imp_Entidad_Negocio : clsMELVIFEN_ClaseBase_Importacion
 	{
 		#region clsFHL_Imp_Entidad_Negocio
 

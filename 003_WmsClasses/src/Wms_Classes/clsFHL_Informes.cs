@@ -3,15 +3,12 @@
 using System;
 using System.Linq;
 using System.Data;
-using FHGeneral;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
 using FlexCel.Report;
 using System.Globalization;
 using System.IO;
 using Wms_Classes;
-using CallTraduction.Practik;
-using FH_Seguridad;
 using System.Web;
 
 #endregion usage

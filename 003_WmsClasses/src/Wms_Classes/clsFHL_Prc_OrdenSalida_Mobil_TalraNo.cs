@@ -1,5 +1,4 @@
 using System;
-using CallTraduction;
 using System.Data;
 
 namespace Wms_Classes

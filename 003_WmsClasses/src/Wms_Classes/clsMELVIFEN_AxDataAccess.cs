@@ -11,7 +11,7 @@ namespace Wms_Classes
     /// finally block, so no session is kept between calls. The public axConnector, qRun and
     /// venTableBuffer fields are not used by these methods; they use locals of the same names.
     /// </summary>
-    public class clsMELVIFEN_AxDataAccess : clsMELVIFEN_ClaseBase
+    public class clsMELVIFEN_AxDataAccess : clsFHL_ClaseBase
     {
         
         /// <summary>

@@ -3,7 +3,7 @@ using System.Data;
 
 namespace Wms_Classes
 {
-    public class clsMELVIFEN_Cat_EntidadCuentaContable : clsMELVIFEN_ClaseBase
+    public class clsMELVIFEN_Cat_EntidadCuentaContable : clsFHL_ClaseBase
     {
         public int ID_EntidadCuentaContable { get; set; }
         public int ID_Estatus { get; set; }

@@ -2,7 +2,7 @@ using System.Data;
 
 namespace Wms_Classes
 {
-    public class clsMELVIFEN_Cat_ProductoNegocio : clsMELVIFEN_ClaseBase
+    public class clsMELVIFEN_Cat_ProductoNegocio : clsFHL_ClaseBase
     {
         /// <summary>
         /// Returns the product and business catalog with no filters.

@@ -1,13 +1,12 @@
 using System;
-using Errores;
 
 namespace Wms_Classes
 {
     /// <summary>
     /// One outgoing EDI interchange row: ISA, GS, ST, SE, GE and IEA header and trailer fields,
-    /// plus the EDI and XML file names. Database work is inherited from clsMELVIFEN_ClaseBase.
+    /// plus the EDI and XML file names. Database work is inherited from clsFHL_ClaseBase.
     /// </summary>
-    public class clsMELVIFEN_Prc_Edi_Saliente : clsMELVIFEN_ClaseBase
+    public class clsMELVIFEN_Prc_Edi_Saliente : clsFHL_ClaseBase
     {
         public clsMELVIFEN_Prc_Edi_Saliente() : base()
         {

@@ -1,5 +1,4 @@
 using System;
-using Errores;
 
 namespace Wms_Classes
 {

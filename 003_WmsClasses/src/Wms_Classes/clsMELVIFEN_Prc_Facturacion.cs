@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using Errores;
 
 
 namespace Wms_Classes
@@ -9,7 +8,7 @@ namespace Wms_Classes
     /// Creates sales order headers, runs the billing calculation for a date range and reads report
     /// and destination billing data through the base class.
     /// </summary>
-    public class clsMELVIFEN_Prc_Facturacion : clsMELVIFEN_ClaseBase
+    public class clsMELVIFEN_Prc_Facturacion : clsFHL_ClaseBase
     {
 
         #region Propiedades

@@ -1,5 +1,4 @@
 using System;
-using CallTraduction;
 using System.Data;
 using System.Data.SqlClient;
 using System.Web.UI.WebControls;
@@ -18,7 +17,7 @@ namespace Wms_Classes
         /// <param name="ddl"></param>
         public static void Cedis_CargaCombo(this System.Web.UI.WebControls.DropDownList ddl)
         {
-            clsFHL_Cat_Cedis obj = new clsFHL_Cat_Cedis();
+            clsMELVIFEN_Cat_Cedis obj = new clsMELVIFEN_Cat_Cedis();
             System.Data.DataSet ds;
             int Cont = 0;
 
@@ -76,7 +75,7 @@ namespace Wms_Classes
         /// <param name="ddl"></param>
         public static void Transportista_CargaCombo(this System.Web.UI.WebControls.DropDownList ddl)
         {
-            clsFHL_Cat_Transportista obj = new clsFHL_Cat_Transportista();
+            clsMELVIFEN_Cat_Transportista obj = new clsMELVIFEN_Cat_Transportista();
             obj.BasedeDatos = System.Web.HttpContext.Current.Session["sBase"].ToString();
             obj.ID_PersonaUsuario = int.Parse(System.Web.HttpContext.Current.Session["ID_Persona"].ToString());
             System.Data.DataSet ds = obj.CargaCombo();
@@ -134,7 +133,7 @@ namespace Wms_Classes
         /// <param name="ddl"></param>
         public static void Estatus_CargaCombo_123(this System.Web.UI.WebControls.DropDownList ddl)
         {
-            clsFHL_Cat_Estatus obj = new clsFHL_Cat_Estatus();
+            clsMELVIFEN_Cat_Estatus obj = new clsMELVIFEN_Cat_Estatus();
             obj.BasedeDatos = System.Web.HttpContext.Current.Session["sBase"].ToString();
             obj.Tipo = 1;
             obj.ID_PersonaUsuario = int.Parse(System.Web.HttpContext.Current.Session["ID_Persona"].ToString());
@@ -153,7 +152,7 @@ namespace Wms_Classes
         /// <param name="ddl"></param>
         public static void Estatus_CargaCombo_12(this System.Web.UI.WebControls.DropDownList ddl)
         {
-            clsFHL_Cat_Estatus obj = new clsFHL_Cat_Estatus();
+            clsMELVIFEN_Cat_Estatus obj = new clsMELVIFEN_Cat_Estatus();
             obj.BasedeDatos = System.Web.HttpContext.Current.Session["sBase"].ToString();
             obj.Tipo = 2;
             obj.ID_PersonaUsuario = int.Parse(System.Web.HttpContext.Current.Session["ID_Persona"].ToString());
@@ -247,7 +246,7 @@ namespace Wms_Classes
         {
 
 
-            clsFHL_Cat_Cliente obj = new clsFHL_Cat_Cliente();
+            clsMELVIFEN_Cat_Cliente obj = new clsMELVIFEN_Cat_Cliente();
 
             obj.BasedeDatos = System.Web.HttpContext.Current.Session["sBase"].ToString();
             obj.ID_PersonaUsuario = int.Parse(System.Web.HttpContext.Current.Session["ID_Persona"].ToString());
@@ -285,7 +284,7 @@ namespace Wms_Classes
         public static void EntidadNegocio_CargaClienteOrigen(this System.Web.UI.WebControls.DropDownList ddl)
         {
 
-            clsFHL_Cat_Cliente obj = new clsFHL_Cat_Cliente();
+            clsMELVIFEN_Cat_Cliente obj = new clsMELVIFEN_Cat_Cliente();
             obj.BasedeDatos = System.Web.HttpContext.Current.Session["sBase"].ToString();
             obj.ls_Busqueda = "FENRADEX LOGISTICA";
             obj.ID_PersonaUsuario = int.Parse(System.Web.HttpContext.Current.Session["ID_Persona"].ToString());
@@ -408,7 +407,7 @@ namespace Wms_Classes
         /// <param name="ddl"></param>
         public static void ProductoNegocio_CargaCombo(this System.Web.UI.WebControls.DropDownList ddl)
         {
-            clsFHL_Cat_ProductoNegocio obj = new clsFHL_Cat_ProductoNegocio();
+            clsMELVIFEN_Cat_ProductoNegocio obj = new clsMELVIFEN_Cat_ProductoNegocio();
             obj.BaseDeDatos = System.Web.HttpContext.Current.Session["sBase"].ToString().Trim();
             DataSet ds = obj.Consulta();
             ddl.DataValueField = "ID_ProductoNegocio";
@@ -468,7 +467,7 @@ namespace Wms_Classes
         /// <param name="strBuscado"></param>
         public static void EntidadNegocio_CargaClienteDestino(this System.Web.UI.WebControls.DropDownList ddl, string strBuscado)
         {
-            clsFHL_Cat_Cliente obj = new clsFHL_Cat_Cliente();
+            clsMELVIFEN_Cat_Cliente obj = new clsMELVIFEN_Cat_Cliente();
             obj.BasedeDatos = System.Web.HttpContext.Current.Session["sBase"].ToString();
             obj.ls_Busqueda = strBuscado;
 

@@ -149,10 +149,10 @@ namespace clsXML_Functions
                 cPersonaEntidad.ID_PersonaEntidad = ID_PersonaEntidad;
                 // Trim runs before the null test, so a null result throws and is reported through
                 // the catch branch instead of the else branch.
-                clsBaseDeDatos = cPersonaEntidad.obtenerBaseDeDatos().Trim();
+                BaseDeDatos = cPersonaEntidad.obtenerBaseDeDatos().Trim();
 
-                if (clsBaseDeDatos != null && clsBaseDeDatos.Trim().Length > 0)
-                { return generaResultado(0, "Se obtuvo la base de datos = " + clsBaseDeDatos.Trim() + " relacionada al ID_PersonaEntidad = " + ID_PersonaEntidad.ToString() + "."); }
+                if (BaseDeDatos != null && BaseDeDatos.Trim().Length > 0)
+                { return generaResultado(0, "Se obtuvo la base de datos = " + BaseDeDatos.Trim() + " relacionada al ID_PersonaEntidad = " + ID_PersonaEntidad.ToString() + "."); }
                 else
                 { return generaResultado(1, "No se pudo obtener la base de datos."); }
 

@@ -68,7 +68,7 @@ namespace clsXML_Functions
         {
             // If no database has been resolved, the save falls back to a fixed database name
             // instead of failing.
-            if (clsBaseDeDatos == null || clsBaseDeDatos.Trim().Length == 0) { clsBaseDeDatos = "FH_ELVERIX_EC"; }
+            if (BaseDeDatos == null || BaseDeDatos.Trim().Length == 0) { BaseDeDatos = "FH_ELVERIX_EC"; }
 
             clsFHL_Log.Log("INICIA PROCESO Json_Saliente_Guarda");
             Sentencia = "EXEC sp_FHL_Wst_Saliente ";

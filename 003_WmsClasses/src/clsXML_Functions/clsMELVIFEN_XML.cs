@@ -14,7 +14,7 @@ namespace clsXML_Functions
     /// database and date, and builds the Wst_03 acknowledgement. Success and failure messages go
     /// through generaResultado, so MensajeDeResultado and lastErrorCode reflect the last step run.
     /// </summary>
-    public class clsMELVIFEN_XML : clsMELVIFEN_ClaseBase
+    public class clsMELVIFEN_XML : clsFHL_ClaseBase
     {
         //Se agregó la filosofía de que la trasancción wst_00 será el estándar de XML validación.
         private const string strWMS_Transaccion_Conocida = "|MELVIFEN_Wst_00|MELVIFEN_Wst_01|MELVIFEN_Wst_02|MELVIFEN_Wst_42|";
@@ -139,7 +139,7 @@ namespace clsXML_Functions
         private bool BaseDeDatos_set()
         {
             try { 
-                clsMELVIFEN_Cat_PersonaEntidad persona = new clsMELVIFEN_Cat_PersonaEntidad();
+                clsFHL_Cat_PersonaEntidad persona = new clsFHL_Cat_PersonaEntidad();
                 persona.ID_PersonaEntidad = ID_PersonaEntidad;
                 // Trim runs before the null check, so a null result throws and is reported by the
                 // catch.

@@ -1,4 +1,3 @@
-namespace Wms.Clases;
 
 using System;
 using System.Data;
@@ -191,6 +190,20 @@ public class clsFHL_ClaseBase : clsFHL_Bitacora_Base
 		return respuesta;
 	}
 
+
+	public bool ExecConResultadoStatus()
+	{
+		try
+		{
+			this.GeneraSet();
+			DataRow dr = this.LastTable().Rows[0];
+			return this.generaResultado(int.Parse(dr["Error"].ToString()), dr["ErrorDesc"].ToString().Trim());
+		}
+		catch (System.Exception ex)
+		{
+			return this.generaResultado(1, ex.Message);
+		}
+	}
 
 	public bool generaResultado(int Error, string ErrorDesc)
 	{

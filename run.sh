@@ -1,0 +1,176 @@
+#!/usr/bin/env bash
+# Builds, starts and stops the back end on this machine (DESIGN.md, "Start and CI").
+#   ./run.sh db     MariaDB (data in .run/), db/load.sh, the SQL Server stand-in on 127.0.0.1:1433
+#   ./run.sh web    fastcgi-mono-server4 (both apps) behind nginx on 127.0.0.1:8080
+#   ./run.sh test   build, db, web, then the tests; the exit code is the tests'
+#   ./run.sh start  build, db, web, then print the URLs
+#   ./run.sh stop   stop what this script started (pid files in .run/)
+# Every start step leaves an already running server alone. Logs: .run/*.log.
+set -euo pipefail
+ROOT="$(cd "$(dirname "${BASH_SOURCE[0]}")" && pwd)"
+RUN="$ROOT/.run"
+HOST=127.0.0.1 DB_PORT=${DB_PORT:-3306} TDS_PORT=${TDS_PORT:-1433}
+FCGI_PORT=${FCGI_PORT:-9000} WEB_PORT=${WEB_PORT:-8080}
+ME="$(id -un)"
+cd "$ROOT"
+mkdir -p "$RUN"
+
+log() { echo "run.sh: $*"; }
+die() { echo "run.sh: $*" >&2; exit 1; }
+port_open() { timeout 2 bash -c "exec 3<>/dev/tcp/$HOST/$1" 2>/dev/null; }
+pid_alive() { [ -s "$RUN/$1.pid" ] && kill -0 "$(cat "$RUN/$1.pid")" 2>/dev/null; }
+wait_port() { # port name pidname [seconds]
+  local i
+  for ((i = 0; i < ${4:-90}; i++)); do
+    port_open "$1" && return 0
+    pid_alive "$3" || [ $i -lt 3 ] || die "$2 stopped while starting; see .run/$3.log"
+    sleep 1
+  done
+  die "$2 does not answer on $HOST:$1; see .run/$3.log"
+}
+
+build() {
+  if [ -f WmsBackend.sln ]; then
+    log "building WmsBackend.sln"
+    dotnet build WmsBackend.sln -c Release -nologo
+  else
+    log "SKIP build: WmsBackend.sln not there yet"
+  fi
+}
+
+# --- MariaDB -------------------------------------------------------------------------------
+MYCNF="$RUN/my.cnf"
+write_mycnf() {
+  cat > "$MYCNF" <<EOF
+# Written by run.sh. Non-strict sql_mode: like SQL Server, '' given for a number becomes 0.
+[mariadbd]
+datadir=$RUN/mariadb
+socket=$RUN/mariadb.sock
+pid-file=$RUN/mariadb.pid
+log-error=$RUN/mariadb.log
+bind-address=$HOST
+port=$DB_PORT
+user=$ME
+lower_case_table_names=1
+character-set-server=utf8mb4
+collation-server=utf8mb4_general_ci
+sql_mode=NO_ENGINE_SUBSTITUTION
+skip-name-resolve
+[client]
+socket=$RUN/mariadb.sock
+EOF
+}
+
+start_mariadb() {
+  if pid_alive mariadb && port_open $DB_PORT; then
+    log "MariaDB already running (pid $(cat "$RUN/mariadb.pid"))"
+  elif port_open $DB_PORT; then
+    log "a MariaDB already answers on $HOST:$DB_PORT: using it"
+  else
+    write_mycnf
+    if [ ! -d "$RUN/mariadb/mysql" ]; then
+      log "initialising MariaDB data in .run/mariadb"
+      rm -rf "$RUN/mariadb"
+      mariadb-install-db --defaults-file="$MYCNF" --lower-case-table-names=1 --user="$ME" \
+        --skip-test-db --auth-root-authentication-method=socket >"$RUN/mariadb-init.log" 2>&1 \
+        || { cat "$RUN/mariadb-init.log"; die "mariadb-install-db failed"; }
+    fi
+    log "starting MariaDB on $HOST:$DB_PORT"
+    setsid nohup mariadbd --defaults-file="$MYCNF" --lower-case-table-names=1 </dev/null >>"$RUN/mariadb.log" 2>&1 &
+    echo $! > "$RUN/mariadb.pid"
+    wait_port $DB_PORT MariaDB mariadb
+  fi
+  pid_alive mariadb && mariadb --defaults-file="$MYCNF" -u "$ME" -e "
+    CREATE USER IF NOT EXISTS 'wms'@'localhost' IDENTIFIED BY 'wms';
+    CREATE USER IF NOT EXISTS 'wms'@'127.0.0.1' IDENTIFIED BY 'wms';
+    GRANT ALL PRIVILEGES ON *.* TO 'wms'@'localhost' WITH GRANT OPTION;
+    GRANT ALL PRIVILEGES ON *.* TO 'wms'@'127.0.0.1' WITH GRANT OPTION;"
+  log "loading db/"
+  bash db/load.sh >"$RUN/db-load.log" 2>&1 || { cat "$RUN/db-load.log"; die "db/load.sh failed"; }
+  log "db/ loaded ($(grep -c ' < ' "$RUN/db-load.log") scripts; .run/db-load.log)"
+}
+
+# --- SQL Server stand-in (stubs/SqlServer) ---------------------------------------------------
+start_sqlserver() {
+  if port_open $TDS_PORT; then log "SQL Server stand-in already answers on $HOST:$TDS_PORT"; return; fi
+  if [ ! -f stubs/SqlServer/SqlServer.csproj ]; then log "SKIP: stubs/SqlServer is not there yet"; return; fi
+  log "building the SQL Server stand-in"
+  dotnet build stubs/SqlServer/SqlServer.csproj -c Release -nologo >"$RUN/sqlserver-build.log" 2>&1 \
+    || { tail -n 30 "$RUN/sqlserver-build.log"; die "stubs/SqlServer does not build"; }
+  log "starting the SQL Server stand-in on $HOST:$TDS_PORT"
+  setsid nohup dotnet stubs/SqlServer/bin/Release/net10.0/SqlServer.dll --port $TDS_PORT \
+    --mysql-host $HOST --mysql-port $DB_PORT </dev/null >"$RUN/sqlserver.log" 2>&1 &
+  echo $! > "$RUN/sqlserver.pid"
+  wait_port $TDS_PORT "SQL Server stand-in" sqlserver
+}
+
+# --- fastcgi-mono-server4 + nginx ------------------------------------------------------------
+start_web() {
+  mkdir -p "$RUN/www" "$RUN/nginx-tmp"
+  ln -sfn "$ROOT/004_WMSm" "$RUN/www/wms"
+  ln -sfn "$ROOT/002_part" "$RUN/www/ws"
+  if port_open $FCGI_PORT; then
+    log "fastcgi-mono-server4 already answers on $HOST:$FCGI_PORT"
+  else
+    log "starting fastcgi-mono-server4 on $HOST:$FCGI_PORT (working directory .run/)"
+    # The code's c:\tmp\... paths become files under the working directory (no MONO_IOMAP).
+    (cd "$RUN" && exec setsid nohup fastcgi-mono-server4 \
+        --applications="/wms:$ROOT/004_WMSm/,/ws:$ROOT/002_part/" \
+        --socket="tcp:$HOST:$FCGI_PORT" --logfile="$RUN/fastcgi-server.log" --loglevels=Standard \
+        </dev/null >"$RUN/fastcgi.log" 2>&1) &
+    echo $! > "$RUN/fastcgi.pid"
+    wait_port $FCGI_PORT fastcgi-mono-server4 fastcgi
+  fi
+  if port_open $WEB_PORT; then
+    log "nginx already answers on $HOST:$WEB_PORT"
+  else
+    sed -e "s|@RUN@|$RUN|g" -e "s|@PORT@|$WEB_PORT|g" -e "s|@FCGI@|$HOST:$FCGI_PORT|g" \
+      conf/nginx.conf.in > "$RUN/nginx.conf"
+    log "starting nginx on $HOST:$WEB_PORT"
+    nginx -e "$RUN/nginx.log" -p "$RUN/" -c "$RUN/nginx.conf" \
+      || { tail -n 20 "$RUN/nginx.log"; die "nginx did not start"; }
+    wait_port $WEB_PORT nginx nginx 30
+  fi
+}
+
+print_urls() {
+  echo
+  echo "  http://$HOST:$WEB_PORT/wms/MELVIFEN_InicioSesionEs.aspx?Per=FH_RENVEVEL"
+  echo "  http://$HOST:$WEB_PORT/ws/Wst_02.asmx"
+  echo "  (MariaDB $HOST:$DB_PORT, SQL Server stand-in $HOST:$TDS_PORT, login wms/wms; stop: ./run.sh stop)"
+}
+
+# --- stop ------------------------------------------------------------------------------------
+stop_one() { # pidname label
+  if pid_alive "$1"; then
+    local pid i
+    pid="$(cat "$RUN/$1.pid")"
+    log "stopping $2 (pid $pid)"
+    kill "$pid" 2>/dev/null || true
+    for ((i = 0; i < 60; i++)); do kill -0 "$pid" 2>/dev/null || break; sleep 0.5; done
+    if kill -0 "$pid" 2>/dev/null; then log "$2 still running: kill -9"; kill -9 "$pid" 2>/dev/null || true; fi
+  fi
+  rm -f "$RUN/$1.pid"
+}
+stop_all() {
+  stop_one nginx nginx
+  stop_one fastcgi fastcgi-mono-server4
+  stop_one sqlserver "SQL Server stand-in"
+  stop_one mariadb MariaDB
+}
+
+case "${1:-}" in
+  db)    start_mariadb; start_sqlserver ;;
+  web)   start_web; print_urls ;;
+  test)
+    build; start_mariadb; start_sqlserver; start_web
+    if [ ! -f tests/Tests.csproj ]; then log "SKIP tests: tests/Tests.csproj not there yet"; exit 0; fi
+    set +e
+    dotnet test tests/Tests.csproj -c Release
+    rc=$?
+    log "tests exit code $rc"
+    exit $rc ;;
+  start) build; start_mariadb; start_sqlserver; start_web; print_urls ;;
+  stop)  stop_all ;;
+  *)     sed -n '2,8s/^# \{0,1\}//p' "$0"; exit 2 ;;
+esac
