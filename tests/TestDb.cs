@@ -1,25 +1,21 @@
 using System;
-using System.Configuration;
 using System.Data;
-using System.Data.SqlClient;
+using MySqlConnector;
 
-/// <summary>Test data: runs SQL against the started stand-in (./run.sh db) with the configured login.</summary>
+/// <summary>Test data: runs SQL straight on the started MariaDB (./run.sh db), values as parameters @p0, @p1, ...</summary>
 static class TestDb
 {
     public static string Web = Environment.GetEnvironmentVariable("WMS_WEB_URL") ?? "http://127.0.0.1:8080";
 
     public static DataTable Query(string db, string sql, params object[] values)
     {
-        var cs = "server='" + ConfigurationManager.AppSettings["FH.Seguridad.Servidor"] + "'; user id='" +
-                 ConfigurationManager.AppSettings["FH.Seguridad.Usuario"] + "'; password='" +
-                 ConfigurationManager.AppSettings["FH.Seguridad.Password"] + "'; database='" + db + "'";
-        for (int i = 0; i < values.Length; i++)
-            sql = sql.Replace("{" + i + "}", values[i] == null ? "NULL" : "'" + values[i].ToString().Replace("'", "''") + "'");
-        using (var cn = new SqlConnection(cs))
-        using (var da = new SqlDataAdapter(sql, cn))
+        using (var cn = new MySqlConnection("Server=127.0.0.1;Port=3306;User ID=wms;Password=wms;Database=" + db))
+        using (var cmd = new MySqlCommand(sql, cn))
         {
+            for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
+            cn.Open();
             var dt = new DataTable();
-            da.Fill(dt);
+            using (var rd = cmd.ExecuteReader()) dt.Load(rd);
             return dt;
         }
     }

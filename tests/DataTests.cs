@@ -1,0 +1,27 @@
+using System;
+using Xunit;
+
+public class DataTests
+{
+    [Fact]
+    public void ServerGetDate_returns_the_database_time()
+    {
+        DateTime db = (DateTime)TestDb.Query("FH_ADS", "SELECT NOW() AS n").Rows[0]["n"];
+        DateTime got = clsFHL_ClaseBase.ServerGetDate();
+        Assert.InRange((got - db).TotalSeconds, -5, 5);
+    }
+
+    [Fact]
+    public void CargaPais_returns_the_countries_and_filters_by_description()
+    {
+        string a = TestDb.Unique("Pa"), b = TestDb.Unique("Pb");
+        TestDb.Query("FH_RENVEVEL", "INSERT INTO MELVIFEN_Pais (ID_Pais, Pai_Clave, Pai_Descripcion) VALUES (@p0, @p0, @p1), (@p2, @p2, @p3)",
+            a.Substring(0, 10), a + " norte", b.Substring(0, 10), b + " sur");
+        var pais = new clsMELVIFEN_Cat_Pais { BasedeDatos = "FH_RENVEVEL", ID_Pais = "", Pai_Descripcion = "" };
+        Assert.True(pais.CargaPais().Tables[0].Select("Pai_Descripcion IN ('" + a + " norte', '" + b + " sur')").Length == 2);
+        pais.Pai_Descripcion = a;
+        var rows = pais.CargaPais().Tables[0];
+        Assert.Single(rows.Rows);
+        Assert.Equal(a + " norte", rows.Rows[0]["Pai_Descripcion"]);
+    }
+}
