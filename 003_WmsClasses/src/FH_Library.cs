@@ -209,6 +209,7 @@ public class clsFHL_CargaObjetos : clsFHL_ClaseBase
 
     public DataSet CargaComboFiltroSeguiminetoRecepcion_SinEntrada()
     {
+        BaseDeDatos = BasedeDatos;
         Sentencia = " exec sp_FHL_CargaObjetos @tipo = 9";
         return GeneraSet();
     }

@@ -448,16 +448,11 @@ public class clsFHL_Cat_PersonaPermisoNegocio
 
 	}
 
-    /// <summary>
-    /// Uses the Roll field, not ID_Roll. Roll holds whatever an earlier method on this instance
-    /// last assigned, and it is null if none ran. String concatenation then sends an empty role
-    /// argument.
-    /// </summary>
     public DataSet ConsultaAlmacenesAsinados()
     {                
         loData.DataBase = BasedeDatos;
         loData.Sentencia = "sp_FHL_Consulta_PersonaPermisoNegocio " + ID_PersonaEntidad.ToString() + "," + ID_Persona.ToString() + ",";
-        loData.Sentencia += "'A',0," + Roll.ToString();
+        loData.Sentencia += "'A',0," + ID_Roll.ToString();
 
         loData.GetData(ref ldsCatPersona);
 
@@ -466,7 +461,7 @@ public class clsFHL_Cat_PersonaPermisoNegocio
     }
 
     /// <summary>
-    /// 'V' mode lists vehicles. Unlike ConsultaAlmacenesAsinados, it reads ID_Roll directly.
+    /// 'V' mode lists vehicles.
     /// </summary>
     public DataSet ConsultaVehiculosAsignados()
     {        

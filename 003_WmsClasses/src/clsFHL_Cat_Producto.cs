@@ -107,7 +107,7 @@ public class clsFHL_Cat_Producto : clsFHL_ClaseBase
     public DataSet MuestraSuministros(int Opcion)
     {
         Sentencia = "EXEC sp_FHL_MuestraSuministros ";
-        ParamAdd("@Opcion");
+        ParamAdd("@Opcion", Opcion);
         ParamAdd("@Busqueda", Prd_ClaveProducto);
 
         return GeneraSet();

@@ -190,13 +190,11 @@ public class clsFH_Cat_Procedimiento : clsFHL_ClaseBase
 
     public DataSet GuardaProcedimiento()
     {
-        float Costo;
-        // A value that does not parse as a float is sent as SQL NULL. A value that parses, such as
-        // "12.5", is embedded unquoted exactly as typed. Parsing follows the current culture, so
-        // "12,5" may also pass and break the argument list.
-        Pro_CostoPresupuestado = (float.TryParse(this.Pro_CostoPresupuestado, out Costo)) ? this.Pro_CostoPresupuestado : "NULL";
+        decimal Costo;
+        // A value that does not parse as a number is sent as SQL NULL; a number goes as 12.5.
+        Pro_CostoPresupuestado = (decimal.TryParse(this.Pro_CostoPresupuestado, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out Costo)) ? Costo.ToString(System.Globalization.CultureInfo.InvariantCulture) : "NULL";
         // Pro_Giro, Pro_Nombre, Pro_Tipo, Pro_Nombre_En_US and ValidacionCV must all be non-null.
-        // The sixteen positional arguments must stay in the procedure's order.
+        // The seventeen positional arguments must stay in the procedure's order.
         Sentencia = "fh_ads..sp_FHL_ProcedimientoCabEdit " + ID_Procedimiento.ToString().Trim() + "," + ID_Estatus.ToString().Trim() + ",'" + Pro_Giro.ToString().Trim().Replace("'", "''") + "','" + Pro_Nombre.ToString().Trim().Replace("'", "''") + "',";
         Sentencia += Pro_TiempoDeAtencion.ToString().Trim() + ",'" + Pro_Tipo.ToString().Trim().Replace("'", "''") + "'," + Pro_ValidaPrioridad.ToString().Trim() + "," + Pro_ValidaZona.ToString().Trim() + "," + Pro_FechaEntregaCalculada.ToString().Trim() + ",";
         Sentencia += Pro_ActualizaFTerSoDistribucion.ToString().Trim() + ",'" + Pro_Nombre_En_US.ToString().Trim().Replace("'", "''") + "'," + Pro_AfectaInventario.ToString().Trim() + ",'" + ValidacionCV.ToString().Trim().Replace("'", "''") + "',";

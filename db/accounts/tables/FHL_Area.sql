@@ -1,0 +1,8 @@
+-- Areas (clsFHL_Cat_Area).
+CREATE TABLE IF NOT EXISTS FHL_Area (
+  ID_Area           INT AUTO_INCREMENT PRIMARY KEY,
+  Are_Nombre        VARCHAR(150) NOT NULL,
+  ID_Estatus        INT NOT NULL DEFAULT 1,
+  ID_PersonaUsuario INT NULL,
+  Are_FechaRegistro DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
