@@ -172,6 +172,10 @@ static class Translator
                 return [new Step(Declare(t.GetRange(1, t.Count - 1)))];
             case "EXEC" or "EXECUTE":
                 return Call(t.GetRange(1, t.Count - 1), lookup, mustExist: false) ?? [new Step(Rewrite(t))];
+            // DELETE table WHERE ... (no FROM) -> DELETE FROM table WHERE ...; DELETE x FROM ... stays
+            case "DELETE" when after < t.Count && t[after].IsName && !t[after].IsWord("FROM") && !t[after].IsWord("TOP")
+                               && !(NextNonSpace(t, after + 1) is int f && f < t.Count && t[f].IsWord("FROM")):
+                return [new Step(Rewrite([.. t.GetRange(0, after), new Token(Tk.Word, "FROM"), new Token(Tk.Space, " "), .. t.GetRange(after, t.Count - after)]))];
         }
         if (firstInBatch && head.IsName && !StatementWords.Contains(head.Text))
             return Call(t, lookup, mustExist: true) ?? [new Step(Rewrite(t))];
