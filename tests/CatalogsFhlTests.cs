@@ -316,6 +316,7 @@ public class CatalogsFhlTests
         Assert.Equal(2, q.Producto_Disponible().Tables[0].Rows.Count);
         Assert.Single(q.CargaColeccion().Tables[0].Select("Prd_Coleccion = '" + k + "'"));
         Assert.Equal(2, new clsFHL_Cat_Producto(Db) { Opt_Clave = k }.CargaComponentesTarima().Tables[0].Rows.Count);
+        Assert.Equal(2, new clsFHL_Cat_Producto(Db) { Prd_ClaveProducto = k, Tipo = "3", ID_ProductoNegocio = 3 }.BuscaProducto().Tables[0].Rows.Count);
         q.Prd_ClaveProducto = k + "a";
         Assert.Equal(id, Convert.ToInt32(q.BuscaProducto().Tables[0].Rows[0]["id_Producto"]));
         var one = new clsFHL_Cat_Producto(Db) { Tipo = "0", ID_Producto = id }.CargaProducto().Tables[0];

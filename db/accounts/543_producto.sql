@@ -60,7 +60,8 @@ BEGIN
 END //
 DELIMITER ;
 
--- Product search by key (exact): ID_Producto + Concatenacion; @ID_ProductoNegocio narrows.
+-- Product search by key: exact, or with @Tipo '3' (the family combo's search) a part of key or description;
+-- ID_Producto + Concatenacion; @ID_ProductoNegocio narrows.
 DROP PROCEDURE IF EXISTS sp_FHL_ConsultaProducto;
 DELIMITER //
 CREATE PROCEDURE sp_FHL_ConsultaProducto(IN Prd_ClaveProducto VARCHAR(50), IN Tipo VARCHAR(10), IN ticket VARCHAR(50), IN ID_ProductoNegocio INT)
@@ -68,7 +69,8 @@ BEGIN
   SELECT x.ID_Producto, x.Prd_ClaveProducto, x.Prd_Descripcion, CONCAT(x.Prd_ClaveProducto, ' - ', IFNULL(x.Prd_Descripcion, '')) AS Concatenacion
   FROM FHL_Producto x
   WHERE x.ID_Estatus = 1
-    AND (Prd_ClaveProducto IS NULL OR x.Prd_ClaveProducto = Prd_ClaveProducto)
+    AND (Prd_ClaveProducto IS NULL OR x.Prd_ClaveProducto = Prd_ClaveProducto
+         OR (Tipo = '3' AND (x.Prd_ClaveProducto LIKE CONCAT('%', Prd_ClaveProducto, '%') OR x.Prd_Descripcion LIKE CONCAT('%', Prd_ClaveProducto, '%'))))
     AND (ID_ProductoNegocio IS NULL OR x.ID_ProductoNegocio = ID_ProductoNegocio)
   ORDER BY x.Prd_ClaveProducto;
 END //
