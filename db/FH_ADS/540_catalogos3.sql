@@ -145,3 +145,8 @@ BEGIN
   END IF;
 END //
 DELIMITER ;
+
+-- The outbound-order page preselects procedure 12 (exit, 'S') and 16 (distribution, 'D') (cls_FHL_Combos).
+INSERT IGNORE INTO FHL_Procedimiento (ID_Procedimiento, Pro_Nombre, Pro_Nombre_En_US, Pro_Tipo) VALUES
+  (12, 'Salida', 'Outbound', 'S'),
+  (16, 'Distribucion', 'Distribution', 'D');
