@@ -12,18 +12,12 @@ namespace FlexCel.Render
 {
     public class FlexCelPdfExport : IDisposable
     {
-        readonly bool allowOverwritingFiles;
         PdfWriter writer;
         Stream output;
-
-        public FlexCelPdfExport() { }
-
-        public FlexCelPdfExport(ExcelFile aWorkbook) : this(aWorkbook, false) { }
 
         public FlexCelPdfExport(ExcelFile aWorkbook, bool aAllowOverwritingFiles)
         {
             Workbook = aWorkbook;
-            allowOverwritingFiles = aAllowOverwritingFiles;
         }
 
         public ExcelFile Workbook { get; set; }
@@ -33,8 +27,6 @@ namespace FlexCel.Render
             output = outStream;
             writer = new PdfWriter();
         }
-
-        public void ExportSheet() { ExportSheet(1, -1); }
 
         public void ExportSheet(int firstPageNumber, int totalPages)
         {
@@ -55,18 +47,6 @@ namespace FlexCel.Render
         {
             writer.Write(output);
             output.Flush();
-        }
-
-        public void Export(string fileName)
-        {
-            if (File.Exists(fileName) && !allowOverwritingFiles)
-                throw new IOException("File \"" + fileName + "\" already exists.");
-            using (FileStream fs = new FileStream(fileName, FileMode.Create))
-            {
-                BeginExport(fs);
-                ExportSheet();
-                EndExport();
-            }
         }
 
         public void Dispose() { }

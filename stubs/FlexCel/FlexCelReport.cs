@@ -42,13 +42,6 @@ namespace FlexCel.Report
             xls.Save(outStream);
         }
 
-        public void Run(string templateFileName, string outFileName)
-        {
-            XlsFile xls = new XlsFile(templateFileName, true);
-            Run(xls);
-            xls.Save(outFileName);
-        }
-
         public void Run(ExcelFile workbook)
         {
             IWorkbook wb = ((XlsFile)workbook).Workbook;

@@ -13,8 +13,6 @@ namespace FlexCel.Pdf
 
         public void AddPage(IEnumerable<string> lines) { pages.Add(new List<string>(lines)); }
 
-        public int PageCount { get { return pages.Count; } }
-
         public void Write(Stream stream)
         {
             if (pages.Count == 0) pages.Add(new List<string>());

@@ -1,6 +1,8 @@
 // Stand-in for FlexCel.XlsAdapter.XlsFile (FlexCel by TMS, not available here): opens, reads,
 // writes and saves .xls/.xlsx workbooks through NPOI. Rows, columns and sheets are 1-based;
 // GetCellValue gives null for an empty cell, a double for a number, a string, a bool.
+// Off Windows, a file name with backslashes that names no file is tried with / for \, as
+// FlexCel on Windows would read the code's "...\informes\<account>\x.xls" paths.
 using System;
 using System.IO;
 using FlexCel.Core;
@@ -15,8 +17,6 @@ namespace FlexCel.XlsAdapter
         int activeSheet = 1;
         internal IWorkbook Workbook;
 
-        public XlsFile() : this(false) { }
-
         public XlsFile(bool aAllowOverwritingFiles)
         {
             allowOverwritingFiles = aAllowOverwritingFiles;
@@ -24,15 +24,15 @@ namespace FlexCel.XlsAdapter
             Workbook.CreateSheet("Sheet1");
         }
 
-        public XlsFile(string fileName) : this(fileName, false) { }
-
-        public XlsFile(string fileName, bool aAllowOverwritingFiles) : this(aAllowOverwritingFiles)
+        public XlsFile(string fileName) : this(false)
         {
             Open(fileName);
         }
 
         public override void Open(string fileName)
         {
+            if (!File.Exists(fileName) && Path.DirectorySeparatorChar != '\\')
+                fileName = fileName.Replace('\\', '/');
             using (FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 Open(fs);
         }
