@@ -24,4 +24,21 @@ public class DataTests
         Assert.Single(rows.Rows);
         Assert.Equal(a + " norte", rows.Rows[0]["Pai_Descripcion"]);
     }
+
+    [Fact]
+    public void BeginTransaction_then_Rollback_leaves_no_row_and_a_failing_statement_raises_SqlException()
+    {
+        var tx = new clsFHL_ClaseBase("FH_RENVEVEL");
+        Assert.True(tx.BeginTransaction());
+        tx.Sentencia = "INSERT INTO MELVIFEN_Pais (ID_Pais, Pai_Descripcion) VALUES ('RBTEST', 'rollback')";
+        tx.GeneraSet();
+        tx.Sentencia = "SELECT COUNT(*) AS n FROM MELVIFEN_Pais WHERE ID_Pais = 'RBTEST'";
+        Assert.Equal(1L, tx.GeneraSet().Tables[0].Rows[0]["n"]);
+        Assert.True(tx.Rollback());
+        Assert.Equal(0, TestDb.Query("FH_RENVEVEL", "SELECT * FROM MELVIFEN_Pais WHERE ID_Pais = 'RBTEST'").Rows.Count);
+
+        var bad = new clsFHL_ClaseBase("FH_RENVEVEL") { Sentencia = "SELECT * FROM MELVIFEN_NoExiste" };
+        var ex = Assert.Throws<System.Data.SqlClient.SqlException>(() => bad.GeneraSet());
+        Assert.Contains("MELVIFEN_NoExiste", ex.Message, StringComparison.OrdinalIgnoreCase);
+    }
 }
