@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Data;
 using System.Data.SqlClient;
+using ATEB.Traductor;
 using System.IO;
 
     /// <summary>
