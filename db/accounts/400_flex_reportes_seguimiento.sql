@@ -120,14 +120,13 @@ BEGIN
          o.Osa_FechaCompromisoInicio AS osa_fechacompromisoinicio, en.Ene_RazonSocial,
          pa.Pro_Nombre, pd.Pro_Nombre AS ServicioD,
          CONCAT_WS(', ', d.End_Calle, d.End_CP) AS Direccion,
-         IFNULL(pr.Prc_Nombre, eo.Est_Nombre) AS Proceso, e.Est_Nombre AS Estatus,
+         pr.Prc_Nombre AS Proceso, e.Est_Nombre AS Estatus,
          IFNULL(h.Ide_FechaRegistro, o.Osa_FechaRegistro) AS Fecha
   FROM FHL_OrdenSalida o
   LEFT JOIN MELVIFEN_EntidadNegocio en ON en.ID_EntidadNegocio = o.ID_EntidadNegocioClienteDestino
   LEFT JOIN MELVIFEN_EntidadNegocioDireccion d ON d.ID_EntidadNegocioDireccion = o.ID_EntidadNegocioDireccionDestino
   LEFT JOIN FH_ADS.FHL_Procedimiento pa ON pa.ID_Procedimiento = o.ID_ProcedimientoAlmacen
   LEFT JOIN FH_ADS.FHL_Procedimiento pd ON pd.ID_Procedimiento = o.ID_ProcedimientoDistribucion
-  LEFT JOIN FHL_Estatus eo ON eo.ID_Estatus = o.ID_Estatus
   LEFT JOIN MELVIFEN_IncidenciaDetalle h ON h.ID_Incidencia = o.ID_Incidencia
   LEFT JOIN FH_ADS.FHL_Proceso pr ON pr.ID_Proceso = h.ID_Proceso
   LEFT JOIN FHL_Estatus e ON e.ID_Estatus = IFNULL(h.ID_Estatus, o.ID_Estatus)
@@ -169,7 +168,7 @@ BEGIN
            en.Ene_RazonSocial, pa.Pro_Nombre, pd.Pro_Nombre AS ServicioD,
            CONCAT_WS(', ', d.End_Calle, d.End_CP) AS Direccion,
            CONCAT_WS(' - ', p.Prd_ClaveProducto, p.Prd_Descripcion) AS Maleta, m.Cantidad,
-           IFNULL(pr.Prc_Nombre, eo.Est_Nombre) AS Proceso, e.Est_Nombre AS Estatus,
+           pr.Prc_Nombre AS Proceso, e.Est_Nombre AS Estatus,
            IFNULL(h.Ide_FechaRegistro, o.Osa_FechaRegistro) AS Fecha
     FROM FHL_OrdenSalida o
     JOIN (SELECT od.ID_Producto, SUM(od.Osd_Cantidad) AS Cantidad FROM FHL_OrdenSalidaDetalle od
@@ -179,7 +178,6 @@ BEGIN
     LEFT JOIN MELVIFEN_EntidadNegocioDireccion d ON d.ID_EntidadNegocioDireccion = o.ID_EntidadNegocioDireccionDestino
     LEFT JOIN FH_ADS.FHL_Procedimiento pa ON pa.ID_Procedimiento = o.ID_ProcedimientoAlmacen
     LEFT JOIN FH_ADS.FHL_Procedimiento pd ON pd.ID_Procedimiento = o.ID_ProcedimientoDistribucion
-    LEFT JOIN FHL_Estatus eo ON eo.ID_Estatus = o.ID_Estatus
     LEFT JOIN MELVIFEN_IncidenciaDetalle h ON h.ID_Incidencia = o.ID_Incidencia
     LEFT JOIN FH_ADS.FHL_Proceso pr ON pr.ID_Proceso = h.ID_Proceso
     LEFT JOIN FHL_Estatus e ON e.ID_Estatus = IFNULL(h.ID_Estatus, o.ID_Estatus)
