@@ -5,7 +5,7 @@ using FlexCel.XlsAdapter;
 /// <summary>
 /// Descripción breve de clsFHL_Imp_Producto
 /// </summary>
-public partial class clsFHL_Imp_Producto : clsFHL_ClaseBase
+public partial class clsMELVIFEN_Imp_Producto : clsFHL_ClaseBase
 {
     private string CargarParametros(csProducto oProducto, int iLinea)
     {

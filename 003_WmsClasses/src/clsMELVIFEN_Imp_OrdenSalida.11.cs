@@ -582,9 +582,4 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         }
         return true;
     }
-
-    private static string EscaparSql(string valor)
-    {
-        return valor == null ? valor : valor.Replace("'", "''");
-    }
 }

@@ -6,15 +6,11 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using Ntc.ConfigFile;
-using FH.Dataaccess;
 using System.Data.SqlClient;
 using AjaxControlToolkit;
 using FlexCel.Core;
 using FlexCel.Render;
 using FlexCel.XlsAdapter;
-using iTextSharp.text;
-using iTextSharp.text.pdf;
 
 public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importacion
 {

@@ -7,15 +7,12 @@ using System.Data.SqlClient;
 /// <summary>
 /// Importación de Salidas de Almacén
 /// </summary>
-public class clsMELVIFEN_Imp_OrdenSalida: clsMELVIFEN_ClaseBase_Importacion
+public partial class clsMELVIFEN_Imp_OrdenSalida: clsMELVIFEN_ClaseBase_Importacion
 {
 
     //**************************************************************************************
     // Objetivo    :Importa la informacion de las salidas de Almacenes
     //**************************************************************************************
-    DataAccess oData;
-    string str_cnx;
-    private string CorreoDestinatario;
     public bool OrdenSalidaRALTEVIO_AGRO(string Server_MapPath, string IDPersona, AjaxControlToolkit.AsyncFileUpload fuLEnt, System.Web.UI.Page oPagina,string Entidad,string servidorpro)
     {
         string ProcesamientoAlmacen = "", ProcesamientoDistribucion = "", Referencia = "", Pedido = "", ID_Almacen = "", ID_AlmacenLDD = "", ID_Transportista = "", ID_EntidadNegocioClienteOrigen = "";

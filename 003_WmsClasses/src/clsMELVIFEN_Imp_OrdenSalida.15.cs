@@ -12,7 +12,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.ServiceModel;
 using System.ServiceModel.Configuration;
-using System.ServiceModel.Design;
 using System.ServiceModel.Channels;
 
 using System.ServiceModel.Description;

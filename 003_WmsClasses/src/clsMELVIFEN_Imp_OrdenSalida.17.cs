@@ -15,11 +15,9 @@ using FlexCel.Core;
 using FlexCel.XlsAdapter;
 using AjaxControlToolkit;
 
-public class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importacion
+public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importacion
 {
 
-    private DataAccess oData;
-    private string str_cnx;
 
     private static string TextoSql(string valor)
     {

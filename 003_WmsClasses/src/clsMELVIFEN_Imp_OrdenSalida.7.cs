@@ -7,10 +7,8 @@ using AjaxControlToolkit;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 
-public class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importacion
+public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importacion
 {
-    private DataAccess oData;
-    private string str_cnx;
 
     public bool OrdenSalidaELVERIX(string Server_MapPath, string IDPersona, AsyncFileUpload fuLEnt, Page oPagina, string Entidad, string servidorpro)
     {
@@ -621,10 +619,5 @@ public class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importacion
                 }
 
                 return true;
-    }
-
-    private static string EscaparSql(string valor)
-    {
-        return valor == null ? valor : valor.Replace("'", "''");
     }
 }

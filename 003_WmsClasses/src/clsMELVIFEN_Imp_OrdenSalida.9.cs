@@ -21,10 +21,6 @@ using Wms_Classes;
 /// </summary>
 public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importacion
 {
-    private static string EscaparSql(string valor)
-    {
-        return valor == null ? valor : valor.Replace("'", "''");
-    }
 
     public bool OrdenSalidaRALTEVIO_BL(string Server_MapPath, string IDPersona, AsyncFileUpload fuLEnt, Page oPagina, string Entidad, string servidorpro)
     {

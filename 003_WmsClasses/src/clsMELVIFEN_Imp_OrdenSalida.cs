@@ -11,7 +11,7 @@ using AjaxControlToolkit;
 /// Imports outbound order sheets. Every row runs on one connection and one transaction, and nothing
 /// is committed unless every row and the final generation step succeed.
 /// </summary>
-public class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importacion
+public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importacion
 {
     #region Variables
     //Conexion

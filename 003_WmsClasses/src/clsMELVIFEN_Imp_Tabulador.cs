@@ -104,7 +104,7 @@ public class clsMELVIFEN_Imp_Tabulador : clsMELVIFEN_ClaseBase_Importacion
             string lsPlantilla = "";
             string NombreArchivo = "";
 
-            clsMELVIFEN_Informes rpt = new clsMELVIFEN_Informes();
+            Wms_Classes.clsFHL_Informes rpt = new Wms_Classes.clsFHL_Informes();
             rpt.ticket = fileName.Trim();
             rpt.Reporte = "SystemToSystem";
             rpt.Informes(ref lsSentencia, ref lsPlantilla, ref NombreArchivo, "FH_BOSTON");

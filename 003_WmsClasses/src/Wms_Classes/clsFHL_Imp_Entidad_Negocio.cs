@@ -13,9 +13,7 @@ using System.Web.SessionState;
 using FlexCel.Core;
 using FlexCel.Pdf;
 using FlexCel.Report;
-using FlexCel.Chart;
 using FlexCel.XlsAdapter;
-using FlexCel.XlsAdapter.Preconstruido;
 
 namespace Wms_Classes
 {

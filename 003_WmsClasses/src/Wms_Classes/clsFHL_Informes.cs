@@ -96,7 +96,7 @@ namespace Wms_Classes
 
         DataAccess oData = new DataAccess();
 
-        public cls_FHL_Prc_OrdenRecepcion oOrdenRecepcion = new cls_FHL_Prc_OrdenRecepcion();
+        public cls_MELVIFEN_Prc_OrdenRecepcion oOrdenRecepcion = new cls_MELVIFEN_Prc_OrdenRecepcion();
         public clsFHL_Prc_OrdenSalida oOrdenSalida = new clsFHL_Prc_OrdenSalida();
 
 

@@ -419,7 +419,7 @@ public class clsFHL_ClaseBase : clsFHL_Bitacora_Base
 
 		return "";
 	}
-	private DateTime EvaluaFecha(string _Fecha, string _Hora)
+	protected DateTime EvaluaFecha(string _Fecha, string _Hora)
 	{
 		try { return DateTime.ParseExact(_Fecha.Trim() + " " + _Hora.Trim(), "dd/MM/yyyy HH:mm", CultureInfo.CurrentCulture); }
 		catch { return DateTime.MinValue; }
