@@ -10,7 +10,7 @@ set -euo pipefail
 ROOT="$(cd "$(dirname "${BASH_SOURCE[0]}")" && pwd)"
 RUN="$ROOT/.run"
 HOST=127.0.0.1 DB_PORT=${DB_PORT:-3306} TDS_PORT=${TDS_PORT:-1433}
-FCGI_PORT=${FCGI_PORT:-9000} WEB_PORT=${WEB_PORT:-8080}
+FCGI_PORT=${FCGI_PORT:-9000} WEB_PORT=${WEB_PORT:-8080} SHOP_PORT=8095
 ME="$(id -un)"
 cd "$ROOT"
 mkdir -p "$RUN"
@@ -104,6 +104,18 @@ start_sqlserver() {
   wait_port $TDS_PORT "SQL Server stand-in" sqlserver
 }
 
+# --- the shop's REST API stand-in (stubs/Shop, for Wst_43/44) ------------------------------------
+start_shop() {
+  if port_open $SHOP_PORT; then log "shop stand-in already answers on $HOST:$SHOP_PORT"; return; fi
+  if [ ! -f stubs/Shop/Shop.csproj ]; then log "SKIP: stubs/Shop is not there yet"; return; fi
+  dotnet build stubs/Shop/Shop.csproj -c Release -nologo >"$RUN/shop-build.log" 2>&1 \
+    || { tail -n 30 "$RUN/shop-build.log"; die "stubs/Shop does not build"; }
+  log "starting the shop stand-in on $HOST:$SHOP_PORT"
+  setsid nohup dotnet stubs/Shop/bin/Release/net10.0/Shop.dll --port $SHOP_PORT </dev/null >"$RUN/shop.log" 2>&1 &
+  echo $! > "$RUN/shop.pid"
+  wait_port $SHOP_PORT "shop stand-in" shop
+}
+
 # --- fastcgi-mono-server4 + nginx ------------------------------------------------------------
 start_web() {
   mkdir -p "$RUN/www" "$RUN/nginx-tmp"
@@ -155,6 +167,7 @@ stop_one() { # pidname label
 stop_all() {
   stop_one nginx nginx
   stop_one fastcgi fastcgi-mono-server4
+  stop_one shop "shop stand-in"
   stop_one sqlserver "SQL Server stand-in"
   stop_one mariadb MariaDB
 }
@@ -163,14 +176,14 @@ case "${1:-}" in
   db)    start_mariadb; start_sqlserver ;;
   web)   start_web; print_urls ;;
   test)
-    build; start_mariadb; start_sqlserver; start_web
+    build; start_mariadb; start_sqlserver; start_shop; start_web
     if [ ! -f tests/Tests.csproj ]; then log "SKIP tests: tests/Tests.csproj not there yet"; exit 0; fi
     set +e
     dotnet test tests/Tests.csproj -c Release
     rc=$?
     log "tests exit code $rc"
     exit $rc ;;
-  start) build; start_mariadb; start_sqlserver; start_web; print_urls ;;
+  start) build; start_mariadb; start_sqlserver; start_shop; start_web; print_urls ;;
   stop)  stop_all ;;
   *)     sed -n '2,8s/^# \{0,1\}//p' "$0"; exit 2 ;;
 esac
