@@ -204,4 +204,35 @@ public class ReportPageTests
         Assert.Contains("La maleta seleccionada no viene en el ticket " + id, b.Body);
         Assert.Empty(b.Grid("grdSeguimiento"));
     }
+
+    /// <summary>The SMTP stand-in's folder (stubs/Smtp, started by run.sh): WMS_MAIL_DIR, else .run/mail of this checkout.</summary>
+    static string MailDir()
+    {
+        string dir = Environment.GetEnvironmentVariable("WMS_MAIL_DIR");
+        if (dir != null) return dir;
+        var d = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+        while (d != null && !File.Exists(Path.Combine(d.FullName, "run.sh"))) d = d.Parent;
+        return Path.Combine(d.FullName, ".run", "mail");
+    }
+
+    [Fact]
+    public void A_report_is_mailed_with_its_workbook_to_the_reports_recipients()
+    {
+        string k = TestDb.Unique("Rep");
+        TestDb.Query("FH_RENVEVEL", "INSERT INTO MELVIFEN_Menu (Men_Descripcion, Men_URL) VALUES (@p0, 'MELVIFEN_Prc_GeneraExcel.aspx')", k);
+        TestDb.Query("FH_RENVEVEL", "INSERT INTO FHL_ReporteDestinatario (ID_Menu, reDes_CorreoElectronico) SELECT ID_Menu, CONCAT(@p1, '@localhost') FROM MELVIFEN_Menu WHERE Men_Descripcion = @p0 " +
+            "UNION ALL SELECT ID_Menu, CONCAT(@p1, '.b@localhost') FROM MELVIFEN_Menu WHERE Men_Descripcion = @p0", k, k.ToLower());
+
+        var u = new ClsUtilities { Archivo = Path.Combine(Path.GetTempPath(), k + ".xls") };
+        u.EnviaReporte("FH_RENVEVEL", k, new MemoryStream(new byte[] { 0xD0, 0xCF, 0x11, 0xE0 }), "Reporte " + k);
+
+        string mail = null;
+        for (int i = 0; i < 50 && mail == null; i++, System.Threading.Thread.Sleep(100))
+            mail = Directory.Exists(MailDir()) ? Directory.GetFiles(MailDir(), "*.eml").Select(File.ReadAllText).FirstOrDefault(m => m.Contains("Reporte " + k)) : null;
+        Assert.NotNull(mail);
+        Assert.Contains(k.ToLower() + "@localhost", mail);
+        Assert.Contains(k.ToLower() + ".b@localhost", mail);
+        Assert.Contains("ADS Envio de Reporte " + k + " FH_RENVEVEL", mail);
+        Assert.Contains(k + ".xls", mail);   // the workbook attached under Archivo's name
+    }
 }

@@ -96,8 +96,9 @@ END //
 DELIMITER ;
 
 -- EXec sp_FHL_ParametrosCorreo (ClsUtilities.EnviaNotificacion): the mail server settings. The
--- server is the account's ID_ServidorCorreo parameter; Web.config's mailSettings (pickup folder)
--- decide where SmtpClient really puts the message.
+-- server is the account's ID_ServidorCorreo parameter (127.0.0.1), the port the SMTP stand-in's
+-- (stubs/Smtp, which writes each message to a folder: Mono's SmtpClient ignores Web.config's
+-- pickup folder); no login.
 DROP PROCEDURE IF EXISTS sp_FHL_ParametrosCorreo;
 DELIMITER //
 CREATE PROCEDURE sp_FHL_ParametrosCorreo()
@@ -105,7 +106,7 @@ BEGIN
   SELECT 'notificaciones@localhost' AS UsuarioMensaje,
          IFNULL((SELECT TRIM(g.Pag_Valor) FROM FHL_GestionParametro g
                  WHERE g.Pag_Parametro = 'ID_ServidorCorreo' LIMIT 1), '127.0.0.1') AS Servidor,
-         '' AS Usuario, '' AS Password, 25 AS PuertoSMTP;
+         '' AS Usuario, '' AS Password, 2525 AS PuertoSMTP;
 END //
 DELIMITER ;
 
