@@ -17,6 +17,8 @@ using Xunit;
 public class ReportPageTests
 {
     const string Cph = "ctl00$ContentPlaceHolder1$";
+    /// <summary>The home page's script that opens the report popup (ScriptManager.RegisterStartupScript).</summary>
+    const string Popup = "window.open('MELVIFEN_Prc_GeneraExcel.aspx'";
 
     /// <summary>One browser: cookies kept, redirects not followed, forms posted back with their hidden fields.</summary>
     class Browser
@@ -108,7 +110,7 @@ public class ReportPageTests
 
         var b = SignIn("FH_RENVEVEL", out _);
         b.Post(Cph + "imgPrdCaducidad", "Caducidades");
-        Assert.Equal(HttpStatusCode.OK, b.Status);
+        Assert.Contains(Popup, b.Body);
         b.Get("MELVIFEN_Prc_GeneraExcel.aspx");
         Assert.Equal(HttpStatusCode.OK, b.Status);
         Assert.Equal("application/excel", b.ContentType);
@@ -129,7 +131,7 @@ public class ReportPageTests
             "2-R" + k, "2-S" + k, user, "2-T" + k);
 
         b.Post(Cph + "imgMELVIFEN_PrcSeguimiento.x", "4", Cph + "imgMELVIFEN_PrcSeguimiento.y", "4");
-        Assert.Equal(HttpStatusCode.OK, b.Status);
+        Assert.Contains(Popup, b.Body);
         b.Get("MELVIFEN_Prc_GeneraExcel.aspx");
         Assert.Equal("application/excel", b.ContentType);
 
