@@ -10,7 +10,7 @@ set -euo pipefail
 ROOT="$(cd "$(dirname "${BASH_SOURCE[0]}")" && pwd)"
 RUN="$ROOT/.run"
 HOST=127.0.0.1 DB_PORT=${DB_PORT:-3306} TDS_PORT=${TDS_PORT:-1433}
-FCGI_PORT=${FCGI_PORT:-9000} WEB_PORT=${WEB_PORT:-8080} SHOP_PORT=8095
+FCGI_PORT=${FCGI_PORT:-9000} WEB_PORT=${WEB_PORT:-8080} SHOP_PORT=8095 SMTP_PORT=2525
 ME="$(id -un)"
 cd "$ROOT"
 mkdir -p "$RUN"
@@ -116,6 +116,17 @@ start_shop() {
   wait_port $SHOP_PORT "shop stand-in" shop
 }
 
+# --- a mail server stand-in (stubs/Smtp): each message becomes an .eml file in .run/mail -----
+start_smtp() {
+  if port_open $SMTP_PORT; then log "mail stand-in already answers on $HOST:$SMTP_PORT"; return; fi
+  dotnet build stubs/Smtp/Smtp.csproj -c Release -nologo >"$RUN/smtp-build.log" 2>&1 \
+    || { tail -n 30 "$RUN/smtp-build.log"; die "stubs/Smtp does not build"; }
+  log "starting the mail stand-in on $HOST:$SMTP_PORT (messages in .run/mail)"
+  setsid nohup dotnet stubs/Smtp/bin/Release/net10.0/Smtp.dll --port $SMTP_PORT --dir "$RUN/mail" </dev/null >"$RUN/smtp.log" 2>&1 &
+  echo $! > "$RUN/smtp.pid"
+  wait_port $SMTP_PORT "mail stand-in" smtp
+}
+
 # --- fastcgi-mono-server4 + nginx ------------------------------------------------------------
 start_web() {
   mkdir -p "$RUN/www" "$RUN/nginx-tmp"
@@ -167,6 +178,7 @@ stop_one() { # pidname label
 stop_all() {
   stop_one nginx nginx
   stop_one fastcgi fastcgi-mono-server4
+  stop_one smtp "mail stand-in"
   stop_one shop "shop stand-in"
   stop_one sqlserver "SQL Server stand-in"
   stop_one mariadb MariaDB
@@ -176,14 +188,14 @@ case "${1:-}" in
   db)    start_mariadb; start_sqlserver ;;
   web)   start_web; print_urls ;;
   test)
-    build; start_mariadb; start_sqlserver; start_shop; start_web
+    build; start_mariadb; start_sqlserver; start_shop; start_smtp; start_web
     if [ ! -f tests/Tests.csproj ]; then log "SKIP tests: tests/Tests.csproj not there yet"; exit 0; fi
     set +e
     dotnet test tests/Tests.csproj -c Release
     rc=$?
     log "tests exit code $rc"
     exit $rc ;;
-  start) build; start_mariadb; start_sqlserver; start_shop; start_web; print_urls ;;
+  start) build; start_mariadb; start_sqlserver; start_shop; start_smtp; start_web; print_urls ;;
   stop)  stop_all ;;
   *)     sed -n '2,8s/^# \{0,1\}//p' "$0"; exit 2 ;;
 esac
