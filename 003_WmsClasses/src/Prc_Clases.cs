@@ -8,10 +8,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.Caching;
 using System.Web.Script.Serialization;
 using System.Net.Mail;
-using FlexCel.Core;
 using System.Security.Cryptography;
-using iTextSharp.text;
-using iTextSharp.text.pdf;
 using System.Data.SqlClient;
 
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
-using FlexCel.Report;
 using System.Web.UI;
 using System.Data;
 using System.Data.OleDb;
