@@ -1765,7 +1765,7 @@ public class clsFHL_Prc_OrdenSalida : clsFHL_ClaseBase
         {
             lSt_ID_UnidadMedida = ID_UnidadMedida.ToString();
         }
-        if (Osa_FechaEmbarque.ToString() == "01/01/0001 12:00:00 a.m.")
+        if (Osa_FechaEmbarque == DateTime.MinValue)
         {
             Converfecha = "NULL";
         }
@@ -1774,7 +1774,7 @@ public class clsFHL_Prc_OrdenSalida : clsFHL_ClaseBase
             Converfecha = string.Format("{0:yyyyMMdd}", Osa_FechaEmbarque);
         }
 
-        if (Osa_FechaCompromisoInicio.ToString() == "01/01/0001 12:00:00 a.m.")
+        if (Osa_FechaCompromisoInicio == DateTime.MinValue)
         {
             ConverfechaCompromisoInicio = "NULL";
         }
@@ -1782,7 +1782,7 @@ public class clsFHL_Prc_OrdenSalida : clsFHL_ClaseBase
         {
             ConverfechaCompromisoInicio = string.Format("{0:yyyyMMdd HH:mm}", Osa_FechaCompromisoInicio);
         }
-        if (Osa_FechaCompromisoTermino.ToString() == "01/01/0001 12:00:00 a.m.")
+        if (Osa_FechaCompromisoTermino == DateTime.MinValue)
         {
             ConverfechaCompromisoTermino = "NULL";
         }
@@ -1805,7 +1805,7 @@ public class clsFHL_Prc_OrdenSalida : clsFHL_ClaseBase
             ID_ValorGrupo = "NULL";
         }
 
-        if (Osa_FechaRecoleccion.ToString() == "01/01/0001 12:00:00 a.m." && BasedeDatos != "FH_CALRANEX_PREVENTA")
+        if (Osa_FechaRecoleccion == DateTime.MinValue && BasedeDatos != "FH_CALRANEX_PREVENTA")
         {
             ConverFechRecoleccion = string.Format("{0:yyyyMMdd HH:mm}", Osa_FechaCompromisoTermino);
             Osa_FechaRecoleccion = Osa_FechaCompromisoTermino;
@@ -1921,7 +1921,7 @@ public class clsFHL_Prc_OrdenSalida : clsFHL_ClaseBase
                 }
 
             }
-            lb_Retorno = true;
+            lb_Retorno = lds_OrdenSalida.Tables[tablas].Rows[0]["Error"].ToString().Trim() == "0";
             EstatusBitacora = lds_OrdenSalida.Tables[tablas].Rows[0]["error"].ToString();
         }
         catch (Exception lEx_Excepcion)

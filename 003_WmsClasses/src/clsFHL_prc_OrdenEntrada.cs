@@ -1197,7 +1197,7 @@ public class clsFHL_prc_OrdenEntrada : clsFHL_ClaseBase
     public System.Data.DataSet ConsultaOrdenesEntradaxIncidencia()
     {
         loData.DataBase = BasedeDatos;
-        loData.Sentencia = "select oen.*,Ene_RazonSocial,alm_descripcion,PR.Pro_Nombre Procedimiento";
+        loData.Sentencia = "select oen.*,Ene_RazonSocial,alm_descripcion Almacen,PR.Pro_Nombre Procedimiento";
         loData.Sentencia += " from fhl_ordenentrada  oen with (nolock) ";
         loData.Sentencia += " left outer join FHL_EntidadNegocio en with (nolock) on en.ID_EntidadNegocio=oen.ID_EntidadNegocioCliente ";
         loData.Sentencia += " left outer join FHL_Almacen AL with (nolock) on oen.ID_Almacen=AL.ID_Almacen ";
@@ -1626,8 +1626,8 @@ public class clsFHL_prc_OrdenEntrada : clsFHL_ClaseBase
             Error_OrdenEntrada = lEx.Message;
         }
         // The e-mail notice goes out for every successful posting except databases whose name
-        // contains "renvevel"; the check is case sensitive, so "FH_Renvevel" does not match it.
-        if (lb_Retorno && !BasedeDatos.Contains("renvevel"))
+        // contains "renvevel", in any case ("FH_Renvevel" sends its own).
+        if (lb_Retorno && !BasedeDatos.ToLower().Contains("renvevel"))
         {
             EnviaNotificacionEntradaAfectada();
         }
@@ -1669,15 +1669,15 @@ public class clsFHL_prc_OrdenEntrada : clsFHL_ClaseBase
             // The row index here is the row count of table 0, used as a table index; with one row
             // in table 0 this reads table 0, and with more rows it reads a later table, so the
             // result set shape from sp_FHL_ObtieneMensajeAEnviar matters.
-            if (lds_Ordenentrada.Tables[lds_Ordenentrada.Tables[0].Rows.Count - 1].Rows[0]["Transaccion"].ToString().Trim() == "Wst_02R")
+            if (lds_Ordenentrada.Tables[lds_Ordenentrada.Tables.Count - 1].Rows[0]["Transaccion"].ToString().Trim() == "Wst_02R")
             {
                 Sentencia = "Declare @ErrorEx int=0,@ErrorDescEx varchar(250)='',@XMLEnv varchar(max), @idXmlSalienteEnv int; exec sp_FHL_Wst_02R_EnviaXML @ID_Incidencia ='" + EscapaSql(ID_Incidencia) + "',@ID_PersonaUsuario=" + ID_PersonaUsuario.ToString() + ", @DevuelveSet=0,@Err=@ErrorEx OUTPUT, @ErrDesc =@ErrorDescEx OUTPUT,@xml=@XMLEnv Output,@idXmlSaliente =@idXmlSalienteEnv output;Select @ErrorEx Error,@ErrorDescEx ErrorDesc,@XMLEnv [XML], @idXmlSalienteEnv  idXmlSaliente";
                 lds_Ordenentrada = GeneraSet();
-                if (int.Parse(lds_Ordenentrada.Tables[lds_Ordenentrada.Tables[0].Rows.Count - 1].Rows[0]["Error"].ToString()) != 0)
+                if (int.Parse(lds_Ordenentrada.Tables[lds_Ordenentrada.Tables.Count - 1].Rows[0]["Error"].ToString()) != 0)
                 {
                     // Error 1001 from the Wst_02R generation is treated as success, so
                     // Afecta_Entrada commits the receipt without sending any message.
-                    if (int.Parse(lds_Ordenentrada.Tables[lds_Ordenentrada.Tables[0].Rows.Count - 1].Rows[0]["Error"].ToString()) == 1001)
+                    if (int.Parse(lds_Ordenentrada.Tables[lds_Ordenentrada.Tables.Count - 1].Rows[0]["Error"].ToString()) == 1001)
                     {
                         return true;
                     }
@@ -1700,7 +1700,7 @@ public class clsFHL_prc_OrdenEntrada : clsFHL_ClaseBase
                 // ID_PersonaUsuario.
                 Sentencia = "EXEC sp_FHL_GeneraWst_43R @ID_Incidencia ='" + EscapaSql(ID_Incidencia) + "',@ID_PersonaUsuario = 27,@DevuelveSet = 1";
                 lds_Ordenentrada = GeneraSet();
-                if (int.Parse(lds_Ordenentrada.Tables[lds_Ordenentrada.Tables[0].Rows.Count - 1].Rows[0]["Error"].ToString()) != 0)
+                if (int.Parse(lds_Ordenentrada.Tables[lds_Ordenentrada.Tables.Count - 1].Rows[0]["Error"].ToString()) != 0)
                 {
                     return false;
                 }
@@ -1711,9 +1711,9 @@ public class clsFHL_prc_OrdenEntrada : clsFHL_ClaseBase
             }
             // An empty ID_XML_Saliente leaves idXmlS at 0, which is then passed to
             // sp_FHL_ActualizaXMLSaliente if a reply is stored.
-            if (lds_Ordenentrada.Tables[lds_Ordenentrada.Tables[0].Rows.Count - 1].Rows[0]["ID_XML_Saliente"].ToString() != "")
+            if (lds_Ordenentrada.Tables[lds_Ordenentrada.Tables.Count - 1].Rows[0]["ID_XML_Saliente"].ToString() != "")
             {
-                idXmlS = int.Parse(lds_Ordenentrada.Tables[lds_Ordenentrada.Tables[0].Rows.Count - 1].Rows[0]["ID_XML_Saliente"].ToString());
+                idXmlS = int.Parse(lds_Ordenentrada.Tables[lds_Ordenentrada.Tables.Count - 1].Rows[0]["ID_XML_Saliente"].ToString());
             }
             lInterfaz.ID_Incidencia = ID_Incidencia;
             // With no XML to send the receipt is committed as is; only a non-empty XML goes
