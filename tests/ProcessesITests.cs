@@ -77,4 +77,88 @@ public class ProcessesITests
         Assert.False(oe.Afecta_Entrada());
         Assert.Contains("ya fue afectada", oe.Error_OrdenEntrada);
     }
+
+    static clsFHL_Prc_OrdenSalida Salida(string referencia)
+    {
+        var os = Vacios(new clsFHL_Prc_OrdenSalida { BasedeDatos = Db, ID_Incidencia = "", ID_PersonaEntidad = 2, ID_PersonaUsuario = 1,
+            ID_EntidadNegocioClienteOrigen = 1, ID_EntidadNegocioClienteDestino = 2, ID_Estatus = 1, Osa_Referencia = referencia });
+        Assert.True(os.GuardaOrdenSalida(), os.ErrorDesc);
+        return os;
+    }
+
+    static string Error(DataSet ds) => ds.Tables[ds.Tables.Count - 1].Rows[0]["error"].ToString();
+
+    [Fact]
+    public void Outbound_order_with_two_lines_reserves_the_stock_and_is_posted_over_the_stock_and_twice_are_refused()
+    {
+        Sesion(Db);
+        int p = Producto();
+        var oe = Recibo(p, TestDb.Unique("REC"));
+        Assert.True(oe.Afecta_Entrada(), oe.Error_OrdenEntrada);
+
+        string r = TestDb.Unique("OS");
+        var os = Salida(r);
+        Assert.StartsWith("OS", os.ID_Incidencia);
+        var lineas = new long[2];
+        for (int i = 0; i < 2; i++)
+        {
+            os.ID_OrdenSalidaDetalle = 0; os.ID_Producto = p; os.Osd_Cantidad = i == 0 ? 8 : 6; os.ID_OrdenEntradaDetalle = 0; os.Oda_Cantidad = 0;
+            var ds = os.GuardaOrdenSalidaDetalle();
+            Assert.Equal("0", Error(ds));
+            lineas[i] = Convert.ToInt64(ds.Tables[0].Rows[0]["ID_OrdenSalidaDetalle"]);
+        }
+        // reserve: first line 8 from the oldest stock, second line 6 more; 15 - 14 = 1 left
+        os.Osl_Tarima = "";
+        for (int i = 0; i < 2; i++)
+        {
+            os.ID_OrdenSalidaDetalle = lineas[i]; os.Oda_Cantidad = i == 0 ? 8 : 6;
+            Assert.Equal("0", Error(os.GuardaOrdenSalidaDetalleAparta("A")));
+        }
+        var existencia = new clsFHL_Prc_OrdenSalida { BasedeDatos = Db, ID_Producto = p, ID_Almacen = 1 };
+        Assert.Equal(1m, Convert.ToDecimal(existencia.Existencia().Tables[0].Rows[0]["Existencia"]));
+
+        // a second order asking for more than is left is refused with the procedure's message
+        var otra = Salida(TestDb.Unique("OS"));
+        otra.ID_OrdenSalidaDetalle = 0; otra.ID_Producto = p; otra.Osd_Cantidad = 2; otra.ID_OrdenEntradaDetalle = 0; otra.Oda_Cantidad = 0;
+        otra.ID_OrdenSalidaDetalle = Convert.ToInt64(otra.GuardaOrdenSalidaDetalle().Tables[0].Rows[0]["ID_OrdenSalidaDetalle"]);
+        otra.Oda_Cantidad = 2; otra.Osl_Tarima = "";
+        var rechazo = otra.GuardaOrdenSalidaDetalleAparta("A");
+        Assert.NotEqual("0", Error(rechazo));
+        Assert.Contains("mayor a la existencia", rechazo.Tables[0].Rows[0]["Descripcion"].ToString());
+
+        var grid = new clsFHL_Prc_OrdenSalida { BasedeDatos = Db, busquedaBus = r, EstatusBus = "" }.ConsultaOrdenesSalidaCab();
+        Assert.Equal(os.ID_Incidencia, grid.Tables[0].Rows[0]["ID_Incidencia"]);
+
+        Assert.Equal("0", Error(os.Afecta_Salida()));
+        Assert.Equal(1m, Convert.ToDecimal(existencia.Existencia().Tables[0].Rows[0]["Existencia"]));
+        var det = new clsFHL_prc_OrdenEntrada { BasedeDatos = Db, ID_Incidencia = oe.ID_Incidencia, ClaveProducto = "0", Oed_Tarima = "" }.ConsultaOrdenEntradaDetalle(true);
+        Assert.Equal(14m, Convert.ToDecimal(det.Tables[0].Compute("SUM(Oed_CantidadSalida)", "")));
+        Assert.Equal("2", Error(os.Afecta_Salida()));
+    }
+
+    [Fact]
+    public void Outbound_order_is_locked_unlocked_cancelled_and_a_refused_save_returns_false()
+    {
+        Sesion(Db);
+        int p = Producto();
+        var oe = Recibo(p, TestDb.Unique("REC"));
+        Assert.True(oe.Afecta_Entrada(), oe.Error_OrdenEntrada);
+        var os = Salida(TestDb.Unique("OS"));
+        os.ID_OrdenSalidaDetalle = 0; os.ID_Producto = p; os.Osd_Cantidad = 4; os.ID_OrdenEntradaDetalle = oe.ID_OrdenEntradaDetalle; os.Oda_Cantidad = 4;
+        Assert.Equal("0", Error(os.GuardaOrdenSalidaDetalle()));
+        var existencia = new clsFHL_Prc_OrdenSalida { BasedeDatos = Db, ID_Producto = p, ID_Almacen = 1 };
+        Assert.Equal(11m, Convert.ToDecimal(existencia.Existencia().Tables[0].Rows[0]["Existencia"]));
+
+        os.TipoBlo = "1";
+        Assert.Equal("0", Error(os.BloquearOrden()));
+        Assert.False(os.GuardaOrdenSalida());          // the procedure refuses a locked order: the save says so
+        Assert.Contains("bloqueada", os.ErrorDesc);
+        Assert.Equal("4", Error(os.Afecta_Salida()));
+        os.TipoBlo = "0";
+        Assert.Equal("0", Error(os.DesBloquearOrden()));
+
+        Assert.Equal("0", Error(os.Cancela_Salida()));
+        Assert.Equal(15m, Convert.ToDecimal(existencia.Existencia().Tables[0].Rows[0]["Existencia"]));
+        Assert.Equal("2", Error(os.Cancela_Salida()));
+    }
 }
