@@ -161,4 +161,50 @@ public class ProcessesITests
         Assert.Equal(15m, Convert.ToDecimal(existencia.Existencia().Tables[0].Rows[0]["Existencia"]));
         Assert.Equal("2", Error(os.Cancela_Salida()));
     }
+
+    [Fact]
+    public void Production_order_is_saved_split_executed_and_ships_executing_twice_is_refused()
+    {
+        string r = TestDb.Unique("OP");
+        int p = Producto();
+        var op = new clsFHL_Prc_OrdenProduccion { DataBase = Db, ID_PersonaUsuario = 1, ID_Procedimiento = 1, Opr_Referencia = r };
+        Assert.True(op.GuardaCab(), op.MensajeDeResultado);
+        op.ID_Incidencia = op.Resultado.Tables[0].Rows[0]["ID_Incidencia"].ToString();
+        op.ID_OrdenProduccion = Convert.ToInt32(op.Resultado.Tables[0].Rows[0]["ID_OrdenProduccion"]);
+        op.ID_Producto = p; op.Opd_Cantidad = 100;
+        Assert.True(op.GuardaDet(), op.MensajeDeResultado);
+        op.ID_OrdenProduccionDetalle = Convert.ToInt32(op.Resultado.Tables[0].Rows[0]["ID_OrdenProduccionDetalle"]);
+        op.ID_Producto = p + 1;
+        Assert.True(op.GuardaOrdenProduccionSuministro(), op.MensajeDeResultado);
+        foreach (var (estacion, pct, tarimas) in new[] { (1, 60, 3), (2, 40, 2) })
+        {
+            op.ID_EstacionProduccion = estacion; op.Ope_Porcentaje = pct; op.Ope_CantidadTarimas = tarimas;
+            Assert.True(op.GuardaEstacionProduccion(), op.MensajeDeResultado);
+        }
+        op.ID_EstacionProduccion = 3; op.Ope_Porcentaje = 10;
+        Assert.False(op.GuardaEstacionProduccion());          // over 100 %
+        Assert.Contains("100%", op.MensajeDeResultado);
+
+        Assert.False(op.Ejecuta());                           // not split yet
+        Assert.True(op.DivideOrdenDeProduccion(), op.MensajeDeResultado);
+        var tarimasOp = op.ConsultaTarimas().Tables[0];
+        Assert.Equal(5, tarimasOp.Rows.Count);
+        Assert.Equal(100m, Convert.ToDecimal(tarimasOp.Compute("SUM(Opt_Cantidad)", "")));
+        Assert.True(op.Ejecuta(), op.MensajeDeResultado);
+        Assert.False(op.Ejecuta());
+        Assert.Contains("ya está en ejecución", op.MensajeDeResultado);
+        Assert.True(op.EnEjecucion);
+        Assert.Equal("3", op.ConsultaCab().Tables[0].Rows[0]["ID_Estatus"].ToString());
+
+        Assert.True(op.GeneraTicketEnvio(), op.MensajeDeResultado);
+        string envio = op.Resultado.Tables[0].Rows[0]["ID_Incidencia"].ToString();
+        var lineas = TestDb.Query(Db, "SELECT Osd_Cantidad FROM FHL_OrdenSalidaDetalle WHERE ID_Incidencia = @p0 AND ID_Producto = @p1", envio, p);
+        Assert.Equal(100m, Convert.ToDecimal(lineas.Rows[0][0]));
+
+        // a pallet goes through its process steps in order
+        var t = new clsFHL_Prc_OrdenProduccionTarima { DataBase = Db, Opt_Clave = tarimasOp.Rows[0]["Opt_Clave"].ToString(), ID_PersonaUsuario = 1, ID_Proceso = 1 };
+        Assert.True(t.AvanzaProceso(), t.MensajeDeResultado);
+        Assert.False(t.AvanzaProceso());
+        Assert.Equal(1, Convert.ToInt32(t.ConsultaSeguimiento().Tables[0].Rows[0]["ID_Proceso"]));
+    }
 }

@@ -220,7 +220,7 @@ public DataSet ConsultaEstacionProduccion()
     {
         oData.Sentencia = "EXEC sp_FHL_OrdenProduccionTarimaConsulta " +
                         (ID_Incidencia == null || ID_Incidencia.Trim().Length == 0 ? "" : "@ID_Incidencia = '" + ID_Incidencia.Trim().Replace("'", "''") + "'")+
-                     (ID_OrdenProduccionEstacionProduccion <= 0 ? "" : ",@ID_OrdenProduccionEstacionProduccion = " + ID_OrdenProduccionEstacionProduccion.ToString());
+                     (ID_OrdenProduccionEstacionProduccion <= 0 ? "" : (ID_Incidencia == null || ID_Incidencia.Trim().Length == 0 ? "" : ",") + "@ID_OrdenProduccionEstacionProduccion = " + ID_OrdenProduccionEstacionProduccion.ToString());
 
 
         return this.GeneraSet();
@@ -239,7 +239,7 @@ public DataSet ConsultaEstacionProduccion()
    {
        oData.Sentencia = "EXEC sp_FHL_OrdenProduccionTarimasAProducir " +
                        (ID_Incidencia == null || ID_Incidencia.Trim().Length == 0 ? "" : "@ID_Incidencia = '" + ID_Incidencia.Trim().Replace("'", "''") + "'") +
-                    (ID_OrdenProduccionDetalle <= 0 ? "" : ",@ID_OrdenProduccionDetalle = " + ID_OrdenProduccionDetalle.ToString());
+                    (ID_OrdenProduccionDetalle <= 0 ? "" : (ID_Incidencia == null || ID_Incidencia.Trim().Length == 0 ? "" : ",") + "@ID_OrdenProduccionDetalle = " + ID_OrdenProduccionDetalle.ToString());
 
 
        return this.GeneraSet();
