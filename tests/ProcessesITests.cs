@@ -207,4 +207,29 @@ public class ProcessesITests
         Assert.False(t.AvanzaProceso());
         Assert.Equal(1, Convert.ToInt32(t.ConsultaSeguimiento().Tables[0].Rows[0]["ID_Proceso"]));
     }
+
+    [Fact]
+    public void Manifest_tickets_and_data_are_read_and_an_expense_is_saved_or_refused()
+    {
+        string man = TestDb.Unique("MAN");
+        TestDb.Query("FH_DISTRIBUCION", "INSERT INTO FHL_Manifiesto (ID_Incidencia, Man_Placas, Man_Referencia) VALUES (@p0, 'ABC123', 'ruta norte')", man);
+        TestDb.Query("FH_DISTRIBUCION", "INSERT INTO FHL_ManifiestoDetalle (ID_Manifiesto, ID_IncidenciaTicket, Mad_BaseDatos, Mad_Secuencia) " +
+            "SELECT ID_Manifiesto, CONCAT(@p0, '-', n), 'FH_TALRANO', n FROM FHL_Manifiesto, (SELECT 2 n UNION SELECT 1) x WHERE ID_Incidencia = @p0", man);
+
+        var m = new clsFHL_Prc_Manifiesto { ID_Incidencia = man };
+        var tickets = m.CargaTicketsManifiesto().Tables[0];
+        Assert.Equal(new[] { man + "-1", man + "-2" }, new[] { tickets.Rows[0]["ID_Incidencia"], tickets.Rows[1]["ID_Incidencia"] });
+        var datos = m.Consulta().Tables[0];
+        Assert.Equal("ABC123", datos.Rows[0]["Man_Placas"]);
+        Assert.Equal(2L, Convert.ToInt64(datos.Rows[0]["Tickets"]));
+
+        var g = new clsFHL_Prc_ManifiestoCuenta { BasedeDatos = Db, Id_Incidencia = man, Id_PersonaRegistra = 1, id_CuentaContable = 3,
+            ManGas_Documento = "F-1", ManGas_Importe = 100, ManGas_ImporteConIva = 116, ManGas_Iva = 16, ManGas_FechaGasto = "05/01/2026" };
+        Assert.Equal("0", g.GuardaManifiestoGasto().Tables[0].Rows[0]["Error"].ToString());
+        var fila = TestDb.Query(Db, "SELECT ManGas_ImporteConIva, ManGas_FechaGasto FROM FHL_ManifiestoGasto WHERE Id_Incidencia = @p0", man);
+        Assert.Equal(116m, fila.Rows[0][0]);
+        Assert.Equal(new DateTime(2026, 1, 5), fila.Rows[0][1]);
+        g.ManGas_Importe = 0;
+        Assert.Equal("1", g.GuardaManifiestoGasto().Tables[0].Rows[0]["Error"].ToString());
+    }
 }
