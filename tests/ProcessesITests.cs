@@ -232,4 +232,41 @@ public class ProcessesITests
         g.ManGas_Importe = 0;
         Assert.Equal("1", g.GuardaManifiestoGasto().Tables[0].Rows[0]["Error"].ToString());
     }
+
+    [Fact]
+    public void Receipt_line_jobs_post_one_line_locate_it_record_a_nonconformity_price_pallet_file_and_labels()
+    {
+        Sesion(Db);
+        int p = Producto();
+        var oe = Recibo(p, TestDb.Unique("REC"));
+        long segunda = oe.ID_OrdenEntradaDetalle;
+        var lineas = TestDb.Query(Db, "SELECT ID_OrdenEntradaDetalle FROM FHL_OrdenEntradaDetalle WHERE ID_Incidencia = @p0 ORDER BY 1", oe.ID_Incidencia);
+        long primera = Convert.ToInt64(lineas.Rows[0][0]);
+
+        oe.ID_OrdenEntradaDetalle = primera;
+        Assert.True(oe.AfectaPartida(), oe.Error_OrdenEntrada);
+        Assert.False(oe.AfectaPartida());                       // the same line twice
+        Assert.False(oe.ElminaPartida());                       // a posted line stays
+        Assert.Equal(10m, Convert.ToDecimal(new clsFHL_Prc_OrdenSalida { BasedeDatos = Db, ID_Producto = p, ID_Almacen = 1 }.Existencia().Tables[0].Rows[0]["Existencia"]));
+
+        var ubica = new clsFHL_prc_OrdenEntrada.csParametrosUbicacionPartida();
+        Assert.True(ubica.AsignaUbicacionPartida(new clsFHL_prc_OrdenEntrada.csParametrosUbicacionPartida { ID_OrdenEntradaDetalle = segunda.ToString(), ID_Localidad = "B-07" }), ubica.MensajeDeResultado);
+        oe.ID_OrdenEntradaDetalle = segunda; oe.ID_Inconformidad = 4;
+        Assert.True(oe.GuardaOrdenentradaDetalleInconformidad(1), oe.Error_OrdenEntrada);
+        Assert.Equal(1, oe.EditaOrdeneEntradaDetalleIncoformidades().Tables[0].Rows.Count);
+        oe.Oed_SalesOrder = ""; oe.Oed_PrecioUnitarioCompra = 2.5m;
+        Assert.True(oe.GuardaPalletId("PAL-1"));
+        oe.Ruta = "c:\\tmp\\entrada.xlsx";
+        Assert.True(oe.EnviaCorreo());
+        Assert.True(oe.ValidaKPIMetrica());
+        var fila = TestDb.Query(Db, "SELECT d.ID_Localidad, o.Oen_PalletId FROM FHL_OrdenEntradaDetalle d JOIN FHL_OrdenEntrada o ON o.ID_OrdenEntrada = d.ID_OrdenEntrada WHERE d.ID_OrdenEntradaDetalle = @p0", segunda);
+        Assert.Equal("B-07", fila.Rows[0][0]);
+        Assert.Equal("PAL-1", fila.Rows[0][1]);
+
+        oe.Oed_Tarima = "T2";
+        Assert.Equal(5m, Convert.ToDecimal(oe.ConsultaTarimaPorTicket().Tables[0].Rows[0]["Cantidad"]));
+        Assert.Equal(2, oe.BultosPorPallet().Tables[0].Rows.Count);
+        Assert.True(oe.Afecta_Entrada(), oe.Error_OrdenEntrada);  // the rest of the ticket
+        Assert.Equal("2", TestDb.Query(Db, "SELECT ID_Estatus FROM FHL_OrdenEntrada WHERE ID_Incidencia = @p0", oe.ID_Incidencia).Rows[0][0].ToString());
+    }
 }

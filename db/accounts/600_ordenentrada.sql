@@ -265,10 +265,11 @@ BEGIN
          d.Oed_CantidadRecibida - d.Oed_CantidadApartada - d.Oed_CantidadSalida AS Oed_CantidadDisponible,
          d.Oed_Lote, d.Oed_Serie, d.Oed_Tarima, d.Oed_TarimaFH, d.Oed_Carton, d.Oed_PO, d.Oed_SalesOrder, d.Oed_Pedimento,
          d.Oed_PrecioUnitarioCompra, d.Oed_FechaCaducidad, d.Oed_FechaAfectacionInventario, o.Oen_Referencia,
-         CAST(d.ID_Producto AS CHAR) AS Prd_Descripcion
+         p.Prd_ClaveProducto, p.Prd_Descripcion
   FROM FHL_OrdenEntradaDetalle d JOIN FHL_OrdenEntrada o ON o.ID_OrdenEntrada = d.ID_OrdenEntrada
+  LEFT JOIN FHL_Producto p ON p.ID_Producto = d.ID_Producto
   WHERE d.ID_Incidencia = ID_Incidencia
-    AND (IFNULL(TRIM(ClaveProducto), '') IN ('', '0') OR CAST(d.ID_Producto AS CHAR) = TRIM(ClaveProducto))
+    AND (IFNULL(TRIM(ClaveProducto), '') IN ('', '0') OR p.Prd_ClaveProducto = TRIM(ClaveProducto) OR CAST(d.ID_Producto AS CHAR) = TRIM(ClaveProducto))
     AND (IFNULL(TRIM(Oed_Tarima), '') = '' OR d.Oed_Tarima = TRIM(Oed_Tarima))
     AND (IFNULL(ID_OrdenEntradaDetalle, 0) = 0 OR d.ID_OrdenEntradaDetalle = ID_OrdenEntradaDetalle)
     AND (IFNULL(MostrarSoloCantidadRecibida, 'False') IN ('False', '0') OR d.Oed_CantidadRecibida > 0)
