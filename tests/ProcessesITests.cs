@@ -269,4 +269,42 @@ public class ProcessesITests
         Assert.True(oe.Afecta_Entrada(), oe.Error_OrdenEntrada);  // the rest of the ticket
         Assert.Equal("2", TestDb.Query(Db, "SELECT ID_Estatus FROM FHL_OrdenEntrada WHERE ID_Incidencia = @p0", oe.ID_Incidencia).Rows[0][0].ToString());
     }
+
+    [Fact]
+    public void Outbound_order_services_pickup_dates_holster_lines_qr_partial_flag_and_lines_from_a_receipt()
+    {
+        Sesion(Db);
+        int p = Producto();
+        var oe = Recibo(p, TestDb.Unique("REC"));
+        Assert.True(oe.Afecta_Entrada(), oe.Error_OrdenEntrada);
+        var os = Salida(TestDb.Unique("OS"));
+        os.ID_OrdenSalida = Convert.ToInt64(TestDb.Query(Db, "SELECT ID_OrdenSalida FROM FHL_OrdenSalida WHERE ID_Incidencia = @p0", os.ID_Incidencia).Rows[0][0]);
+
+        os.ID_ServicioAdicional = 3; os.Sda_Cantidad = 2; os.Sda_Monto = 12.5f; os.Sda_Observacion = "maniobra";
+        Assert.True(os.GuardaOrdenSalidaServicioAdicional());
+        Assert.Equal("MANIOBRA", os.ObtienePartidasServicioAdicional().Tables[0].Rows[0]["Sda_Observacion"]);
+        os.ID_ServicioAdicional = 0;
+        Assert.False(os.GuardaOrdenSalidaServicioAdicional());   // the procedure's refusal is the result
+
+        Assert.True(os.SeguimientoRecolecciones(2, os.ID_Incidencia, "20260105 08:00", "20260105 18:00"));
+        Assert.True(os.SeguimientoRecolecciones(1, os.ID_Incidencia, "", ""));
+        Assert.Equal("05/01/2026 18:00", os.FechaTermino);
+
+        os.Prd_ClaveProducto2 = "H-1"; os.CaseSize = "12"; os.Osd_Cantidad = 3;
+        Assert.True(os.GuardaPartidaHolster());
+        Assert.Equal("H-1", os.OrdenSalidaDetalle_Holster_Consulta().Tables[0].Rows[0]["Prd_ClaveProducto2"]);
+        os.Osa_QrCode = "qr/" + os.ID_Incidencia + ".png";
+        Assert.True(os.actualizaQR());
+
+        Assert.Equal("0", Error(os.GuardaOrdenSalidaDetalleDesdeTicketEntrada(oe.ID_Incidencia)));
+        Assert.False(os.TicketConParcialidad());
+        Assert.Equal(0m, Convert.ToDecimal(new clsFHL_Prc_OrdenSalida { BasedeDatos = Db, ID_Producto = p, ID_Almacen = 1 }.Existencia().Tables[0].Rows[0]["Existencia"]));
+        os.Tipo = "2"; os.FechaInicio = ""; os.FechaTermino = ""; os.Color = "";
+        Assert.Single(os.ConsultaMntApartarAfectar().Tables[0].Select("ID_Incidencia = '" + os.ID_Incidencia + "'"));
+        Assert.Equal("0", Error(os.Afecta_Salida()));
+        Assert.Equal("qr/" + os.ID_Incidencia + ".png", TestDb.Query(Db, "SELECT Osa_QrCode FROM FHL_OrdenSalida WHERE ID_Incidencia = @p0", os.ID_Incidencia).Rows[0][0]);
+
+        os.ID_EntidadNegocioClienteDestino = 5; os.ID_Producto = p; os.Osd_Cantidad = 4;
+        Assert.True(os.GeneraOrdenSalidaUniforme(), os.ErrorDesc);
+    }
 }

@@ -2064,8 +2064,8 @@ public class clsFHL_Prc_OrdenSalida : clsFHL_ClaseBase
         {
             loData.GetData(ref lds_OrdenSalidaDetalleApartado);
 
-            lb_Retorno = true;
             EstatusBitacora = lds_OrdenSalidaDetalleApartado.Tables[0].Rows[0]["ID_ERROR"].ToString().Trim();
+            lb_Retorno = EstatusBitacora == "0";
 
         }
         catch (Exception)
