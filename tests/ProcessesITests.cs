@@ -307,4 +307,44 @@ public class ProcessesITests
         os.ID_EntidadNegocioClienteDestino = 5; os.ID_Producto = p; os.Osd_Cantidad = 4;
         Assert.True(os.GeneraOrdenSalidaUniforme(), os.ErrorDesc);
     }
+
+    [Fact]
+    public void Quality_return_and_defect_record_are_saved_and_executed_once_and_a_lot_certificate_is_numbered()
+    {
+        var q = new clsMELVIFEN_Prc_Calidad { DataBase = Db, ID_PersonaUsuario = 1, Opt_Clave = TestDb.Unique("T"), Cdl_Observaciones = "golpe" };
+        Assert.True(q.DevolucionInconformidadEnLineaGuarda(), q.MensajeDeRespuesta);
+        q.ID_Calidad_DevolucionInconformidadEnLinea = Convert.ToInt32(q.Resultado.Tables[0].Rows[0]["ID_Calidad_DevolucionInconformidadEnLinea"]);
+        Assert.False(q.EjecutaDevolucionInconformidadEnLinea());          // no lines yet
+        q.ID_Producto = 7; q.ID_Inconformidad = 2; q.Cdd_Cantidad = 3;
+        Assert.True(q.DevolucionInconformidadEnLineaDetGuarda(), q.MensajeDeRespuesta);
+        Assert.True(q.EjecutaDevolucionInconformidadEnLinea(), q.MensajeDeRespuesta);
+        Assert.False(q.EjecutaDevolucionInconformidadEnLinea());
+        Assert.Equal(3m, Convert.ToDecimal(q.DevolucionInconformidadEnLineaConsulta().Tables[0].Rows[0]["Cantidad"]));
+        Assert.Single(q.DevolucionInconformidadEnLineaDetConsulta().Tables[0].Rows);
+
+        var r = new clsMELVIFEN_Prc_Calidad { DataBase = Db, ID_PersonaUsuario = 1, ID_Calidad_RegistroDefectosTipo = 1, Opt_Clave = q.Opt_Clave };
+        Assert.True(r.RegistroDefectosGuarda(), r.MensajeDeRespuesta);
+        r.ID_Calidad_RegistroDefectos = Convert.ToInt32(r.Resultado.Tables[0].Rows[0]["ID_Calidad_RegistroDefectos"]);
+        r.ID_Inconformidad = 2; r.ID_InconformidadGrado = 1; r.Cdd_Cantidad = 4; r.ID_PersonaOperador = 9;
+        Assert.True(r.RegistroDefectosDetalleGuarda(), r.MensajeDeRespuesta);
+        Assert.True(r.EjecutaRegistroDefectos(), r.MensajeDeRespuesta);
+        Assert.False(r.RegistroDefectosDetalleGuarda());
+        Assert.Equal(9, Convert.ToInt32(r.RegistroDefectosDetalleConsulta().Tables[0].Rows[0]["ID_PersonaAuxiliar"]));
+
+        var op = new clsFHL_Prc_OrdenProduccion { DataBase = Db, ID_PersonaUsuario = 1, Opr_Referencia = TestDb.Unique("OP") };
+        Assert.True(op.GuardaCab(), op.MensajeDeResultado);
+        string ticket = op.Resultado.Tables[0].Rows[0]["ID_Incidencia"].ToString();
+        var c = new clsMELVIFEN_Prc_CertificadoAnalisis { BasedeDatos = Db, ID_Incidencia = ticket, ID_Producto = 7, ID_PersonaUsuario = 1, ID_Estatus = 1,
+            cean_Lote = "L-1", cean_LoteAceptadoporCalidadFH = true };
+        Assert.True(c.Guarda(), c.ErrorCertificadoAnalisis);
+        Assert.True(c.ID_CertificadoAnalisis > 0);
+        var c2 = new clsMELVIFEN_Prc_CertificadoAnalisis { BasedeDatos = Db, ID_Incidencia = ticket, ID_Producto = 7, ID_PersonaUsuario = 1, ID_Estatus = 1 };
+        Assert.True(c2.Guarda(), c2.ErrorCertificadoAnalisis);
+        Assert.Equal(2, c2.cean_NoMuestreo);
+        c2.cean_LoteAceptadoporCalidadFH = true; c2.cean_LoteRechazadoporCalidadFH = true;
+        Assert.False(c2.Guarda());
+        Assert.Equal(2, new clsMELVIFEN_Prc_CertificadoAnalisis { BasedeDatos = Db, ID_Incidencia = ticket }.Consulta("", "").Tables[0].Rows.Count);
+        Assert.Equal("L-1", TestDb.Query(Db, "SELECT cean_Lote FROM MELVIFEN_CertificadoAnalisisMaquila WHERE ID_CertificadoAnalisis = @p0", c.ID_CertificadoAnalisis).Rows[0][0]);
+        Assert.Equal(ticket, c.ConsultaTicketOrdenProduccion().Tables[0].Rows[0]["ID_Incidencia"]);
+    }
 }
