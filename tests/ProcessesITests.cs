@@ -347,4 +347,44 @@ public class ProcessesITests
         Assert.Equal("L-1", TestDb.Query(Db, "SELECT cean_Lote FROM MELVIFEN_CertificadoAnalisisMaquila WHERE ID_CertificadoAnalisis = @p0", c.ID_CertificadoAnalisis).Rows[0][0]);
         Assert.Equal(ticket, c.ConsultaTicketOrdenProduccion().Tables[0].Rows[0]["ID_Incidencia"]);
     }
+
+    [Fact]
+    public void Dock_orders_are_saved_loaded_listed_an_outbound_ticket_detached_and_receiving_orders_without_receipt_found()
+    {
+        Sesion(Db);
+        string r = TestDb.Unique("EMB");
+        var em = Vacios(new cls_MELVIFEN_Prc_OrdenEmbarque { BasedeDatos = Db, ID_Incidencia = "", Referencia = r, ID_PersonaUsuario = 1,
+            FechaEmbarque = "05/01/2026 10:00", RevisionCheckList = true, MostrarLog = 1 });
+        var g = em.GuardaOrdenEmbarque().Tables[0];
+        Assert.Equal("0", g.Rows[0]["Error"].ToString());
+        em.ID_OrdenEmbarque = Convert.ToInt32(g.Rows[0]["ID_OrdenEmbarque"]);
+        string ticketEmb = g.Rows[0]["ID_Incidencia"].ToString();
+        var carga = em.CargaOrdenEmbarque().Tables[0];
+        Assert.Equal(r, carga.Rows[0]["Ore_Referencia"]);
+        Assert.Equal(1, Convert.ToInt32(carga.Rows[0]["Ore_RevisionCheckList"]));
+        Assert.Single(em.CargaOrdenEmbarqueTodas().Tables[0].Select("ID_Incidencia = '" + ticketEmb + "'"));
+        em.Referencia = "";
+        Assert.Equal("1", em.GuardaOrdenEmbarque().Tables[0].Rows[0]["Error"].ToString());
+
+        var os = Vacios(new clsFHL_Prc_OrdenSalida { BasedeDatos = Db, ID_Incidencia = "", ID_PersonaEntidad = 2, ID_PersonaUsuario = 1,
+            ID_EntidadNegocioClienteDestino = 2, ID_Estatus = 1, ID_IncidenciaOrdenEmbarque = ticketEmb });
+        Assert.True(os.GuardaOrdenSalida(), os.ErrorDesc);
+        em.FechaInicio = ""; em.FechaTermino = ""; em.Color = "";
+        Assert.Equal(1L, Convert.ToInt64(em.ConsultaMntEmbarqueCarga().Tables[0].Select("ID_Incidencia = '" + ticketEmb + "'")[0]["Tickets"]));
+        em.ID_IncidenciaSalida = os.ID_Incidencia;
+        Assert.Equal("0", em.OrdenEmbarqueDesasociar().Tables[0].Rows[0]["Error"].ToString());
+        Assert.Equal("1", em.OrdenEmbarqueDesasociar().Tables[0].Rows[0]["Error"].ToString());
+
+        var rec = Vacios(new cls_MELVIFEN_Prc_OrdenRecepcion { BasedeDatos = Db, ID_Incidencia = "", Referencia = TestDb.Unique("REC"), ID_PersonaUsuario = 1, MostrarLog = 1 });
+        var gr = rec.GuardaOrdenRecepcion().Tables[0];
+        Assert.Equal("0", gr.Rows[0]["Error"].ToString());
+        string ticketRec = gr.Rows[0]["ID_Incidencia"].ToString();
+        var sin = new cls_MELVIFEN_Prc_OrdenRecepcion { BasedeDatos = Db, ID_Incidencia_OR = ticketRec, Muestra_Todo = 0, FechaInicio = "", FechaTermino = "", Color = "" };
+        Assert.Single(sin.Consulta_OrdenRecepcion_SinEntrada().Tables[0].Rows);
+        var oe = new clsFHL_prc_OrdenEntrada { BasedeDatos = Db, ID_Incidencia = "", ID_PersonaEntidad = 2, ID_PersonaUsuario = 1, ID_Estatus = 1,
+            Oen_Referencia = "x", ID_IncidenciaRecepcion = ticketRec };
+        Vacios(oe).ID_IncidenciaRecepcion = ticketRec;
+        Assert.True(oe.GuardaOrdenEntrada(), oe.Error_OrdenEntrada);
+        Assert.Empty(sin.Consulta_OrdenRecepcion_SinEntrada().Tables[0].Rows);
+    }
 }

@@ -37,7 +37,7 @@ public class clsFHL_Prc_Planeacion
     public DataSet PlaneacionEstatusConsulta()
     {
         loData.DataBase = BasedeDatos;
-        loData.Sentencia = "EXEC sp_FHL_PlaneacionEstatusConsulta " + vID_Persona.ToString() + "," + vID_Vehiculo.ToString() + "," + vID_VehiculoTipo.ToString() + ",'" + EscapaSql(vID_Incidencia) + "','" + EscapaSql(vReferencia) + "'," + (vPla_FechaInicio == DateTime.MinValue ? "NULL" : "'" + vPla_FechaInicio.ToString("yyyyMMdd") + " 00:00:01'") + "," + (vPla_FechaTermino == DateTime.MaxValue ? "NULL" : "'" + vPla_FechaTermino.ToString("yyyyMMdd") + " 23:59:59'") + "," + (vID_PersonaSupervisor <= 0 ? "NULL" : vID_PersonaSupervisor.ToString());       
+        loData.Sentencia = "EXEC sp_FHL_PlaneacionEstatusConsulta " + vID_Persona.ToString() + "," + vID_Vehiculo.ToString() + "," + vID_VehiculoTipo.ToString() + ",'" + EscapaSql(vID_Incidencia) + "','" + EscapaSql(vReferencia) + "'," + (vPla_FechaInicio == DateTime.MinValue ? "NULL" : "'" + vPla_FechaInicio.ToString("yyyyMMdd") + " 00:00:01'") + "," + ((vPla_FechaTermino == DateTime.MaxValue || vPla_FechaTermino == DateTime.MinValue) ? "NULL" : "'" + vPla_FechaTermino.ToString("yyyyMMdd") + " 23:59:59'") + "," + (vID_PersonaSupervisor <= 0 ? "NULL" : vID_PersonaSupervisor.ToString());       
  
         loData.GetData(ref dsPlaneacion);
         return dsPlaneacion;
@@ -45,7 +45,7 @@ public class clsFHL_Prc_Planeacion
     public DataSet PlaneacionEstatusConsultaDia()
     {
         loData.DataBase = BasedeDatos;
-        loData.Sentencia = "EXEC sp_FHL_PlaneacionEstatusConsultaDia " + vID_Persona.ToString() + "," + vID_Vehiculo.ToString() + "," + vID_VehiculoTipo.ToString() + ",'" + EscapaSql(vID_Incidencia) + "','" + EscapaSql(vReferencia) + "'," + (vPla_FechaInicio == DateTime.MinValue ? "NULL" : "'" + vPla_FechaInicio.ToString("yyyyMMdd") + " 00:00:01'") + "," + (vPla_FechaTermino == DateTime.MaxValue ? "NULL" : "'" + vPla_FechaTermino.ToString("yyyyMMdd") + " 23:59:59'") + "," + (vID_PersonaSupervisor <= 0 ? "NULL" : vID_PersonaSupervisor.ToString()); 
+        loData.Sentencia = "EXEC sp_FHL_PlaneacionEstatusConsultaDia " + vID_Persona.ToString() + "," + vID_Vehiculo.ToString() + "," + vID_VehiculoTipo.ToString() + ",'" + EscapaSql(vID_Incidencia) + "','" + EscapaSql(vReferencia) + "'," + (vPla_FechaInicio == DateTime.MinValue ? "NULL" : "'" + vPla_FechaInicio.ToString("yyyyMMdd") + " 00:00:01'") + "," + ((vPla_FechaTermino == DateTime.MaxValue || vPla_FechaTermino == DateTime.MinValue) ? "NULL" : "'" + vPla_FechaTermino.ToString("yyyyMMdd") + " 23:59:59'") + "," + (vID_PersonaSupervisor <= 0 ? "NULL" : vID_PersonaSupervisor.ToString()); 
  
         loData.GetData(ref dsPlaneacion);
         return dsPlaneacion;
@@ -53,7 +53,7 @@ public class clsFHL_Prc_Planeacion
     public DataSet PlaneacionEstatusConsultaDíaGrid()
     {
         loData.DataBase = BasedeDatos;
-        loData.Sentencia = "EXEC sp_FHL_PlaneacionEstatusConsultaDiaGrid " + (vPla_FechaInicio == DateTime.MinValue ? "'" + System.DateTime.Today.ToString("yyyyMMdd") + " 00:00:01'" : "'" + vPla_FechaInicio.ToString("yyyyMMdd") + " 00:00:01'") + "," + (vPla_FechaTermino == DateTime.MaxValue ? "'" + System.DateTime.Today.ToString("yyyyMMdd") + " 23:59:59'" : "'" + vPla_FechaTermino.ToString("yyyyMMdd") + " 23:59:59'") + "," + (vID_PersonaSupervisor <= 0 ? "NULL" : vID_PersonaSupervisor.ToString());
+        loData.Sentencia = "EXEC sp_FHL_PlaneacionEstatusConsultaDiaGrid " + (vPla_FechaInicio == DateTime.MinValue ? "'" + System.DateTime.Today.ToString("yyyyMMdd") + " 00:00:01'" : "'" + vPla_FechaInicio.ToString("yyyyMMdd") + " 00:00:01'") + "," + ((vPla_FechaTermino == DateTime.MaxValue || vPla_FechaTermino == DateTime.MinValue) ? "'" + System.DateTime.Today.ToString("yyyyMMdd") + " 23:59:59'" : "'" + vPla_FechaTermino.ToString("yyyyMMdd") + " 23:59:59'") + "," + (vID_PersonaSupervisor <= 0 ? "NULL" : vID_PersonaSupervisor.ToString());
 
         loData.GetData(ref dsPlaneacion);
         return dsPlaneacion;

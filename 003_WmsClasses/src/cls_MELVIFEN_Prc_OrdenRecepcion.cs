@@ -511,6 +511,7 @@ public class cls_MELVIFEN_Prc_OrdenRecepcion : clsFHL_ClaseBase
 
 
     public DataSet Consulta_OrdenRecepcion_SinEntrada(){
+        BaseDeDatos = BasedeDatos;
         Sentencia =
             "exec sp_MELVIFEN_Mnt_OrdenRecepcion " +
             RemoverUltimaComa(

@@ -1,0 +1,32 @@
+-- Dock shipping orders (cls_MELVIFEN_Prc_OrdenEmbarque); the outbound orders loaded are FHL_OrdenSalida.ID_IncidenciaOrdenEmbarque.
+-- Dates kept as the user typed them (dd/MM/yyyy HH:mm). ID_Estatus 1 = open.
+CREATE TABLE IF NOT EXISTS MELVIFEN_OrdenEmbarque (
+  ID_OrdenEmbarque INT AUTO_INCREMENT PRIMARY KEY,
+  ID_Incidencia          VARCHAR(30) NOT NULL UNIQUE,
+  ID_Procedimiento       INT NULL,
+  ID_Estatus             INT NOT NULL DEFAULT 1,
+  ID_Puerta              INT NULL,
+  ID_PersonaResponsable  INT NULL,
+  ID_PersonaMontacarguista INT NULL,
+  ID_VehiculoTipo        INT NULL,
+  ID_PersonaUsuario      INT NULL,
+  ID_Transportista       INT NULL,
+  ID_Prioridad           INT NULL,
+  Ore_Operador           VARCHAR(150) NULL,
+  Ore_Referencia         VARCHAR(100) NULL,
+  Ore_FechaEmbarque         VARCHAR(40) NULL,
+  Ore_FechaSalida         VARCHAR(40) NULL,
+  Ore_NumECO             VARCHAR(50) NULL,
+  Ore_NumTractor         VARCHAR(50) NULL,
+  Ore_NumRemolque        VARCHAR(50) NULL,
+  Ore_NumPuerta          VARCHAR(50) NULL,
+  Ore_Observaciones      VARCHAR(1000) NULL,
+  Ore_TipoTransporte     VARCHAR(100) NULL,
+  Ore_PlacasUnidad       VARCHAR(30) NULL,
+  Ore_RevisionCheckList  TINYINT NOT NULL DEFAULT 0,
+  Ore_EquipoSeguridad    TINYINT NOT NULL DEFAULT 0,
+  Ore_RevisionExteriorUnidad TINYINT NOT NULL DEFAULT 0,
+  Ore_RevisionInteriorUnidad TINYINT NOT NULL DEFAULT 0,
+  Ore_ResponsableInspeccion VARCHAR(150) NULL,
+  Ore_FechaRegistro      DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
