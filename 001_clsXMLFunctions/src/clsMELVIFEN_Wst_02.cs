@@ -35,6 +35,7 @@ public class clsMELVIFEN_Wst_02 : clsMELVIFEN_ClaseBase_Wst
             // @ID_Json_Entrante.
             if (!Json_EscribeEnDisco(strJson_WsT_02) || !JSON_Entrante_Guarda() || !ID_PersonaUsuario_get() ||  !GuardaEnTablas_MELVIFEN_Wst_02() || !MELVIFEN_Wst02_Genera_OrdenSalida())
             {
+                generaResultado(1, MensajeDeResultado);
                 GeneraWst02R();
             }
             else
