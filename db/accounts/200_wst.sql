@@ -14,6 +14,11 @@
 --    "Osa_FechaCompromisoTermino":"20261215 18:00", "Osa_Observaciones":"...",
 --    "Detalle":[{"Prd_ClaveProducto":"P-0001","Osd_Cantidad":5,"Osd_Lote":"L-01"}, ...]}
 -- Dates: 'yyyyMMdd' or 'yyyyMMdd HH:mm'.
+--
+-- Tables of other areas used here: FHL_OrdenSalida, FHL_OrdenSalidaDetalle, FHL_OrdenEntradaDetalle
+-- (outbound/inbound orders), FHL_Producto (products); the columns the web service needs besides theirs:
+ALTER TABLE FHL_Producto ADD COLUMN IF NOT EXISTS Prd_EAN VARCHAR(50) NULL;  -- the shop knows products by EAN
+ALTER TABLE FHL_OrdenSalidaDetalle ADD COLUMN IF NOT EXISTS Osd_Lote VARCHAR(100) NULL;
 
 -- Stores the received JSON; returns its ID_Json_Entrante (asignaValores).
 DROP PROCEDURE IF EXISTS sp_FHL_Wst_Entrante;
@@ -110,8 +115,8 @@ END //
 DELIMITER ;
 
 -- Creates the outbound order (FHL_OrdenSalida + FHL_OrdenSalidaDetalle) from the order that
--- sp_MELVIFEN_Wst_02 stored; its ticket ID_Incidencia is 'WS' + the order number. Every product
--- key must be a known product, else nothing is written.
+-- sp_MELVIFEN_Wst_02 stored; its ticket ID_Incidencia is 'WS' + the ID_Json_Entrante. Every
+-- product key must be a known product (FHL_Producto.Prd_ClaveProducto), else nothing is written.
 DROP PROCEDURE IF EXISTS sp_MELVIFEN_Wst02_Genera_OrdenSalida;
 DELIMITER //
 CREATE PROCEDURE sp_MELVIFEN_Wst02_Genera_OrdenSalida(IN ID_Json_Entrante INT)
@@ -130,8 +135,8 @@ BEGIN
   FROM MELVIFEN_Wst02_OrdenSalida c WHERE c.ID_Json_Entrante = vId;
   SELECT d.Prd_ClaveProducto INTO vFalta
   FROM MELVIFEN_Wst02_OrdenSalidaDetalle d
-  LEFT JOIN FHL_Producto p ON p.Prd_ClaveProducto = d.Prd_ClaveProducto
-  WHERE d.ID_Json_Entrante = vId AND p.ID_Producto IS NULL
+  WHERE d.ID_Json_Entrante = vId
+    AND NOT EXISTS (SELECT 1 FROM FHL_Producto p WHERE p.Prd_ClaveProducto = d.Prd_ClaveProducto)
   LIMIT 1;
   IF vRef IS NULL THEN
     SELECT 1 AS Error, CONCAT('No hay orden recibida para el Json ', COALESCE(vId, ''), '.') AS ErrorDesc;
@@ -140,24 +145,23 @@ BEGIN
   ELSEIF vFalta IS NOT NULL THEN
     SELECT 1 AS Error, CONCAT('El producto ', vFalta, ' no existe.') AS ErrorDesc;
   ELSE
+    SET vTicket = CONCAT('WS', LPAD(vId, 8, '0'));
     START TRANSACTION;
     INSERT INTO FHL_OrdenSalida
-      (ID_Almacen, ID_EntidadNegocioClienteOrigen, ID_EntidadNegocioDireccionOrigen,
+      (ID_Incidencia, ID_Almacen, ID_EntidadNegocioClienteOrigen, ID_EntidadNegocioDireccionOrigen,
        ID_EntidadNegocioClienteDestino, ID_EntidadNegocioDireccionDestino, ID_Estatus,
        Osa_Referencia, Osa_FechaEmbarque, Osa_FechaCompromisoInicio, Osa_FechaCompromisoTermino,
        Osa_Observaciones)
-    SELECT c.ID_Almacen, c.ID_EntidadNegocioClienteOrigen, c.ID_EntidadNegocioDireccionOrigen,
+    SELECT vTicket, c.ID_Almacen, c.ID_EntidadNegocioClienteOrigen, c.ID_EntidadNegocioDireccionOrigen,
            c.ID_EntidadNegocioClienteDestino, c.ID_EntidadNegocioDireccionDestino, 1,
            c.Osa_Referencia, c.Osa_FechaEmbarque, c.Osa_FechaCompromisoInicio, c.Osa_FechaCompromisoTermino,
            c.Osa_Observaciones
     FROM MELVIFEN_Wst02_OrdenSalida c WHERE c.ID_Json_Entrante = vId;
     SET vOrden = LAST_INSERT_ID();
-    SET vTicket = CONCAT('WS', LPAD(vOrden, 8, '0'));
-    UPDATE FHL_OrdenSalida SET ID_Incidencia = vTicket WHERE ID_OrdenSalida = vOrden;
-    INSERT INTO FHL_OrdenSalidaDetalle (ID_Incidencia, ID_Producto, Osd_Cantidad, Osd_Lote)
-    SELECT vTicket, p.ID_Producto, d.Osd_Cantidad, d.Osd_Lote
+    INSERT INTO FHL_OrdenSalidaDetalle (ID_OrdenSalida, ID_Incidencia, ID_Producto, Osd_Cantidad, Osd_Lote)
+    SELECT vOrden, vTicket, (SELECT MIN(p.ID_Producto) FROM FHL_Producto p WHERE p.Prd_ClaveProducto = d.Prd_ClaveProducto),
+           d.Osd_Cantidad, d.Osd_Lote
     FROM MELVIFEN_Wst02_OrdenSalidaDetalle d
-    JOIN FHL_Producto p ON p.Prd_ClaveProducto = d.Prd_ClaveProducto
     WHERE d.ID_Json_Entrante = vId
     ORDER BY d.ID_Wst02_OrdenSalidaDetalle;
     UPDATE MELVIFEN_Wst02_OrdenSalida SET ID_Incidencia = vTicket WHERE MELVIFEN_Wst02_OrdenSalida.ID_Json_Entrante = vId;

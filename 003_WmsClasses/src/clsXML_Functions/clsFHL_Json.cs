@@ -97,7 +97,7 @@ namespace clsXML_Functions
         private static bool RutaDentroDe(string strBase, string strRuta)
         {
             string strBaseCompleta = Path.GetFullPath(strBase);
-            if (!strBaseCompleta.EndsWith(Path.DirectorySeparatorChar.ToString()))
+            if (!strBaseCompleta.EndsWith(Path.DirectorySeparatorChar.ToString()) && !strBaseCompleta.EndsWith("\\"))
             { strBaseCompleta += Path.DirectorySeparatorChar; }
             return Path.GetFullPath(strRuta).StartsWith(strBaseCompleta, StringComparison.OrdinalIgnoreCase);
         }
