@@ -1,0 +1,6 @@
+-- Departments (clsMELVIFEN_Cat_Departamento, sp_MELVIFEN_DEPARTAMENTO).
+CREATE TABLE IF NOT EXISTS MELVIFEN_Departamento (
+  ID_Departamento  INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  Dep_Descripcion  VARCHAR(150) NOT NULL,
+  ID_Estatus       INT NOT NULL DEFAULT 1
+);

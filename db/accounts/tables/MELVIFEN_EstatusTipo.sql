@@ -1,0 +1,5 @@
+-- Status types (clsMELVIFEN_Cat_EstatusTipo).
+CREATE TABLE IF NOT EXISTS MELVIFEN_EstatusTipo (
+  ID_EstatusTipo  INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  Eti_Nombre      VARCHAR(100) NOT NULL
+);
