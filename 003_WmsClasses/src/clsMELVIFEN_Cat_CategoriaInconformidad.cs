@@ -53,7 +53,7 @@ public class clsMELVIFEN_Cat_CategoriaInconformidad
     private DateTime m_inco_FechaRegistro;
     private System.Data.DataSet dsInconformidad;
     /// <summary>
-    /// -1 marks "not set". Guardar treats an ID of 0, not -1, as a new record.
+    /// -1 marks "not set". Guardar saves an ID of 0 or -1 as a new record.
     /// </summary>
     private int m_ID_Inconformidad = -1;
     private int m_ID_TipoInconformidad = -1;
@@ -99,9 +99,9 @@ public class clsMELVIFEN_Cat_CategoriaInconformidad
             // missing table, row or column throws and ends in the catch below.
             if (int.Parse(dsInconformidad.Tables[0].Rows[0]["Error"].ToString()) == 0)
             {
-                // Only a new record, ID 0, takes back the ID the procedure generated; an existing
+                // A new record (ID 0 or the unset -1) takes back the ID the procedure generated; an existing
                 // ID is kept.
-                if (this.ID_CategoriaInconformidad == 0)
+                if (this.ID_CategoriaInconformidad <= 0)
                 {
                     this.ID_CategoriaInconformidad = int.Parse(dsInconformidad.Tables[0].Rows[0]["ID_CategoriaInconformidad"].ToString());
                 }

@@ -25,9 +25,9 @@ public class clsMELVIFEN_Cat_CertificadoTipo
         if (c != null)
         {
 
-            loData.Sentencia = string.Format("sp_MELVIFEN_ConsultaCertificadosTipo {0},'{1}'",
-                ((c.ID_Certificado ?? 0) > 0) ? "@ID_CertificadoTipo = " + c.ID_Certificado : null,
-                (c.Descripcion != string.Empty) ? "@Crt_Descripcion = " + c.Descripcion.Trim().Replace("'", "''") : null);
+            loData.Sentencia = string.Format("sp_MELVIFEN_ConsultaCertificadosTipo @ID_CertificadoTipo = {0},@Crt_Descripcion = {1}",
+                ((c.ID_Certificado ?? 0) > 0) ? c.ID_Certificado.ToString() : "NULL",
+                !string.IsNullOrEmpty(c.Descripcion) ? "'" + c.Descripcion.Trim().Replace("'", "''") + "'" : "NULL");
 
             
 
