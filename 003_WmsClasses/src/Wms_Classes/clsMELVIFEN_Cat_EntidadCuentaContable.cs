@@ -23,7 +23,7 @@ namespace Wms_Classes
                 "EXEC sp_MELVIFEN_EntidadCuentaContableConsulta " +
                 "@ID_EntidadCuentaContable = " + ((ID_EntidadCuentaContable <= 0) ? "NULL" : ID_EntidadCuentaContable.ToString()) + "," +
                 "@ID_Estatus = " + ((ID_Estatus <= 0) ? "NULL" : ID_Estatus.ToString()) + "," +
-                "@Enc_Nombre = " + ((Enc_Nombre != null && Enc_Nombre.Trim().Length > 0) ? "'" + Enc_Nombre.Trim().Replace("'", "''") + "'" : "NULL") + "";
+                "@Enc_Nombre = " + ((Enc_Nombre != null && Enc_Nombre.Trim().Length > 0) ? "'" + Enc_Nombre.Replace("'", "''") + "'" : "NULL") + "";
             return GeneraSet();
         }
 
