@@ -2,6 +2,8 @@ using System;
 using System.Data;
 using MySqlConnector;
 
+[assembly: Xunit.TestFramework("KeepsTestConfiguration", "Tests")]
+
 /// <summary>Test data: runs SQL straight on the started MariaDB (./run.sh db), values as parameters @p0, @p1, ...</summary>
 static class TestDb
 {
@@ -21,4 +23,21 @@ static class TestDb
     }
 
     public static string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
+}
+
+/// <summary>
+/// Mono's System.Web puts its web configuration in place of the program's the first time a request is made, and
+/// outside a web host that one has no appSettings (the connection settings). Tests that run a job inside a
+/// session make such a request: let it happen once, before any test runs, and keep the test's own configuration.
+/// </summary>
+public class KeepsTestConfiguration : Xunit.Sdk.XunitTestFramework
+{
+    public KeepsTestConfiguration(Xunit.Abstractions.IMessageSink sink) : base(sink)
+    {
+        var cfg = typeof(System.Configuration.ConfigurationManager).GetField("configSystem",
+            System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+        object own = cfg.GetValue(null);
+        new System.Web.HttpContext(new System.Web.HttpRequest("", "http://127.0.0.1/", ""), new System.Web.HttpResponse(new System.IO.StringWriter()));
+        cfg.SetValue(null, own);
+    }
 }
