@@ -56,13 +56,11 @@ namespace WMS_m
         {
             tryLogInParametrisado();
 
-            if (Session["ID_Persona"] == null | Session["sEntidad"] == null | Session["sBase"] == null | Session["sServidor"] == null)
+            // A failed sign-in leaves ID_Persona "" (and sServidor set): that is no session either.
+            if (Session["ID_Persona"] == null || Session["ID_Persona"].ToString().Trim().Length == 0 | Session["sEntidad"] == null | Session["sBase"] == null | Session["sServidor"] == null)
             {
-                if (Request.Cookies["wmsCookie"]["Cuenta"] != null)
-                {
-                    string lsURL = "MELVIFEN_InicioSesionES.aspx?Per=" + Request.Cookies["wmsCookie"]["Cuenta"];
-                    Response.Redirect(lsURL);
-                }
+                string lsURL = "MELVIFEN_InicioSesionEs.aspx?Per=" + (Request.Cookies["wmsCookie"] == null ? "" : Request.Cookies["wmsCookie"]["Cuenta"]);
+                Response.Redirect(lsURL);
             }
         }
 
@@ -71,12 +69,13 @@ namespace WMS_m
         protected void imgCerrarSesion_Click(object sender, System.Web.UI.ImageClickEventArgs e)
         {
             Session.Abandon();
-            Response.Redirect("MELVIFEN_InicioSesionEs.aspx?Per=" + Request.Cookies["wmsCookie"]["Cuenta"]);
+            Response.Redirect("MELVIFEN_InicioSesionEs.aspx?Per=" + (Request.Cookies["wmsCookie"] == null ? "" : Request.Cookies["wmsCookie"]["Cuenta"]));
         }
 
         protected void imgMELVIFEN_InicioWMS_Click(object sender, System.Web.UI.ImageClickEventArgs e)
         {
-            if (Session["sBase"].ToString().Trim().Contains("FH_ALTA_"))
+            // The sign-in sends FH_TALRANO to the TalraNo home too.
+            if (Session["sBase"].ToString().Trim().Contains("FH_ALTA_") || Session["sBase"].ToString().Trim() == "FH_TALRANO")
                 Response.Redirect("MELVIFEN_InicioWMSTalraNo.aspx");
             else
                 Response.Redirect("MELVIFEN_InicioWMS.aspx");        
