@@ -12,6 +12,17 @@
         <asp:ImageButton ID="imgBuscaOrdenSalida" runat="server" AlternateText="Buscar" ToolTip="Buscar" CssClass="boton" OnClick="imgBuscaOrdenSalida_Click" />
     </asp:Panel>
     <input type="hidden" id="txtID_Incidencia" runat="server" />
-    <asp:GridView ID="grdOrdenSalida" runat="server" EmptyDataText="Sin órdenes de salida." />
+    <asp:GridView ID="grdOrdenSalida" runat="server" AutoGenerateColumns="false" EmptyDataText="Sin órdenes de salida.">
+        <Columns>
+            <asp:BoundField DataField="ID_Incidencia" HeaderText="Orden" />
+            <asp:BoundField DataField="Osa_Referencia" HeaderText="Referencia" />
+            <asp:BoundField DataField="ID_Estatus" HeaderText="Estatus" />
+            <asp:BoundField DataField="Osa_FechaRegistro" HeaderText="Registro" />
+            <asp:BoundField DataField="Osa_FechaCompromisoInicio" HeaderText="Compromiso" />
+            <asp:BoundField DataField="Osa_ContactoEntrega" HeaderText="Contacto" />
+            <asp:BoundField DataField="Osa_Area" HeaderText="Destino" />
+            <asp:BoundField DataField="Osa_Observaciones" HeaderText="Observaciones" />
+        </Columns>
+    </asp:GridView>
     <script>wmsPickRows('<%= grdOrdenSalida.ClientID %>', '<%= txtID_Incidencia.ClientID %>', 0);</script>
 </asp:Content>

@@ -9,6 +9,17 @@
         <asp:ImageButton ID="imgBuscaOrdenSalida" runat="server" AlternateText="Buscar" ToolTip="Buscar" CssClass="boton" OnClick="imgBuscaOrdenSalida_Click" />
     </asp:Panel>
     <input type="hidden" id="txtID_Incidencia" runat="server" />
-    <asp:DataGrid ID="grdOrdenSalida" runat="server" UseAccessibleHeader="true" />
+    <asp:DataGrid ID="grdOrdenSalida" runat="server" AutoGenerateColumns="false" UseAccessibleHeader="true">
+        <Columns>
+            <asp:BoundColumn DataField="ID_Incidencia" HeaderText="Orden" />
+            <asp:BoundColumn DataField="Osa_Referencia" HeaderText="Referencia" />
+            <asp:BoundColumn DataField="ID_Estatus" HeaderText="Estatus" />
+            <asp:BoundColumn DataField="Osa_FechaRegistro" HeaderText="Registro" />
+            <asp:BoundColumn DataField="Osa_FechaCompromisoInicio" HeaderText="Compromiso" />
+            <asp:BoundColumn DataField="Osa_ContactoEntrega" HeaderText="Contacto" />
+            <asp:BoundColumn DataField="Osa_Area" HeaderText="Destino" />
+            <asp:BoundColumn DataField="Osa_Observaciones" HeaderText="Observaciones" />
+        </Columns>
+    </asp:DataGrid>
     <script>wmsPickRows('<%= grdOrdenSalida.ClientID %>', '<%= txtID_Incidencia.ClientID %>', 0);</script>
 </asp:Content>

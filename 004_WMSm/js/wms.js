@@ -17,6 +17,7 @@
     Q.prototype.click = function (f) { return f ? this.on('click', f) : this.each(function () { this.click(); }); };
     Q.prototype.prop = function (k, v) { if (v === undefined) return this.items.length ? this.items[0][k] : undefined; return this.each(function () { this[k] = v; }); };
     Q.prototype.attr = function (k, v) { if (v === undefined) return this.items.length ? this.items[0].getAttribute(k) : undefined; return this.each(function () { this.setAttribute(k, v); }); };
+    Q.prototype.find = function (s) { var r = []; this.each(function () { r = r.concat(Array.prototype.slice.call(this.querySelectorAll(':scope ' + s))); }); return new Q(r); };
     Q.prototype.focus = function () { if (this.items.length) this.items[0].focus(); return this; };
     window.$ = window.jQuery = function (s) {
         if (typeof s === 'function') { if (document.readyState === 'loading') document.addEventListener('DOMContentLoaded', s); else s(); return; }
@@ -41,6 +42,26 @@
                 });
                 if (hidden.value && rows[i].cells[cell || 0].textContent.trim() === hidden.value) rows[i].classList.add('sel');
             }
+        });
+    };
+    /* Several rows with a quantity: each row's <input class="cant"> with a number > 0 becomes
+       "ID,Cant" plus empty fields up to `fields` per entry, entries joined by "|", in the hidden
+       field (the ID from the column headed `idColumn`). */
+    window.wmsPickMany = function (gridId, hiddenId, idColumn, fields) {
+        $(function () {
+            var grid = document.getElementById(gridId), hidden = document.getElementById(hiddenId);
+            if (!grid || !hidden) return;
+            var head = grid.rows.length ? grid.rows[0].cells : [], col = -1;
+            for (var i = 0; i < head.length; i++) if (head[i].textContent.trim() === idColumn) col = i;
+            if (col < 0) return;
+            grid.addEventListener('input', function () {
+                var list = [];
+                for (var r = 1; r < grid.rows.length; r++) {
+                    var q = grid.rows[r].querySelector('input.cant'), c = q ? parseFloat(q.value) : 0;
+                    if (c > 0) { var e = [grid.rows[r].cells[col].textContent.trim(), q.value.trim()]; while (e.length < fields) e.push(''); list.push(e.join(',')); }
+                }
+                hidden.value = list.join('|');
+            });
         });
     };
     /* Dialogs (.modal blocks): a [data-dismiss] element inside closes them. */
