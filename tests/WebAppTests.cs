@@ -160,8 +160,14 @@ public class WebAppTests
         Assert.Equal(HttpStatusCode.OK, b.Status);
         Assert.Equal(new[] { "2-T" + k }, b.Column("grdOrdenSalida"));
 
+        var page = b.Body;
         b.Post(Cph + "imgMELVIFEN_Prc_OrdenSalidaCabEditEs", Cph + "txtID_Incidencia", "2-T" + k);
         Assert.Equal("/wms/MELVIFEN_Prc_OrdenSalidaCabEditEsTalraNo.aspx", b.Location);
+
+        // the master's home button keeps a TalraNo user on the ticket list
+        b.Body = page;
+        b.Post("ctl00$imgMELVIFEN_InicioWMS");
+        Assert.Equal("/wms/MELVIFEN_InicioWMSTalraNo.aspx", b.Location);
     }
 
     [Fact]
