@@ -1,4 +1,5 @@
 using System;
+using Wms_Classes;
 using System.Data;
 using System.Data.SqlClient;
 using System.Web;
@@ -22,7 +23,7 @@ public class clsFHL_Ax_Gasto : clsFHL_ClaseBase {
     }
 
     // Variables de la conexión
-    private clsFHL_AxDataAccess oAxData;
+    private clsMELVIFEN_AxDataAccess oAxData;
     private clsMELVIFEN_Incidencia oIncidencia = new clsMELVIFEN_Incidencia();
 
     /// <summary>
@@ -96,7 +97,7 @@ public class clsFHL_Ax_Gasto : clsFHL_ClaseBase {
     private bool enviaSolicitudDepositoStd() {
         bitacora("clsFHL_Ax_Gasto.enviaSolicitudDepositoStd");
         bool blnResultado = false;
-        oAxData = new clsFHL_AxDataAccess();
+        oAxData = new clsMELVIFEN_AxDataAccess();
         // Recupera la información de la gran incidencia.
         Sentencia = "EXEC sp_FHL_GastosSolicitudDeposito @ID_Incidencia = "
             + ((ID_Incidencia == null || ID_Incidencia.Trim().Length == 0) ? "NULL" : "'" + textoSql(ID_Incidencia) + "'");
@@ -123,7 +124,7 @@ public class clsFHL_Ax_Gasto : clsFHL_ClaseBase {
         // --------------------------------------------------------------
 
         // 2015.09.17. Toma el número de cuenta contable del dataset.
-        // Llama a la función de clsFHL_AxDataAccess.guardaSolicitudDeposito() 
+        // Llama a la función de clsMELVIFEN_AxDataAccess.guardaSolicitudDeposito() 
         RecIDSolicitud = oAxData.guardaSolicitudDeposito("DMS2AX", "InsertSolicitud", "SolicitudDepCheqTable",
             ("Folio|Tipo|Instrucciones|Concepto|Importe|VendAccount|FechaSolicitud|estatus|Unidad").Split(new char[] { '|' }),
             (ID_Incidencia.Trim() + "|" + //Folio
@@ -311,7 +312,7 @@ public class clsFHL_Ax_Gasto : clsFHL_ClaseBase {
     private bool envioPorTicketStd() {
         bool blnResultado = false;
         DataSet dsGastos = consultaGastosPorTicketStd();
-        oAxData = new clsFHL_AxDataAccess();
+        oAxData = new clsMELVIFEN_AxDataAccess();
         if (!validaDataSetGastosAEnviar(dsGastos)) {
             bitacora(MensajeDeResultado);
             return blnResultado;
@@ -351,7 +352,7 @@ public class clsFHL_Ax_Gasto : clsFHL_ClaseBase {
     // Obtiene los conceptos de gasto.
     // ------------------
     public DataSet obtieneConceptos() {
-        oAxData = new clsFHL_AxDataAccess();
+        oAxData = new clsMELVIFEN_AxDataAccess();
         return oAxData.obtieneConceptos();
     }
 
@@ -403,12 +404,12 @@ public class clsFHL_Ax_Gasto : clsFHL_ClaseBase {
     /// 2015.09.09. Obtiene los proveedores.
     /// </summary>
     public DataSet obtieneProveedores() {
-        oAxData = new clsFHL_AxDataAccess();
+        oAxData = new clsMELVIFEN_AxDataAccess();
         return oAxData.obtieneProveedores();
     }
 
     public void actualizaProveedoresOperadores() {
-        clsFHL_AxOperador axOp = new clsFHL_AxOperador();
+        clsMELVIFEN_AxOperador axOp = new clsMELVIFEN_AxOperador();
         axOp.actualizaProveedoresOperadores(obtieneProveedores());
     }
 
@@ -486,7 +487,7 @@ public class clsFHL_Ax_Gasto : clsFHL_ClaseBase {
 
     private bool actualizaIngresoEgreso() {
         bool blnResultado = false;
-        clsFHL_Prc_IngresoEgreso oIngresoEgreso = new clsFHL_Prc_IngresoEgreso();
+        clsMELVIFEN_Prc_IngresoEgreso oIngresoEgreso = new clsMELVIFEN_Prc_IngresoEgreso();
         // The update runs against the entity's own database, not the one this object is using.
         oIngresoEgreso.BaseDeDatos = oIncidencia.Pem_BaseDatos();
         oIngresoEgreso.ID_Incidencia = ID_Incidencia;

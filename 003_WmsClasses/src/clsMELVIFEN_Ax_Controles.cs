@@ -1,4 +1,5 @@
 using System;
+using Wms_Classes;
 using System.Data;
 using System.Reflection;
 using System.Diagnostics;

@@ -1,4 +1,5 @@
 using System;
+using Wms_Classes;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Web;

@@ -1,4 +1,5 @@
 using System;
+using Wms_Classes;
 using System.Collections.Generic;
 using System.Web.UI.WebControls;
 using System.Linq;
@@ -48,16 +49,16 @@ public class clsMELVIFEN_Ax_OrdenCompra : clsMELVIFEN_AxDataAccess
             List<clsMELVIFEN_Ax_OrdenCompra> lstOrdenesCompra = new List<clsMELVIFEN_Ax_OrdenCompra>();
             object OptParamHandler = null; //Parametros Opcionales      
             //getListPO
-            qRun = axConnector.CallStaticClassMethod("AXNET_DAO", "getListPOVend", Oc_NumeroProveedor, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler);
-            while (qRun.Call("next", OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler))
+            qRun = (IAxaptaObject)axConnector.CallStaticClassMethod("AXNET_DAO", "getListPOVend", Oc_NumeroProveedor, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler);
+            while ((bool)qRun.Call("next", OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler))
             {
-                venTableBuffer = qRun.Call("getNo", 1, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler);
+                venTableBuffer = (IAxaptaRecord)qRun.Call("getNo", 1, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler);
                 clsMELVIFEN_Ax_OrdenCompra detPOVend = new clsMELVIFEN_Ax_OrdenCompra();
-                detPOVend.Oc_NuOrdenCompra = venTableBuffer.get_field("PurchId");
+                detPOVend.Oc_NuOrdenCompra = (string)venTableBuffer.get_field("PurchId");
                 detPOVend.Oc_FechaAlta = Convert.ToDateTime(venTableBuffer.get_field("CreatedDate").ToString());
                 detPOVend.Oc_FechaEntrega = Convert.ToDateTime(venTableBuffer.get_field("DeliveryDate").ToString());
-                detPOVend.Oc_NumeroProveedor = venTableBuffer.get_field("InvoiceAccount");
-                detPOVend.Oc_NombreProveedor = venTableBuffer.get_field("PurchName");
+                detPOVend.Oc_NumeroProveedor = (string)venTableBuffer.get_field("InvoiceAccount");
+                detPOVend.Oc_NombreProveedor = (string)venTableBuffer.get_field("PurchName");
                 detPOVend.Oc_Empresa = Oc_Empresa;
                 lstOrdenesCompra.Add(detPOVend);
             }
@@ -148,7 +149,7 @@ public class clsMELVIFEN_Ax_OrdenCompra : clsMELVIFEN_AxDataAccess
             List<clsMELVIFEN_Ax_OrdenCompra> lstOrdenesCompra = new List<clsMELVIFEN_Ax_OrdenCompra>();
             object OptParamHandler = null; //Parametros Opcionales
             clsMELVIFEN_Ax_OrdenCompra detPOLines = new clsMELVIFEN_Ax_OrdenCompra();
-            detPOLines.Total = axConnector.CallStaticClassMethod("AXNET_DAO", "GetAmountPO", Oc_NuOrdenCompra, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler);
+            detPOLines.Total = (double)axConnector.CallStaticClassMethod("AXNET_DAO", "GetAmountPO", Oc_NuOrdenCompra, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler);
         }
         catch (Exception ex)
         {
@@ -379,10 +380,10 @@ public class clsMELVIFEN_Ax_OrdenCompra : clsMELVIFEN_AxDataAccess
     private List<object> EjecutaQueryAX_NDatos(Axapta2Class axConnector, object OptParamHandler, string Clase, string Metodo, List<object> lstValues)
     {
         List<object> lstDatos = new List<object>();
-        qRun = axConnector.CallStaticClassMethod(Clase, Metodo, lstValues[0], lstValues[1], lstValues[2], lstValues[3], lstValues[4], lstValues[5]);
-        while (qRun.Call("next", OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler))
+        qRun = (IAxaptaObject)axConnector.CallStaticClassMethod(Clase, Metodo, lstValues[0], lstValues[1], lstValues[2], lstValues[3], lstValues[4], lstValues[5]);
+        while ((bool)qRun.Call("next", OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler))
         {
-            venTableBuffer = qRun.Call("getNo", 1, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler);
+            venTableBuffer = (IAxaptaRecord)qRun.Call("getNo", 1, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler);
             lstDatos.Add(CargarObjeto(Metodo, venTableBuffer));
         }
         return lstDatos;
@@ -401,17 +402,17 @@ public class clsMELVIFEN_Ax_OrdenCompra : clsMELVIFEN_AxDataAccess
             case "getListPOVend":
                 //Facturas
                 DateTime fechas;
-                clsMELVIFEN_Ax_Factura det_Factura = new clsMELVIFEN_Ax_Factura(venTableBuffer.get_field("InvoiceAccount"), "", 0);
-                det_Factura.Oc_NuOrdenCompra = venTableBuffer.get_field("PurchId");
+                clsMELVIFEN_Ax_Factura det_Factura = new clsMELVIFEN_Ax_Factura((string)venTableBuffer.get_field("InvoiceAccount"), "", 0);
+                det_Factura.Oc_NuOrdenCompra = (string)venTableBuffer.get_field("PurchId");
                 det_Factura.ConsultaDocumentos_OrdenCompra();
                 det_Factura.asignaValores();
 
                 // Orden Compra
-                det_Factura.Oc_NuOrdenCompra = venTableBuffer.get_field("PurchId");
+                det_Factura.Oc_NuOrdenCompra = (string)venTableBuffer.get_field("PurchId");
                 det_Factura.Oc_Fecha_Alta = Convert.ToDateTime(venTableBuffer.get_field("CreatedDate").ToString());
                 det_Factura.Oc_Fecha_Entrega = Convert.ToDateTime(venTableBuffer.get_field("DeliveryDate").ToString());
-                det_Factura.Oc_NumeroProveedor = venTableBuffer.get_field("InvoiceAccount");
-                det_Factura.Oc_NombreProveedor = venTableBuffer.get_field("PurchName");
+                det_Factura.Oc_NumeroProveedor = (string)venTableBuffer.get_field("InvoiceAccount");
+                det_Factura.Oc_NombreProveedor = (string)venTableBuffer.get_field("PurchName");
 
                 //Status
                 det_Factura.Oc_ID_Estatus = int.Parse(venTableBuffer.get_field("PurchStatus").ToString());
@@ -458,17 +459,17 @@ public class clsMELVIFEN_Ax_OrdenCompra : clsMELVIFEN_AxDataAccess
         {
             object OptParamHandler = null; //Parametros Opcionales      
             //getListPO
-            qRun = axConnector.CallStaticClassMethod("AXNET_DAO", "getListPOVend", Oc_NumeroProveedor, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler);
-            while (qRun.Call("next", OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler))
+            qRun = (IAxaptaObject)axConnector.CallStaticClassMethod("AXNET_DAO", "getListPOVend", Oc_NumeroProveedor, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler);
+            while ((bool)qRun.Call("next", OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler))
             {
-                venTableBuffer = qRun.Call("getNo", 1, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler);
+                venTableBuffer = (IAxaptaRecord)qRun.Call("getNo", 1, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler);
 
                 clsMELVIFEN_Ax_OrdenCompra detPOVend = new clsMELVIFEN_Ax_OrdenCompra();
-                detPOVend.Oc_NuOrdenCompra = venTableBuffer.get_field("PurchId");
+                detPOVend.Oc_NuOrdenCompra = (string)venTableBuffer.get_field("PurchId");
                 detPOVend.Oc_Fecha_Alta = Convert.ToDateTime(venTableBuffer.get_field("CreatedDate").ToString());
                 detPOVend.Oc_Fecha_Entrega = Convert.ToDateTime(venTableBuffer.get_field("DeliveryDate").ToString());
-                detPOVend.Oc_NumeroProveedor = venTableBuffer.get_field("InvoiceAccount");
-                detPOVend.Oc_NombreProveedor = venTableBuffer.get_field("PurchName");
+                detPOVend.Oc_NumeroProveedor = (string)venTableBuffer.get_field("InvoiceAccount");
+                detPOVend.Oc_NombreProveedor = (string)venTableBuffer.get_field("PurchName");
                 detPOVend.Oc_Empresa = Oc_Empresa;
                 detPOVend.Oc_ID_Estatus = int.Parse(venTableBuffer.get_field("PurchStatus").ToString());
                 lstOrdenesCompra.Add(detPOVend);
@@ -525,20 +526,20 @@ public class clsMELVIFEN_Ax_OrdenCompra : clsMELVIFEN_AxDataAccess
                 List<clsMELVIFEN_Ax_OrdenCompra> lstOrdenesCompra = new List<clsMELVIFEN_Ax_OrdenCompra>();
                 object OptParamHandler = null; //Parametros Opcionales
                                                //getListPOLines
-                qRun = axConnector.CallStaticClassMethod("AXNET_DAO", "getListPOLines", Oc_NuOrdenCompra, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler);
+                qRun = (IAxaptaObject)axConnector.CallStaticClassMethod("AXNET_DAO", "getListPOLines", Oc_NuOrdenCompra, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler);
 
-                while (qRun.Call("next", OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler))
+                while ((bool)qRun.Call("next", OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler))
                 {
-                    venTableBuffer = qRun.Call("getNo", 1, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler);
+                    venTableBuffer = (IAxaptaRecord)qRun.Call("getNo", 1, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler);
 
                     clsMELVIFEN_Ax_OrdenCompraDetalle detPOLines = new clsMELVIFEN_Ax_OrdenCompraDetalle(this.Oc_NuOrdenCompra, this.Oc_Empresa);
-                    detPOLines.Ocd_DescripcionProducto = venTableBuffer.get_field("Name");
-                    detPOLines.Ocd_CantidadProductos = venTableBuffer.get_field("QtyOrdered");
-                    detPOLines.Ocd_UnidadMedida = venTableBuffer.get_field("PurchUnit");
-                    detPOLines.Ocd_PrecioUnitario = venTableBuffer.get_field("PurchPrice");
-                    detPOLines.Ocd_IVA = venTableBuffer.get_field("TaxGroup");
-                    detPOLines.Ocd_ImporteTotalSinIVA = venTableBuffer.get_field("LineAmount");
-                    detPOLines.Ocd_Moneda = venTableBuffer.get_field("CurrencyCode");                          
+                    detPOLines.Ocd_DescripcionProducto = (string)venTableBuffer.get_field("Name");
+                    detPOLines.Ocd_CantidadProductos = (double)venTableBuffer.get_field("QtyOrdered");
+                    detPOLines.Ocd_UnidadMedida = (string)venTableBuffer.get_field("PurchUnit");
+                    detPOLines.Ocd_PrecioUnitario = (double)venTableBuffer.get_field("PurchPrice");
+                    detPOLines.Ocd_IVA = (string)venTableBuffer.get_field("TaxGroup");
+                    detPOLines.Ocd_ImporteTotalSinIVA = (double)venTableBuffer.get_field("LineAmount");
+                    detPOLines.Ocd_Moneda = (string)venTableBuffer.get_field("CurrencyCode");                          
                     lstOrdenesCompra.Add(detPOLines);
                 }
 

@@ -1,4 +1,5 @@
 using System;
+using Wms_Classes;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
@@ -46,18 +47,18 @@ public class clsMELVIFEN_Ax_Proveedor: clsMELVIFEN_Ax_OrdenCompra
                 List<clsMELVIFEN_AxDataAccess.getListVendTable> lstVend = new List<clsMELVIFEN_AxDataAccess.getListVendTable>();
 
                 object OptParamHandler = null; //Parametros Opcionales
-                qRun = axConnector.CallStaticClassMethod("AXNET_DAO", "getListVendTable", OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler);
+                qRun = (IAxaptaObject)axConnector.CallStaticClassMethod("AXNET_DAO", "getListVendTable", OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler);
 
-                while (qRun.Call("next", OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler))
+                while ((bool)qRun.Call("next", OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler))
                 {
-                    venTableBuffer = qRun.Call("getNo", 1, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler);
+                    venTableBuffer = (IAxaptaRecord)qRun.Call("getNo", 1, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler);
 
                     getListVend = new clsMELVIFEN_AxDataAccess.getListVendTable();
-                    getListVend.AccountNum = venTableBuffer.get_field("AccountNum");
-                    getListVend.Name = venTableBuffer.get_field("Name");
-                    getListVend.ProvType = venTableBuffer.get_field("ProvType");
-                    getListVend.Archivos = venTableBuffer.get_field("Archivos");
-                    getListVend.RFC = venTableBuffer.get_field("VatNum");
+                    getListVend.AccountNum = (string)venTableBuffer.get_field("AccountNum");
+                    getListVend.Name = (string)venTableBuffer.get_field("Name");
+                    getListVend.ProvType = (int)venTableBuffer.get_field("ProvType");
+                    getListVend.Archivos = (int)venTableBuffer.get_field("Archivos");
+                    getListVend.RFC = (string)venTableBuffer.get_field("VatNum");
                     lstVend.Add(getListVend);
                 }
 

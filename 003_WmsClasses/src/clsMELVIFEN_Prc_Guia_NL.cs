@@ -1,4 +1,5 @@
 using System;
+using Wms_Classes;
 using System.Data;
 using System.Data.SqlClient;
 using System.Runtime.CompilerServices;

@@ -283,6 +283,11 @@ public class clsFHL_ClaseBase : clsFHL_Bitacora_Base
 		else return !string.IsNullOrEmpty(value.Trim()) ? Parametro + " = " + value.Trim() + "," : null;
 	}
 
+	public static string validarParametro(string Parametro, string value)
+	{
+		return validarParametro(Parametro, value, false);
+	}
+
 	public static string RemoverUltimaComa(string query)
 	{
 		if (!string.IsNullOrEmpty(query)) return query.TrimEnd(',');
