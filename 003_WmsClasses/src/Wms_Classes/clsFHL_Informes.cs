@@ -2080,7 +2080,7 @@ namespace Wms_Classes
             if (Reporte == "FacturaRevision")
             {
 
-                clsFHL_Ax_OrdenCompra ordenCompra = new clsFHL_Ax_OrdenCompra(Cuenta,"","");
+                clsMELVIFEN_Ax_OrdenCompra ordenCompra = new clsMELVIFEN_Ax_OrdenCompra(Cuenta,"","");
 
                 ordenCompra.Oc_ID_Empresa = ID_PersonaEntidad;
                 if (DateTime.TryParse(fechaInicio, out dtParse))
