@@ -120,4 +120,58 @@ public class IntegrationsTests
         var ds = new clsMELVIFEN_Ax_CustomerTable { BaseDeDatos = Db, Descripcion = "Cliente " + c }.ConsultaAx_CustomerTableADS();
         Assert.Equal(c, ds.Tables[0].Rows.Cast<DataRow>().Single()["AccountNum"]);
     }
+
+    [Fact]
+    public void FacturaDeProveedor_SeValidaEnAxSeRegistraUnaVezYSeConsulta()
+    {
+        ProcessesITests.Sesion(Db);
+        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("es-MX");
+        string fac = TestDb.Unique("F"), oc = TestDb.Unique("OC");
+        var f = new clsMELVIFEN_Ax_Factura("PRV001", "", 0) { Fac_NoFactura = fac, Oc_Empresa = "EMP1" };
+        Assert.Equal(fac, f.ValidaFactura().Fac_Numero);
+        Assert.Equal(new object[] { fac, "PRV001", null, null, null, null }, Recibido("ValidaFactura", fac).Single().Args);
+
+        f.Oc_NuOrdenCompra = oc; f.Fac_MontoFactura = 1160.5m; f.Fac_FechaFactura = new DateTime(2026, 3, 7);
+        f.Fac_RutaPDF = "f.pdf"; f.Fac_RutaXML = "f.xml"; f.Fac_Folio = "A1"; f.ID_Estatus = 1;
+        Assert.Equal("", f.GuardaDocumentos_OrdenCompra());
+        Assert.Contains("ya está registrada", f.GuardaDocumentos_OrdenCompra());
+
+        var r = new clsMELVIFEN_Ax_Factura { Oc_NuOrdenCompra = oc }.ConsultaDocumentos_OrdenCompra().Tables[0].Rows.Cast<DataRow>().Single();
+        Assert.Equal(fac, r["Fac_NoFactura"]);
+        Assert.Equal(1160.5m, Convert.ToDecimal(r["Fac_MontoFactura"]));
+        Assert.Equal(new DateTime(2026, 3, 7), Convert.ToDateTime(r["Fac_FechaFactura"]));
+    }
+
+    [Fact]
+    public void ReporteFacturaRevision_JuntaOrdenesDeAxConSusFacturas()
+    {
+        ProcessesITests.Sesion(Db);
+        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("es-MX");
+        string prov = TestDb.Unique("PR"), oc = TestDb.Unique("OC"), fac = TestDb.Unique("F");
+        Filas("AXNET_DAO.getListPOVend", new[] { "PurchId", "CreatedDate", "DeliveryDate", "InvoiceAccount", "PurchName", "PurchStatus" },
+            new object[] { oc, new DateTime(2026, 3, 4), new DateTime(2026, 3, 20), prov, "Fletes del Norte", 3 });
+        new clsMELVIFEN_Ax_Factura(prov, "", 0) { Fac_NoFactura = fac, Oc_NuOrdenCompra = oc, Fac_MontoFactura = 99m, ID_Estatus = 1 }.GuardaDocumentos_OrdenCompra();
+
+        var rep = new clsMELVIFEN_Ax_OrdenCompra("EMP1", "", prov);
+        rep.GeneraDatos_OrdenCompra_Reporte();
+        var r = ((DataSet)System.Web.HttpContext.Current.Session["lst_ReporteAX"]).Tables[0].Rows.Cast<DataRow>().Single();
+        Assert.Equal(oc, r["Oc_NuOrdenCompra"]);
+        Assert.Equal("Facturado", r["Oc_EstatusDesc"]);
+        Assert.Equal(fac, r["Oc_NoFactura"]);
+        Assert.Equal(1250m, r["Oc_Importe"]);
+        Assert.Equal("601-001", r["Oc_CuentaContable"]);
+        Assert.Equal("Fletes", r["Oc_Concepto"]);
+    }
+
+    [Fact]
+    public void LineasDeOrdenDeCompra_SeLeenDeAx()
+    {
+        string oc = TestDb.Unique("OC");
+        var ds = new clsMELVIFEN_Ax_OrdenCompra.clsMELVIFEN_Ax_OrdenCompraDetalle(oc, "EMP1").GetOrdenesCompraAXDetalle();
+        Assert.Single(Recibido("getListPOLines", oc));
+        var t = ds.Tables[ds.Tables.Count - 1];
+        Assert.Equal(2, t.Rows.Count);
+        Assert.Equal("Flete", t.Rows[0]["Ocd_DescripcionProducto"]);
+        Assert.Equal(1000.0, t.Rows[0]["Ocd_ImporteTotalSinIVA"]);
+    }
 }

@@ -219,7 +219,8 @@ public class clsMELVIFEN_Ax_OrdenCompra : clsMELVIFEN_AxDataAccess
             }
 
             CerrarConexionAX();
-            DataSet ds = clsMELVIFEN_PersistDataUtilies.ToDataSet<clsMELVIFEN_Ax_OrdenCompra>(lst_OrdenCompra);
+            DataSet ds = new DataSet();
+            ds.Tables.Add(clsMELVIFEN_PersistDataUtilies.ToDataTable(lst_OrdenCompra));
             HttpContext.Current.Session["lst_ReporteAX"] = ds;
         }
     }
@@ -523,7 +524,7 @@ public class clsMELVIFEN_Ax_OrdenCompra : clsMELVIFEN_AxDataAccess
 
             try
             {
-                List<clsMELVIFEN_Ax_OrdenCompra> lstOrdenesCompra = new List<clsMELVIFEN_Ax_OrdenCompra>();
+                List<clsMELVIFEN_Ax_OrdenCompraDetalle> lstOrdenesCompra = new List<clsMELVIFEN_Ax_OrdenCompraDetalle>();
                 object OptParamHandler = null; //Parametros Opcionales
                                                //getListPOLines
                 qRun = (IAxaptaObject)axConnector.CallStaticClassMethod("AXNET_DAO", "getListPOLines", Oc_NuOrdenCompra, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler, OptParamHandler);
@@ -544,7 +545,7 @@ public class clsMELVIFEN_Ax_OrdenCompra : clsMELVIFEN_AxDataAccess
                 }
 
                 Resultado = new DataSet();
-                Resultado = clsMELVIFEN_PersistDataUtilies.ToDataSet(lstOrdenesCompra);
+                Resultado.Tables.Add(clsMELVIFEN_PersistDataUtilies.ToDataTable(lstOrdenesCompra));
             }
             catch (Exception ex)
             {

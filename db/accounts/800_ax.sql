@@ -60,3 +60,42 @@ BEGIN
    ORDER BY c.Name;
 END //
 DELIMITER ;
+
+DROP PROCEDURE IF EXISTS sp_MELVIFEN_Ax_OrdenCompra;
+DELIMITER //
+CREATE PROCEDURE sp_MELVIFEN_Ax_OrdenCompra(
+  IN Tipo INT, IN ID_Incidencia VARCHAR(50), IN ID_OrdenCompra INT, IN ID_OrdenCompra_Factura INT,
+  IN ID_PersonaUsuario INT, IN ID_Estatus INT, IN Fac_NoFactura VARCHAR(50), IN Fac_MontoFactura DECIMAL(18,2),
+  IN Fac_RutaPDF VARCHAR(500), IN Fac_RutaXML VARCHAR(500), IN Fac_FechaFactura VARCHAR(30),
+  IN Fac_NuOrdenCompra VARCHAR(50), IN Fac_NombreProveedor VARCHAR(200),
+  IN Fac_FechaRegistroOrdenCompra VARCHAR(30), IN Fac_FechaEntregaOrdenCompra VARCHAR(30), IN Fac_Folio VARCHAR(50))
+BEGIN
+  IF Tipo = 1 THEN
+    -- register an invoice document for a purchase order (refused twice for the same order)
+    IF NULLIF(TRIM(Fac_NoFactura), '') IS NULL OR NULLIF(TRIM(Fac_NuOrdenCompra), '') IS NULL THEN
+      SELECT 1 AS Error, 'La factura y la orden de compra son requeridas' AS ErrorDesc;
+    ELSEIF EXISTS (SELECT 1 FROM MELVIFEN_Ax_OrdenCompra_Factura f WHERE f.Fac_NuOrdenCompra = TRIM(Fac_NuOrdenCompra) AND f.Fac_NoFactura = TRIM(Fac_NoFactura)) THEN
+      SELECT 1 AS Error, CONCAT('La factura ', TRIM(Fac_NoFactura), ' ya está registrada para la orden de compra ', TRIM(Fac_NuOrdenCompra)) AS ErrorDesc;
+    ELSE
+      INSERT INTO MELVIFEN_Ax_OrdenCompra_Factura (ID_Incidencia, ID_OrdenCompra, ID_PersonaUsuario, ID_Estatus, Fac_NoFactura,
+          Fac_MontoFactura, Fac_RutaPDF, Fac_RutaXML, Fac_FechaFactura, Fac_NuOrdenCompra, Fac_NombreProveedor,
+          Fac_FechaRegistroOrdenCompra, Fac_FechaEntregaOrdenCompra, Fac_Folio, Fac_FechaRegistro)
+        VALUES (ID_Incidencia, NULLIF(ID_OrdenCompra, 0), ID_PersonaUsuario, IFNULL(ID_Estatus, 1), TRIM(Fac_NoFactura),
+          Fac_MontoFactura, Fac_RutaPDF, Fac_RutaXML, STR_TO_DATE(Fac_FechaFactura, '%d/%m/%Y'), TRIM(Fac_NuOrdenCompra), Fac_NombreProveedor,
+          STR_TO_DATE(Fac_FechaRegistroOrdenCompra, '%d/%m/%Y'), STR_TO_DATE(Fac_FechaEntregaOrdenCompra, '%d/%m/%Y'), Fac_Folio, NOW());
+      SELECT 0 AS Error, '' AS ErrorDesc, LAST_INSERT_ID() AS ID_OrdenCompra_Factura;
+    END IF;
+  ELSE
+    -- the documents of a purchase order (0 / NULL = all)
+    SELECT f.ID_OrdenCompra_Factura, f.ID_Incidencia, f.ID_OrdenCompra, f.ID_Estatus, f.Fac_NoFactura, f.Fac_MontoFactura,
+           f.Fac_RutaPDF, f.Fac_RutaXML, f.Fac_FechaFactura, f.Fac_Folio, f.Fac_NombreProveedor
+      FROM MELVIFEN_Ax_OrdenCompra_Factura f
+     WHERE (NULLIF(ID_Incidencia, '') IS NULL OR f.ID_Incidencia = ID_Incidencia)
+       AND (IFNULL(ID_OrdenCompra, 0) = 0 OR f.ID_OrdenCompra = ID_OrdenCompra)
+       AND (IFNULL(ID_OrdenCompra_Factura, 0) = 0 OR f.ID_OrdenCompra_Factura = ID_OrdenCompra_Factura)
+       AND (NULLIF(Fac_NoFactura, '') IS NULL OR f.Fac_NoFactura = Fac_NoFactura)
+       AND (NULLIF(Fac_NuOrdenCompra, '') IS NULL OR f.Fac_NuOrdenCompra = Fac_NuOrdenCompra)
+     ORDER BY f.ID_OrdenCompra_Factura;
+  END IF;
+END //
+DELIMITER ;
