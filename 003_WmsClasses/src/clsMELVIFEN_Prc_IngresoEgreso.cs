@@ -46,11 +46,11 @@ public class clsMELVIFEN_Prc_IngresoEgreso: clsFHL_ClaseBase
     public DateTime Ieg_FechaGasto { get; set; }
     public DateTime Ieg_FechaRegistro { get; set; }
     public DateTime Ieg_FechaAutorizacion { get; set; }
-    public float Ieg_AxConsecutivoPV { get; set; }
-    public float Ieg_AxNoInventario { get; set; }
+    public double Ieg_AxConsecutivoPV { get; set; }
+    public double Ieg_AxNoInventario { get; set; }
     public int Ieg_AxNoLinea { get; set; }
-    public float Ieg_AxSigAsiento { get; set; }
-    public float Ieg_AxRecID { get; set; }
+    public double Ieg_AxSigAsiento { get; set; }
+    public double Ieg_AxRecID { get; set; }
     public int Ieg_AxRecIDPadre { get; set; }
     public string Ieg_FolioGasto { get; set; }
     public string Ieg_FechaEnvioAxapta { get; set; }
