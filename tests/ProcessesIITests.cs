@@ -1,6 +1,9 @@
 using System;
 using System.Data;
+using System.IO;
 using System.Linq;
+using System.Web;
+using System.Web.SessionState;
 using Xunit;
 
 /// <summary>Processes II (issue 15): each job through its own class, on data made here, against the stand-in.</summary>
@@ -111,5 +114,149 @@ public class ProcessesIITests
         Assert.Equal(40m, c["Facturado"]);
         var reg = new clsMELVIFEN_RegistroIngresoEgreso { BasedeDatos = Db, Ticket = t };
         Assert.Equal(2, reg.CalculoRegistroCobros().Tables[0].Rows.Count);
+    }
+
+    /// <summary>The web session the classes read (sBase, ID_Persona), as a page would hold it.</summary>
+    static void Session(string sBase, int idPersona)
+    {
+        // Building a context makes Mono's System.Web take over the configuration system (then the App.config settings
+        // can no longer be read): keep the test host's one.
+        var f = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+        object cfg = f.GetValue(null);
+        var ctx = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
+        SessionStateUtility.AddHttpSessionStateToContext(ctx, new HttpSessionStateContainer("t", new SessionStateItemCollection(),
+            new HttpStaticObjectsCollection(), 10, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+        ctx.Session["sBase"] = sBase;
+        ctx.Session["ID_Persona"] = idPersona;
+        HttpContext.Current = ctx;
+        f.SetValue(null, cfg);
+    }
+
+    [Fact]
+    public void Inventario_opens_a_count_scans_saves_the_order_and_closes()
+    {
+        string r = TestDb.Unique("INV");
+        var inv = new clsMELVIFEN_Prc_Inventario { DataBase = Db, BasedeDatos = Db, ReferenciaInventario = r, TipoInventario = 2 };
+        Assert.True(inv.Generaconteo(), inv.MensajeDeResultado);
+        Assert.False(inv.Generaconteo());
+        Assert.StartsWith("Ya hay un conteo abierto", inv.MensajeDeResultado);
+
+        inv.ID_Almacen = 1; inv.ID_Localidad = "A-01"; inv.ID_Producto = 55; inv.Inv_Serie = ""; inv.Inv_Lote = "L1";
+        Assert.True(inv.GeneraconteoDetalle());
+        Assert.True(inv.GeneraconteoDetalle());
+        inv.ID_Producto = 56;
+        Assert.True(inv.GuardaOrdenInventarioDetalle(), inv.MensajeDeResultado);
+        string ticket = inv.ID_Incidencia;
+        Assert.StartsWith("INV", ticket);
+
+        DataRow cab = inv.ConsultaInventario().Tables[0].Rows[0];
+        Assert.Equal(2L, Convert.ToInt64(cab["Partidas"]));
+        Assert.Equal(3m, cab["Piezas"]);
+        Assert.Equal(ticket, inv.CargaOrdenInventario().Tables[0].Rows[0]["ID_Incidencia"]);
+        Assert.Equal(2, inv.CargaOrdenInventarioDetalle().Tables[0].Rows.Count);
+
+        inv.FechaInicio = new DateTime(2024, 2, 3, 9, 15, 0); inv.ID_Estatus = 1; inv.ID_PersonaUsuario = 8;
+        Assert.True(inv.GuardaOrdenInventario(), inv.MensajeDeResultado);
+        Assert.Equal(new DateTime(2024, 2, 3, 9, 15, 0), TestDb.Query(Db, "SELECT Inv_FechaInicio FROM MELVIFEN_InventarioConteo WHERE ID_Incidencia = @p0", ticket).Rows[0][0]);
+
+        Assert.True(inv.Cierraconteo(), inv.MensajeDeResultado);
+        Assert.False(inv.Cierraconteo());
+        inv.ID_Incidencia = "";
+        Assert.False(inv.GeneraconteoDetalle());
+        Assert.StartsWith("No hay un conteo abierto", inv.MensajeDeResultado);
+        // a new order (no ticket yet) gets its ticket back
+        var orden = new clsMELVIFEN_Prc_Inventario { DataBase = Db, ReferenciaInventario = TestDb.Unique("INO"), ID_Incidencia = "", ID_Almacen = 3 };
+        Assert.True(orden.GuardaOrdenInventario(), orden.MensajeDeResultado);
+        Assert.StartsWith("INV", orden.ID_Incidencia);
+    }
+
+    [Fact]
+    public void IncidenciaRelacion_links_lists_and_cancels_with_both_classes()
+    {
+        string p = TestDb.Unique("RP"), h1 = TestDb.Unique("RH"), h2 = TestDb.Unique("RH");
+        var rel = new clsMELVIFEN_IncidenciaRelacion { BasedeDatos = Db, ID_Incidencia = p, ID_IncidenciaHijo = h1, ID_Persona = 3 };
+        Assert.Equal(0, Convert.ToInt32(Last(rel.GuardaIncidenciaRelacion()).Rows[0]["Error"]));
+        Assert.Equal("Los tickets ya están relacionados.", Last(rel.GuardaIncidenciaRelacion()).Rows[0]["ErrorDesc"]);
+        var fhl = new cls_FHL_Prc_IncidenciaRelacion { BaseDatos = Db, ID_Incidencia = p, ID_IncidenciaHijo = h2, ID_PersonaUsuario = 3 };
+        fhl.agregaRelacion();
+        Assert.Equal(2, rel.CargaGrid().Tables[0].Rows.Count);
+        rel.CancelaIncidenciaRelacion();
+        fhl.eliminaRelacion();
+        Assert.Empty(fhl.IncidenciaRelacionConsulta().Tables[0].Rows);
+    }
+
+    [Fact]
+    public void Incidencia_lookups_processes_and_detail_follow_the_ticket_to_its_database()
+    {
+        string t = TestDb.Unique("TK");
+        int ent = new Random().Next(700000, 799999);
+        TestDb.Query("FH_ADS", "INSERT INTO FHL_PersonaEntidad (ID_PersonaEntidad, Pem_Nombre, Pem_BaseDatos, ID_AxClienteContable) VALUES (@p0, @p1, @p2, @p3)", ent, t, Db, "CLI-" + t);
+        TestDb.Query("FH_DISTRIBUCION", "INSERT INTO MELVIFEN_Incidencia (ID_Incidencia, ID_PersonaEntidad, ID_Proceso) VALUES (@p0, @p1, 12)", t, ent);
+        Ticket(t);
+        var inc = new clsMELVIFEN_Incidencia(t);
+        Assert.Equal(ent, inc.ID_PersonaEntidad());
+        Assert.Equal(12, inc.ID_ProcesoIniciado());
+        Assert.Equal(Db, inc.Pem_BaseDatos());
+        Assert.Equal("CLI-" + t, inc.ClaveClienteContable());
+        Assert.Equal(-1, new clsMELVIFEN_Incidencia(t + "x").ID_PersonaEntidad());
+
+        var ap = new clsMELVIFEN_AgregaProceso { BasedeDatos = Db, ID_Incidencia = t, ID_Proceso = 4, ID_PersonaUsuario = 2 };
+        Assert.Equal(0, Convert.ToInt32(Last(ap.AgregaProceso()).Rows[0]["Error"]));
+        ap.ID_Proceso = 5; ap.AgregaProceso();
+        Assert.Equal("El ticket ya tiene ese proceso.", Last(ap.AgregaProceso()).Rows[0]["ErrorDesc"]);
+
+        var det = new clsMELVIFEN_IncidenciaDetalle { ID_Incidencia = t };
+        Assert.Equal(2, det.CargaIncidenciaDetalle().Tables[0].Rows.Count);
+
+        Session(Db, 2);
+        inc.ID_Proceso = 4;
+        Assert.Equal(0, Convert.ToInt32(Last(inc.terminaProceso()).Rows[0]["Error"]));
+        var rows = det.CargaIncidenciaDetalle().Tables[0];
+        Assert.Equal(2, rows.Select("ID_Proceso = 4")[0]["ID_Estatus"]);
+        Assert.Equal(1, rows.Select("ID_Proceso = 5")[0]["ID_Estatus"]);
+        Assert.Equal(1, Convert.ToInt32(Last(inc.terminaProceso()).Rows[0]["Error"]));
+    }
+
+    [Fact]
+    public void IncidenciaDocumento_saves_loads_digitizes_delivers_and_deletes()
+    {
+        string t = TestDb.Unique("DOC");
+        var d = new clsMELVIFEN_IncidenciaDocumento { BasedeDatos = Db, ID_Incidencia = t, ID_Documento = 7, ID_PersonaUsuario = 4, Idoc_Observaciones = "o'k" };
+        int id = Convert.ToInt32(Last(d.GuardaIncidenciaDocumento()).Rows[0]["ID_IncidenciaDocumento"]);
+        d.ID_Documento = 8; d.GuardaIncidenciaDocumento();
+        var q = new clsMELVIFEN_IncidenciaDocumento { BasedeDatos = Db, ID_Incidencia = t };
+        Assert.Equal(2, q.CargaIncidenciaDocumento().Tables[0].Rows.Count);
+        d.ID_IncidenciaDocumento = id;
+        d.DocufyIncidenciaDocumento();
+        d.EntregaIncidenciaDocumento();
+        DataRow r = TestDb.Query(Db, "SELECT * FROM MELVIFEN_IncidenciaDocumento WHERE ID_IncidenciaDocumento = @p0", id).Rows[0];
+        Assert.NotEqual(DBNull.Value, r["Idoc_FechaDigitalizacion"]);
+        Assert.NotEqual(DBNull.Value, r["Idoc_FechaEntrega"]);
+        Assert.Equal("o'k", r["Idoc_Observaciones"]);
+        var dd = new clsMELVIFEN_IncidenciaDocumento { BasedeDatos = Db, ID_Incidencia = t, ID_IncidenciaDocumento = id, ID_DocufyDocuments = 99, Fecha_Digitalizacion = "20240105 10:00:00", NumPages = "3" };
+        Assert.Equal(0, Convert.ToInt32(Last(dd.GuardaIncidenciaDocumentoDocufy()).Rows[0]["Error"]));
+        Assert.Single(TestDb.Query(Db, "SELECT 1 FROM MELVIFEN_IncidenciaDocumentoDocufy WHERE ID_Incidencia = @p0 AND ID_DocufyDocuments = 99", t).Rows);
+        d.BorrarIncidenciaDocumento();
+        Assert.Single(q.CargaIncidenciaDocumento().Tables[0].Rows);
+        Assert.Equal("El documento del ticket no existe.", Last(d.BorrarIncidenciaDocumento()).Rows[0]["ErrorDesc"]);
+        Assert.Equal("Faltan el ticket o el documento.", Last(new clsMELVIFEN_IncidenciaDocumento { BasedeDatos = Db, ID_Incidencia = t }.GuardaIncidenciaDocumento()).Rows[0]["ErrorDesc"]);
+    }
+
+    [Fact]
+    public void AduanaIncidencia_saves_updates_and_finds_by_ticket_reference_and_outbound_order()
+    {
+        string t = TestDb.Unique("AD"), os = TestDb.Unique("OS");
+        var a = new clsMELVIFEN_AduanaIncidencia { BasedeDatos = Db, ID_Incidencia = t, ID_IncidenciaOrdenSalida = os, Ain_GUIAMaster = "M1", Ain_Control = t, Ain_Peso = 12.5f };
+        Assert.True(a.Guarda(), a.MensajeDeResultado);
+        a.ID_AduanaIncidencia = Convert.ToInt32(Last(a.Resultado).Rows[0]["ID_AduanaIncidencia"]);
+        a.Ain_Pedimento = "P-9"; a.Ain_GUIAMaster = null;
+        Assert.True(a.Guarda());
+        DataRow r = new clsMELVIFEN_AduanaIncidencia { BasedeDatos = Db, Ain_Control = t }.Consulta().Tables[0].Rows[0];
+        Assert.Equal("M1", r["Ain_GUIAMaster"]);
+        Assert.Equal("P-9", r["Ain_Pedimento"]);
+        Assert.Single(new clsMELVIFEN_AduanaIncidencia { BasedeDatos = Db, ID_IncidenciaOrdenSalida = os }.ConsultaOrdenSalida_AduanaIncidencia().Tables[0].Rows);
+        var bad = new clsMELVIFEN_AduanaIncidencia { BasedeDatos = Db, Ain_GUIAMaster = "x" };
+        Assert.False(bad.Guarda());
+        Assert.Equal("Falta el ticket.", bad.MensajeDeResultado);
     }
 }

@@ -158,8 +158,8 @@ public class clsMELVIFEN_Prc_Inventario
             // ReferenciaInventario must not be null.
             oData.Sentencia =
                 "EXEC sp_MELVIFEN_ScaneoInventarioRegConteo " +
-                (ID_PersonaUsuario <= 0 ? "" : "@ID_PersonaUsuario = " + ID_PersonaUsuario.ToString().Trim()) +
-                ", @id_estatus = 1" +
+                "@id_estatus = 1" +
+                (ID_PersonaUsuario <= 0 ? "" : ", @ID_PersonaUsuario = " + ID_PersonaUsuario.ToString().Trim()) +
                 ", @inv_referencia = '" + SqlTexto(ReferenciaInventario.Trim()) + "'" +
                 ", @TipoInventario = '" + TipoInventario.ToString().Trim() + "'";
 
@@ -170,8 +170,8 @@ public class clsMELVIFEN_Prc_Inventario
         {
             oData.Sentencia =
                 "EXEC sp_MELVIFEN_ScaneoInventarioCierraConteo " +
-                (ID_PersonaUsuario <= 0 ? "" : "@ID_PersonaUsuario = " + ID_PersonaUsuario.ToString().Trim()) +
-                ", @id_estatus = 1" +
+                "@id_estatus = 1" +
+                (ID_PersonaUsuario <= 0 ? "" : ", @ID_PersonaUsuario = " + ID_PersonaUsuario.ToString().Trim()) +
                 ", @inv_referencia = '" + SqlTexto(ReferenciaInventario.Trim()) + "'" +
                 ", @TipoInventario = '" + TipoInventario.ToString().Trim() + "'";
 
@@ -353,9 +353,9 @@ public class clsMELVIFEN_Prc_Inventario
             // the last result table.
             oData.Sentencia =
                   "EXEC sp_MELVIFEN_ScaneoInventarioRegConteo " +
-                   (ID_PersonaUsuario <= 0 ? "" : "@ID_PersonaUsuario = " + ID_PersonaUsuario.ToString().Trim()) +
+                   "@Inv_referencia = '" + SqlTexto(ReferenciaInventario.Trim()) + "'" +
+                   (ID_PersonaUsuario <= 0 ? "" : ", @ID_PersonaUsuario = " + ID_PersonaUsuario.ToString().Trim()) +
                    (ID_Estatus <= 0 ? "" : ", @ID_Estatus = " + ID_Estatus.ToString().Trim()) +
-                   ", @Inv_referencia = '" + SqlTexto(ReferenciaInventario.Trim()) + "'" +
                    ", @TipoInventario = '" + TipoInventario.ToString().Trim() + "'" +
                    ", @Error = null" +
                    ", @ErrorDescripcion = null" +

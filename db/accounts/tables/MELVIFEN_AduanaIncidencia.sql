@@ -1,0 +1,28 @@
+-- Customs data of a ticket (clsMELVIFEN_AduanaIncidencia).
+CREATE TABLE IF NOT EXISTS MELVIFEN_AduanaIncidencia (
+  ID_AduanaIncidencia INT AUTO_INCREMENT PRIMARY KEY,
+  ID_Incidencia      VARCHAR(30) NOT NULL,
+  ID_IncidenciaOrdenEntrada VARCHAR(30) NULL,
+  ID_IncidenciaOrdenSalida  VARCHAR(30) NULL,
+  ID_IncidenciaOrdenPrevio  VARCHAR(30) NULL,
+  ID_Aduana          INT NULL,
+  ID_Unidad          INT NULL,
+  ID_UnidadMedidaPeso INT NULL,
+  ID_UnidadMedidaDimension INT NULL,
+  ID_Estatus         INT NOT NULL DEFAULT 1,
+  ID_PersonaUsuario  INT NULL,
+  ID_EntidadNegocioImportador INT NULL,
+  ID_MaterialPeligroso INT NULL,
+  Ain_GUIAMaster     VARCHAR(50) NULL,
+  Ain_GUIAHouse      VARCHAR(50) NULL,
+  Ain_Pedimento      VARCHAR(50) NULL,
+  Ain_Control        VARCHAR(50) NULL,
+  Ain_Peso           DECIMAL(18,4) NULL,
+  Ain_Bultos         DECIMAL(18,4) NULL,
+  Ain_Volumen        DECIMAL(18,4) NULL,
+  Ain_Alto           DECIMAL(18,4) NULL,
+  Ain_Largo          DECIMAL(18,4) NULL,
+  Ain_Ancho          DECIMAL(18,4) NULL,
+  Ain_FechaRegistro  DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+  KEY (ID_Incidencia), KEY (ID_IncidenciaOrdenSalida)
+);
