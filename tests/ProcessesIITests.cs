@@ -259,4 +259,238 @@ public class ProcessesIITests
         Assert.False(bad.Guarda());
         Assert.Equal("Falta el ticket.", bad.MensajeDeResultado);
     }
+
+    [Fact]
+    public void Contabilidad_saves_an_account_and_movements_and_lists_them()
+    {
+        string num = TestDb.Unique("CTA");
+        var c = new clsMELVIFEN_Contabilidad { BasedeDatos = Db, NumeroCuenta = num, DescripcionCuenta = "Caja", ID_Estatus = 1, ID_Naturaleza = 1, ID_PersonaUsuario = 3 };
+        DataRow r = Last(c.GuardaCuenta()).Rows[0];
+        Assert.Equal(0, Convert.ToInt32(r["Error"]));
+        c.ID_CuentaContable = Convert.ToInt32(r["ID_CuentaContable"]);
+        Assert.Equal(num, c.CargaCatCuentas().Tables[0].Rows[0]["NumeroCuenta"]);
+        Assert.Contains(c.CargaCuentas().Tables[0].Rows.Cast<DataRow>(), x => (string)x["NumeroCuenta"] == num);
+        Assert.Equal(2, c.CargaNaturaleza().Tables[0].Rows.Count);
+        Assert.Equal(2, c.CargaEstatus().Tables[0].Rows.Count);
+        Assert.Equal(2, c.CargaTipoMovimiento().Tables[0].Rows.Count);
+
+        c.ID_ConceptosCuentas = new Random().Next(100000, 999999);
+        c.ccc_Cantidad = 2; c.ccc_Total = 150.5f; c.ID_TipoRegistroConcepto = 1;
+        c.ccc_FechaAplicacion = new DateTime(2024, 4, 10);
+        Assert.Equal(0, Convert.ToInt32(Last(c.GuardaMovimiento()).Rows[0]["Error"]));
+        c.ccc_FechaAplicacion = DateTime.MinValue;          // no date: today
+        Last(c.GuardaMovimiento());
+        Assert.Equal(2, c.CargaMovimiento().Tables[0].Rows.Count);
+        c.FechaIni = new DateTime(2024, 4, 1); c.FechaFin = new DateTime(2024, 4, 30);
+        DataRow m = c.CargaMovimientoFechas().Tables[0].Rows.Cast<DataRow>().Single();
+        Assert.Equal(150.5m, m["ccc_Total"]);
+
+        Assert.Equal(1, Convert.ToInt32(Last(c.GuardaCuenta()).Rows[0]["Error"]) * 0 + Convert.ToInt32(Last(new clsMELVIFEN_Contabilidad { BasedeDatos = Db, NumeroCuenta = num, DescripcionCuenta = "Otra" }.GuardaCuenta()).Rows[0]["Error"]));
+        c.ID_CuentaContable = -1;
+        Assert.Equal("Faltan el concepto o una cuenta contable válida.", Last(c.GuardaMovimiento()).Rows[0]["ErrorDesc"]);
+    }
+
+    [Fact]
+    public void HabilitaObjeto_lists_the_enabled_objects_and_checks_the_ticket_calculation()
+    {
+        int persona = new Random().Next(100000, 999999);
+        TestDb.Query(Db, "INSERT INTO MELVIFEN_HabilitaObjeto (Objeto, ID_Persona, ID_EntidadNegocio) VALUES ('MELVIFEN240', @p0, 0), ('MELVIFEN240_btn', @p0, 5)", persona);
+        var h = new clsMELVIFEN_GestionHabilitaObjeto { BasedeDatos = Db, Objeto = "MELVIFEN240", id_persona = persona, id_entidadnegocio = 5 };
+        Assert.Equal(2, h.HabilitaObjeto().Tables[0].Rows.Count);
+        Assert.Equal(1, Convert.ToInt32(h.HabilitaCalculoPorTicket().Tables[0].Rows[0]["Habilita"]));
+        h.id_persona = persona + 1;
+        Assert.Equal(0, Convert.ToInt32(h.HabilitaCalculoPorTicket().Tables[0].Rows[0]["Habilita"]));
+    }
+
+    [Fact]
+    public void Manifiesto_crew_helpers_and_drivers_are_added_listed_and_disabled()
+    {
+        string t = TestDb.Unique("MAN");
+        var a = new clsMELVIFEN_ManifiestoAuxiliar { BaseDeDatos = Db, ID_Incidencia = t, ID_PersonaAuxiliar = 11, ID_PersonaUsuario = 2, ID_Manifiesto = 0 };
+        Assert.True(a.Agrega(), a.MensajeDeResultado);
+        a.ID_PersonaAuxiliar = 12; Assert.True(a.Agrega());
+        Assert.False(a.Agrega());
+        Assert.Equal("El auxiliar ya está en el manifiesto.", a.MensajeDeResultado);
+        Assert.Equal(2, a.ConsultaPorManifiesto().Tables[0].Rows.Count);
+
+        var o = new clsMELVIFEN_ManifiestoOperador { BaseDeDatos = Db, ID_Incidencia = t, ID_PersonaOperador = 21, ID_Vehiculo = 4, ID_PersonaUsuario = 2 };
+        Assert.True(o.Agrega(), o.MensajeDeResultado);
+        o.ID_PersonaOperador = 22; Assert.True(o.Agrega());
+        var ops = o.ConsultaPorManifiesto().Tables[0];
+        Assert.Equal(2, ops.Rows.Count);
+        o.ID_ManifiestoOperador = Convert.ToInt32(ops.Rows[0]["ID_ManifiestoOperador"]);
+        Assert.True(o.Inhabilita(), o.MensajeDeResultado);
+        Assert.Single(o.ConsultaPorManifiesto().Tables[0].Rows);
+        Assert.False(o.Inhabilita());
+        Assert.Equal("El operador no está activo en el manifiesto.", o.MensajeDeResultado);
+        // the vouchers' "find transport" reads the active driver of the trip ticket
+        var v = new clsMELVIFEN_ValesCombustible { BaseDeDatos = Db, ID_IncidenciaAsociado = t };
+        Assert.Equal(22, v.BuscaTransporte().Tables[0].Rows[0]["ID_PersonaOperador"]);
+    }
+
+    [Fact]
+    public void OrdenTrabajo_saves_lists_assigns_and_fills_its_combos()
+    {
+        string t = TestDb.Unique("OT");
+        int proc = new Random().Next(100000, 999999);
+        var o = new clsMELVIFEN_OrdenTrabajo { BaseDeDatos = Db, ID_Incidencia = t, ID_Procedimiento = proc, Otr_Referencia = t, Otr_Notas = "n",
+            Otr_FechaSolicitaEntrega = new DateTime(2024, 3, 4, 5, 6, 7), ID_PersonaResponsable = 33 };
+        Assert.True(o.GuardaOrdenTrabajo(), o.MensajeDeResultado);
+        int id = Convert.ToInt32(Last(o.Resultado).Rows[0]["ID_OrdenTrabajo"]);
+        o.ID_OrdenTrabajo = id; o.Otr_Notas = "cambiada";
+        Assert.True(o.GuardaOrdenTrabajo());
+        DataRow r = new clsMELVIFEN_OrdenTrabajo { BaseDeDatos = Db, Otr_Referencia = t }.CargaOrdenTrabajo().Tables[0].Rows.Cast<DataRow>().Single();
+        Assert.Equal("cambiada", r["Otr_Notas"]);
+        Assert.Equal(new DateTime(2024, 3, 4, 5, 6, 7), r["Otr_FechaSolicitaEntrega"]);
+
+        var asg = new clsMELVIFEN_OrdenTrabajo { BaseDeDatos = Db, ID_Incidencia = t, ID_PersonaAsigna = 7, ID_PersonaResponsable = 8, ID_PrioridadDepto = 2,
+            Otr_FechaCompromisoEntrega = new DateTime(2024, 3, 20) };
+        Assert.Equal(0, Convert.ToInt32(Last(asg.GuardaOrdenTrabajoAsignacion()).Rows[0]["Error"]));
+        r = TestDb.Query(Db, "SELECT * FROM MELVIFEN_OrdenTrabajo WHERE ID_OrdenTrabajo = @p0", id).Rows[0];
+        Assert.Equal(8, r["ID_PersonaResponsable"]);
+        Assert.Equal(new DateTime(2024, 3, 20), r["Otr_FechaCompromisoEntrega"]);
+
+        Assert.Contains(o.CargaProcedimiento().Tables[0].Rows.Cast<DataRow>(), x => Convert.ToInt32(x["ID_Procedimiento"]) == proc);
+        Assert.Equal(3, o.CargaPrioridad().Tables[0].Rows.Count);
+        Assert.Contains(o.CargaResponsable().Tables[0].Rows.Cast<DataRow>(), x => Convert.ToInt32(x["ID_PersonaResponsable"]) == 8);
+        var bad = new clsMELVIFEN_OrdenTrabajo { BaseDeDatos = Db, ID_Incidencia = t };
+        Assert.False(bad.GuardaOrdenTrabajo());
+        Assert.Equal("Faltan el ticket o el procedimiento.", bad.MensajeDeResultado);
+    }
+
+    [Fact]
+    public void Periodo_and_Zona_combos()
+    {
+        DataTable p = new clsMELVIFEN_Periodo { BasedeDatos = Db }.CargaPeriodo().Tables[0];
+        Assert.Equal(12, p.Rows.Count);
+        Assert.Equal(DateTime.Today.Year * 100 + 12, Convert.ToInt32(p.Rows[0]["ID_Periodo"]));
+        var z = new clsMELVIFEN_Zona { BasedeDatos = Db, ID_PersonaUsuario = 27 };
+        Assert.True(z.CargaZona().Tables[0].Rows.Count >= 2);
+        Assert.Contains(z.CargaZonaLocalForaneo().Tables[0].Rows.Cast<DataRow>(), x => (string)x["Zon_Tipo"] == "F");
+        Assert.Contains(z.CargaZonaLocalForaneoAmbas().Tables[0].Rows.Cast<DataRow>(), x => (string)x["Zon_TipoDescripcion"] == "Local");
+    }
+
+    [Fact]
+    public void PermisoFuncion_reads_the_procedures_return_value_by_id_and_by_name()
+    {
+        int persona = new Random().Next(100000, 999999), funcion = new Random().Next(100000, 999999);
+        string nombre = TestDb.Unique("FUN");
+        TestDb.Query(Db, "INSERT INTO MELVIFEN_PermisoFuncion (ID_Funcion, Fun_Nombre, ID_Persona) VALUES (@p0, @p1, @p2)", funcion, nombre, persona);
+        Session(Db, persona);
+        try
+        {
+            Assert.True(new clsMELVIFEN_PermisoFuncion(persona).ConsultaPermiso(funcion));
+            Assert.True(new clsMELVIFEN_PermisoFuncion(persona, nombre).ConsultaPermisoPorNombre());
+            Assert.False(new clsMELVIFEN_PermisoFuncion(persona + 1).ConsultaPermiso(funcion));
+            Assert.False(new clsMELVIFEN_PermisoFuncion(persona).ConsultaPermisoPorNombre(nombre + "x"));
+        }
+        finally { HttpContext.Current = null; }
+    }
+
+    [Fact]
+    public void PersonaFisicaEntidad_links_loads_refuses_a_repeat_and_deletes_and_lists_uniforms()
+    {
+        int pf = new Random().Next(100000, 999999);
+        var p = new clsMELVIFEN_PersonaFisicaEntidad { BasedeDatos = Db, ID_PersonaFisica = pf, ID_PersonaEntidad = 1, ID_PersonaUsuario = 2 };
+        Assert.Equal(0, Convert.ToInt32(Last(p.GuardaPersonaFisicaEntidad()).Rows[0]["Error"]));
+        Assert.Equal("La persona ya está en la organización.", Last(p.GuardaPersonaFisicaEntidad()).Rows[0]["ErrorDesc"]);
+        p.ID_PersonaEntidad = 2; p.GuardaPersonaFisicaEntidad();
+        var q = new clsMELVIFEN_PersonaFisicaEntidad { BasedeDatos = Db, ID_PersonaFisica = pf };
+        DataTable rows = q.CargaPersonaFisicaEntidad().Tables[0];
+        Assert.Equal(2, rows.Rows.Count);
+        q.ID_PersonaFisicaEntidad = Convert.ToInt32(rows.Rows[0]["ID_PersonaFisicaEntidad"]);
+        Assert.Equal(0, Convert.ToInt32(Last(q.BorraPersonaFisicaEntidad()).Rows[0]["Error"]));
+        q.ID_PersonaFisicaEntidad = 0;
+        Assert.Single(q.CargaPersonaFisicaEntidad().Tables[0].Rows);
+        TestDb.Query(Db, "INSERT INTO MELVIFEN_PersonaUniforme (ID_Persona, Uni_Descripcion, Uni_Talla) VALUES (@p0, 'Camisa', 'M'), (@p0, 'Botas', '27')", pf);
+        Assert.Equal(2, q.CargaUniformes().Tables[0].Rows.Count);
+    }
+
+    [Fact]
+    public void PersonaProductoFavorito_marks_and_unmarks_in_one_transaction()
+    {
+        int persona = new Random().Next(100000, 999999);
+        var f = new clsMELVIFEN_PersonaProductoFavorito { BaseDeDatos = Db, ID_Persona = persona, ID_PersonaUsuario = persona };
+        Assert.True(f.BeginTransaction());
+        foreach (var (prod, est) in new[] { (101, 1), (102, 1), (103, 2) })
+        {
+            f.ID_Producto = prod; f.ID_Estatus = est;
+            Assert.True(f.Guarda(), f.MensajeDeResultado);
+        }
+        Assert.True(f.Commit());
+        DataTable rows = new clsMELVIFEN_PersonaProductoFavorito { BaseDeDatos = Db, ID_Persona = persona }.Consulta().Tables[0];
+        Assert.Equal(3, rows.Rows.Count);
+        Assert.Equal(2, rows.Select("ID_Estatus = 1").Length);
+        var g = new clsMELVIFEN_PersonaProductoFavorito { BaseDeDatos = Db, ID_Persona = persona, ID_Estatus = 1 };
+        Assert.False(g.Guarda());
+        Assert.Equal("Faltan la persona, el producto o el estatus.", g.MensajeDeResultado);
+    }
+
+    [Fact]
+    public void ProductoValuado_saves_queries_loads_by_product_and_fills_its_combos()
+    {
+        int prod = new Random().Next(100000, 999999);
+        var v = new clsMELVIFEN_ProductoValuado { BasedeDatos = Db, ID_Producto = prod, ID_TipoValor = 2, ID_Moneda = 1, Pval_Valor = 12.5f, ID_PersonaUsuario = 4 };
+        Assert.Equal(0, Convert.ToInt32(Last(v.GuardaProductoValuado()).Rows[0]["Error"]));
+        v.ID_TipoValor = 3; v.GuardaProductoValuado();
+        Assert.Single(v.ConsultaProductoValuado().Tables[0].Rows);
+        Assert.Equal(2, new clsMELVIFEN_ProductoValuado { BasedeDatos = Db, ID_Producto = prod }.CargaProductoValuado().Tables[0].Rows.Count);
+        Assert.Equal(2, v.CargaGrupo().Tables[0].Rows.Count);
+        Assert.Equal(3, v.TipoValor().Tables[0].Rows.Count);
+        Assert.Equal(2, v.GrupoTipo().Tables[0].Rows.Count);
+        Assert.Equal(2, v.Moneda().Tables[0].Rows.Count);
+        v.ID_Producto = 0;
+        Assert.Equal(1, Convert.ToInt32(Last(v.GuardaProductoValuado()).Rows[0]["Error"]));
+    }
+
+    [Fact]
+    public void TransaccionMonitoreo_finds_transactions_by_date_range_and_text()
+    {
+        string r = TestDb.Unique("XEN");
+        TestDb.Query(Db, "INSERT INTO MELVIFEN_TransaccionMonitoreo (Xen_Interfaz, Xen_Referencia, Xen_FechaRegistro) VALUES ('Wst_02', @p0, '2024-05-05 10:00'), ('Wst_02', @p0, '2024-06-05 10:00')", r);
+        var m = new clsMELVIFEN_TransaccionMonitoreo(Db) { Busqueda = r };
+        Assert.Equal(2, m.Consulta().Tables[0].Rows.Count);
+        m.Xen_FechaRegistro_Inicio = new DateTime(2024, 5, 1); m.Xen_FechaRegistro_Termino = new DateTime(2024, 5, 31);
+        Assert.Single(m.Consulta().Tables[0].Rows);
+    }
+
+    [Fact]
+    public void ValesCombustible_creates_vouchers_validates_the_range_records_a_use_and_lists()
+    {
+        var v = new clsMELVIFEN_ValesCombustible { BaseDeDatos = Db, Cantidad = 2, ID_PersonaUsuario = 6 };
+        DataTable nuevos = v.GuardaVariosValesComb().Tables[0];
+        Assert.Equal(2, nuevos.Rows.Count);
+        string v1 = (string)nuevos.Rows[0]["ID_Incidencia"], v2 = (string)nuevos.Rows[1]["ID_Incidencia"];
+        v.ID_IncidenciaInicial = v1; v.ID_IncidenciaFinal = v2;
+        Assert.Equal(0, Convert.ToInt32(Last(v.ValidaRangoVales()).Rows[0]["Error"]));
+
+        string viaje = TestDb.Unique("VJ");
+        var uso = new clsMELVIFEN_ValesCombustible { BaseDeDatos = Db, ID_Incidencia = v1, ID_IncidenciaAsociado = viaje, ID_Vehiculo = 9, ID_PersonaUsuario = 6,
+            ValCom_Litros = 40, ValCom_Precio = 900, ValCom_PrecioGasolina = 22.5f, ValCom_Fecha = new DateTime(2024, 7, 1, 8, 0, 0) };
+        Assert.Equal(0, Convert.ToInt32(Last(uso.GuardaValesComb()).Rows[0]["Error"]));
+        Assert.Equal(1, Convert.ToInt32(Last(v.ValidaRangoVales()).Rows[0]["Error"]));
+        var q = new clsMELVIFEN_ValesCombustible { BaseDeDatos = Db, ID_IncidenciaAsociado = viaje };
+        Assert.Equal(40m, q.CargaValesComb().Tables[0].Rows[0]["ValCom_Litros"]);
+        q.ValCom_FechaInicio = new DateTime(2024, 7, 1); q.ValCom_FechaFin = new DateTime(2024, 7, 2); q.ID_Vehiculo = 9;
+        Assert.Single(q.CargaGridValesComb().Tables[0].Rows);
+        uso.ID_Incidencia = v1 + "x";
+        Assert.Equal("El vale no existe.", Last(uso.GuardaValesComb()).Rows[0]["ErrorDesc"]);
+
+        int comb = new Random().Next(100000, 999999);
+        TestDb.Query(Db, "INSERT INTO MELVIFEN_CombustiblePrecio (ID_Combustible, PrecioPorLitro, Cpr_Fecha) VALUES (@p0, 21.10, '2024-01-01'), (@p0, 23.45, '2024-02-01')", comb);
+        Assert.Equal(23.45f, new clsMELVIFEN_ValesCombustible { BaseDeDatos = Db, ID_Combustible = comb }.PrecioMasReciente());
+    }
+
+    [Fact]
+    public void MotivoOrdServiVehicular_saves_lists_and_refuses_a_repeated_reason()
+    {
+        string m = TestDb.Unique("MOT");
+        var o = new cls_FHL_PrcMortivoOrdServiVehicular { mot_MotivoServicioVehicular = m, ID_PersonaUsuario = 3, ID_Estatus = 1 };
+        Assert.True(o.Guarda(), o.Error_MotivoServicioVehicular);
+        Assert.True(o.IDMotivoOrdServVehicular > 0);
+        Assert.Equal(o.IDMotivoOrdServVehicular, o.MuestraCat().Tables[0].Rows[0]["ID_MotivoOrdServVehicular"]);
+        var again = new cls_FHL_PrcMortivoOrdServiVehicular { mot_MotivoServicioVehicular = m, ID_PersonaUsuario = 3, ID_Estatus = 1 };
+        Assert.False(again.Guarda());
+        Assert.Contains("ya existe", again.Error_MotivoServicioVehicular);
+    }
 }

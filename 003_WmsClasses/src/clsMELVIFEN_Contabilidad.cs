@@ -57,9 +57,7 @@ public class clsMELVIFEN_Contabilidad
     public DataSet GuardaMovimiento()
     {
         string fechaAplica;
-        // A DateTime's ToString() is never empty, so the date is always formatted; the default
-        // value becomes '00010101'.
-        if (ccc_FechaAplicacion.ToString() == "") { fechaAplica = ""; }
+        if (ccc_FechaAplicacion == DateTime.MinValue) { fechaAplica = ""; }
         else { fechaAplica = string.Format("{0:yyyyMMdd}", ccc_FechaAplicacion); }
         loData.DataBase = BasedeDatos;
         loData.Sentencia = "sp_MELVIFEN_Contabilidad_Movimiento 5,'','',"

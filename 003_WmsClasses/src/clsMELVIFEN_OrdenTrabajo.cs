@@ -63,9 +63,7 @@ public class clsMELVIFEN_OrdenTrabajo : clsFHL_ClaseBase
     public DataSet GuardaOrdenTrabajoAsignacion()
     {
         string strFecha = "";
-        // A DateTime never formats to an empty string, so strFecha is always a yyyyMMdd date, e.g.
-        // 20240315, and MinValue gives 00010101.
-        strFecha = Otr_FechaCompromisoEntrega.ToString() == "" ? "" : string.Format("{0:yyyyMMdd}", Otr_FechaCompromisoEntrega);
+        strFecha = Otr_FechaCompromisoEntrega == DateTime.MinValue ? "" : string.Format("{0:yyyyMMdd}", Otr_FechaCompromisoEntrega);
         // Positional arguments, so their order must match the procedure's signature; option 7 is
         // passed first. ID_Incidencia must not be null here or Trim throws.
         Sentencia = "Sp_MELVIFEN_OrdenTrabajo 7,'" + ID_Incidencia.Trim().Replace("'", "''") + "',0,0,0  ," + ID_PersonaAsigna

@@ -35,9 +35,7 @@ public class clsMELVIFEN_ProductoValuado
     public System.Data.DataSet CargaProductoValuado()
     {
         loData.DataBase = BasedeDatos;
-        // Option 0 with three empty strings and the product id quoted in the fifth slot; the
-        // layout differs from ConsultaProductoValuado's, which also uses option 0.
-        loData.Sentencia = "Execute sp_MELVIFEN_ProductoValuado 0,'','','','" + ID_Producto.ToString()  + "'";
+        loData.Sentencia = "Execute sp_MELVIFEN_ProductoValuado 0,'','','" + ID_Producto.ToString()  + "'";
         loData.GetData(ref dsPrdValuado);
         return dsPrdValuado;
     }

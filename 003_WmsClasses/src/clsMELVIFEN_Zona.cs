@@ -121,8 +121,6 @@ public class clsMELVIFEN_Zona
 
     public DataSet generaResultado(String sqlQry)
     {
-        // The connection is opened here and closed only if GetData throws; on success it is
-        // returned open.
         System.Data.IDbConnection conn = new System.Data.SqlClient.SqlConnection(StringConnection);
 
         conn.Open();
@@ -136,8 +134,11 @@ public class clsMELVIFEN_Zona
         }
         catch (Exception)
         {
-            conn.Close();
             result = new System.Data.DataSet();
+        }
+        finally
+        {
+            conn.Close();
         }
 
         return result;

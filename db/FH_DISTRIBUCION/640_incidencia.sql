@@ -40,7 +40,7 @@ BEGIN
   END IF;
   IF vId = 0 THEN
     INSERT INTO FHL_MotivoOrdServVehicular (ID_PersonaUsuario, mot_MotivoServicioVehicular, mot_FechaRegistro, ID_Estatus)
-    VALUES (ID_PersonaUsuario, TRIM(mot_MotivoServicioVehicular), fn_MELVIFEN_TextoAFecha(mot_FechaRegistro), IF(IFNULL(ID_Estatus, 0) > 0, ID_Estatus, 1));
+    VALUES (ID_PersonaUsuario, TRIM(mot_MotivoServicioVehicular), fn_MELVIFEN_PrcTextoAFecha(mot_FechaRegistro), IF(IFNULL(ID_Estatus, 0) > 0, ID_Estatus, 1));
     SET vId = LAST_INSERT_ID();
   ELSE
     UPDATE FHL_MotivoOrdServVehicular m SET m.mot_MotivoServicioVehicular = TRIM(mot_MotivoServicioVehicular), m.ID_PersonaUsuario = ID_PersonaUsuario,

@@ -2,9 +2,9 @@
 -- income/expense of a ticket and the billing reports (clsMELVIFEN_Prc_IngresoEgreso, clsMELVIFEN_RegistroIngresoEgreso).
 
 -- 'yyyyMMdd', 'yyyyMMdd HH:mm[:ss[.fff]]' or 'dd/MM/yyyy[ HH:mm]' -> DATETIME; '' / NULL / year 1 ('00010101') -> NULL.
-DROP FUNCTION IF EXISTS fn_MELVIFEN_TextoAFecha;
+DROP FUNCTION IF EXISTS fn_MELVIFEN_PrcTextoAFecha;
 DELIMITER //
-CREATE FUNCTION fn_MELVIFEN_TextoAFecha(v VARCHAR(40)) RETURNS DATETIME DETERMINISTIC
+CREATE FUNCTION fn_MELVIFEN_PrcTextoAFecha(v VARCHAR(40)) RETURNS DATETIME DETERMINISTIC
 BEGIN
   DECLARE d DATETIME;
   SET v = NULLIF(TRIM(v), '');
@@ -28,8 +28,8 @@ CREATE PROCEDURE sp_MELVIFEN_AsignacionPresupuestoConsulta(
   IN ID_VehiculoFamilia INT, IN ID_VehiculoTipo INT, IN ID_Vehiculo INT,
   IN FechaInicio VARCHAR(30), IN FechaTermino VARCHAR(30))
 BEGIN
-  DECLARE vIni DATETIME DEFAULT fn_MELVIFEN_TextoAFecha(FechaInicio);
-  DECLARE vFin DATETIME DEFAULT fn_MELVIFEN_TextoAFecha(FechaTermino);
+  DECLARE vIni DATETIME DEFAULT fn_MELVIFEN_PrcTextoAFecha(FechaInicio);
+  DECLARE vFin DATETIME DEFAULT fn_MELVIFEN_PrcTextoAFecha(FechaTermino);
   SELECT a.ID_AsignacionPresupuesto, a.ID_PersonaUsuario, a.ID_VehiculoFamilia, a.ID_VehiculoTipo, a.ID_Vehiculo,
          a.ID_Procedimiento, a.ID_Estatus, a.Apr_FechaInicio, a.Apr_FechaTermino, a.Apr_MontoAsignado
   FROM MELVIFEN_AsignacionPresupuesto a
@@ -56,8 +56,8 @@ CREATE PROCEDURE sp_MELVIFEN_AsignacionPresupuestoEdit(
   IN ID_VehiculoFamilia INT, IN ID_VehiculoTipo INT, IN ID_Vehiculo INT)
 proc: BEGIN
   DECLARE vId INT DEFAULT IFNULL(ID_AsignacionPresupuesto, 0);
-  DECLARE vIni DATETIME DEFAULT fn_MELVIFEN_TextoAFecha(Apr_FechaInicio);
-  DECLARE vFin DATETIME DEFAULT fn_MELVIFEN_TextoAFecha(Apr_FechaTermino);
+  DECLARE vIni DATETIME DEFAULT fn_MELVIFEN_PrcTextoAFecha(Apr_FechaInicio);
+  DECLARE vFin DATETIME DEFAULT fn_MELVIFEN_PrcTextoAFecha(Apr_FechaTermino);
   IF vId > 0 AND NOT EXISTS (SELECT 1 FROM MELVIFEN_AsignacionPresupuesto a WHERE a.ID_AsignacionPresupuesto = vId) THEN
     SELECT 1 AS Error, 'La asignación de presupuesto no existe.' AS ErrorDesc, vId AS ID_AsignacionPresupuesto; LEAVE proc;
   END IF;
@@ -163,7 +163,7 @@ proc: BEGIN
       ID_PersonaEntidad, Ieg_MontoSolicitado, ID_Empresa, ID_EntidadCuentaContable)
     VALUES (TRIM(Id_Incidencia), Id_PersonaRegistra, Id_PersonaAutoriza, ID_Concepto, IFNULL(ID_Estatus, 1), Ieg_Documento,
       IFNULL(Ieg_Cantidad, 0), IFNULL(Ieg_PrecioUnitario, 0), IFNULL(Ieg_Importe, 0), IFNULL(Ieg_ImporteConIva, 0), IFNULL(Ieg_Iva, 0),
-      IFNULL(Ieg_IvaUnitario, 0), fn_MELVIFEN_TextoAFecha(Ieg_FechaGasto), fn_MELVIFEN_TextoAFecha(Ieg_FechaAutorizacion),
+      IFNULL(Ieg_IvaUnitario, 0), fn_MELVIFEN_PrcTextoAFecha(Ieg_FechaGasto), fn_MELVIFEN_PrcTextoAFecha(Ieg_FechaAutorizacion),
       Id_IngresoEgresoTipo, ID_EntidadNegocio, ID_EstatusRegistro, ID_GrupoImpuesto, ID_Moneda, Ieg_MesAplicacion, Ieg_AxConsecutivoPV,
       Ieg_AxNoInventario, Ieg_AxNoLinea, Ieg_AxSigAsiento, Ieg_AxRecID, Ieg_AxRecIDPadre, vEnvio, Ieg_FolioGasto,
       ID_PersonaEntidad, IFNULL(Ieg_MontoSolicitado, 0), ID_Empresa, ID_EntidadCuentaContable);
@@ -179,8 +179,8 @@ proc: BEGIN
       x.Ieg_PrecioUnitario = IFNULL(NULLIF(Ieg_PrecioUnitario, 0), x.Ieg_PrecioUnitario), x.Ieg_Importe = IFNULL(NULLIF(Ieg_Importe, 0), x.Ieg_Importe),
       x.Ieg_ImporteConIva = IFNULL(NULLIF(Ieg_ImporteConIva, 0), x.Ieg_ImporteConIva), x.Ieg_Iva = IFNULL(NULLIF(Ieg_Iva, 0), x.Ieg_Iva),
       x.Ieg_IvaUnitario = IFNULL(NULLIF(Ieg_IvaUnitario, 0), x.Ieg_IvaUnitario),
-      x.Ieg_FechaGasto = IFNULL(fn_MELVIFEN_TextoAFecha(Ieg_FechaGasto), x.Ieg_FechaGasto),
-      x.Ieg_FechaAutorizacion = IFNULL(fn_MELVIFEN_TextoAFecha(Ieg_FechaAutorizacion), x.Ieg_FechaAutorizacion),
+      x.Ieg_FechaGasto = IFNULL(fn_MELVIFEN_PrcTextoAFecha(Ieg_FechaGasto), x.Ieg_FechaGasto),
+      x.Ieg_FechaAutorizacion = IFNULL(fn_MELVIFEN_PrcTextoAFecha(Ieg_FechaAutorizacion), x.Ieg_FechaAutorizacion),
       x.ID_IngresoEgresoTipo = IFNULL(Id_IngresoEgresoTipo, x.ID_IngresoEgresoTipo), x.ID_EntidadNegocio = IFNULL(ID_EntidadNegocio, x.ID_EntidadNegocio),
       x.ID_EstatusRegistro = IFNULL(ID_EstatusRegistro, x.ID_EstatusRegistro), x.ID_GrupoImpuesto = IFNULL(ID_GrupoImpuesto, x.ID_GrupoImpuesto),
       x.ID_Moneda = IFNULL(ID_Moneda, x.ID_Moneda), x.Ieg_MesAplicacion = IFNULL(Ieg_MesAplicacion, x.Ieg_MesAplicacion),
@@ -235,8 +235,8 @@ DROP PROCEDURE IF EXISTS sp_MELVIFEN_PrcPedidoVentaConsulta;
 DELIMITER //
 CREATE PROCEDURE sp_MELVIFEN_PrcPedidoVentaConsulta(IN FechaInicio VARCHAR(30), IN FechaTermino VARCHAR(30), IN ID_Estatus INT, IN Referencia VARCHAR(100))
 BEGIN
-  DECLARE vIni DATETIME DEFAULT fn_MELVIFEN_TextoAFecha(FechaInicio);
-  DECLARE vFin DATETIME DEFAULT fn_MELVIFEN_TextoAFecha(FechaTermino);
+  DECLARE vIni DATETIME DEFAULT fn_MELVIFEN_PrcTextoAFecha(FechaInicio);
+  DECLARE vFin DATETIME DEFAULT fn_MELVIFEN_PrcTextoAFecha(FechaTermino);
   SELECT ie.ID_IngresoEgreso, ie.ID_Incidencia, i.Inc_Referencia, ie.ID_Concepto, ie.ID_Estatus, ie.Ieg_Cantidad, ie.Ieg_Importe,
          ie.Ieg_ImporteConIva, ie.Ieg_FechaRegistro
   FROM MELVIFEN_IngresoEgreso ie LEFT JOIN MELVIFEN_Incidencia i ON i.ID_Incidencia = ie.ID_Incidencia
@@ -256,8 +256,8 @@ CREATE PROCEDURE sp_MELVIFEN_FacturacionEnvioCuentas(IN ID_Reporte INT, IN ID_In
   IN FechaInicio VARCHAR(30), IN FechaTermino VARCHAR(30), IN ID_Estatus INT, IN Referencia VARCHAR(100),
   IN ID_EntidadNegocioFiltro INT, IN ID_PersonaEntidad INT)
 BEGIN
-  DECLARE vIni DATETIME DEFAULT fn_MELVIFEN_TextoAFecha(FechaInicio);
-  DECLARE vFin DATETIME DEFAULT fn_MELVIFEN_TextoAFecha(FechaTermino);
+  DECLARE vIni DATETIME DEFAULT fn_MELVIFEN_PrcTextoAFecha(FechaInicio);
+  DECLARE vFin DATETIME DEFAULT fn_MELVIFEN_PrcTextoAFecha(FechaTermino);
   DROP TEMPORARY TABLE IF EXISTS tmp_FacturacionEnvio;
   CREATE TEMPORARY TABLE tmp_FacturacionEnvio AS
     SELECT ie.ID_IngresoEgreso, ie.ID_Incidencia, i.Inc_Referencia, ie.ID_Concepto, ie.ID_IngresoEgresoTipo, ie.ID_Estatus,
@@ -297,8 +297,8 @@ DROP PROCEDURE IF EXISTS sp_MELVIFEN_RPT_ImportacionFacturacion;
 DELIMITER //
 CREATE PROCEDURE sp_MELVIFEN_RPT_ImportacionFacturacion(IN Referencia VARCHAR(100), IN FechaInicio VARCHAR(30), IN FechaTermino VARCHAR(30))
 BEGIN
-  DECLARE vIni DATETIME DEFAULT fn_MELVIFEN_TextoAFecha(FechaInicio);
-  DECLARE vFin DATETIME DEFAULT fn_MELVIFEN_TextoAFecha(FechaTermino);
+  DECLARE vIni DATETIME DEFAULT fn_MELVIFEN_PrcTextoAFecha(FechaInicio);
+  DECLARE vFin DATETIME DEFAULT fn_MELVIFEN_PrcTextoAFecha(FechaTermino);
   SELECT i.ID_Incidencia, i.Inc_Referencia, i.Inc_FechaRegistro,
          (SELECT COUNT(*) FROM MELVIFEN_IngresoEgreso ie WHERE ie.ID_Incidencia = i.ID_Incidencia AND ie.ID_Estatus <> 2) AS Partidas,
          (SELECT IFNULL(SUM(ie.Ieg_Importe), 0) FROM MELVIFEN_IngresoEgreso ie WHERE ie.ID_Incidencia = i.ID_Incidencia AND ie.ID_Estatus <> 2) AS Facturado

@@ -18,7 +18,7 @@ proc: BEGIN
     END IF;
     UPDATE MELVIFEN_InventarioConteo c SET c.Inv_Referencia = vRef, c.TipoInventario = IFNULL(TipoInventario, c.TipoInventario),
       c.ID_Estatus = IFNULL(ID_Estatus, c.ID_Estatus), c.ID_Almacen = IFNULL(NULLIF(ID_Almacen, 0), c.ID_Almacen),
-      c.Inv_FechaInicio = fn_MELVIFEN_TextoAFecha(Inv_FechaInicio), c.Inv_FechaTermino = fn_MELVIFEN_TextoAFecha(Inv_FechaTermino),
+      c.Inv_FechaInicio = fn_MELVIFEN_PrcTextoAFecha(Inv_FechaInicio), c.Inv_FechaTermino = fn_MELVIFEN_PrcTextoAFecha(Inv_FechaTermino),
       c.ID_PersonaUsuario = IFNULL(ID_PersonaUsuario, c.ID_PersonaUsuario)
     WHERE c.ID_Incidencia = vTicket;
     SELECT 0 AS Error, 'Orden de inventario guardada.' AS ErrorDesc, vTicket AS ID_Incidencia; LEAVE proc;
@@ -30,7 +30,7 @@ proc: BEGIN
   END IF;
   INSERT INTO MELVIFEN_InventarioConteo (ID_Incidencia, Inv_Referencia, TipoInventario, ID_Estatus, ID_Almacen, ID_PersonaUsuario, Inv_FechaInicio, Inv_FechaTermino)
   VALUES ('', vRef, IFNULL(TipoInventario, 0), 1, NULLIF(ID_Almacen, 0), ID_PersonaUsuario,
-    IFNULL(fn_MELVIFEN_TextoAFecha(Inv_FechaInicio), NOW()), fn_MELVIFEN_TextoAFecha(Inv_FechaTermino));
+    IFNULL(fn_MELVIFEN_PrcTextoAFecha(Inv_FechaInicio), NOW()), fn_MELVIFEN_PrcTextoAFecha(Inv_FechaTermino));
   SET vTicket = CONCAT('INV', LPAD(LAST_INSERT_ID(), 7, '0'));
   UPDATE MELVIFEN_InventarioConteo c SET c.ID_Incidencia = vTicket WHERE c.ID_InventarioConteo = LAST_INSERT_ID();
   SELECT 0 AS Error, 'Conteo abierto.' AS ErrorDesc, vTicket AS ID_Incidencia;

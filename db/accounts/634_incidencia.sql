@@ -70,7 +70,7 @@ CREATE PROCEDURE Sp_MELVIFEN_ADS_ActualizaEstatusA(IN ID_Incidencia VARCHAR(30),
   IN Id_Persona INT, IN Fecha VARCHAR(30), IN Condicion VARCHAR(5))
 BEGIN
   UPDATE MELVIFEN_IncidenciaDetalle d SET d.ID_Estatus = IF(Condicion = 'T', 2, d.ID_Estatus),
-    d.Ide_FechaTermino = IFNULL(fn_MELVIFEN_TextoAFecha(IF(Fecha = '-1', NULL, Fecha)), NOW())
+    d.Ide_FechaTermino = IFNULL(fn_MELVIFEN_PrcTextoAFecha(IF(Fecha = '-1', NULL, Fecha)), NOW())
   WHERE d.ID_Incidencia = TRIM(ID_Incidencia) AND d.ID_Estatus = 1
     AND (IFNULL(ID_Proceso, 0) <= 0 OR d.ID_Proceso = ID_Proceso)
     AND (IFNULL(Id_IncidenciaDetalle, 0) <= 0 OR d.ID_IncidenciaDetalle = Id_IncidenciaDetalle);
@@ -142,7 +142,7 @@ DELIMITER //
 CREATE PROCEDURE sp_MELVIFEN_IncidenciaDocumentoDocufy(IN Tipo INT, IN ID_Incidencia VARCHAR(30), IN ID_IncidenciaDocumento INT,
   IN ID_DocufyDocuments INT, IN IdocD_FechaDigitalizacion VARCHAR(30), IN IdocD_Numpage VARCHAR(20), IN ID_Documento INT)
 proc: BEGIN
-  DECLARE vFecha DATETIME DEFAULT fn_MELVIFEN_TextoAFecha(IdocD_FechaDigitalizacion);
+  DECLARE vFecha DATETIME DEFAULT fn_MELVIFEN_PrcTextoAFecha(IdocD_FechaDigitalizacion);
   IF ID_Incidencia IS NULL OR vFecha IS NULL THEN
     SELECT 1 AS Error, 'Faltan el ticket o la fecha de digitalización.' AS ErrorDesc; LEAVE proc;
   END IF;
@@ -173,7 +173,7 @@ proc: BEGIN
     VALUES (ID_Incidencia, ID_IncidenciaOrdenEntrada, ID_IncidenciaOrdenSalida, ID_IncidenciaOrdenPrevio, ID_Aduana, ID_Unidad, ID_UnidadMedidaPeso,
       ID_UnidadMedidaDimension, IFNULL(ID_Estatus, 1), ID_PersonaUsuario, ID_EntidadNegocioImportador, ID_MaterialPeligroso, Ain_GUIAMaster,
       Ain_GUIAHouse, Ain_Pedimento, Ain_Control, Ain_Peso, Ain_Bultos, Ain_Volumen, Ain_Alto, Ain_Largo, Ain_Ancho,
-      IFNULL(fn_MELVIFEN_TextoAFecha(Ain_FechaRegistro), NOW()));
+      IFNULL(fn_MELVIFEN_PrcTextoAFecha(Ain_FechaRegistro), NOW()));
     SET vId = LAST_INSERT_ID();
   ELSE
     IF NOT EXISTS (SELECT 1 FROM MELVIFEN_AduanaIncidencia a WHERE a.ID_AduanaIncidencia = vId) THEN
