@@ -493,4 +493,68 @@ public class ProcessesIITests
         Assert.False(again.Guarda());
         Assert.Contains("ya existe", again.Error_MotivoServicioVehicular);
     }
+
+    [Fact]
+    public void VehiculoSeguimiento_records_statuses_and_lists_vehicles_statuses_and_history()
+    {
+        string d = TestDb.Unique("VEH");
+        TestDb.Query(Db, "INSERT INTO MELVIFEN_Vehiculo (Vit_Descripcion, Vit_Placas) VALUES (@p0, 'ABC-1')", d);
+        int veh = Convert.ToInt32(TestDb.Query(Db, "SELECT ID_Vehiculo FROM MELVIFEN_Vehiculo WHERE Vit_Descripcion = @p0", d).Rows[0][0]);
+        string man = TestDb.Unique("MN");
+        var s = new clsMELVIFEN_Prc_VehiculoSeguimiento { BasedeDatos = Db, id_vehiculo = veh, id_estatus = 2, id_persona = 5, Nota = "sale", id_incidenciaManifiesto = man, DescVehiculo = d };
+        Assert.Equal(0, Convert.ToInt32(Last(s.GuardaVehiculoSeguimiento()).Rows[0]["Error"]));
+        s.id_estatus = 1; s.Nota = "regresa"; s.GuardaVehiculoSeguimiento();
+        DataRow r = s.ConsultaVehiculoSeguimiento().Tables[0].Rows.Cast<DataRow>().Single();
+        Assert.Equal("Disponible", r["Est_Descripcion"]);
+        Assert.Equal(2, s.CargaGridDetalleVehiculoSeguimiento().Tables[0].Rows.Count);
+        Assert.Equal(3, s.CargaEstatusVehiculoSeguimiento().Tables[0].Rows.Count);
+        Assert.Contains(s.CargaVehiculosVehiculoSeguimiento().Tables[0].Rows.Cast<DataRow>(), x => (string)x["Vit_Descripcion"] == d);
+        s.id_estatus = 9;
+        Assert.Equal(1, Convert.ToInt32(Last(s.GuardaVehiculoSeguimiento()).Rows[0]["Error"]));
+    }
+
+    [Fact]
+    public void Periocidad_types_and_service_periodicity_save_list_and_refuse_a_repeat()
+    {
+        Assert.Equal("Seleccione", new cls_FHL_Periocidad { BasedeDatos = Db, peri_Descripcion = "", ParaCombo = true }.CargaCombo().Tables[0].Rows[0]["peri_Descripcion"]);
+        Assert.Single(new cls_FHL_Periocidad { BasedeDatos = Db, peri_Descripcion = "Kilo", ParaCombo = false }.CargaCombo().Tables[0].Rows);
+        string obs = TestDb.Unique("PER");
+        var p = new cls_FHL_PeriocidadServicio { BasedeDatos = Db, ID_Procedimiento = new Random().Next(100000, 999999), Id_VehiculoTipo = 2, ID_TipoPeriocidad = 1,
+            pers_Kilometraje = 10000, Observaciones = obs, pers_FechaInicioSemestre1 = new DateTime(2024, 1, 1) };
+        Assert.True(p.Guarda(), p.Error);
+        Assert.True(p.ID_Periocidad > 0);
+        DataRow r = new cls_FHL_PeriocidadServicio { BasedeDatos = Db, ID_Periocidad = p.ID_Periocidad }.ConsultaPeriocidad().Tables[0].Rows[0];
+        Assert.Equal(10000, r["pers_Kilometraje"]);
+        Assert.Equal(new DateTime(2024, 1, 1), r["pers_FechaInicioSemestre1"]);
+        Assert.Single(p.MuestraCatPeriocidadServicios().Tables[0].Rows);
+        var again = new cls_FHL_PeriocidadServicio { BasedeDatos = Db, ID_Procedimiento = p.ID_Procedimiento, Id_VehiculoTipo = 2, ID_TipoPeriocidad = 1, Observaciones = "x" };
+        Assert.False(again.Guarda());
+        Assert.StartsWith("Ya existe esa periodicidad", again.Error);
+    }
+
+    [Fact]
+    public void HorasExtras_saves_queries_authorizes_as_supervisor_and_manager_and_reactivates()
+    {
+        int persona = new Random().Next(100000, 999999);
+        var h = new cls_MELVIFEN_HorasExtras { BasedeDatos = Db, ID_Persona = persona, ID_PersonaUsuario = 1, hrsx_FechaInicio = new DateTime(2024, 3, 1),
+            hrsx_HoraInicio = "18:30", hrsx_FechaTermino = new DateTime(2024, 3, 1), hrsx_HoraTermino = "21:00", hrsx_HorasDobles = 2.5f };
+        DataRow r = Last(h.HorasExtraGuarda()).Rows[0];
+        Assert.Equal(0, Convert.ToInt32(r["Error"]));
+        h.ID_HorasExtras = Convert.ToInt64(r["ID_HorasExtras"]);
+        var q = new cls_MELVIFEN_HorasExtras { BasedeDatos = Db, ID_Persona = persona };
+        DataRow row = q.HorasExtrasConsulta().Tables[0].Rows.Cast<DataRow>().Single();
+        Assert.Equal(new DateTime(2024, 3, 1, 18, 30, 0), row["hrsx_FechaInicio"]);
+        Assert.Equal(2.5m, row["hrsx_HorasDobles"]);
+
+        h.TipoPersona = " supervisor "; h.Autorizacion = 1; h.Comentario = "ok";
+        Assert.Equal(1, Convert.ToInt32(Last(h.HorasExtraAutoriza()).Rows[0]["ID_Estatus"]));
+        h.TipoPersona = "gerente"; h.Autorizacion = 2;
+        Assert.Equal(3, Convert.ToInt32(Last(h.HorasExtraAutoriza()).Rows[0]["ID_Estatus"]));
+        Assert.Equal(1, Convert.ToInt32(Last(h.HorasExtraAutoriza()).Rows[0]["Error"]));
+        Assert.Equal(0, Convert.ToInt32(Last(h.HoraExtraReactiva()).Rows[0]["Error"]));
+        Assert.Equal(1, Convert.ToInt32(q.HorasExtrasConsulta().Tables[0].Rows[0]["ID_Estatus"]));
+
+        h.ID_HorasExtras = 0; h.hrsx_HoraTermino = "17:00";
+        Assert.Equal("Faltan la persona o un horario válido.", Last(h.HorasExtraGuarda()).Rows[0]["ErrorDesc"]);
+    }
 }
