@@ -557,4 +557,22 @@ public class ProcessesIITests
         h.ID_HorasExtras = 0; h.hrsx_HoraTermino = "17:00";
         Assert.Equal("Faltan la persona o un horario válido.", Last(h.HorasExtraGuarda()).Rows[0]["ErrorDesc"]);
     }
+
+    [Fact]
+    public void InicioSesion_changes_the_password_here_and_in_every_account()
+    {
+        string alias = TestDb.Unique("usr");
+        TestDb.Query(Db, "INSERT INTO MELVIFEN_Persona (Per_Nombre, Per_Alias, Per_Contrasena) VALUES (@p0, @p0, 'vieja')", alias);
+        int id = Convert.ToInt32(TestDb.Query(Db, "SELECT ID_Persona FROM MELVIFEN_Persona WHERE Per_Alias = @p0", alias).Rows[0][0]);
+        var s = new clsMELVIFEN_Prc_InicioSesion { BasedeDatos = Db, ID_Persona = id, Is_ContraseñaNueva = "nueva1" };
+        Assert.Equal(0, Convert.ToInt32(Last(s.ActualizaContraseña()).Rows[0]["Error"]));
+        Assert.Equal("nueva1", TestDb.Query(Db, "SELECT Per_Contrasena FROM MELVIFEN_Persona WHERE ID_Persona = @p0", id).Rows[0][0]);
+        s.Is_ContraseñaNueva = "nueva2";
+        Assert.Equal(0, Convert.ToInt32(Last(s.ActualizaContraseñaGlobal()).Rows[0]["Error"]));
+        Assert.Equal("nueva2", TestDb.Query(Db, "SELECT Per_Contrasena FROM MELVIFEN_Persona WHERE ID_Persona = @p0", id).Rows[0][0]);
+        s.Is_ContraseñaNueva = " ";
+        Assert.Equal("Falta la contraseña nueva.", Last(s.ActualizaContraseña()).Rows[0]["ErrorDesc"]);
+        s.ID_Persona = -1; s.Is_ContraseñaNueva = "x";
+        Assert.Equal("El usuario no existe.", Last(s.ActualizaContraseñaGlobal()).Rows[0]["ErrorDesc"]);
+    }
 }
