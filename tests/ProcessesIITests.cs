@@ -575,4 +575,45 @@ public class ProcessesIITests
         s.ID_Persona = -1; s.Is_ContraseñaNueva = "x";
         Assert.Equal("El usuario no existe.", Last(s.ActualizaContraseñaGlobal()).Rows[0]["ErrorDesc"]);
     }
+
+    [Fact]
+    public void OrdenReubicacion_moves_stock_of_a_posted_receipt_line_to_another_location()
+    {
+        string rec = TestDb.Unique("REC"), refe = TestDb.Unique("RR");
+        int prod = new Random().Next(100000, 999999);
+        TestDb.Query(Db, "INSERT INTO FHL_OrdenEntradaDetalle (ID_OrdenEntrada, ID_Incidencia, ID_Almacen, ID_Localidad, ID_Producto, Oed_Lote, Oed_CantidadRecibida, Oed_FechaAfectacionInventario) " +
+            "VALUES (1, @p0, 1, 'A-01', @p1, 'L7', 10, NOW())", rec, prod);
+        var r = new clsMELVIFEN_Prc_OrdenReubicacion { BasedeDatos = Db, ID_Incidencia = "", ID_Persona = "5", Referencia = refe, Observaciones = "mover" };
+        DataRow cab = Last(r.GuardaReubicacionCab()).Rows[0];
+        Assert.Equal(0, Convert.ToInt32(cab["Error"]));
+        r.ID_Incidencia = (string)cab["ID_Incidencia"];
+
+        r.ID_Producto = prod.ToString(); r.Referencia = rec;
+        DataRow disp = r.ObtieneDisponible().Tables[0].Rows.Cast<DataRow>().Single();
+        Assert.Equal(10m, disp["Disponible"]);
+        r.ID_OrdenEntradaDetalleOrigen = disp["ID_OrdenEntradaDetalle"].ToString();
+        r.ID_Localidad = "B-02"; r.Cantidad = "4";
+        Assert.Equal(0, Convert.ToInt32(Last(r.GuardaReubicacionDet()).Rows[0]["Error"]));
+        r.Cantidad = "7";
+        Assert.StartsWith("La cantidad debe ser mayor que 0 y no más de 6", (string)Last(r.GuardaReubicacionDet()).Rows[0]["ErrorDesc"]);
+        r.Cantidad = "1"; r.GuardaReubicacionDet();
+        DataTable det = r.CargaReubicacion().Tables[0];
+        Assert.Equal(2, det.Rows.Count);
+        r.ID_OrdenReubicacionDetalle = det.Rows[1]["ID_OrdenReubicacionDet"].ToString();
+        Assert.Equal(0, Convert.ToInt32(Last(r.EliminaReubicacionDet()).Rows[0]["Error"]));
+
+        Assert.Equal(0, Convert.ToInt32(Last(r.AfectaReubicacion()).Rows[0]["Error"]));
+        DataTable stock = TestDb.Query(Db, "SELECT ID_Localidad, Oed_CantidadRecibida FROM FHL_OrdenEntradaDetalle WHERE ID_Incidencia = @p0 ORDER BY ID_OrdenEntradaDetalle", rec);
+        Assert.Equal(6m, stock.Rows[0]["Oed_CantidadRecibida"]);
+        Assert.Equal("B-02", stock.Rows[1]["ID_Localidad"]);
+        Assert.Equal(4m, stock.Rows[1]["Oed_CantidadRecibida"]);
+        Assert.Equal(1, Convert.ToInt32(Last(r.AfectaReubicacion()).Rows[0]["Error"]));
+
+        var q = new clsMELVIFEN_Prc_OrdenReubicacion { BasedeDatos = Db, Referencia = refe, FechaInicio = DateTime.Today.ToString("dd/MM/yyyy"), FechaTermino = DateTime.Today.ToString("dd/MM/yyyy") };
+        Assert.Equal(2, Convert.ToInt32(q.CargaReubicacionCab().Tables[0].Rows[0]["ID_Estatus"]));
+        string ayer = DateTime.Today.AddDays(-1).ToString("dd/MM/yyyy");
+        q.FechaInicio = ayer; q.FechaTermino = ayer;
+        Assert.Empty(q.CargaReubicacionCab().Tables[0].Rows);
+        Assert.Empty(q.CargaReubicacionCab().Tables[0].Rows);   // a second call keeps the same dates
+    }
 }

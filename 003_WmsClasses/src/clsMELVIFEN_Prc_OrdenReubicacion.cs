@@ -49,18 +49,16 @@ public class clsMELVIFEN_Prc_OrdenReubicacion
         // loData first.
         loData.DataBase = BasedeDatos;
 
-        // Both dates are overwritten in place with the "yyyyMMdd HH:mm" form. A second call then
-        // gets text that no longer matches "dd/MM/yyyy" and sends 00010101 instead.
-        FechaInicio = EvaluaFecha(FechaInicio, " 00:00").ToString("yyyyMMdd HH:mm");
+        string fechaInicio = EvaluaFecha(FechaInicio, " 00:00").ToString("yyyyMMdd HH:mm");
         // The end date is given 23:59 so the whole last day falls inside the range, e.g.
         // "05/01/2024" becomes "20240105 23:59".
-        FechaTermino = EvaluaFecha(FechaTermino, " 23:59").ToString("yyyyMMdd HH:mm");
+        string fechaTermino = EvaluaFecha(FechaTermino, " 23:59").ToString("yyyyMMdd HH:mm");
 
 		
         loData.Sentencia = "EXECUTE sp_MELVIFEN_OrdenReubicacionCabConsulta "
 				+ " @Referencia = '" + Texto(Referencia) + "', "
-				+ " @FechaInicio = '" + Texto(FechaInicio) + "', "
-				+ " @FechaTermino = '" + Texto(FechaTermino) + "', "
+				+ " @FechaInicio = '" + Texto(fechaInicio) + "', "
+				+ " @FechaTermino = '" + Texto(fechaTermino) + "', "
 				+ " @EstatusReubicacion = '" + Texto(Estatus) + "'";
 
         loData.GetData(ref ds);
