@@ -616,4 +616,14 @@ public class ProcessesIITests
         Assert.Empty(q.CargaReubicacionCab().Tables[0].Rows);
         Assert.Empty(q.CargaReubicacionCab().Tables[0].Rows);   // a second call keeps the same dates
     }
+
+    [Fact]
+    public void TipoServicioDistribucion_combo_lists_the_active_types()
+    {
+        // sp_MELVIFEN_TipoServicioDistribucion and its table are the catalog's (clsMELVIFEN_Cat_TipoServicioDistribucion)
+        string d = TestDb.Unique("TSD");
+        TestDb.Query(Db, "INSERT INTO MELVIFEN_TipoServicioDistribucion (Tsd_Descripcion, ID_Estatus) VALUES (@p0, 1), (@p1, 2)", d, d + "x");
+        DataTable t = new clsMELVIFEN_TipoServicioDistribucion { BasedeDatos = Db }.CargaCombo().Tables[0];
+        Assert.Single(t.Select("Tsd_Descripcion LIKE '" + d + "%'"));
+    }
 }

@@ -486,7 +486,7 @@ public class clsFHL_Ax_Gasto : clsFHL_ClaseBase {
 
     private bool actualizaIngresoEgreso() {
         bool blnResultado = false;
-        clsFHL_Prc_IngresoEgreso oIngresoEgreso = new clsFHL_Prc_IngresoEgreso();
+        clsMELVIFEN_Prc_IngresoEgreso oIngresoEgreso = new clsMELVIFEN_Prc_IngresoEgreso();
         // The update runs against the entity's own database, not the one this object is using.
         oIngresoEgreso.BaseDeDatos = oIncidencia.Pem_BaseDatos();
         oIngresoEgreso.ID_Incidencia = ID_Incidencia;
