@@ -31,7 +31,7 @@ public class clsMELVIFEN_Prc_Guia_NL : clsFHL_ClaseBase
     {
         try
         {
-            return ocon.BuscaLugarEntregaxCliente("DMS2AX", "lookupDestinos", ClaveCliente);
+            return (ocon ?? (ocon = new clsMELVIFEN_AxDataAccess())).BuscaLugarEntregaxCliente("DMS2AX", "lookupDestinos", ClaveCliente);
         }
         catch (Exception)
         {
@@ -242,7 +242,7 @@ public class clsMELVIFEN_Prc_Guia_NL : clsFHL_ClaseBase
     {
         DataSet set = GetData("EXEC sp_MELVIFEN_OrdenSalidaRegistraFechaEnvioControlAx "
                                                                                 + (ID_OrdenSalidaRelacionControles <= 0 ? "" : "@ID_OrdenSalidaRelacionControles = " + ID_OrdenSalidaRelacionControles.ToString())
-                                                                                + (RecID == null || !(RecID.Trim().Length > 0) || RecID.Trim() == "0" ? "" : ",@RecID = " + RecID.Trim())
+                                                                                + (RecID == null || !(RecID.Trim().Length > 0) || RecID.Trim() == "0" ? "" : (ID_OrdenSalidaRelacionControles <= 0 ? "" : ",") + "@RecID = " + RecID.Trim())
                                                                                 );
         
         return validaDataSet(set);
