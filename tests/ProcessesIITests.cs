@@ -210,11 +210,14 @@ public class ProcessesIITests
 
         Session(Db, 2);
         inc.ID_Proceso = 4;
-        Assert.Equal(0, Convert.ToInt32(Last(inc.terminaProceso()).Rows[0]["Error"]));
+        try { Assert.Equal(0, Convert.ToInt32(Last(inc.terminaProceso()).Rows[0]["Error"])); }
+        finally { HttpContext.Current = null; }
         var rows = det.CargaIncidenciaDetalle().Tables[0];
         Assert.Equal(2, rows.Select("ID_Proceso = 4")[0]["ID_Estatus"]);
         Assert.Equal(1, rows.Select("ID_Proceso = 5")[0]["ID_Estatus"]);
-        Assert.Equal(1, Convert.ToInt32(Last(inc.terminaProceso()).Rows[0]["Error"]));
+        Session(Db, 2);
+        try { Assert.Equal(1, Convert.ToInt32(Last(inc.terminaProceso()).Rows[0]["Error"])); }
+        finally { HttpContext.Current = null; }
     }
 
     [Fact]
