@@ -309,12 +309,15 @@ public class ProcessesIITests
     public void Manifiesto_crew_helpers_and_drivers_are_added_listed_and_disabled()
     {
         string t = TestDb.Unique("MAN");
-        var a = new clsMELVIFEN_ManifiestoAuxiliar { BaseDeDatos = Db, ID_Incidencia = t, ID_PersonaAuxiliar = 11, ID_PersonaUsuario = 2, ID_Manifiesto = 0 };
+        var a = new clsMELVIFEN_ManifiestoAuxiliar { BaseDeDatos = Db, ID_Incidencia = t, ID_PersonaAuxiliar = 11, ID_PersonaUsuario = 2, ID_Manifiesto = new Random().Next(100000, 999999) };
         Assert.True(a.Agrega(), a.MensajeDeResultado);
         a.ID_PersonaAuxiliar = 12; Assert.True(a.Agrega());
         Assert.False(a.Agrega());
         Assert.Equal("El auxiliar ya está en el manifiesto.", a.MensajeDeResultado);
         Assert.Equal(2, a.ConsultaPorManifiesto().Tables[0].Rows.Count);
+        Assert.True(a.Inhabilita(), a.MensajeDeResultado);                 // by manifest and helper
+        Assert.Single(a.ConsultaPorManifiesto().Tables[0].Rows);
+        Assert.False(a.Inhabilita());
 
         var o = new clsMELVIFEN_ManifiestoOperador { BaseDeDatos = Db, ID_Incidencia = t, ID_PersonaOperador = 21, ID_Vehiculo = 4, ID_PersonaUsuario = 2 };
         Assert.True(o.Agrega(), o.MensajeDeResultado);
