@@ -119,17 +119,12 @@ public class ProcessesIITests
     /// <summary>The web session the classes read (sBase, ID_Persona), as a page would hold it.</summary>
     static void Session(string sBase, int idPersona)
     {
-        // Building a context makes Mono's System.Web take over the configuration system (then the App.config settings
-        // can no longer be read): keep the test host's one.
-        var f = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
-        object cfg = f.GetValue(null);
         var ctx = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
         SessionStateUtility.AddHttpSessionStateToContext(ctx, new HttpSessionStateContainer("t", new SessionStateItemCollection(),
             new HttpStaticObjectsCollection(), 10, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
         ctx.Session["sBase"] = sBase;
         ctx.Session["ID_Persona"] = idPersona;
         HttpContext.Current = ctx;
-        f.SetValue(null, cfg);
     }
 
     [Fact]
@@ -565,12 +560,22 @@ public class ProcessesIITests
     }
 
     [Fact]
-    public void InicioSesion_changes_the_password_here_and_in_every_account()
+    public void InicioSesion_finds_the_account_user_and_role_and_changes_the_password_here_and_in_every_account()
     {
         string alias = TestDb.Unique("usr");
         TestDb.Query(Db, "INSERT INTO MELVIFEN_Persona (Per_Nombre, Per_Alias, Per_Contrasena) VALUES (@p0, @p0, 'vieja')", alias);
         int id = Convert.ToInt32(TestDb.Query(Db, "SELECT ID_Persona FROM MELVIFEN_Persona WHERE Per_Alias = @p0", alias).Rows[0][0]);
-        var s = new clsMELVIFEN_Prc_InicioSesion { BasedeDatos = Db, ID_Persona = id, Is_ContraseñaNueva = "nueva1" };
+        TestDb.Query(Db, "INSERT INTO MELVIFEN_Roll (Rol_Nombre) VALUES (@p0)", alias);
+        TestDb.Query(Db, "INSERT INTO MELVIFEN_PersonaRoll (ID_Persona, ID_PersonaEntidad, ID_Roll) SELECT @p0, 1, ID_Roll FROM MELVIFEN_Roll WHERE Rol_Nombre = @p1", id, alias);
+
+        // the sign-in procedures are the web app's (db/accounts/300_web_inicio.sql)
+        var s = new clsMELVIFEN_Prc_InicioSesion { BasedeDatos = Db, ID_Cuenta = 0, Is_NombreCuenta = Db, Is_Usuario = alias, Is_Contraseña = "vieja" };
+        Assert.Equal(Db, s.CargaInfoCuenta().Tables[0].Rows[0]["Pem_RazonSocial"]);
+        Assert.Equal(id, s.CargaUsuario().Tables[0].Rows[0]["ID_Persona"]);
+        s.ID_Persona = id; s.ID_Cuenta = 1;
+        Assert.Equal(alias, s.CargaUsuarioRoll().Tables[0].Rows[0]["Rol_Nombre"]);
+
+        s.Is_ContraseñaNueva = "nueva1";
         Assert.Equal(0, Convert.ToInt32(Last(s.ActualizaContraseña()).Rows[0]["Error"]));
         Assert.Equal("nueva1", TestDb.Query(Db, "SELECT Per_Contrasena FROM MELVIFEN_Persona WHERE ID_Persona = @p0", id).Rows[0][0]);
         s.Is_ContraseñaNueva = "nueva2";
