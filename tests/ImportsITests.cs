@@ -1,0 +1,124 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Web;
+using System.Web.Hosting;
+using System.Web.UI;
+using AjaxControlToolkit;
+using FlexCel.XlsAdapter;
+using Xunit;
+
+/// <summary>Imports I: outbound orders from client files (clsMELVIFEN_Imp_OrdenSalida), the file posted to an
+/// AsyncFileUpload as a page's multipart request carries it. The import saves the upload as c:\tmp\&lt;file&gt; and its
+/// log as c:\tmp\log_&lt;file&gt;: off Windows both are plain files in the working folder.</summary>
+public class ImportsITests
+{
+    const string Db = "FH_RENVEVEL", Persona = "1";
+
+    /// <summary>A POST whose body is a multipart form with one file field, as the browser sends the upload.</summary>
+    class PostWorker : SimpleWorkerRequest
+    {
+        readonly byte[] body;
+        readonly string type;
+
+        public PostWorker(string field, string fileName, byte[] content)
+            : base("/", Path.GetTempPath(), "Importa.aspx", "", new StringWriter())
+        {
+            string b = "----imp" + Guid.NewGuid().ToString("N");
+            type = "multipart/form-data; boundary=" + b;
+            var ms = new MemoryStream();
+            byte[] head = Encoding.UTF8.GetBytes("--" + b + "\r\nContent-Disposition: form-data; name=\"" + field + "\"; filename=\"" + fileName +
+                "\"\r\nContent-Type: application/octet-stream\r\n\r\n");
+            byte[] tail = Encoding.UTF8.GetBytes("\r\n--" + b + "--\r\n");
+            ms.Write(head, 0, head.Length); ms.Write(content, 0, content.Length); ms.Write(tail, 0, tail.Length);
+            body = ms.ToArray();
+        }
+
+        public override string GetHttpVerbName() => "POST";
+        public override string GetKnownRequestHeader(int index) =>
+            index == HeaderContentType ? type : index == HeaderContentLength ? body.Length.ToString() : base.GetKnownRequestHeader(index);
+        public override byte[] GetPreloadedEntityBody() => body;
+        public override bool IsEntireEntityBodyIsPreloaded() => true;
+        public override int ReadEntityBody(byte[] buffer, int size) => 0;
+    }
+
+    /// <summary>Posts the file and returns the page's upload control holding it.</summary>
+    internal static AsyncFileUpload Post(string fileName, byte[] content)
+    {
+        HttpContext.Current = null;
+        var page = new Page();
+        var fu = new AsyncFileUpload { ID = "fuLEnt" };
+        page.Controls.Add(fu);
+        HttpContext.Current = new HttpContext(new PostWorker(fu.UniqueID, fileName, content));
+        return fu;
+    }
+
+    /// <summary>A one-sheet workbook with the given rows from row 2 (null = empty cell), as bytes.</summary>
+    static byte[] Sheet(params object[][] rows)
+    {
+        var xls = new XlsFile(true);
+        for (int r = 0; r < rows.Length; r++)
+            for (int c = 0; c < rows[r].Length; c++)
+                if (rows[r][c] != null) xls.SetCellValue(r + 2, c + 1, rows[r][c]);
+        var ms = new MemoryStream();
+        xls.Save(ms);
+        return ms.ToArray();
+    }
+
+    /// <summary>The arguments of the RALTEVIO-family methods: (Server_MapPath, IDPersona, upload, page, Entidad, servidorpro).</summary>
+    static object[] Args(AsyncFileUpload fu, string db) => new object[] { "", Persona, fu, fu.Page, db, "127.0.0.1" };
+
+    static string Log(string fileName, int row, int col) => Convert.ToString(new XlsFile("c:\\tmp\\log_" + fileName).GetCellValue(row, col));
+
+    static string Producto()
+    {
+        string clave = TestDb.Unique("P");
+        TestDb.Query(Db, "INSERT INTO FHL_Producto (Prd_ClaveProducto, Prd_Descripcion) VALUES (@p0, 'importacion')", clave);
+        return clave;
+    }
+
+    static long Lineas(string db, string referencia) => Convert.ToInt64(TestDb.Query(db,
+        "SELECT COUNT(*) FROM FHL_OrdenSalidaDetalle d JOIN FHL_OrdenSalida o ON o.ID_OrdenSalida = d.ID_OrdenSalida WHERE o.Osa_Referencia = @p0",
+        referencia).Rows[0][0]);
+
+    /// <summary>A RALTEVIO-standard row: columns 1, 3, 6, 10-13, 26, 27, 30, 33, 35 filled.</summary>
+    static object[] Raltevio(string referencia, string producto, string cantidad, string lote)
+    {
+        var r = new object[42];
+        r[0] = "PA1"; r[2] = referencia; r[5] = "1"; r[9] = "10"; r[10] = "11"; r[11] = "12"; r[12] = "13";
+        r[25] = "20/12/2026 09:00"; r[26] = "21/12/2026 18:00"; r[29] = producto; r[32] = cantidad; r[34] = lote;
+        return r;
+    }
+
+    [Theory]
+    [InlineData("OrdenSalidaRALTEVIO_PIP")]
+    [InlineData("OrdenSalidaRALTEVIO_BL")]
+    [InlineData("OrdenSalidaRALTEVIO_DPT")]
+    [InlineData("OrdenSalidaRALTEVIO_DTT")]
+    [InlineData("OrdenSalidaRALTEVIO_JH")]
+    [InlineData("OrdenSalidaRALTEVIO_AGRO")]
+    [InlineData("OrdenSalidaRALTEVIO_EC")]
+    [InlineData("OrdenSalidaRALTEVIO_DRALELIX")]
+    [InlineData("OrdenSalidaRALTEVIO_DPP")]
+    public void RaltevioStandard_ImportsTwoLines_RefusesBlankLoteAndRepeatedFile(string metodo)
+    {
+        var m = typeof(clsMELVIFEN_Imp_OrdenSalida).GetMethod(metodo);
+        Func<string, byte[], bool> importa = (name, content) =>
+            (bool)m.Invoke(new clsMELVIFEN_Imp_OrdenSalida(), Args(Post(name, content), Db));
+        string referencia = TestDb.Unique("R"), archivo = referencia + ".xls";
+        byte[] ok = Sheet(Raltevio(referencia, Producto(), "5", "L1"), Raltevio(referencia, Producto(), "7", "L2"));
+
+        Assert.True(importa(archivo, ok));
+        Assert.Equal("Se generaron las Salidas", Log(archivo, 1, 50));
+        Assert.Equal(2, Lineas(Db, referencia));
+
+        Assert.False(importa(archivo, ok));
+        Assert.Equal("Anteriormente ya fue procesado este archivo", Log(archivo, 1, 50));
+
+        string sinLote = TestDb.Unique("R");
+        importa(sinLote + ".xls", Sheet(Raltevio(sinLote, Producto(), "5", null)));
+        Assert.Equal("El lote es un campo obligatorio", Log(sinLote + ".xls", 2, 50));
+        Assert.Equal("No se Realizaron la salidas", Log(sinLote + ".xls", 1, 50));
+        Assert.Equal(0, Lineas(Db, sinLote));
+    }
+}
