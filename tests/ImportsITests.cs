@@ -94,6 +94,7 @@ public class ImportsITests
     [InlineData("OrdenSalidaRALTEVIO_PIP")]
     [InlineData("OrdenSalidaRALTEVIO_BL")]
     [InlineData("OrdenSalidaRALTEVIO_DPT")]
+    [InlineData("OrdenSalidaRALTEVIO_VALMEVIO")]
     [InlineData("OrdenSalidaRALTEVIO_DTT")]
     [InlineData("OrdenSalidaRALTEVIO_JH")]
     [InlineData("OrdenSalidaRALTEVIO_AGRO")]

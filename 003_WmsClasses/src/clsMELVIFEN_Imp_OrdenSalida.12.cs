@@ -13,7 +13,6 @@ using FlexCel.Report;
 using crep = FlexCel.Report;
 using fxl = FlexCel.XlsAdapter;
 using fc = FlexCel.Core;
-using Interop.AxaptaCOMConnector;
 using System.Xml.Serialization;
 using System.Net.Security;
 
