@@ -122,4 +122,35 @@ public class ImportsITests
         Assert.Equal("No se Realizaron la salidas", Log(sinLote + ".xls", 1, 50));
         Assert.Equal(0, Lineas(Db, sinLote));
     }
+
+    /// <summary>The 40/39-column variants: QUABEZA also needs the carrier (8) and the shipping mode (40); Calranex reads 1-39.</summary>
+    [Theory]
+    [InlineData("OrdenSalidaFH_QUABEZA_MUESTRA", 40, "Especifique el modo envio operación")]
+    [InlineData("OrdenSalidaCalranexPreventa2014", 35, "El lote es un campo obligatorio")]
+    public void RaltevioVariants_ImportTwoLines_RefuseBlankRequiredAndRepeatedFile(string metodo, int requerida, string mensaje)
+    {
+        var m = typeof(clsMELVIFEN_Imp_OrdenSalida).GetMethod(metodo);
+        Func<string, byte[], bool> importa = (name, content) => (bool)m.Invoke(new clsMELVIFEN_Imp_OrdenSalida(), Args(Post(name, content), Db));
+        Func<string, string, object[]> fila = (referencia, producto) =>
+        {
+            var r = Raltevio(referencia, producto, "3", "L1");
+            r[7] = "5"; r[39] = "2"; r[40] = null; r[41] = null;
+            return r;
+        };
+        string referencia = TestDb.Unique("R"), archivo = referencia + ".xls";
+        byte[] ok = Sheet(fila(referencia, Producto()), fila(referencia, Producto()));
+
+        Assert.True(importa(archivo, ok));
+        Assert.Equal("Se generaron las Salidas", Log(archivo, 1, 50));
+        Assert.Equal(2, Lineas(Db, referencia));
+        Assert.False(importa(archivo, ok));
+        Assert.Equal("Anteriormente ya fue procesado este archivo", Log(archivo, 1, 50));
+
+        string falta = TestDb.Unique("R");
+        var mala = fila(falta, Producto());
+        mala[requerida - 1] = null;
+        importa(falta + ".xls", Sheet(mala));
+        Assert.Equal(mensaje, Log(falta + ".xls", 2, 50));
+        Assert.Equal(0, Lineas(Db, falta));
+    }
 }
