@@ -22,7 +22,7 @@ public class ImportsITests
         readonly string type;
 
         public PostWorker(string field, string fileName, byte[] content)
-            : base("/", Path.GetTempPath(), "Importa.aspx", "", new StringWriter())
+            : base("/", AppDir, "Importa.aspx", "", new StringWriter())
         {
             string b = "----imp" + Guid.NewGuid().ToString("N");
             type = "multipart/form-data; boundary=" + b;
@@ -35,6 +35,7 @@ public class ImportsITests
         }
 
         public override string GetHttpVerbName() => "POST";
+        public override string MapPath(string virtualPath) => Path.Combine(AppDir, virtualPath.TrimStart('/'));
         public override string GetKnownRequestHeader(int index) =>
             index == HeaderContentType ? type : index == HeaderContentLength ? body.Length.ToString() : base.GetKnownRequestHeader(index);
         public override byte[] GetPreloadedEntityBody() => body;
@@ -42,14 +43,34 @@ public class ImportsITests
         public override int ReadEntityBody(byte[] buffer, int size) => 0;
     }
 
+    /// <summary>The request's application: a folder whose configuration carries the test configuration's appSettings, as
+    /// the web application's Web.config does (the jobs that connect through DataAccess read them under a request).</summary>
+    static readonly string AppDir;
+    static ImportsITests() { AppDir = AppFolder(); }
+
+    static string AppFolder()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "imp1-app");
+        Directory.CreateDirectory(dir);
+        var settings = new StringBuilder();
+        foreach (string key in System.Configuration.ConfigurationManager.AppSettings)
+            settings.Append("<add key=\"" + key + "\" value=\"" + System.Configuration.ConfigurationManager.AppSettings[key] + "\" />");
+        File.WriteAllText(Path.Combine(dir, "web.config"), "<configuration><appSettings>" + settings + "</appSettings></configuration>");
+        // What Mono's ASP.NET host sets in its application domain: hosted (so a folder's configuration is its
+        // web.config), the application's virtual and physical paths.
+        AppDomain.CurrentDomain.SetData(".:!MonoAspNetHostedApp!:.", "yes");
+        AppDomain.CurrentDomain.SetData(".appVPath", "/");
+        AppDomain.CurrentDomain.SetData(".appPath", dir);
+        return dir;
+    }
+
     /// <summary>Posts the file and returns the page's upload control holding it.</summary>
     internal static AsyncFileUpload Post(string fileName, byte[] content)
     {
-        HttpContext.Current = null;
+        HttpContext.Current = new HttpContext(new PostWorker("fuLEnt", fileName, content));
         var page = new Page();
         var fu = new AsyncFileUpload { ID = "fuLEnt" };
         page.Controls.Add(fu);
-        HttpContext.Current = new HttpContext(new PostWorker(fu.UniqueID, fileName, content));
         return fu;
     }
 
@@ -152,5 +173,67 @@ public class ImportsITests
         importa(falta + ".xls", Sheet(mala));
         Assert.Equal(mensaje, Log(falta + ".xls", 2, 50));
         Assert.Equal(0, Lineas(Db, falta));
+    }
+
+    /// <summary>A row with the given 1-based columns filled.</summary>
+    static object[] Fila(int columnas, params object[] colValor)
+    {
+        var r = new object[columnas];
+        for (int k = 0; k < colValor.Length; k += 2) r[(int)colValor[k] - 1] = colValor[k + 1];
+        return r;
+    }
+
+    [Fact]
+    public void Sky_ImportsTwoLines_RefusesBlankProductAndRepeatedFile()
+    {
+        Func<string, object[]> fila = referencia => Fila(40, 1, "PA1", 3, referencia, 6, "1", 10, "10", 11, "11", 26, "20/12/2026",
+            30, Producto(), 33, "4", 34, "1", 36, "L1");
+        Func<string, byte[], bool> importa = (name, content) =>
+        {
+            var fu = Post(name, content);
+            return new clsMELVIFEN_Imp_OrdenSalida().OrdenSKYstandar("", Persona, fu, fu.Page, Db, 0, "127.0.0.1");
+        };
+        string referencia = TestDb.Unique("R"), archivo = referencia + ".xls";
+        byte[] ok = Sheet(fila(referencia), fila(referencia));
+
+        Assert.True(importa(archivo, ok));
+        Assert.Equal("Se generaron las Salidas", Log(archivo, 1, 50));
+        Assert.Equal(2, Lineas(Db, referencia));
+        Assert.False(importa(archivo, ok));
+        Assert.Equal("Anteriormente ya fue procesado este archivo", Log(archivo, 1, 50));
+
+        string falta = TestDb.Unique("R");
+        var mala = fila(falta);
+        mala[29] = null;
+        importa(falta + ".xls", Sheet(mala));
+        Assert.Equal("Es necesaria la Clave de Producto columna (30)", Log(falta + ".xls", 2, 50));
+        Assert.Equal(0, Lineas(Db, falta));
+    }
+
+    /// <summary>ADUANA/AEPTO checks no column itself: the row procedure refuses a row without a product key.</summary>
+    [Fact]
+    public void AduanaAepto_ImportsTwoLines_RefusesBlankProductAndRepeatedFile()
+    {
+        Func<string, string, object[]> fila = (referencia, producto) => Fila(40, 1, "PA1", 3, referencia, 6, "1", 10, "10", 11, "11",
+            12, "12", 13, "13", 26, "20/12/2026", 27, "21/12/2026", 31, producto, 34, "6", 36, "L1");
+        Func<string, byte[], bool> importa = (name, content) =>
+        {
+            var fu = Post(name, content);
+            return new clsMELVIFEN_Imp_OrdenSalida().OrdenADUANA_AEPTOstandar("", Persona, fu, fu.Page, Db, 0, "127.0.0.1");
+        };
+        string referencia = TestDb.Unique("R"), archivo = referencia + ".xls";
+        byte[] ok = Sheet(fila(referencia, Producto()), fila(referencia, Producto()));
+
+        Assert.True(importa(archivo, ok));
+        Assert.Equal("Se generaron las Salidas", Log(archivo, 1, 50));
+        Assert.Equal(2, Lineas(Db, referencia));
+        Assert.StartsWith("OS", Log(archivo, 2, 50));
+        Assert.False(importa(archivo, ok));
+        Assert.Equal("Anteriormente ya fue procesado este archivo", Log(archivo, 1, 50));
+
+        string falta = TestDb.Unique("R");
+        importa(falta + ".xls", Sheet(fila(falta, null)));
+        Assert.Equal("Es necesaria la Clave de Producto", Log(falta + ".xls", 2, 50));
+        Assert.Equal("No se Realizaron la salidas", Log(falta + ".xls", 1, 50));
     }
 }

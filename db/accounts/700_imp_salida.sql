@@ -27,7 +27,8 @@ DELIMITER ;
 -- One staged line. Named calls: the RALTEVIO family (PIP, BL, DPT, DTT, VALMEVIO, JH, AGRO, EC, DRALELIX, DPP,
 -- QUABEZA with @ID_TipoServicioDistribucion, Calranex), SKY (@ImpSal_IDEntidadNegocioProveedor, @Imp_Factura,
 -- @Imp_RazonSocial, @ImpSal_CantidadApartada) and ADUANA/AEPTO (+ @ImpSal_GUIAHouse). Reads (row-std and std):
--- error / DescripcionError / ErrorDesc. A quantity that is not a number is refused.
+-- error / DescripcionError / ErrorDesc. A row without Referencia, product key or a numeric quantity is refused
+-- (AEPTO checks nothing itself; the others check these before the call).
 DROP PROCEDURE IF EXISTS sp_MELVIFEN_ImpSal;
 DELIMITER //
 CREATE PROCEDURE sp_MELVIFEN_ImpSal(
@@ -48,9 +49,14 @@ CREATE PROCEDURE sp_MELVIFEN_ImpSal(
   IN ID_TipoServicioDistribucion VARCHAR(50), IN ImpSal_IDEntidadNegocioProveedor VARCHAR(50), IN Imp_Factura VARCHAR(255),
   IN Imp_RazonSocial VARCHAR(255), IN ImpSal_CantidadApartada VARCHAR(50), IN ImpSal_GUIAHouse VARCHAR(255))
 BEGIN
-  IF ImpSal_Cantidad IS NOT NULL AND TRIM(ImpSal_Cantidad) NOT REGEXP '^-?[0-9]+(\\.[0-9]+)?$' THEN
-    SELECT 1 AS error, CONCAT('La cantidad ', ImpSal_Cantidad, ' no es un numero') AS DescripcionError,
-           CONCAT('La cantidad ', ImpSal_Cantidad, ' no es un numero') AS ErrorDesc;
+  DECLARE vError VARCHAR(255) DEFAULT CASE
+    WHEN NULLIF(TRIM(ImpSal_Referencia), '') IS NULL THEN 'Es necesario el numero de Referencia'
+    WHEN NULLIF(TRIM(ImpSal_ClaveProducto), '') IS NULL THEN 'Es necesaria la Clave de Producto'
+    WHEN NULLIF(TRIM(ImpSal_Cantidad), '') IS NULL THEN 'Es necesaria la Cantidad Solicitada'
+    WHEN TRIM(ImpSal_Cantidad) NOT REGEXP '^-?[0-9]+(\\.[0-9]+)?$' THEN CONCAT('La cantidad ', ImpSal_Cantidad, ' no es un numero')
+  END;
+  IF vError IS NOT NULL THEN
+    SELECT 1 AS error, vError AS DescripcionError, vError AS ErrorDesc;
   ELSE
     INSERT INTO MELVIFEN_ImportacionSal (ID_PersonaUsuario, ProcedimientoAlmacen, ProcedimientoDistribucion, ID_Almacen,
       ID_AlmacenLDD, ID_Transportista, ID_EntidadNegocioClienteOrigen, ID_EntidadNegocioDireccionOrigen,
