@@ -236,4 +236,30 @@ public class ImportsITests
         Assert.Equal("Es necesaria la Clave de Producto", Log(falta + ".xls", 2, 50));
         Assert.Equal("No se Realizaron la salidas", Log(falta + ".xls", 1, 50));
     }
+
+    [Fact]
+    public void UnikEntregas_ImportsTwoLines_RefusesBlankPedidoAndRepeatedFile()
+    {
+        Func<string, object[]> fila = pedido => Fila(13, 1, TestDb.Unique("A"), 2, "Asesora", 6, "C01", 7, pedido, 8, "Calle 1", 10, "Monterrey", 12, "64000");
+        Func<string, byte[], bool> importa = (name, content) =>
+        {
+            var fu = Post(name, content);
+            return new clsMELVIFEN_Imp_OrdenSalida().OrdenUNIKentregas("", Persona, fu, fu.Page, Db, 0, "127.0.0.1", "1", name);
+        };
+        string pedido = TestDb.Unique("U"), archivo = pedido + ".xls";
+        byte[] ok = Sheet(fila(pedido), fila(pedido));
+
+        Assert.True(importa(archivo, ok));
+        Assert.Equal("Se generaron las Salidas", Log(archivo, 1, 16));
+        Assert.StartsWith("Salida generada OS", Log(archivo, 3, 16));
+        Assert.Equal(2, Lineas(Db, pedido));
+        Assert.False(importa(archivo, ok));
+        Assert.Equal("Anteriormente ya fue procesado este archivo", Log(archivo, 1, 16));
+
+        string falta = TestDb.Unique("U");
+        importa(falta + ".xls", Sheet(fila(falta), fila(null)));
+        Assert.Equal("Es necesario el pedido columna(7)", Log(falta + ".xls", 3, 16));
+        Assert.Equal("No se Realizaron la salidas", Log(falta + ".xls", 1, 16));
+        Assert.Equal(0, Lineas(Db, falta));
+    }
 }
