@@ -262,4 +262,52 @@ public class ImportsITests
         Assert.Equal("No se Realizaron la salidas", Log(falta + ".xls", 1, 16));
         Assert.Equal(0, Lineas(Db, falta));
     }
+
+    /// <summary>ELVERIX: sheet 1 holds the orders from row 9, each further sheet one order's boxes (B2 destination,
+    /// B3 order, lines from row 12 with the product in G).</summary>
+    [Fact]
+    public void Elverix_ImportsTwoLines_RefusesBlankPedidoAndRepeatedFile()
+    {
+        const string Elverix = "FH_ELVERIX";
+        Func<string, string, string, byte[]> libro = (pedido, referencia, pedidoHoja1) =>
+        {
+            var wb = new NPOI.HSSF.UserModel.HSSFWorkbook();
+            var h1 = wb.CreateSheet("Pedidos").CreateRow(8);
+            string[] fila = { "TSD", "Camioneta", pedidoHoja1, referencia, "Destino 1", "2" };
+            for (int c = 0; c < fila.Length; c++) if (fila[c] != null) h1.CreateCell(c).SetCellValue(fila[c]);
+            var h2 = wb.CreateSheet(pedido);
+            h2.CreateRow(1).CreateCell(1).SetCellValue("Destino 1");
+            h2.CreateRow(2).CreateCell(1).SetCellValue(pedido);
+            for (int r = 11; r <= 12; r++)
+            {
+                string clave = TestDb.Unique("P");
+                TestDb.Query(Elverix, "INSERT INTO FHL_Producto (Prd_ClaveProducto) VALUES (@p0)", clave);
+                var row = h2.CreateRow(r);
+                row.CreateCell(0).SetCellValue("REF" + r); row.CreateCell(2).SetCellValue("CAJA" + r);
+                row.CreateCell(3).SetCellValue("4"); row.CreateCell(6).SetCellValue(clave);
+            }
+            var ms = new MemoryStream();
+            wb.Write(ms, true);
+            return ms.ToArray();
+        };
+        Func<string, byte[], bool> importa = (name, content) =>
+        {
+            var fu = Post(name, content);
+            return new clsMELVIFEN_Imp_OrdenSalida().OrdenSalidaELVERIX("", Persona, fu, fu.Page, Elverix, "127.0.0.1");
+        };
+        string pedido = TestDb.Unique("E"), referencia = TestDb.Unique("R"), archivo = referencia + ".xls";
+        byte[] ok = libro(pedido, referencia, pedido);
+
+        Assert.True(importa(archivo, ok));
+        Assert.Equal("Se generaron el pedido", Log(archivo, 1, 14));
+        Assert.Equal(2, Lineas(Elverix, referencia));
+        Assert.False(importa(archivo, ok));
+        Assert.Equal("Anteriormente ya fue procesado este archivo", Log(archivo, 1, 14));
+
+        string falta = TestDb.Unique("R");
+        importa(falta + ".xls", libro(TestDb.Unique("E"), falta, null));
+        Assert.Equal("Es necesario el pedido columna (3)", Log(falta + ".xls", 9, 14));
+        Assert.Equal("No se genero el pedido", Log(falta + ".xls", 1, 14));
+        Assert.Equal(0, Lineas(Elverix, falta));
+    }
 }
