@@ -75,12 +75,15 @@ public class ImportsITests
     }
 
     /// <summary>A one-sheet workbook with the given rows from row 2 (null = empty cell), as bytes.</summary>
-    static byte[] Sheet(params object[][] rows)
+    static byte[] Sheet(params object[][] rows) => SheetFrom(2, rows);
+
+    /// <summary>A one-sheet workbook with the given rows from row <paramref name="first"/>, as bytes.</summary>
+    static byte[] SheetFrom(int first, params object[][] rows)
     {
         var xls = new XlsFile(true);
         for (int r = 0; r < rows.Length; r++)
             for (int c = 0; c < rows[r].Length; c++)
-                if (rows[r][c] != null) xls.SetCellValue(r + 2, c + 1, rows[r][c]);
+                if (rows[r][c] != null) xls.SetCellValue(r + first, c + 1, rows[r][c]);
         var ms = new MemoryStream();
         xls.Save(ms);
         return ms.ToArray();
@@ -309,5 +312,69 @@ public class ImportsITests
         Assert.Equal("Es necesario el pedido columna (3)", Log(falta + ".xls", 9, 14));
         Assert.Equal("No se genero el pedido", Log(falta + ".xls", 1, 14));
         Assert.Equal(0, Lineas(Elverix, falta));
+    }
+
+    /// <summary>LorsaVo: A1 names the layout; one line a delivery, the invoice (3) makes the order.</summary>
+    [Fact]
+    public void LorsaVo_ImportsTwoLines_RefusesBlankCpAndRepeatedFile()
+    {
+        const string Lorsavo = "FH_LORSAVO";
+        var encabezado = Fila(19, 1, "Tipo Servicio Distribución");
+        Func<string, object[]> fila = factura => Fila(19, 1, "TSD", 2, "S1", 3, factura, 4, "ORD1", 5, "C100", 6, "Cliente SA",
+            7, "Monterrey", 8, "Calle 1", 10, "Centro", 11, "64000", 15, "3", 16, "20/12/2026");
+        Func<string, byte[], bool> importa = (name, content) =>
+        {
+            var fu = Post(name, content);
+            return new clsMELVIFEN_Imp_OrdenSalida().OrdenDeSalidaLorsaVo("", Persona, fu, fu.Page, Lorsavo, 0, "", "127.0.0.1");
+        };
+        string factura = TestDb.Unique("F"), archivo = factura + ".xls";
+        byte[] ok = SheetFrom(1, encabezado, fila(factura), fila(factura));
+
+        Assert.True(importa(archivo, ok), Log(archivo, 1, 41) + Log(archivo, 1, 42) + Log(archivo, 2, 24));
+        Assert.Equal("Se Genero Orden", Log(archivo, 1, 24));
+        Assert.Equal(2, Lineas(Lorsavo, factura));
+        Assert.False(importa(archivo, ok));
+        Assert.Equal("Anteriormente ya fue procesado este archivo", Log(archivo, 1, 24));
+
+        string falta = TestDb.Unique("F");
+        var mala = fila(falta);
+        mala[10] = null;
+        importa(falta + ".xls", SheetFrom(1, encabezado, mala));
+        Assert.Equal("Es necesario el cp", Log(falta + ".xls", 2, 24));
+        Assert.Equal(0, Lineas(Lorsavo, falta));
+    }
+
+    /// <summary>OrdenSalida: the order number (19) makes the order, item number (20) and quantity (22) its lines.</summary>
+    [Fact]
+    public void OrdenSalida_ImportsTwoLines_RefusesBlankItemAndRepeatedFile()
+    {
+        const string Cliente = "FH_ORDENSALIDA";
+        Func<string, string, object[]> fila = (orden, producto) => Fila(27, 1, "CS1", 3, "FAC1", 4, "ORD1", 5, "C100", 17, "20/12/2026",
+            18, "STD", 19, orden, 20, producto, 22, "2", 23, "10.5", 27, "PED1");
+        Func<string, byte[], bool> importa = (name, content) =>
+        {
+            var fu = Post(name, content);
+            return new clsMELVIFEN_Imp_OrdenSalida().OrdenSalida("", Persona, fu, fu.Page, Cliente, 0, "", "127.0.0.1");
+        };
+        Func<string> producto = () =>
+        {
+            string clave = TestDb.Unique("P");
+            TestDb.Query(Cliente, "INSERT INTO FHL_Producto (Prd_ClaveProducto) VALUES (@p0)", clave);
+            return clave;
+        };
+        string orden = TestDb.Unique("O"), archivo = orden + ".xls";
+        byte[] ok = Sheet(fila(orden, producto()), fila(orden, producto()));
+
+        Assert.True(importa(archivo, ok), Log(archivo, 1, 41) + Log(archivo, 1, 42) + Log(archivo, 2, 30));
+        Assert.Equal("Se generaron las Salidas", Log(archivo, 1, 17));
+        Assert.Equal(2, Lineas(Cliente, orden));
+        Assert.False(importa(archivo, ok));
+        Assert.Equal("Anteriormente ya fue procesado este archivo", Log(archivo, 1, 41));
+
+        string falta = TestDb.Unique("O");
+        importa(falta + ".xls", Sheet(fila(falta, null)));
+        Assert.Equal("Es necesario el Item number", Log(falta + ".xls", 2, 30));
+        Assert.Equal("No se Realizaron la salidas", Log(falta + ".xls", 1, 17));
+        Assert.Equal(0, Lineas(Cliente, falta));
     }
 }

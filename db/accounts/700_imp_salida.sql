@@ -11,6 +11,36 @@ CREATE OR REPLACE USER 'sa'@'localhost' IDENTIFIED VIA mysql_native_password USI
 GRANT ALL PRIVILEGES ON *.* TO 'sa'@'127.0.0.1';
 GRANT ALL PRIVILEGES ON *.* TO 'sa'@'localhost';
 
+-- The outbound-order tables are other areas' (FHL_OrdenSalida, FHL_OrdenSalidaDetalle, FHL_Producto; created before this
+-- file): the columns the generation writes or reads.
+ALTER TABLE FHL_OrdenSalida
+  ADD COLUMN IF NOT EXISTS ID_OrdenSalida INT NOT NULL AUTO_INCREMENT UNIQUE,
+  ADD COLUMN IF NOT EXISTS ID_PersonaUsuario INT NULL,
+  ADD COLUMN IF NOT EXISTS ID_EntidadNegocioClienteOrigen INT NULL,
+  ADD COLUMN IF NOT EXISTS ID_EntidadNegocioClienteDestino INT NULL,
+  ADD COLUMN IF NOT EXISTS ID_EntidadNegocioDireccionOrigen INT NULL,
+  ADD COLUMN IF NOT EXISTS ID_EntidadNegocioDireccionDestino INT NULL,
+  ADD COLUMN IF NOT EXISTS ID_Vehiculo INT NULL,
+  ADD COLUMN IF NOT EXISTS ID_Almacen INT NULL,
+  ADD COLUMN IF NOT EXISTS ID_IncidenciaOrdenEmbarque VARCHAR(30) NULL,
+  ADD COLUMN IF NOT EXISTS Osa_Orden VARCHAR(100) NULL,
+  ADD COLUMN IF NOT EXISTS Osa_FechaEmbarque DATETIME NULL,
+  ADD COLUMN IF NOT EXISTS Osa_FechaCompromisoInicio DATETIME NULL,
+  ADD COLUMN IF NOT EXISTS Osa_FechaCompromisoTermino DATETIME NULL,
+  ADD COLUMN IF NOT EXISTS Osa_Guia VARCHAR(100) NULL,
+  ADD COLUMN IF NOT EXISTS Osa_Cantidad DECIMAL(18,4) NULL,
+  ADD COLUMN IF NOT EXISTS Osa_Observaciones VARCHAR(1000) NULL,
+  ADD COLUMN IF NOT EXISTS Osa_Referencia VARCHAR(100) NULL,
+  ADD COLUMN IF NOT EXISTS Osa_TarimaDoc VARCHAR(100) NULL,
+  ADD COLUMN IF NOT EXISTS Osa_AreaContacto VARCHAR(100) NULL;
+ALTER TABLE FHL_OrdenSalidaDetalle
+  ADD COLUMN IF NOT EXISTS ID_OrdenSalida INT NULL,
+  ADD COLUMN IF NOT EXISTS ID_Incidencia VARCHAR(30) NULL,
+  ADD COLUMN IF NOT EXISTS ID_Producto INT NULL,
+  ADD COLUMN IF NOT EXISTS ID_PersonaUsuario INT NULL,
+  ADD COLUMN IF NOT EXISTS Osd_Cantidad DECIMAL(18,4) NOT NULL DEFAULT 0;
+ALTER TABLE FHL_Producto ADD COLUMN IF NOT EXISTS Prd_ClaveProducto VARCHAR(50) NULL;
+
 -- A date as typed in a sheet: dd/MM/yyyy [HH:mm], yyyyMMdd [HH:mm:ss] or yyyy-MM-dd [HH:mm:ss]; NULL otherwise.
 DROP FUNCTION IF EXISTS fn_MELVIFEN_ImpFecha;
 DELIMITER //
@@ -85,7 +115,8 @@ DELIMITER ;
 
 -- Turns the staged rows of one file into outbound orders: one FHL_OrdenSalida (ticket OS<id>) for each Referencia,
 -- one FHL_OrdenSalidaDetalle for each row (product by Prd_ClaveProducto), and sets each row's ID_Incidencia.
--- A row whose product is unknown gets the reason in ImpSal_Consumo and nothing is generated (the callers then read
+-- A row whose product is unknown gets the reason in ImpSal_Consumo (and imp_Consumo of its
+-- MELVIFEN_ImportacionCab row) and nothing is generated (the callers then read
 -- those rows and roll back). Positional (IDPersona, 'file'), or named @Archivo/@ID_Usuario (ELVERIX) or
 -- @ImpSal_Archivo/@ID_PersonaUsuario. Returns one row: Error, ErrorDesc, Ordenes.
 DROP PROCEDURE IF EXISTS sp_MELVIFEN_GeneraImpSalida;
@@ -110,6 +141,8 @@ BEGIN
     AND s.ImpSal_ClaveProducto IS NOT NULL
     AND NOT EXISTS (SELECT 1 FROM FHL_Producto p WHERE p.Prd_ClaveProducto = s.ImpSal_ClaveProducto);
   IF ROW_COUNT() > 0 THEN
+    UPDATE MELVIFEN_ImportacionCab c JOIN MELVIFEN_ImportacionSal s ON s.ID_ImportacionSal = c.ID_ImportacionSal
+    SET c.imp_Consumo = s.ImpSal_Consumo WHERE c.imp_Archivo = vArchivo AND s.ImpSal_Consumo IS NOT NULL;
     SELECT 1 AS Error, 'No se generaron las salidas: hay claves de producto que no existen' AS ErrorDesc, 0 AS Ordenes;
   ELSE
     OPEN c;
@@ -138,6 +171,38 @@ BEGIN
     END LOOP;
     CLOSE c;
     SELECT 0 AS Error, 'Se generaron las salidas' AS ErrorDesc, vOrdenes AS Ordenes;
+  END IF;
+END //
+DELIMITER ;
+
+-- The staging of one line for the client databases' positional sp_MELVIFEN_ImpSal (db/<client>/): stores the values
+-- that make the order and its line, plus the MELVIFEN_ImportacionCab row of the line. A line without Referencia or
+-- with a quantity that is not a number is refused. Returns error / DescripcionError / ErrorDesc.
+DROP PROCEDURE IF EXISTS sp_MELVIFEN_ImpSal_Linea;
+DELIMITER //
+CREATE PROCEDURE sp_MELVIFEN_ImpSal_Linea(IN pUsuario VARCHAR(50), IN pReferencia VARCHAR(255), IN pPedido VARCHAR(255),
+  IN pClaveProducto VARCHAR(100), IN pCantidad VARCHAR(50), IN pLote VARCHAR(255), IN pAlmacen VARCHAR(50),
+  IN pClienteOrigen VARCHAR(50), IN pClienteDestino VARCHAR(50), IN pDireccionDestino VARCHAR(50),
+  IN pFechaInicio VARCHAR(50), IN pFechaTermino VARCHAR(50), IN pContacto VARCHAR(255), IN pObservaciones VARCHAR(1000),
+  IN pLinea VARCHAR(20), IN pArchivo VARCHAR(255))
+BEGIN
+  DECLARE vError VARCHAR(255) DEFAULT CASE
+    WHEN NULLIF(TRIM(pReferencia), '') IS NULL THEN 'Es necesario el numero de Referencia'
+    WHEN NULLIF(TRIM(pCantidad), '') IS NOT NULL AND TRIM(pCantidad) NOT REGEXP '^-?[0-9]+(\\.[0-9]+)?$'
+      THEN CONCAT('La cantidad ', pCantidad, ' no es un numero')
+  END;
+  IF vError IS NOT NULL THEN
+    SELECT 1 AS error, vError AS DescripcionError, vError AS ErrorDesc;
+  ELSE
+    INSERT INTO MELVIFEN_ImportacionSal (ID_PersonaUsuario, ImpSal_Referencia, ImpSal_Pedido, ImpSal_ClaveProducto, ImpSal_Cantidad,
+      ImpSal_Lote, ID_Almacen, ID_EntidadNegocioClienteOrigen, ID_EntidadNegocioClienteDestino, ID_EntidadNegocioDireccionDestino,
+      ImpSal_FechaCompromisoInicio, ImpSal_FechaCompromisoTermino, ImpSal_Contacto, ImpSal_Observaciones, ImpSal_LineaExcel,
+      ImpSal_Archivo)
+    VALUES (pUsuario, TRIM(pReferencia), NULLIF(TRIM(pPedido), ''), NULLIF(TRIM(pClaveProducto), ''), NULLIF(TRIM(pCantidad), ''),
+      NULLIF(pLote, ''), NULLIF(pAlmacen, ''), NULLIF(pClienteOrigen, ''), NULLIF(pClienteDestino, ''), NULLIF(pDireccionDestino, ''),
+      NULLIF(pFechaInicio, ''), NULLIF(pFechaTermino, ''), NULLIF(pContacto, ''), NULLIF(pObservaciones, ''), pLinea, pArchivo);
+    INSERT INTO MELVIFEN_ImportacionCab (ID_ImportacionSal, imp_Archivo, imp_LineaExcel) VALUES (LAST_INSERT_ID(), pArchivo, pLinea);
+    SELECT 0 AS error, '' AS DescripcionError, 'Datos Procesados' AS ErrorDesc;
   END IF;
 END //
 DELIMITER ;
