@@ -377,4 +377,47 @@ public class ImportsITests
         Assert.Equal("No se Realizaron la salidas", Log(falta + ".xls", 1, 17));
         Assert.Equal(0, Lineas(Cliente, falta));
     }
+
+    /// <summary>The three checks of a client layout: a file with two good lines of one order (unique referencia, two seeded
+    /// products) gives two outbound-order lines and the success text; the same file name again is refused; a file whose
+    /// line leaves column <paramref name="blanco"/> empty gets <paramref name="mensaje"/> on the line and makes nothing.</summary>
+    static void TresCasos(string db, Func<AsyncFileUpload, bool> importa, Func<string, string, object[]> fila, int log, string exito,
+        int blanco, string mensaje)
+    {
+        Func<string> producto = () =>
+        {
+            string clave = TestDb.Unique("P");
+            TestDb.Query(db, "INSERT INTO FHL_Producto (Prd_ClaveProducto) VALUES (@p0)", clave);
+            return clave;
+        };
+        string referencia = TestDb.Unique("R"), archivo = referencia + ".xls";
+        byte[] ok = Sheet(fila(referencia, producto()), fila(referencia, producto()));
+
+        Assert.True(importa(Post(archivo, ok)), Log(archivo, 1, log) + Log(archivo, 1, log + 1) + Log(archivo, 2, log));
+        Assert.Equal(exito, Log(archivo, 1, log));
+        Assert.Equal(2, Lineas(db, referencia));
+        Assert.False(importa(Post(archivo, ok)));
+        Assert.Equal("Anteriormente ya fue procesado este archivo", Log(archivo, 1, log));
+
+        string falta = TestDb.Unique("R");
+        var mala = fila(falta, producto());
+        mala[blanco - 1] = null;
+        importa(Post(falta + ".xls", Sheet(mala)));
+        Assert.Equal(mensaje, Log(falta + ".xls", 2, log));
+        Assert.Equal(0, Lineas(db, falta));
+    }
+
+    [Fact]
+    public void Evroria_ImportsTwoLines_RefusesBlankContactoAndRepeatedFile() =>
+        TresCasos("FH_EVRORIA", fu => new clsMELVIFEN_Imp_OrdenSalida().OrdenSalidaEvroria("", Persona, fu, fu.Page, "FH_EVRORIA", 0, "", "127.0.0.1", ""),
+            (referencia, producto) => Fila(36, 1, "PA1", 3, referencia, 6, "1", 10, "10", 11, "11", 12, "12", 13, "13", 24, "Juan",
+                26, "20/12/2026", 27, "21/12/2026", 30, producto, 33, "5", 35, "L1"),
+            50, "Se generaron las Salidas", 24, "Es necesario el contacto");
+
+    [Fact]
+    public void Holster_ImportsTwoLines_RefusesBlankNotasAndRepeatedFile() =>
+        TresCasos("FH_HOLSTER", fu => new clsMELVIFEN_Imp_OrdenSalida().OrdenSalidaHolster("", Persona, fu, fu.Page, "FH_HOLSTER", 0, "", "127.0.0.1", ""),
+            (referencia, producto) => Fila(39, 1, "PA1", 2, "PD1", 3, referencia, 5, "Anden 2", 7, "1", 8, "2", 9, "5", 11, "10", 12, "11",
+                13, "12", 14, "13", 25, "Juan", 27, "20/12/2026", 28, "21/12/2026", 29, "Notas", 30, producto, 31, "L1", 33, "5"),
+            50, "Se generaron las Salidas", 29, "Son necesarias las notas");
 }
