@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Web;
 using System.Web.Hosting;
@@ -379,10 +380,11 @@ public class ImportsITests
     }
 
     /// <summary>The three checks of a client layout: a file with two good lines of one order (unique referencia, two seeded
-    /// products) gives two outbound-order lines and the success text; the same file name again is refused; a file whose
-    /// line leaves column <paramref name="blanco"/> empty gets <paramref name="mensaje"/> on the line and makes nothing.</summary>
+    /// products) gives two outbound-order lines and <paramref name="exito"/> at (1, log); the same file name again is
+    /// refused at (1, dup); a file whose line leaves column <paramref name="blanco"/> empty gets <paramref name="mensaje"/>
+    /// at (2, msg) and makes nothing. <paramref name="encabezado"/>, when given, is row 1 and the lines follow it.</summary>
     static void TresCasos(string db, Func<AsyncFileUpload, bool> importa, Func<string, string, object[]> fila, int log, string exito,
-        int blanco, string mensaje)
+        int blanco, string mensaje, int? dup = null, int? msg = null, object[] encabezado = null)
     {
         Func<string> producto = () =>
         {
@@ -390,20 +392,22 @@ public class ImportsITests
             TestDb.Query(db, "INSERT INTO FHL_Producto (Prd_ClaveProducto) VALUES (@p0)", clave);
             return clave;
         };
+        Func<object[][], byte[]> hoja = filas => SheetFrom(encabezado == null ? 2 : 1,
+            encabezado == null ? filas : new[] { encabezado }.Concat(filas).ToArray());
         string referencia = TestDb.Unique("R"), archivo = referencia + ".xls";
-        byte[] ok = Sheet(fila(referencia, producto()), fila(referencia, producto()));
+        byte[] ok = hoja(new[] { fila(referencia, producto()), fila(referencia, producto()) });
 
-        Assert.True(importa(Post(archivo, ok)), Log(archivo, 1, log) + Log(archivo, 1, log + 1) + Log(archivo, 2, log));
+        Assert.True(importa(Post(archivo, ok)), Log(archivo, 1, log) + Log(archivo, 1, 41) + Log(archivo, 1, 42));
         Assert.Equal(exito, Log(archivo, 1, log));
         Assert.Equal(2, Lineas(db, referencia));
         Assert.False(importa(Post(archivo, ok)));
-        Assert.Equal("Anteriormente ya fue procesado este archivo", Log(archivo, 1, log));
+        Assert.Equal("Anteriormente ya fue procesado este archivo", Log(archivo, 1, dup ?? log));
 
         string falta = TestDb.Unique("R");
         var mala = fila(falta, producto());
         mala[blanco - 1] = null;
-        importa(Post(falta + ".xls", Sheet(mala)));
-        Assert.Equal(mensaje, Log(falta + ".xls", 2, log));
+        importa(Post(falta + ".xls", hoja(new[] { mala })));
+        Assert.Equal(mensaje, Log(falta + ".xls", 2, msg ?? log));
         Assert.Equal(0, Lineas(db, falta));
     }
 
@@ -420,4 +424,19 @@ public class ImportsITests
             (referencia, producto) => Fila(39, 1, "PA1", 2, "PD1", 3, referencia, 5, "Anden 2", 7, "1", 8, "2", 9, "5", 11, "10", 12, "11",
                 13, "12", 14, "13", 25, "Juan", 27, "20/12/2026", 28, "21/12/2026", 29, "Notas", 30, producto, 31, "L1", 33, "5"),
             50, "Se generaron las Salidas", 29, "Son necesarias las notas");
+
+    /// <summary>Brivotix: the messages name the neighbouring column (the code's own slip, kept): column 8 gets «material».</summary>
+    [Fact]
+    public void Brivotix_ImportsTwoLines_RefusesBlankMaterialAndRepeatedFile() =>
+        TresCasos("FH_BRIVOTIX", fu => new clsMELVIFEN_Imp_OrdenSalida().OrdenSalidaBrivotix("", Persona, fu, fu.Page, "FH_BRIVOTIX", 0, "", "127.0.0.1", "20/12/2026"),
+            (referencia, producto) => Fila(37, 1, "DN1", 2, referencia, 4, "PO1", 5, "SO1", 8, producto, 11, "3", 15, "C100", 17, "Cliente", 18, "Cliente 2",
+                19, "Calle 1", 20, "Calle 3", 21, "Calle 3b", 22, "64000", 23, "Monterrey", 24, "NL", 37, "Juan"),
+            17, "Se generaron las Salidas", 8, "Es necesario el material", dup: 41, msg: 30);
+
+    /// <summary>Dalrotro (sp_MELVIFEN_ImportacionSal, any account database): A1 «Escaneo»; the shipment (1) makes the order.</summary>
+    [Fact]
+    public void Dalrotro_ImportsTwoLines_RefusesBlankBoxAndRepeatedFile() =>
+        TresCasos(Db, fu => new clsMELVIFEN_Imp_OrdenSalida().OrdenDeSalidaDalrotro("", Persona, fu, fu.Page, Db, 0, "1", "127.0.0.1"),
+            (referencia, producto) => Fila(18, 1, referencia, 2, producto, 5, "BOX1", 13, "6", 14, "1", 15, "9.5", 16, "Cliente SA", 17, "Calle 1", 18, "Monterrey"),
+            41, "Se Genero Entrada", 5, "Es necesario el No.Box", msg: 21, encabezado: Fila(18, 1, "Escaneo"));
 }

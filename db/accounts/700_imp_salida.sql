@@ -206,3 +206,18 @@ BEGIN
   END IF;
 END //
 DELIMITER ;
+
+-- Dalrotro's scan sheet (clsMELVIFEN_Imp_OrdenSalida.OrdenDeSalidaDalrotro, 22 positional values): the shipment
+-- ship [1] makes the order, the EAN addr1 [2] and the quantity lbs [13] its line. Reads Tables[0] error.
+DROP PROCEDURE IF EXISTS sp_MELVIFEN_ImportacionSal;
+DELIMITER //
+CREATE PROCEDURE sp_MELVIFEN_ImportacionSal(IN ID_PersonaUsuario VARCHAR(50), IN ship VARCHAR(255), IN addr1 VARCHAR(100),
+  IN ItemCode VARCHAR(255), IN Color VARCHAR(255), IN box VARCHAR(255), IN qtyPcs VARCHAR(50), IN qtyPckg VARCHAR(50),
+  IN qtyTotal VARCHAR(50), IN l_x VARCHAR(50), IN l_y VARCHAR(50), IN l_z VARCHAR(50), IN kgs VARCHAR(50), IN lbs VARCHAR(50),
+  IN almacen VARCHAR(50), IN price VARCHAR(50), IN razonSocial VARCHAR(255), IN direccion VARCHAR(255), IN LineaExcel VARCHAR(20),
+  IN Tipo VARCHAR(20), IN Archivo VARCHAR(255), IN ciudad VARCHAR(255))
+BEGIN
+  CALL sp_MELVIFEN_ImpSal_Linea(ID_PersonaUsuario, ship, box, addr1, lbs, NULL, almacen, NULL, NULL, NULL, NULL, NULL, NULL,
+    CONCAT_WS(' ', NULLIF(razonSocial, ''), NULLIF(direccion, ''), NULLIF(ciudad, '')), LineaExcel, Archivo);
+END //
+DELIMITER ;
