@@ -439,4 +439,11 @@ public class ImportsITests
         TresCasos(Db, fu => new clsMELVIFEN_Imp_OrdenSalida().OrdenDeSalidaDalrotro("", Persona, fu, fu.Page, Db, 0, "1", "127.0.0.1"),
             (referencia, producto) => Fila(18, 1, referencia, 2, producto, 5, "BOX1", 13, "6", 14, "1", 15, "9.5", 16, "Cliente SA", 17, "Calle 1", 18, "Monterrey"),
             41, "Se Genero Entrada", 5, "Es necesario el No.Box", msg: 21, encabezado: Fila(18, 1, "Escaneo"));
+
+    [Fact]
+    public void HaggarStandar_ImportsTwoLines_RefusesBlankContactoAndRepeatedFile() =>
+        TresCasos("FH_HAGGAR", fu => new clsMELVIFEN_Imp_OrdenSalida().OrdenHAGGARstandar("", Persona, fu, fu.Page, "FH_HAGGAR", 0, "", "127.0.0.1", ""),
+            (referencia, producto) => Fila(39, 1, "PA1", 3, referencia, 6, "1", 10, "10", 11, "11", 12, "12", 13, "13", 24, "Juan",
+                26, "20/12/2026", 30, producto, 33, "5", 35, "L1"),
+            50, "Se generaron las Salidas", 24, "Es necesario el contacto");
 }
