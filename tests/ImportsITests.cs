@@ -446,4 +446,51 @@ public class ImportsITests
             (referencia, producto) => Fila(39, 1, "PA1", 3, referencia, 6, "1", 10, "10", 11, "11", 12, "12", 13, "13", 24, "Juan",
                 26, "20/12/2026", 30, producto, 33, "5", 35, "L1"),
             50, "Se generaron las Salidas", 24, "Es necesario el contacto");
+
+    /// <summary>A fixed-width line of <paramref name="largo"/> characters with each text at its 0-based offset.</summary>
+    static string Linea(int largo, params object[] offsetTexto)
+    {
+        var l = new StringBuilder(new string(' ', largo));
+        for (int k = 0; k < offsetTexto.Length; k += 2)
+        {
+            string t = (string)offsetTexto[k + 1];
+            for (int c = 0; c < t.Length; c++) l[(int)offsetTexto[k] + c] = t[c];
+        }
+        return l.ToString();
+    }
+
+    static byte[] Texto(params string[] lineas) => Encoding.ASCII.GetBytes(string.Join("\r\n", lineas) + "\r\n");
+
+    static string LogTexto(string fileName) => File.ReadAllText("c:\\tmp\\Log_" + fileName);
+
+    /// <summary>The checks of a HAGGAR text file: two order lines stand in FH_HAGGARTXT, the same name is refused, and a
+    /// file whose order number is blank is refused by the row procedure.</summary>
+    static void TresCasosTexto(Func<AsyncFileUpload, bool> importa, Func<string, byte[]> archivo)
+    {
+        const string Haggar = "FH_HAGGARTXT";
+        string orden = TestDb.Unique("").Substring(0, 7), nombre = TestDb.Unique("H") + ".txt";
+        byte[] ok = archivo(orden);
+        Assert.True(importa(Post(nombre, ok)), LogTexto(nombre));
+        Assert.Contains("Orden de salida generada exitosamenrte", LogTexto(nombre));
+        Assert.Equal(2, Lineas(Haggar, orden));
+        Assert.False(importa(Post(nombre, ok)));
+        Assert.Contains("Anteriormente ya fue procesado este archivo", LogTexto(nombre));
+
+        string sinOrden = TestDb.Unique("H") + ".txt";
+        Assert.False(importa(Post(sinOrden, archivo(""))));
+        Assert.Contains("Error 1, al guardar datos en tabla temporal", LogTexto(sinOrden));
+        Assert.Equal(0, TestDb.Query(Haggar, "SELECT 1 FROM MELVIFEN_ImportacionSal WHERE ImpSal_Archivo = @p0", sinOrden).Rows.Count);
+    }
+
+    /// <summary>Sears: HD order header, CM contact, DT detail, each DS line one order line (lot, quantity).</summary>
+    [Fact]
+    public void HaggarSears_ImportsTwoLines_RefusesBlankOrderAndRepeatedFile() =>
+        TresCasosTexto(fu => new clsMELVIFEN_Imp_OrdenSalida().OrdenSalidaHAGGARsears("", Persona, fu, fu.Page, "FH_HAGGARTXT", 0, "", "127.0.0.1", "1,1"),
+            orden => Texto(
+                Linea(60, 17, "SB"),
+                Linea(154, 17, "HD", 19, orden, 47, "01", 52, "20261220", 60, "20261221", 78, "0001", 82, "10", 94, "12"),
+                Linea(40, 17, "CM", 20, "Juan Perez"),
+                Linea(160, 17, "DT", 25, "1", 37, "usuario", 67, "20261219", 78, "ORD-1", 93, "2", 106, "Pantalon", 131, "Azul", 151, "32"),
+                Linea(49, 17, "DS", 19, "L1", 39, "5"),
+                Linea(49, 17, "DS", 19, "L2", 39, "7,5")));
 }
