@@ -493,4 +493,24 @@ public class ImportsITests
                 Linea(160, 17, "DT", 25, "1", 37, "usuario", 67, "20261219", 78, "ORD-1", 93, "2", 106, "Pantalon", 131, "Azul", 151, "32"),
                 Linea(49, 17, "DS", 19, "L1", 39, "5"),
                 Linea(49, 17, "DS", 19, "L2", 39, "7,5")));
+
+    /// <summary>Nordaza: HD order header, DT detail, and each store/quantity group of a DS line one order line. A refused
+    /// line no longer closes the log and rolls back inside the loop (mended slip).</summary>
+    [Fact]
+    public void HaggarNordaza_ImportsTwoLines_RefusesBlankOrderAndRepeatedFile() =>
+        TresCasosTexto(fu => new clsMELVIFEN_Imp_OrdenSalida().OrdenSalidaHAGGARnordaza("", Persona, fu, fu.Page, "FH_HAGGARTXT", 0, "", "127.0.0.1", "1,1"),
+            orden => Texto(
+                Linea(157, 18, "HD", 20, orden, 85, "261220", 91, "20261221", 100, "REF", 118, "OC0001", 139, "DEST", 148, "GUIA1"),
+                Linea(246, 18, "DT", 20, "CONS", 41, "10", 47, "CAJA1", 77, "MAT1", 107, "BULTO1", 131, "D3", 151, "PO1", 165, "D1", 226, "P1", 239, "LOTE1"),
+                Linea(54, 18, "DS", 22, "TIENDA1", 29, "4", 38, "TIENDA2", 45, "6")));
+
+    /// <summary>Cimaco: HD order header, CM comment, each DT line one order line.</summary>
+    [Fact]
+    public void HaggarCimaco_ImportsTwoLines_RefusesBlankOrderAndRepeatedFile() =>
+        TresCasosTexto(fu => new clsMELVIFEN_Imp_OrdenSalida().OrdenSalidaHAGGARcimaco("", Persona, fu, fu.Page, "FH_HAGGARTXT", 0, "", "127.0.0.1", "1,1"),
+            orden => Texto(
+                Linea(176, 0, "HD", 2, orden, 28, "RUTA01", 152, "20261220", 168, "20261221"),
+                Linea(20, 0, "CM", 2, "Entregar en anden"),
+                Linea(224, 0, "DT", 2, "CONS1", 18, "2026-12-19 10:00:00", 60, "CAMISA", 70, "7501234567890", 85, "Cimaco SA", 202, "3", 215, "PO1"),
+                Linea(224, 0, "DT", 2, "CONS2", 18, "2026-12-19 10:00:00", 60, "PANTALON", 70, "7501234567891", 85, "Cimaco SA", 202, "2", 215, "PO1")));
 }

@@ -195,8 +195,6 @@ using System.IO;
                                                 //verificaError
                                                 file.WriteLine("Error 1, al guardar datos en tabla temporal");
                                                 error3 = 1;
-                                                file.Close();
-                                                miTrans.Rollback();
                                             }
                                         }
                                         else
@@ -204,8 +202,6 @@ using System.IO;
                                             file.WriteLine("Error 2, al guardar datos en tabla temporal");
                                             file.WriteLine("");
                                             error3 = 1;
-                                            file.Close();
-                                            miTrans.Rollback();
                                         }
                                     }
                                     p = p + 16;
@@ -439,8 +435,6 @@ using System.IO;
                                         //verificaError
                                         file.WriteLine("Error 1, al guardar datos en tabla temporal");
                                         error3 = 1;
-                                        file.Close();
-                                        miTrans.Rollback();
                                     }
                                 }
                                 else
@@ -448,8 +442,6 @@ using System.IO;
                                     file.WriteLine("Error 2, al guardar datos en tabla temporal");
                                     file.WriteLine("");
                                     error3 = 1;
-                                    file.Close();
-                                    miTrans.Rollback();
                                 }
 
                                 break;
