@@ -118,14 +118,12 @@ DELIMITER ;
 -- A row whose product is unknown gets the reason in ImpSal_Consumo (and imp_Consumo of its
 -- MELVIFEN_ImportacionCab row) and nothing is generated (the callers then read
 -- those rows and roll back). Positional (IDPersona, 'file'), or named @Archivo/@ID_Usuario (ELVERIX) or
--- @ImpSal_Archivo/@ID_PersonaUsuario. Returns one row: Error, ErrorDesc, Ordenes.
-DROP PROCEDURE IF EXISTS sp_MELVIFEN_GeneraImpSalida;
+-- @ImpSal_Archivo/@ID_PersonaUsuario. Returns one row: Error, ErrorDesc, Ordenes. The work is in
+-- sp_MELVIFEN_GeneraImpSalida_Archivo (usuario, archivo), which the client databases' own generators call too.
+DROP PROCEDURE IF EXISTS sp_MELVIFEN_GeneraImpSalida_Archivo;
 DELIMITER //
-CREATE PROCEDURE sp_MELVIFEN_GeneraImpSalida(IN ID_PersonaUsuario VARCHAR(50), IN ImpSal_Archivo VARCHAR(255),
-  IN ID_Usuario VARCHAR(50), IN Archivo VARCHAR(255))
+CREATE PROCEDURE sp_MELVIFEN_GeneraImpSalida_Archivo(IN vUsuario VARCHAR(50), IN vArchivo VARCHAR(255))
 BEGIN
-  DECLARE vArchivo VARCHAR(255) DEFAULT COALESCE(ImpSal_Archivo, Archivo);
-  DECLARE vUsuario VARCHAR(50) DEFAULT COALESCE(ID_PersonaUsuario, ID_Usuario);
   DECLARE vDone INT DEFAULT 0;
   DECLARE vRef VARCHAR(255);
   DECLARE vMin, vId, vOrdenes INT DEFAULT 0;
@@ -172,6 +170,14 @@ BEGIN
     CLOSE c;
     SELECT 0 AS Error, 'Se generaron las salidas' AS ErrorDesc, vOrdenes AS Ordenes;
   END IF;
+END //
+DELIMITER ;
+DROP PROCEDURE IF EXISTS sp_MELVIFEN_GeneraImpSalida;
+DELIMITER //
+CREATE PROCEDURE sp_MELVIFEN_GeneraImpSalida(IN ID_PersonaUsuario VARCHAR(50), IN ImpSal_Archivo VARCHAR(255),
+  IN ID_Usuario VARCHAR(50), IN Archivo VARCHAR(255))
+BEGIN
+  CALL sp_MELVIFEN_GeneraImpSalida_Archivo(COALESCE(ID_PersonaUsuario, ID_Usuario), COALESCE(ImpSal_Archivo, Archivo));
 END //
 DELIMITER ;
 
