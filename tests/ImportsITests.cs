@@ -93,7 +93,8 @@ public class ImportsITests
     /// <summary>The arguments of the RALTEVIO-family methods: (Server_MapPath, IDPersona, upload, page, Entidad, servidorpro).</summary>
     static object[] Args(AsyncFileUpload fu, string db) => new object[] { "", Persona, fu, fu.Page, db, "127.0.0.1" };
 
-    static string Log(string fileName, int row, int col) => Convert.ToString(new XlsFile("c:\\tmp\\log_" + fileName).GetCellValue(row, col));
+    static string Log(string fileName, int row, int col, string folder = "c:\\tmp\\") =>
+        Convert.ToString(new XlsFile(folder + "log_" + fileName).GetCellValue(row, col));
 
     static string Producto()
     {
@@ -513,4 +514,85 @@ public class ImportsITests
                 Linea(20, 0, "CM", 2, "Entregar en anden"),
                 Linea(224, 0, "DT", 2, "CONS1", 18, "2026-12-19 10:00:00", 60, "CAMISA", 70, "7501234567890", 85, "Cimaco SA", 202, "3", 215, "PO1"),
                 Linea(224, 0, "DT", 2, "CONS2", 18, "2026-12-19 10:00:00", 60, "PANTALON", 70, "7501234567891", 85, "Cimaco SA", 202, "2", 215, "PO1")));
+
+    /// <summary>IXROVEL CLP (Wms.Classes, FH_IXROVEL through DataAccess): header row checked; each line staged, then the CLP
+    /// generation; messages in column 17.</summary>
+    [Fact]
+    public void IxrovelClp_ImportsTwoLines_RefusesBlankItemAndRepeatedFile()
+    {
+        const string Ixrovel = "FH_IXROVEL";
+        var encabezado = new object[] { "Clp Nbr", "Bkg#", "SHIPPER", "Destination", "DC", "SHIP TO", "PO", "ITEM", "Line Item", "Cartons",
+            "Pieces", "CBM", "KGS", "Cust Acct Cd" };
+        Func<string, string, object[]> fila = (clp, item) => new object[] { clp, "BK1", "Shipper", "MEX", "1", "Tienda", "PO1", item, "1", "2",
+            "12", "0.5", "30", "C1" };
+        Func<string, byte[], bool> importa = (name, content) =>
+            new Wms.Classes.clsMELVIFEN_Imp_OrdenSalida { ID_PersonaUsuario = 1 }.OrdenSalida_FH_IXROVEL_CLP(Post(name, content));
+        Func<string> producto = () =>
+        {
+            string clave = TestDb.Unique("P");
+            TestDb.Query(Ixrovel, "INSERT INTO FHL_Producto (Prd_ClaveProducto) VALUES (@p0)", clave);
+            return clave;
+        };
+        string clpNbr = TestDb.Unique("C"), archivo = clpNbr + ".xls";
+        byte[] ok = SheetFrom(1, encabezado, fila(clpNbr, producto()), fila(clpNbr, producto()));
+
+        Assert.True(importa(archivo, ok), Log(archivo, 1, 17) + Log(archivo, 2, 17));
+        Assert.Equal("Se generaron las salidas", Log(archivo, 1, 17));
+        Assert.Equal(2, Lineas(Ixrovel, clpNbr));
+        Assert.False(importa(archivo, ok));
+        Assert.Equal("Anteriormente ya fue procesado este archivo", Log(archivo, 1, 17));
+
+        string falta = TestDb.Unique("C");
+        Assert.False(importa(falta + ".xls", SheetFrom(1, encabezado, fila(falta, null))));
+        Assert.Equal("Es necesario el ITEM", Log(falta + ".xls", 2, 17));
+        Assert.Equal(0, Lineas(Ixrovel, falta));
+    }
+
+    /// <summary>PRIRORIX (Wms.Classes, FH_PRIRORIX through DataAccess): 40 checked headers, typed columns (dates as Excel
+    /// serial numbers); the log goes to c:\tmp\FH_PRIRORIX\OrdenSalidaImportacion\, messages in column 41.</summary>
+    [Fact]
+    public void Prirorix_ImportsTwoLines_RefusesBlankProductAndRepeatedFile()
+    {
+        const string Prirorix = "FH_PRIRORIX";
+        string carpeta = "c:/tmp/FH_PRIRORIX/OrdenSalidaImportacion/".Replace('/', Path.DirectorySeparatorChar);
+        var encabezado = new object[] { "Clave de Servicio Almacen", "Clave de Servicio Distribucion", "Referencia", "Factura", "Delivery",
+            "Clave Prioridad", "Clave Almacen Origen", "Clave Almacen Destino", "Clave de Transportista", "Numero de Guia Transportista",
+            "Entidad Origen", "Entidad Origen Clave Direccion", "Entidad Destino", "Entidad Destino Clave Direccion", "Cliente Final", "Pais",
+            "Ciudad", "Delegacion/Municipio", "Colonia", "Codigo Postal", "Calle", "Numero", "Telefono", "Correo", "Contacto",
+            "Fecha Compromiso de Embarque", "Fecha Compromiso de Entrega Inicio", "Fecha Compromiso de Entrega Termino", "Notas",
+            "Clave Producto", "PO Cliente (Contrato)", "Sales Order", "Cantidad solicitada", "Pallet", "Lote", "Serie", "Serie Fabrica",
+            "SerieKit", "Entidad Negocio Relacionada", "Localidad" };
+        double fecha = (new DateTime(2026, 12, 20) - new DateTime(1899, 12, 30)).TotalDays;
+        Func<string, string, object[]> fila = (referencia, producto) => Fila(40, 1, "PA1", 2, "PD1", 3, referencia, 6, "1", 7, "1", 11, "10",
+            12, "11", 13, "12", 14, "13", 25, "Juan", 26, fecha, 27, fecha, 28, fecha + 1, 30, producto, 33, "4", 35, "L1");
+        Func<string, byte[], bool> importa = (name, content) =>
+        {
+            // The date columns are read as Excel serials from DateTime.Parse("30/12/1899"): the culture of the
+            // server the code was written for (es-MX); under the invariant culture every date is refused.
+            var cultura = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("es-MX");
+            try { return new Wms.Classes.clsMELVIFEN_Imp_OrdenSalida { ID_PersonaUsuario = 1 }.OrdenSalida_FH_PRIRORIX(Post(name, content)); }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = cultura; }
+        };
+        Func<string> producto = () =>
+        {
+            string clave = TestDb.Unique("P");
+            TestDb.Query(Prirorix, "INSERT INTO FHL_Producto (Prd_ClaveProducto) VALUES (@p0)", clave);
+            return clave;
+        };
+        string referencia = TestDb.Unique("R"), archivo = referencia + ".xls";
+        byte[] ok = SheetFrom(1, encabezado, fila(referencia, producto()), fila(referencia, producto()));
+
+        Assert.True(importa(archivo, ok));
+        Assert.Equal("Se generaron las salidas", Log(archivo, 1, 41, carpeta));
+        Assert.StartsWith("Salida OS", Log(archivo, 2, 41, carpeta));
+        Assert.Equal(2, Lineas(Prirorix, referencia));
+        Assert.False(importa(archivo, ok));
+        Assert.Equal("Anteriormente ya fue procesado este archivo", Log(archivo, 1, 41, carpeta));
+
+        string falta = TestDb.Unique("R");
+        Assert.False(importa(falta + ".xls", SheetFrom(1, encabezado, fila(falta, null))));
+        Assert.Equal("Es necesaria la Clave de Producto", Log(falta + ".xls", 2, 41, carpeta));
+        Assert.Equal(0, Lineas(Prirorix, falta));
+    }
 }
