@@ -595,4 +595,40 @@ public class ImportsITests
         Assert.Equal("Es necesaria la Clave de Producto", Log(falta + ".xls", 2, 41, carpeta));
         Assert.Equal(0, Lineas(Prirorix, falta));
     }
+
+    /// <summary>SYNONIX (Wms.Classes): fixed-width kit lines, one component a line; the kit makes the order. The log is the
+    /// text file C:\tmp\log_&lt;file&gt; (the file's lines, then comments).</summary>
+    [Fact]
+    public void Synonix_ImportsTwoLines_RefusesBlankKitAndRepeatedFile()
+    {
+        const string Synonix = "FH_SYNONIX";
+        Func<string> producto = () =>
+        {
+            string clave = TestDb.Unique("P");
+            TestDb.Query(Synonix, "INSERT INTO FHL_Producto (Prd_ClaveProducto) VALUES (@p0)", clave);
+            return clave;
+        };
+        Func<string, string> linea = kit => Linea(160, 0, "20/12/2026", 10, kit, 19, "Kit escolar", 69, "REFKIT", 78, "     2", 84, "     1",
+            90, producto(), 99, "Cuaderno", 149, "01", 151, "  3", 154, "     1");
+        Func<string, byte[], bool> importa = (name, content) =>
+        {
+            var fu = Post(name, content);
+            return new Wms.Classes.clsMELVIFEN_Imp_OrdenSalida().OrdenSalidaSYNONIX("", Persona, fu, fu.Page, Synonix, 0, "", "127.0.0.1", "");
+        };
+        Func<string, string> log = name => File.ReadAllText("C:\\tmp\\log_" + name);
+        string kit = TestDb.Unique("K"), archivo = kit + ".txt";
+        byte[] ok = Texto(linea(kit), linea(kit));
+
+        Assert.True(importa(archivo, ok));
+        Assert.Contains("Se generaron las Salidas", log(archivo));
+        Assert.Equal(2, Lineas(Synonix, kit));
+        Assert.False(importa(archivo, ok));
+        Assert.Contains("Anteriormente ya fue procesado este archivo", log(archivo));
+
+        string sinKit = TestDb.Unique("K") + ".txt";
+        importa(sinKit, Texto(linea("")));
+        Assert.Contains("No se Procesaron los Datos", log(sinKit));
+        Assert.Contains("No se Realizaron la salidas", log(sinKit));
+        Assert.Equal(0, TestDb.Query(Synonix, "SELECT 1 FROM MELVIFEN_ImportacionSal WHERE ImpSal_Archivo = @p0", sinKit).Rows.Count);
+    }
 }

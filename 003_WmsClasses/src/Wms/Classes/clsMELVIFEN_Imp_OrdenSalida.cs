@@ -34,7 +34,7 @@ namespace Wms.Classes
 {
     public class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importacion
     {
-        private DataAccess oData;        
+        private DataAccess oData = new DataAccess();
         private string str_cnx;
         
         //INICIO CLIENTE IXROVEL_CLP
