@@ -332,7 +332,7 @@ public class ImportsITests
         string factura = TestDb.Unique("F"), archivo = factura + ".xls";
         byte[] ok = SheetFrom(1, encabezado, fila(factura), fila(factura));
 
-        Assert.True(importa(archivo, ok), Log(archivo, 1, 41) + Log(archivo, 1, 42) + Log(archivo, 2, 24));
+        Assert.True(importa(archivo, ok));
         Assert.Equal("Se Genero Orden", Log(archivo, 1, 24));
         Assert.Equal(2, Lineas(Lorsavo, factura));
         Assert.False(importa(archivo, ok));
@@ -367,7 +367,7 @@ public class ImportsITests
         string orden = TestDb.Unique("O"), archivo = orden + ".xls";
         byte[] ok = Sheet(fila(orden, producto()), fila(orden, producto()));
 
-        Assert.True(importa(archivo, ok), Log(archivo, 1, 41) + Log(archivo, 1, 42) + Log(archivo, 2, 30));
+        Assert.True(importa(archivo, ok));
         Assert.Equal("Se generaron las Salidas", Log(archivo, 1, 17));
         Assert.Equal(2, Lineas(Cliente, orden));
         Assert.False(importa(archivo, ok));
@@ -398,7 +398,7 @@ public class ImportsITests
         string referencia = TestDb.Unique("R"), archivo = referencia + ".xls";
         byte[] ok = hoja(new[] { fila(referencia, producto()), fila(referencia, producto()) });
 
-        Assert.True(importa(Post(archivo, ok)), Log(archivo, 1, log) + Log(archivo, 1, 41) + Log(archivo, 1, 42));
+        Assert.True(importa(Post(archivo, ok)));
         Assert.Equal(exito, Log(archivo, 1, log));
         Assert.Equal(2, Lineas(db, referencia));
         Assert.False(importa(Post(archivo, ok)));
@@ -471,7 +471,7 @@ public class ImportsITests
         const string Haggar = "FH_HAGGARTXT";
         string orden = TestDb.Unique("").Substring(0, 7), nombre = TestDb.Unique("H") + ".txt";
         byte[] ok = archivo(orden);
-        Assert.True(importa(Post(nombre, ok)), LogTexto(nombre));
+        Assert.True(importa(Post(nombre, ok)));
         Assert.Contains("Orden de salida generada exitosamenrte", LogTexto(nombre));
         Assert.Equal(2, Lineas(Haggar, orden));
         Assert.False(importa(Post(nombre, ok)));
@@ -536,7 +536,7 @@ public class ImportsITests
         string clpNbr = TestDb.Unique("C"), archivo = clpNbr + ".xls";
         byte[] ok = SheetFrom(1, encabezado, fila(clpNbr, producto()), fila(clpNbr, producto()));
 
-        Assert.True(importa(archivo, ok), Log(archivo, 1, 17) + Log(archivo, 2, 17));
+        Assert.True(importa(archivo, ok));
         Assert.Equal("Se generaron las salidas", Log(archivo, 1, 17));
         Assert.Equal(2, Lineas(Ixrovel, clpNbr));
         Assert.False(importa(archivo, ok));
@@ -630,5 +630,20 @@ public class ImportsITests
         Assert.Contains("No se Procesaron los Datos", log(sinKit));
         Assert.Contains("No se Realizaron la salidas", log(sinKit));
         Assert.Equal(0, TestDb.Query(Synonix, "SELECT 1 FROM MELVIFEN_ImportacionSal WHERE ImpSal_Archivo = @p0", sinKit).Rows.Count);
+    }
+
+    /// <summary>Generation refuses a line whose product key is unknown: the line gets the reason, nothing is generated and the
+    /// staged lines are rolled back with it.</summary>
+    [Fact]
+    public void Raltevio_UnknownProduct_NotGeneratedAndRolledBack()
+    {
+        string referencia = TestDb.Unique("R"), archivo = referencia + ".xls", desconocido = TestDb.Unique("X");
+        var fu = Post(archivo, Sheet(Raltevio(referencia, Producto(), "5", "L1"), Raltevio(referencia, desconocido, "7", "L2")));
+
+        Assert.True(new clsMELVIFEN_Imp_OrdenSalida().OrdenSalidaRALTEVIO_PIP("", Persona, fu, fu.Page, Db, "127.0.0.1"));
+        Assert.Equal("No se Genero las Salidas", Log(archivo, 1, 50));
+        Assert.Equal("No existe la clave de producto " + desconocido, Log(archivo, 3, 50));
+        Assert.Equal(0, Lineas(Db, referencia));
+        Assert.Equal(0, TestDb.Query(Db, "SELECT 1 FROM MELVIFEN_ImportacionSal WHERE ImpSal_Archivo = @p0", archivo).Rows.Count);
     }
 }
