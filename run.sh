@@ -87,7 +87,7 @@ start_mariadb() {
     GRANT ALL PRIVILEGES ON *.* TO 'wms'@'127.0.0.1' WITH GRANT OPTION;"
   log "loading db/"
   bash db/load.sh >"$RUN/db-load.log" 2>&1 || { cat "$RUN/db-load.log"; die "db/load.sh failed"; }
-  log "db/ loaded ($(grep -c ' < ' "$RUN/db-load.log") scripts; .run/db-load.log)"
+  log "db/ loaded (.run/db-load.log)"
 }
 
 # --- SQL Server stand-in (stubs/SqlServer) ---------------------------------------------------

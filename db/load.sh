@@ -10,20 +10,21 @@ set -euo pipefail
 export LC_ALL=C
 cd "$(dirname "${BASH_SOURCE[0]}")"
 read -r -a MYSQL <<< "${MARIADB_CMD:-mariadb --protocol=TCP -h 127.0.0.1 -P 3306 -u wms -pwms}"
-MYSQL+=(--default-character-set=utf8mb4 --batch)
+MYSQL+=(--default-character-set=utf8mb4 --batch --abort-source-on-error)
 
 mapfile -t ACCOUNTS < <(sed -e 's/#.*//' -e 's/[[:space:]]//g' accounts.txt 2>/dev/null | grep -v '^$' || true)
 
 create_db() {
   "${MYSQL[@]}" -e "CREATE DATABASE IF NOT EXISTS \`$1\` CHARACTER SET utf8mb4 COLLATE utf8mb4_general_ci"
 }
-apply_dir() { # database folder
-  local f
+apply_dir() { # database folder: its scripts in one client session (an error names the file)
+  local f list=()
   for f in "$2"/tables/*.sql "$2"/*.sql; do
-    [ -f "$f" ] || continue
-    echo "load.sh: $1 < db/$f"
-    "${MYSQL[@]}" "$1" < "$f" || { echo "load.sh: FAILED applying db/$f to $1" >&2; exit 1; }
+    [ -f "$f" ] && list+=("source $f")
   done
+  [ ${#list[@]} -gt 0 ] || return 0
+  echo "load.sh: $1 < db/$2 (${#list[@]} scripts)"
+  printf '%s\n' "${list[@]}" | "${MYSQL[@]}" "$1" || { echo "load.sh: FAILED applying db/$2 to $1" >&2; exit 1; }
 }
 is_account() { local a; for a in "${ACCOUNTS[@]}"; do [ "${a^^}" = "${1^^}" ] && return 0; done; return 1; }
 
