@@ -41,4 +41,17 @@ public class DataTests
         var ex = Assert.Throws<System.Data.SqlClient.SqlException>(() => bad.GeneraSet());
         Assert.Contains("MELVIFEN_NoExiste", ex.Message, StringComparison.OrdinalIgnoreCase);
     }
+
+    [Fact]
+    public void ExecConResultadoStd_reads_Error_and_ErrorDesc_from_the_last_of_several_result_sets()
+    {
+        var ok = new clsFHL_ClaseBase("FH_RENVEVEL") { Sentencia = "SELECT 'MEX' AS ID_Pais; SELECT 0 AS Error, 'Guardado' AS ErrorDesc" };
+        Assert.True(ok.ExecConResultadoStd());
+        Assert.Equal(2, ok.Resultado.Tables.Count);
+        Assert.Equal("Guardado", ok.MensajeDeResultado);
+
+        var refused = new clsFHL_ClaseBase("FH_RENVEVEL") { Sentencia = "SELECT 1 AS Error, 'La clave ya existe' AS ErrorDesc" };
+        Assert.False(refused.ExecConResultadoStd());
+        Assert.Equal("La clave ya existe", refused.MensajeDeResultado);
+    }
 }
