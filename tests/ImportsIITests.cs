@@ -1,0 +1,119 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Web;
+using System.Web.Hosting;
+using System.Web.UI;
+using AjaxControlToolkit;
+using FlexCel.XlsAdapter;
+using Xunit;
+
+/// <summary>Imports II (issue 10): each job through its import class, with a file posted to the request the way a
+/// page's AsyncFileUpload receives it.</summary>
+public class ImportsIITests
+{
+    const string Db = "FH_RENVEVEL";
+    const int Persona = 1;
+
+    /// <summary>A POST whose multipart body carries one file in the given form field.</summary>
+    class Subida : SimpleWorkerRequest
+    {
+        readonly byte[] cuerpo;
+        readonly string tipo;
+
+        public Subida(string campo, string archivo, byte[] contenido) : base("/", App, "Importa.aspx", "", new StringWriter())
+        {
+            string b = "----imp2" + Guid.NewGuid().ToString("N");
+            tipo = "multipart/form-data; boundary=" + b;
+            var ms = new MemoryStream();
+            byte[] cab = Encoding.UTF8.GetBytes("--" + b + "\r\nContent-Disposition: form-data; name=\"" + campo + "\"; filename=\"" + archivo +
+                "\"\r\nContent-Type: application/octet-stream\r\n\r\n");
+            byte[] pie = Encoding.UTF8.GetBytes("\r\n--" + b + "--\r\n");
+            ms.Write(cab, 0, cab.Length); ms.Write(contenido, 0, contenido.Length); ms.Write(pie, 0, pie.Length);
+            cuerpo = ms.ToArray();
+        }
+
+        public override string GetHttpVerbName() => "POST";
+        public override string MapPath(string virtualPath) => Path.Combine(App, virtualPath.TrimStart('/'));
+        public override string GetKnownRequestHeader(int index) =>
+            index == HeaderContentType ? tipo : index == HeaderContentLength ? cuerpo.Length.ToString() : base.GetKnownRequestHeader(index);
+        public override byte[] GetPreloadedEntityBody() => cuerpo;
+        public override bool IsEntireEntityBodyIsPreloaded() => true;
+        public override int ReadEntityBody(byte[] buffer, int size) => 0;
+    }
+
+    /// <summary>The request's application folder: its web.config carries the test configuration's appSettings, as the web
+    /// application's does (DataAccess reads them from there under a request), set up as Mono's ASP.NET host does.</summary>
+    static readonly string App = Aplicacion();
+
+    static string Aplicacion()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "imp2-app");
+        Directory.CreateDirectory(dir);
+        var s = new StringBuilder();
+        foreach (string k in System.Configuration.ConfigurationManager.AppSettings)
+            s.Append("<add key=\"" + k + "\" value=\"" + System.Configuration.ConfigurationManager.AppSettings[k] + "\" />");
+        File.WriteAllText(Path.Combine(dir, "web.config"), "<configuration><appSettings>" + s + "</appSettings></configuration>");
+        AppDomain.CurrentDomain.SetData(".:!MonoAspNetHostedApp!:.", "yes");
+        AppDomain.CurrentDomain.SetData(".appVPath", "/");
+        AppDomain.CurrentDomain.SetData(".appPath", dir);
+        return dir;
+    }
+
+    /// <summary>Posts the file under the control's ID and returns the page's upload control holding it.</summary>
+    static AsyncFileUpload Sube(string id, string archivo, byte[] contenido)
+    {
+        HttpContext.Current = new HttpContext(new Subida(id, archivo, contenido));
+        var page = new Page();
+        var fu = new AsyncFileUpload { ID = id };
+        page.Controls.Add(fu);
+        return fu;
+    }
+
+    /// <summary>A one-sheet workbook: the rows given from row <paramref name="desde"/> (null = empty cell).</summary>
+    static byte[] Hoja(int desde, params object[][] filas)
+    {
+        var xls = new XlsFile(true);
+        for (int r = 0; r < filas.Length; r++)
+            for (int c = 0; c < filas[r].Length; c++)
+                if (filas[r][c] != null) xls.SetCellValue(desde + r, c + 1, filas[r][c]);
+        var ms = new MemoryStream();
+        xls.Save(ms);
+        return ms.ToArray();
+    }
+
+    static object[] F(params object[] celdas) => celdas;
+
+    static string Celda(string ruta, int fila, int col) => Convert.ToString(new XlsFile(ruta).GetCellValue(fila, col));
+
+    static long Cuenta(string db, string sql, params object[] valores) => Convert.ToInt64(TestDb.Query(db, sql, valores).Rows[0][0]);
+
+    static string Producto(string db)
+    {
+        string clave = TestDb.Unique("P");
+        TestDb.Query(db, "INSERT INTO FHL_Producto (Prd_ClaveProducto, Prd_Descripcion) VALUES (@p0, 'importacion II')", clave);
+        return clave;
+    }
+
+    [Fact]
+    public void ProductoKit_ImportsTwoComponents_RefusesBadQuantityAndRepeatedFile()
+    {
+        Func<string, byte[], bool> importa = (archivo, contenido) =>
+            new clsMELVIFEN_Imp_ProductoKit { BaseDeDatos = Db, ID_PersonaUsuario = Persona, carpetaGuardaArchivo = "c:\\tmp\\" }
+                .ImportaProductoKit(Sube("fuFile", archivo, contenido));
+        var cab = F("Nombre Almacen", "Nombre Maleta", "Nombre Bulto", "Clave Producto", "Cantidad");
+        string maleta = Producto(Db), archivo = maleta + ".xls";
+        byte[] ok = Hoja(1, cab, F("A1", maleta, "B1", Producto(Db), "2"), F("A1", maleta, "B1", Producto(Db), "3"));
+
+        Assert.True(importa(archivo, ok));
+        Assert.Equal("Componente registrado.", Celda("c:\\tmp\\log_" + archivo, 2, 6));
+        Assert.Equal(2, Cuenta(Db, "SELECT COUNT(*) FROM MELVIFEN_ProductoKit k JOIN FHL_Producto p ON p.ID_Producto = k.ID_ProductoKit WHERE p.Prd_ClaveProducto = @p0", maleta));
+
+        Assert.False(importa(archivo, ok));
+        Assert.Equal("El archivo " + archivo + " ya fue procesado anteriormente.", Celda("c:\\tmp\\log_" + archivo, 1, 6));
+
+        string mala = TestDb.Unique("K") + ".xls";
+        Assert.False(importa(mala, Hoja(1, cab, F("A1", maleta, "B1", Producto(Db), "dos"))));
+        Assert.Equal("Se esperaba un valor de tipo entero en la columna Cantidad(5).", Celda("c:\\tmp\\log_" + mala, 2, 6));
+    }
+}
