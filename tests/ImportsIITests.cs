@@ -116,4 +116,56 @@ public class ImportsIITests
         Assert.False(importa(mala, Hoja(1, cab, F("A1", maleta, "B1", Producto(Db), "dos"))));
         Assert.Equal("Se esperaba un valor de tipo entero en la columna Cantidad(5).", Celda("c:\\tmp\\log_" + mala, 2, 6));
     }
+
+    static long IdProducto(string db, string clave) => Convert.ToInt64(TestDb.Query(db, "SELECT ID_Producto FROM FHL_Producto WHERE Prd_ClaveProducto = @p0", clave).Rows[0][0]);
+
+    [Fact]
+    public void ProductoPrecio_UpdatesTwoPrices_RefusesNonNumericKeyAndRepeatedFile()
+    {
+        const string elv = "FH_ELVERIX";
+        Func<string, byte[], bool> importa = (archivo, contenido) =>
+        {
+            var fu = Sube("fuFile", archivo, contenido);
+            return new clsMELVIFEN_Imp_ProductoPrecio().ProductoPrecio("", Persona, fu, fu.Page, elv, "127.0.0.1");
+        };
+        var cab = F("Clave Producto WMS", "Descripción", "Estilo", "Código EAN", "Talla", "Color", "Precio");
+        string a = Producto(elv), b = Producto(elv), archivo = a + ".xls";
+        byte[] ok = Hoja(6, cab, F(IdProducto(elv, a).ToString(), "d", "e", "1", "M", "R", "10.5"), F(IdProducto(elv, b).ToString(), "d", "e", "2", "M", "R", "20"));
+
+        Assert.True(importa(archivo, ok));
+        Assert.Equal("Precio actualizado.", Celda("c:\\tmp\\log_" + archivo, 7, 9));
+        Assert.Equal(30.5m, Convert.ToDecimal(TestDb.Query(elv, "SELECT SUM(Prd_Precio) FROM FHL_Producto WHERE Prd_ClaveProducto IN (@p0, @p1)", a, b).Rows[0][0]));
+
+        Assert.False(importa(archivo, ok));
+        Assert.Equal("El archivo " + archivo + " ya fue procesado anteriormente.", Celda("c:\\tmp\\log_" + archivo, 1, 9));
+
+        string mala = TestDb.Unique("PP") + ".xls";
+        Assert.False(importa(mala, Hoja(6, cab, F("X1", "d", "e", "1", "M", "R", "10"))));
+        Assert.Equal("Se esperaba un valor de tipo entero en la columna Clave Producto WMS(1).", Celda("c:\\tmp\\log_" + mala, 7, 9));
+    }
+
+    [Fact]
+    public void ProductoRelacion_RelatesTwoCodes_RefusesUnknownWmsProductAndRepeatedFile()
+    {
+        const string elv = "FH_ELVERIX";
+        Func<string, byte[], bool> importa = (archivo, contenido) =>
+        {
+            var fu = Sube("fuFile", archivo, contenido);
+            return new clsMELVIFEN_Imp_ProductoRelacion().ProductoRelacion("", Persona, fu, fu.Page, elv, "127.0.0.1");
+        };
+        var cab = F("Código EAN", "Código SKU Nordaza", "Talla", "Color", "Número de estilo", "Concatenando Estilo y Talla", "Estilo", "Código EAN", "Talla", "Color");
+        string a = Producto(elv), b = Producto(elv), archivo = a + ".xls", ean = TestDb.Unique("E");
+        byte[] ok = Hoja(2, cab, F(ean, "S1", "M", "R", "E1", "E1M", "W", a, "M", "R"), F(ean, "S2", "G", "R", "E1", "E1G", "W", b, "G", "R"));
+
+        Assert.True(importa(archivo, ok));
+        Assert.Equal("Relacion registrada.", Celda("c:\\tmp\\log_" + archivo, 3, 12));
+        Assert.Equal(2, Cuenta(elv, "SELECT COUNT(*) FROM FHL_ProductoCodigo WHERE Prcd_EAN = @p0", ean));
+
+        Assert.False(importa(archivo, ok));
+        Assert.Equal("El archivo " + archivo + " ya fue procesado anteriormente.", Celda("c:\\tmp\\log_" + archivo, 1, 12));
+
+        string mala = TestDb.Unique("PR") + ".xls";
+        Assert.False(importa(mala, Hoja(2, cab, F(ean, "S3", "M", "R", "E1", "E1M", "W", "NOEXISTE", "M", "R"))));
+        Assert.Equal("No existe el producto WMS con el EAN NOEXISTE.", Celda("c:\\tmp\\log_" + mala, 3, 12));
+    }
 }
