@@ -64,6 +64,8 @@ public class ImportsIITests
     static AsyncFileUpload Sube(string id, string archivo, byte[] contenido)
     {
         HttpContext.Current = new HttpContext(new Subida(id, archivo, contenido));
+        // The application's pages run in es-MX (MELVIFEN_InicioSesionEs); the imports parse "30/12/1899" in it.
+        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("es-MX");
         var page = new Page();
         var fu = new AsyncFileUpload { ID = id };
         page.Controls.Add(fu);
@@ -85,6 +87,18 @@ public class ImportsIITests
     static object[] F(params object[] celdas) => celdas;
 
     static string Celda(string ruta, int fila, int col) => Convert.ToString(new XlsFile(ruta).GetCellValue(fila, col));
+
+    /// <summary>Every filled cell of a log workbook, for a failure's message.</summary>
+    static string Volcado(string ruta)
+    {
+        if (!File.Exists(ruta)) return "(sin " + ruta + ")";
+        var x = new XlsFile(ruta);
+        var sb = new StringBuilder();
+        for (int r = 1; r <= x.RowCount; r++)
+            for (int c = 1; c <= 60; c++)
+                if (x.GetCellValue(r, c) != null) sb.Append("(" + r + "," + c + ")=" + x.GetCellValue(r, c) + " ");
+        return sb.ToString();
+    }
 
     static long Cuenta(string db, string sql, params object[] valores) => Convert.ToInt64(TestDb.Query(db, sql, valores).Rows[0][0]);
 
@@ -167,5 +181,31 @@ public class ImportsIITests
         string mala = TestDb.Unique("PR") + ".xls";
         Assert.False(importa(mala, Hoja(2, cab, F(ean, "S3", "M", "R", "E1", "E1M", "W", "NOEXISTE", "M", "R"))));
         Assert.Equal("No existe el producto WMS con el EAN NOEXISTE.", Celda("c:\\tmp\\log_" + mala, 3, 12));
+    }
+
+    [Fact]
+    public void OrdenSalidaNoOrdenCompra_MakesOneOrderOfTwoLines_RefusesTextDateAndRepeatedFile()
+    {
+        const string elv = "FH_ELVERIX";
+        Func<string, byte[], bool> importa = (archivo, contenido) =>
+        {
+            var fu = Sube("fuFile", archivo, contenido);
+            return new clsFHL_Imp_OrdenSalidaNoOrdenCompra().OrdenSalidaNoOrdenCompra("", Persona, fu, fu.Page, elv, "127.0.0.1");
+        };
+        var cab = F("Ticket Salida", "Referencia", "Clave del destino", "Destino", "Fecha Entrega", "No. de Caja", "SKU / Estilo Elverix", "EAN Nordaza", "Número de piezas", "Orden de Compra");
+        string referencia = TestDb.Unique("R"), archivo = referencia + ".xls";
+        byte[] ok = Hoja(8, cab, F("T1", referencia, "D1", "Tienda", 46000, "C1", Producto(elv), "E1", "5", "OC1"),
+                                 F("T1", referencia, "D1", "Tienda", 46000, "C2", Producto(elv), "E2", "7", "OC1"));
+
+        Assert.True(importa(archivo, ok), Volcado("c:\\tmp\\log_" + archivo));
+        Assert.StartsWith("Salida SOC", Celda("c:\\tmp\\log_" + archivo, 9, 13));
+        Assert.Equal(2, Cuenta(elv, "SELECT COUNT(*) FROM FHL_OrdenSalidaDetalle d JOIN FHL_OrdenSalida o ON o.ID_OrdenSalida = d.ID_OrdenSalida WHERE o.Osa_Referencia = @p0", referencia));
+
+        Assert.False(importa(archivo, ok));
+        Assert.Equal("El archivo " + archivo + " ya fue procesado anteriormente.", Celda("c:\\tmp\\log_" + archivo, 1, 13));
+
+        string mala = TestDb.Unique("SOC") + ".xls";
+        Assert.False(importa(mala, Hoja(8, cab, F("T1", referencia, "D1", "Tienda", "mañana", "C1", Producto(elv), "E1", "5", "OC1"))));
+        Assert.Equal("Se esperaba un valor de tipo fecha en la columna Fecha Entrega(5).", Celda("c:\\tmp\\log_" + mala, 9, 13));
     }
 }
