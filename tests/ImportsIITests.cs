@@ -208,4 +208,42 @@ public class ImportsIITests
         Assert.False(importa(mala, Hoja(8, cab, F("T1", referencia, "D1", "Tienda", "mañana", "C1", Producto(elv), "E1", "5", "OC1"))));
         Assert.Equal("Se esperaba un valor de tipo fecha en la columna Fecha Entrega(5).", Celda("c:\\tmp\\log_" + mala, 9, 13));
     }
+
+    /// <summary>A row of <paramref name="columnas"/> cells with the given 1-based columns filled.</summary>
+    static object[] Fila(int columnas, params object[] colValor)
+    {
+        var r = new object[columnas];
+        for (int k = 0; k < colValor.Length; k += 2) r[(int)colValor[k] - 1] = colValor[k + 1];
+        return r;
+    }
+
+    [Fact]
+    public void ValeCombustible_RecordsTwoVouchers_RefusesTextDateAndRepeatedFile()
+    {
+        const string dis = "FH_DISTRIBUCION";
+        Func<string, byte[], bool> importa = (archivo, contenido) =>
+        {
+            var fu = Sube("fuFile", archivo, contenido);
+            return new clsMELVIFEN_Imp_ValeCombustible().ValeCombustible("", Persona, fu, fu.Page, dis, "127.0.0.1");
+        };
+        var cab = F("Id Grupo Región", null, "Grupo Región", null, null, "Id Región", "Región", null, null, "Id Centro Costos", null, "Centro Costos",
+            "Num Tarjeta", "Id Vehículo", "Descripción Vehículo", "No Comprobante", "Fecha Transacción", "Tipo Transaccion", "Codigo Pemex",
+            "Razon Social Afiliado", "Certificacion Cualli", "Estado/Ciudad Transacción", "Km Ant Transaccion", "Km Transaccion", "Recorrido",
+            "Rendimiento Vehículo", "Rendimiento Real", "Capacidad Tanque", "Mercancia", "Descripcion Mercancia", "Cantidad Mercancia",
+            "Precio Unitario Merc", "Saldo Ant Transaccion", "Saldo Actual Despues de Transaccion", "Importe Neto", "Monto IVA", "IVA %",
+            "Importe Transaccion", "ID Descuento", "Estado Transaccion", "Id Terminal", "Placa", "Conductor", "Observaciones", "Respuesta");
+        string c1 = TestDb.Unique("V"), c2 = TestDb.Unique("V"), archivo = c1 + ".xls";
+        byte[] ok = Hoja(15, cab, Fila(45, 1, "1", 16, c1, 17, 46000, 31, "40", 38, "900"), Fila(45, 1, "1", 16, c2, 17, 46001, 31, "30", 38, "700"));
+
+        Assert.True(importa(archivo, ok), Volcado("c:\\tmp\\log_" + archivo));
+        Assert.StartsWith("Vale VIC", Celda("c:\\tmp\\log_" + archivo, 16, 47));
+        Assert.Equal(2, Cuenta(dis, "SELECT COUNT(*) FROM MELVIFEN_ValesCombustible WHERE ValCom_NoVale IN (@p0, @p1) AND ValCom_Litros > 0", c1, c2));
+
+        Assert.False(importa(archivo, ok));
+        Assert.Equal("El archivo " + archivo + " ya fue procesado anteriormente.", Celda("c:\\tmp\\log_" + archivo, 1, 47));
+
+        string mala = TestDb.Unique("VC") + ".xls";
+        Assert.False(importa(mala, Hoja(15, cab, Fila(45, 1, "1", 16, TestDb.Unique("V"), 17, "ayer"))));
+        Assert.Equal("Se esperaba un valor de tipo fecha en la columna Fecha Transacción(17).", Celda("c:\\tmp\\log_" + mala, 16, 47));
+    }
 }

@@ -254,9 +254,7 @@ public class clsMELVIFEN_Imp_ValeCombustible : clsFHL_ClaseBase
             #endregion
 
             #region [Escribe los resultados en el excel]
-                // This path also ends with Rollback before the per-line results of the last call
-                // are written into the log copy and true is returned.
-                Rollback();
+                Commit();
                 escribeErroresPorLinea("Ivc_LineaExcel", "Ivc_MensajeDeResultado", flxlPartidas);
                 flxlPartidas.SetCellValue(1, columnaEcribirError, MensajeDeResultado);
                 flxlPartidas.Save("c:\\tmp\\log_" + fileName.Trim());
