@@ -246,4 +246,42 @@ public class ImportsIITests
         Assert.False(importa(mala, Hoja(15, cab, Fila(45, 1, "1", 16, TestDb.Unique("V"), 17, "ayer"))));
         Assert.Equal("Se esperaba un valor de tipo fecha en la columna Fecha Transacción(17).", Celda("c:\\tmp\\log_" + mala, 16, 47));
     }
+
+    /// <summary>An EPL order-line record ("40"): PO line [2,5], SKU [7,10], plant [50,6], pieces [56,9], ship-to [173,4], booking [177,6].</summary>
+    static string Epl40(string sku)
+    {
+        var l = new StringBuilder(new string(' ', 183));
+        Action<int, string> pon = (i, v) => { for (int k = 0; k < v.Length; k++) l[i + k] = v[k]; };
+        pon(0, "40"); pon(2, "00001"); pon(7, sku.PadRight(10)); pon(50, "PL01"); pon(56, "12"); pon(173, "ST01"); pon(177, "BK0001");
+        return l.ToString();
+    }
+
+    [Fact]
+    public void Epl_StoresTwoCartons_RefusesCartonWithoutSkuAndRepeatedFile()
+    {
+        bool resultado = false;
+        Func<string, string[], clsFHL_Imp_EPL> importa = (archivo, lineas) =>
+        {
+            string ruta = Path.Combine(Path.GetTempPath(), archivo);
+            File.WriteAllLines(ruta, lineas);
+            var imp = new clsFHL_Imp_EPL(ruta) { BaseDeDatos = "FH_IXROVEL", ID_PersonaUsuario = Persona, ImpEpl_ArchivoCSV = archivo + ".csv" };
+            resultado = imp.Importar();
+            return imp;
+        };
+        string archivo = TestDb.Unique("EPL") + ".txt", u1 = TestDb.Unique("U"), u2 = TestDb.Unique("U");
+        string[] ok = { "30PO12345678", Epl40("SKU1"), "70      " + u1.PadRight(20), "70      " + u2.PadRight(20) };
+
+        Assert.True(importa(archivo, ok) != null && resultado);
+        Assert.Equal(2, Cuenta("FH_IXROVEL", "SELECT COUNT(*) FROM FHL_Importacion_EPL WHERE ImpEpl_NombreArchivo = @p0 AND ImpEpl_SKU = 'SKU1' AND ImpEpl_PO = 'PO12345678'", archivo));
+
+        var otra = importa(archivo, ok);
+        Assert.False(resultado);
+        Assert.Equal("El archivo " + archivo + " ya fue procesado anteriormente.", otra.MensajeDeResultado);
+
+        string mala = TestDb.Unique("EPL") + ".txt", u3 = TestDb.Unique("U");
+        var imp = importa(mala, new[] { "30PO12345678", Epl40(""), "70      " + u3.PadRight(20) });
+        Assert.False(resultado);
+        Assert.Equal("La caja " + u3 + " no tiene orden de compra o SKU.", imp.MensajeDeResultado);
+        Assert.Equal(0, Cuenta("FH_IXROVEL", "SELECT COUNT(*) FROM FHL_Importacion_EPL WHERE ImpEpl_NombreArchivo = @p0", mala));
+    }
 }
