@@ -72,6 +72,16 @@ public class ImportsIITests
         return fu;
     }
 
+    /// <summary>The logged-in user's session as the pages leave it: Id_Persona and the account database sBase.</summary>
+    static void Sesion(string db)
+    {
+        var sesion = new System.Web.SessionState.HttpSessionStateContainer("imp2", new System.Web.SessionState.SessionStateItemCollection(),
+            new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false);
+        System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, sesion);
+        HttpContext.Current.Session["Id_Persona"] = Persona.ToString();
+        HttpContext.Current.Session["sBase"] = db;
+    }
+
     /// <summary>A one-sheet workbook: the rows given from row <paramref name="desde"/> (null = empty cell).</summary>
     static byte[] Hoja(int desde, params object[][] filas)
     {
@@ -283,5 +293,57 @@ public class ImportsIITests
         Assert.False(resultado);
         Assert.Equal("La caja " + u3 + " no tiene orden de compra o SKU.", imp.MensajeDeResultado);
         Assert.Equal(0, Cuenta("FH_IXROVEL", "SELECT COUNT(*) FROM FHL_Importacion_EPL WHERE ImpEpl_NombreArchivo = @p0", mala));
+    }
+
+    [Fact]
+    public void Bulto_RecordsTwoParcelCounts_RefusesNonIntegerCountAndRepeatedFile()
+    {
+        Func<string, byte[], bool> importa = (archivo, contenido) =>
+        {
+            var fu = Sube("fuLent", archivo, contenido);
+            Sesion(Db);
+            return new clsMELVIFEN_Imp_Bulto { fuLent = fu, oPagina = fu.Page }.ImportarEntidadNegocioExcel();
+        };
+        string control = TestDb.Unique("C"), archivo = control + ".xls";
+        byte[] ok = Hoja(1, F("No.", "Control", "Bultos"), F(null, control, "3"), F(null, control, "4"));
+
+        Assert.True(importa(archivo, ok), Volcado("c:\\tmp\\log_" + archivo));
+        Assert.Equal("Se registraron los Bultos", Celda("c:\\tmp\\log_" + archivo, 1, 5));
+        Assert.Equal(7, Cuenta(Db, "SELECT SUM(Bul_Bultos) FROM MELVIFEN_Bulto WHERE Bul_Control = @p0", control));
+
+        Assert.False(importa(archivo, ok));
+        Assert.Equal("El archivo " + archivo + " ya fue procesado anteriormente.", Celda("c:\\tmp\\log_" + archivo, 1, 5));
+
+        string mala = TestDb.Unique("B") + ".xls";
+        Assert.False(importa(mala, Hoja(1, F("No.", "Control", "Bultos"), F(null, control, "tres"))));
+        Assert.Equal("El numero de bultos debe ser un entero mayor a cero: tres", Celda("c:\\tmp\\log_" + mala, 2, 5));
+        Assert.Equal("No se generaron los registros", Celda("c:\\tmp\\log_" + mala, 1, 5));
+    }
+
+    [Fact]
+    public void EntidadNegocio_AddsTwoEntitiesWithAddresses_RefusesUnknownIdAndRepeatedFile()
+    {
+        Func<string, byte[], bool> importa = (archivo, contenido) =>
+        {
+            var fu = Sube("fuLent", archivo, contenido);
+            Sesion(Db);
+            return new clsFHL_Imp_EntidadNegocio { fuLent = fu, oPagina = fu.Page }.ImportarEntidadNegocioExcel();
+        };
+        var cab = F("ID_EntidadNegocio");
+        string referencia = TestDb.Unique("EN"), archivo = referencia + ".xls";
+        byte[] ok = Hoja(1, cab, Fila(39, 3, "1", 4, referencia, 5, "Cliente uno", 6, "XAXX010101000", 22, "Calle 1", 24, "01000"),
+                                 Fila(39, 3, "1", 4, referencia, 5, "Cliente dos", 22, "Calle 2"));
+
+        Assert.True(importa(archivo, ok), Volcado("c:\\tmp\\log_" + archivo));
+        Assert.Equal("Se generaron las Entidades", Celda("c:\\tmp\\log_" + archivo, 1, 43));
+        Assert.Equal(2, Cuenta(Db, "SELECT COUNT(*) FROM MELVIFEN_EntidadNegocio e JOIN MELVIFEN_EntidadNegocioDireccion d ON d.ID_EntidadNegocio = e.ID_EntidadNegocio WHERE e.Ene_Referencia = @p0", referencia));
+
+        Assert.False(importa(archivo, ok));
+        Assert.Equal("El archivo " + archivo + " ya fue procesado anteriormente.", Celda("c:\\tmp\\log_" + archivo, 1, 43));
+
+        string mala = TestDb.Unique("EN") + ".xls";
+        Assert.False(importa(mala, Hoja(1, cab, Fila(39, 1, "999999999", 4, referencia, 5, "Nadie"))));
+        Assert.Equal("No existe la entidad de negocio 999999999", Celda("c:\\tmp\\log_" + mala, 2, 43));
+        Assert.Equal("No se generaron las Entidades", Celda("c:\\tmp\\log_" + mala, 1, 43));
     }
 }

@@ -239,7 +239,7 @@ public class clsFHL_Imp_EntidadNegocio:clsFHL_ClaseBase
                                 flxlPartidas.SetCellValue(1, 43, "Se generaron las Entidades");
                                 flxlPartidas.Save(@"c:\tmp\log_" + NombreArchivoLocal());
                                 Commit();
-                                return false;
+                                return true;
                             }
                             else
                             {

@@ -105,7 +105,7 @@ public class clsMELVIFEN_Imp_Bulto : clsFHL_ClaseBase
                                     flxlPartidas.Save("c:\\tmp\\log_" + ArchivoSubido());
 
                                     Commit();
-                                    return false;
+                                    return true;
                                 }
                                 else
                                 {
