@@ -209,7 +209,7 @@ public class ImportsIITests
 
         Assert.True(importa(archivo, ok), Volcado("c:\\tmp\\log_" + archivo));
         Assert.StartsWith("Salida SOC", Celda("c:\\tmp\\log_" + archivo, 9, 13));
-        Assert.Equal(2, Cuenta(elv, "SELECT COUNT(*) FROM FHL_OrdenSalidaDetalle d JOIN FHL_OrdenSalida o ON o.ID_OrdenSalida = d.ID_OrdenSalida WHERE o.Osa_Referencia = @p0", referencia));
+        Assert.Equal(2, Cuenta(elv, "SELECT COUNT(*) FROM FHL_OrdenSalidaDetalle d JOIN FHL_OrdenSalida o ON o.ID_OrdenSalida = d.ID_OrdenSalida AND o.ID_Incidencia = d.ID_Incidencia WHERE o.Osa_Referencia = @p0", referencia));
 
         Assert.False(importa(archivo, ok));
         Assert.Equal("El archivo " + archivo + " ya fue procesado anteriormente.", Celda("c:\\tmp\\log_" + archivo, 1, 13));
@@ -345,5 +345,57 @@ public class ImportsIITests
         Assert.False(importa(mala, Hoja(1, cab, Fila(39, 1, "999999999", 4, referencia, 5, "Nadie"))));
         Assert.Equal("No existe la entidad de negocio 999999999", Celda("c:\\tmp\\log_" + mala, 2, 43));
         Assert.Equal("No se generaron las Entidades", Celda("c:\\tmp\\log_" + mala, 1, 43));
+    }
+
+    [Fact]
+    public void OrdenProduccion_MakesOneOrderOfTwoLines_RefusesMissingLotAndRepeatedFile()
+    {
+        Func<string, byte[], bool> importa = (archivo, contenido) =>
+            new clsMELVIFEN_Imp_OrdenProduccion().OrdenProducionBelnenor(Sube("fuLEnt", archivo, contenido), Persona.ToString(), Db, "127.0.0.1");
+        Func<string, string, object[]> fila = (referencia, lote) =>
+            F("1", referencia, "01/12/2026", "05/12/2026", null, "obs", Producto(Db), lote, "100", null, "4", "31/12/2027");
+        string referencia = TestDb.Unique("OP"), archivo = referencia + ".xls";
+        byte[] ok = Hoja(1, F("Procedimiento"), fila(referencia, "L1"), fila(referencia, "L2"));
+
+        Assert.True(importa(archivo, ok));
+        Assert.Equal("Se genero la orden de produccion", Celda("c:\\tmp\\log_" + archivo, 1, 14));
+        Assert.StartsWith("Orden OPI", Celda("c:\\tmp\\log_" + archivo, 3, 14));
+        Assert.Equal(2, Cuenta(Db, "SELECT COUNT(*) FROM FHL_OrdenProduccionDetalle d JOIN FHL_OrdenProduccion o ON o.ID_OrdenProduccion = d.ID_OrdenProduccion AND o.ID_Incidencia = d.ID_Incidencia WHERE o.Opr_Referencia = @p0", referencia));
+
+        Assert.False(importa(archivo, ok));
+        Assert.Equal("Anteriormente ya fue procesado este archivo", Celda("c:\\tmp\\log_" + archivo, 1, 14));
+
+        string mala = TestDb.Unique("OP");
+        importa(mala + ".xls", Hoja(1, F("Procedimiento"), fila(mala, null)));
+        Assert.Equal("Es necesario el lote columna (H)", Celda("c:\\tmp\\log_" + mala + ".xls", 2, 14));
+        Assert.Equal("No se genero la orden de produccion (2)", Celda("c:\\tmp\\log_" + mala + ".xls", 1, 14));
+        Assert.Equal(0, Cuenta(Db, "SELECT COUNT(*) FROM FHL_OrdenProduccion WHERE Opr_Referencia = @p0", mala));
+    }
+
+    [Fact]
+    public void OrdenReubicacion_MakesOneReceiptOfTwoSerials_RefusesMissingSerialAndRepeatedFile()
+    {
+        Func<string, byte[], bool> importa = (archivo, contenido) =>
+        {
+            var fu = Sube("fuLEnt", archivo, contenido);
+            return new clsMELVIFEN_Imp_OrdenReubicacion().OrdenDeEntradaArchivoGaldeviaEr("", Persona.ToString(), fu, fu.Page, Db, 0, "1", "127.0.0.1", "A-01");
+        };
+        var cab = Fila(15, 3, "PART NUMBER", 4, "SERIAL NUMBER", 5, "RMA NUMBER", 12, "CoO", 13, "QTY EA", 15, "VALUE USD (total)");
+        Func<string, string, object[]> fila = (rma, serie) => Fila(15, 3, Producto(Db), 4, serie, 5, rma, 12, "MX", 13, "1", 15, "25.5");
+        string rma = TestDb.Unique("RMA"), archivo = rma + ".xls";
+        byte[] ok = Hoja(25, cab, fila(rma, TestDb.Unique("S")), fila(rma, TestDb.Unique("S")));
+
+        Assert.True(importa(archivo, ok), Volcado("c:\\tmp\\log_" + archivo));
+        Assert.Equal("Se Genero Entrada", Celda("c:\\tmp\\log_" + archivo, 1, 17));
+        Assert.Equal("Datos Procesados", Celda("c:\\tmp\\log_" + archivo, 26, 17));
+        Assert.Equal(2, Cuenta(Db, "SELECT COUNT(*) FROM FHL_OrdenEntradaDetalle d JOIN FHL_OrdenEntrada o ON o.ID_OrdenEntrada = d.ID_OrdenEntrada AND o.ID_Incidencia = d.ID_Incidencia WHERE o.Oen_Referencia = @p0", rma));
+
+        Assert.False(importa(archivo, ok));
+        Assert.Equal("Anteriormente ya fue procesado este archivo", Celda("c:\\tmp\\log_" + archivo, 1, 17));
+
+        string mala = TestDb.Unique("RMA");
+        importa(mala + ".xls", Hoja(25, cab, fila(mala, null)));
+        Assert.Equal("Es necesario el número de serie del producto", Celda("c:\\tmp\\log_" + mala + ".xls", 26, 17));
+        Assert.Equal("No se Genero Entrada", Celda("c:\\tmp\\log_" + mala + ".xls", 1, 17));
     }
 }
