@@ -398,4 +398,29 @@ public class ImportsIITests
         Assert.Equal("Es necesario el número de serie del producto", Celda("c:\\tmp\\log_" + mala + ".xls", 26, 17));
         Assert.Equal("No se Genero Entrada", Celda("c:\\tmp\\log_" + mala + ".xls", 1, 17));
     }
+
+    /// <summary>ActualizaOS keeps no record of the files it loaded, so a repeated file is loaded again (nothing refuses it).</summary>
+    [Fact]
+    public void ActualizaOS_UpdatesTwoServiceOrders_RefusesMissingOs()
+    {
+        Func<string, byte[], bool> importa = (archivo, contenido) =>
+        {
+            var fu = Sube("fuLEnt", archivo, contenido);
+            return new clsMELVIFEN_Imp_ActualizaOS().ActualizaOS("", Persona.ToString(), fu, fu.Page, Db, 0, "127.0.0.1");
+        };
+        var cab = F("Ticket", "OS", "TIPO DE SERVICIO", "CAC (SERÍA CON CLAVE)", "ESTATUS", "Incidencia por clave", "OPERADOR", "CONTACTO", "Fecha", "Notas");
+        string ticket = TestDb.Unique("T"), archivo = ticket + ".xls";
+        byte[] ok = Hoja(1, cab, F(ticket, "OS1", "RECOLECCION", "CAC1", "RECOLECTADO", null, "7", "Ana"),
+                                 F(ticket, "OS2", "RECOLECCION", "CAC1", "NO RECOLECTADO", "5", "7", "Luis"));
+
+        Assert.True(importa(archivo, ok), Volcado("c:\\tmp\\log_" + archivo));
+        Assert.Equal("Se cargo el archivo.", Celda("c:\\tmp\\log_" + archivo, 1, 12));
+        Assert.Equal("Datos Guardados", Celda("c:\\tmp\\log_" + archivo, 3, 12));
+        Assert.Equal(21, Cuenta(Db, "SELECT SUM(ID_Incidencia) FROM MELVIFEN_OrdenServicioDetalle WHERE Osd_Ticket = @p0", ticket));
+
+        string mala = TestDb.Unique("T");
+        Assert.False(importa(mala + ".xls", Hoja(1, cab, F(mala, null, "RECOLECCION", "CAC1", "RECOLECTADO", null, "7", "Ana"))));
+        Assert.Equal("Es necesario el os", Celda("c:\\tmp\\log_" + mala + ".xls", 2, 12));
+        Assert.Equal("No se cargo el archivo.", Celda("c:\\tmp\\log_" + mala + ".xls", 1, 12));
+    }
 }
