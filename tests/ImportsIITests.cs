@@ -423,4 +423,29 @@ public class ImportsIITests
         Assert.Equal("Es necesario el os", Celda("c:\\tmp\\log_" + mala + ".xls", 2, 12));
         Assert.Equal("No se cargo el archivo.", Celda("c:\\tmp\\log_" + mala + ".xls", 1, 12));
     }
+
+    [Fact]
+    public void Facturacion_StoresTwoBillingLines_RefusesNonIntegerTransportAndRepeatedFile()
+    {
+        Func<string, byte[], bool> importa = (archivo, contenido) =>
+            new clsMELVIFEN_Imp_Facturacion { ID_PersonaEntidad = 286, ID_PersonaUsuario = Persona }.CargaFacturacion(Sube("fuFacturacion", archivo, contenido));
+        var cab = F("Sociedad", "Org.Ventas", "Transporte", "FecCreaTra", "Cl.Transp.", "Proveedor", "Factura", "Dest.Merc.", "Nombre", "Estatus",
+            "Entrega", "Zona", "Descr.Zona", "Ruta", "Descr.Ruta", "Volumen", "Unidad", "Cajas", "Fe.Embarqu", "Nº GastosT", "FecCreaGas", "Pos.",
+            "Tipo pos.", "Descripción", "Cve.Gpo.Ga", "Gpo.Gasto", "Valor neto", "Fe.liquida", "Transferid", "Agente ser", "Centro Cos", "Cuenta",
+            "Hoja Serv.", "ContraReci", "Pos.Contra", "Orden Comp", "Posición", "ContraReci");
+        string factura = TestDb.Unique("FA"), archivo = factura + ".xls";
+        byte[] ok = Hoja(1, cab, Fila(38, 1, "S1", 3, "1001", 4, 46000, 7, factura, 9, "Tienda", 27, "150.5", 37, "1"),
+                                 Fila(38, 1, "S1", 3, "1002", 4, 46000, 7, factura, 9, "Tienda", 27, "80", 37, "2"));
+
+        Assert.True(importa(archivo, ok), Volcado("c:\\tmp\\log_" + archivo));
+        Assert.Equal("Archivo procesado con éxito.", Celda("c:\\tmp\\log_" + archivo, 1, 41));
+        Assert.Equal(2, Cuenta(Db, "SELECT COUNT(*) FROM MELVIFEN_ImportacionFacturacion WHERE Imf_Factura = @p0 AND Imf_Transporte > 1000", factura));
+
+        Assert.False(importa(archivo, ok));
+        Assert.Equal("Anteriormente ya fue procesado este archivo", Celda("c:\\tmp\\log_" + archivo, 1, 41));
+
+        string mala = TestDb.Unique("FA") + ".xls";
+        Assert.False(importa(mala, Hoja(1, cab, Fila(38, 1, "S1", 3, "mil", 7, factura, 27, "10"))));
+        Assert.Equal("Se esperaba un valor de tipo entero en la columna Transporte(3).", Celda("c:\\tmp\\log_" + mala, 2, 41));
+    }
 }
