@@ -448,4 +448,56 @@ public class ImportsIITests
         Assert.False(importa(mala, Hoja(1, cab, Fila(38, 1, "S1", 3, "mil", 7, factura, 27, "10"))));
         Assert.Equal("Se esperaba un valor de tipo entero en la columna Transporte(3).", Celda("c:\\tmp\\log_" + mala, 2, 41));
     }
+
+    [Theory]
+    [InlineData("importaProductoBralenix")]
+    [InlineData("importaProductoFH_ZALTAREX_OUTSHINE")]
+    public void ProductoMaestro_MakesTwoProducts_RefusesBlankKeyAndRepeatedFile(string metodo)
+    {
+        var m = typeof(clsMELVIFEN_Imp_Producto).GetMethod(metodo);
+        Func<string, byte[], bool> importa = (archivo, contenido) =>
+        {
+            var fu = Sube("fuLEnt", archivo, contenido);
+            return (bool)m.Invoke(new clsMELVIFEN_Imp_Producto(), new object[] { "", Persona.ToString(), fu, fu.Page, Db, 0, "1", "127.0.0.1" });
+        };
+        string a = TestDb.Unique("PM"), b = TestDb.Unique("PM"), archivo = a + ".xls";
+        byte[] ok = Hoja(1, F("Clave Producto"), Fila(36, 1, a, 3, "Producto A", 5, "MX", 25, "Rojo", 29, "750100"), Fila(36, 1, b, 3, "Producto B", 17, "1.5"));
+
+        Assert.True(importa(archivo, ok));
+        Assert.Equal("Se generaron los productos", Celda("c:\\tmp\\log_" + archivo, 1, 40));
+        Assert.Equal(2, Cuenta(Db, "SELECT COUNT(*) FROM FHL_Producto WHERE Prd_ClaveProducto IN (@p0, @p1)", a, b));
+
+        Assert.False(importa(archivo, ok));
+        Assert.Equal("Anteriormente ya fue procesado este archivo", Celda("c:\\tmp\\log_" + archivo, 1, 40));
+
+        string mala = TestDb.Unique("PM") + ".xls";
+        importa(mala, Hoja(1, F("Clave Producto"), Fila(36, 3, "Sin clave")));
+        Assert.Equal("Es necesario la Clave del producto (columna 1)", Celda("c:\\tmp\\log_" + mala, 2, 40));
+    }
+
+    [Fact]
+    public void ProductoElverix_MakesTwoProducts_RefusesExistingKeyAndRepeatedFile()
+    {
+        const string elv = "FH_ELVERIX";
+        Func<string, byte[], bool> importa = (archivo, contenido) =>
+        {
+            var fu = Sube("fuLent", archivo, contenido);
+            Sesion(elv);
+            return new clsMELVIFEN_Imp_Producto { fuLent = fu, oPagina = fu.Page, ValidaColumnaExcel = "Clave Producto", ErrorCelda = 20 }.ImportarProductoExcel();
+        };
+        var cab = F("Clave Producto", "Descripción", "Temporada", "Estilo", "UPC", "Color", "EAN", "Talla", "Requiere Etiqueta");
+        string a = TestDb.Unique("PE"), b = TestDb.Unique("PE"), archivo = a + ".xls";
+        byte[] ok = Hoja(1, cab, F(a, "Blusa", "PV26", "E1", "7501", "Rojo", "7501", "M", "1"), F(b, "Falda", "PV26", "E2", null, "Azul"));
+
+        Assert.True(importa(archivo, ok), Volcado("c:\\tmp\\log_" + archivo));
+        Assert.Equal("Se registraron los Productos", Celda("c:\\tmp\\log_" + archivo, 1, 20));
+        Assert.Equal(2, Cuenta(elv, "SELECT COUNT(*) FROM FHL_Producto WHERE Prd_ClaveProducto IN (@p0, @p1) AND Prd_Temporada = 'PV26'", a, b));
+
+        Assert.False(importa(archivo, ok));
+        Assert.Equal("El archivo " + archivo + " ya fue procesado anteriormente.", Celda("c:\\tmp\\log_" + archivo, 1, 20));
+
+        string mala = TestDb.Unique("PE") + ".xls";
+        Assert.False(importa(mala, Hoja(1, cab, F(a, "Blusa otra vez"))));
+        Assert.Equal("Ya existe el producto " + a, Celda("c:\\tmp\\log_" + mala, 2, 20));
+    }
 }

@@ -86,6 +86,8 @@ public partial class clsMELVIFEN_Imp_Producto : clsFHL_ClaseBase
                                 {
                                     flxlPartidas.SetCellValue(1, ErrorCelda, "Se registraron los Productos");
                                     this.Commit();
+                                    flxlPartidas.Save("c:\\tmp\\log_" + NombreArchivoCargado());
+                                    return true;
                                 }
                                 else
                                 {
