@@ -500,4 +500,32 @@ public class ImportsIITests
         Assert.False(importa(mala, Hoja(1, cab, F(a, "Blusa otra vez"))));
         Assert.Equal("Ya existe el producto " + a, Celda("c:\\tmp\\log_" + mala, 2, 20));
     }
+
+    [Fact]
+    public void Referencia_SetsArrivalOfTwoReceipts_RefusesTextDateAndRepeatedFile()
+    {
+        Func<string, byte[], bool> importa = (archivo, contenido) =>
+            new clsFHL_Imp_Referencia { BaseDeDatos = Db, ID_PersonaUsuario = Persona, carpetaGuardaArchivo = "c:\\tmp\\", fuFile = Sube("fuFile", archivo, contenido) }
+                .CargaImpReferencia_FH_Prirorix();
+        Func<string> entrada = () =>
+        {
+            string r = TestDb.Unique("REF");
+            TestDb.Query(Db, "INSERT INTO FHL_OrdenEntrada (ID_Incidencia, Oen_Referencia) VALUES (@p0, @p0)", r);
+            return r;
+        };
+        var cab = F("Referencia/Delivery", "Factura", "Fecha Llegada Al Almacén");
+        string a = entrada(), b = entrada(), archivo = a + ".xls";
+        byte[] ok = Hoja(1, cab, F(a, "F1", 46000), F(b, "F2", 46001));
+
+        Assert.True(importa(archivo, ok), Volcado("c:\\tmp\\log_" + archivo));
+        Assert.Equal("Referencia actualizada.", Celda("c:\\tmp\\log_" + archivo, 2, 6));
+        Assert.Equal(2, Cuenta(Db, "SELECT COUNT(*) FROM FHL_OrdenEntrada WHERE Oen_Referencia IN (@p0, @p1) AND Oen_FechaLlegadaAlmacen >= '2025-12-08'", a, b));
+
+        Assert.False(importa(archivo, ok));
+        Assert.Equal("El archivo " + archivo + " ya fue procesado anteriormente.", Celda("c:\\tmp\\log_" + archivo, 1, 6));
+
+        string mala = TestDb.Unique("REF") + ".xls";
+        Assert.False(importa(mala, Hoja(1, cab, F(entrada(), "F3", "mañana"))));
+        Assert.Equal("Se esperaba un valor de tipo fecha en la columna Fecha Llegada Al Almacén(3).", Celda("c:\\tmp\\log_" + mala, 2, 6));
+    }
 }
