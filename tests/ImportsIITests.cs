@@ -528,4 +528,64 @@ public class ImportsIITests
         Assert.False(importa(mala, Hoja(1, cab, F(entrada(), "F3", "mañana"))));
         Assert.Equal("Se esperaba un valor de tipo fecha en la columna Fecha Llegada Al Almacén(3).", Celda("c:\\tmp\\log_" + mala, 2, 6));
     }
+
+    static readonly object[] CabeceraTelnovik = F("ID_EntidadNegocioGrupo", "ID_EntidadNegocioTipo", "Ene_Referencia", "Ene_RazonSocial", "ID_EntidadNegocio",
+        "ID_EntidadNegocioPartner", "ID_EntidadNegocioPartnerDireccion", "ID_Estatus", "ID_Zona", "ID_Pais", "ID_Estado", "ID_DelegacionMunicipio", "ID_Colonia",
+        "End_Confirmado", "End_Pais", "End_Estado", "End_Ciudad", "End_Colonia", "End_Calle", "End_Numero", "End_CP", "End_Telefono", "End_Telefono2",
+        "End_Telefono3", "End_NoCelular", "End_Fax", "End_Contacto", "End_Contacto2", "End_Contacto3", "End_ContactoTerciado", "End_Email",
+        "End_ForaneoLocal", "End_Referencia", "End_Area", "End_ZonaCliente", "End_InstruccionesEntrega");
+
+    /// <summary>importacionEntidad_Negocio (4 columns, E = 5) and importacionEntidad_NegocioTELNOVIK (36 columns, E = 37).</summary>
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void EntidadNegocioSencilla_AddsTwoEntities_RefusesNonIntegerGroupAndRepeatedFile(bool telnovik)
+    {
+        Func<string, byte[], bool> importa = (archivo, contenido) =>
+        {
+            var fu = Sube("fuFile", archivo, contenido);
+            var imp = new Wms_Classes.clsFHL_Imp_Entidad_Negocio { BaseDeDatos = Db, ID_PersonaUsuario = Persona, carpetaGuardaArchivo = "c:\\tmp\\" };
+            return telnovik ? imp.importacionEntidad_NegocioTELNOVIK(fu) : imp.importacionEntidad_Negocio(fu);
+        };
+        var cab = telnovik ? CabeceraTelnovik : F("ID Entidad Negocio Grupo", "ID Entidad Negocio Tipo", "Referencia", "RazonSocial");
+        int e = telnovik ? 37 : 5;
+        string referencia = TestDb.Unique("EN"), archivo = referencia + ".xls";
+        var uno = Fila(cab.Length, 1, "1", 2, "1", 3, referencia, 4, "Uno");
+        if (telnovik) uno[18] = "Calle 1";
+        byte[] ok = Hoja(1, cab, uno, Fila(cab.Length, 1, "1", 2, "1", 3, referencia, 4, "Dos"));
+
+        Assert.True(importa(archivo, ok), Volcado("c:\\tmp\\log_" + archivo));
+        Assert.Equal(2, Cuenta(Db, "SELECT COUNT(*) FROM MELVIFEN_EntidadNegocio WHERE Ene_Referencia = @p0", referencia));
+        Assert.Equal(telnovik ? 1 : 0, Cuenta(Db, "SELECT COUNT(*) FROM MELVIFEN_EntidadNegocioDireccion d JOIN MELVIFEN_EntidadNegocio e ON e.ID_EntidadNegocio = d.ID_EntidadNegocio WHERE e.Ene_Referencia = @p0", referencia));
+
+        Assert.False(importa(archivo, ok));
+        Assert.Equal("El archivo " + archivo + " ya fue procesado anteriormente.", Celda("c:\\tmp\\log_" + archivo, 1, e));
+
+        string mala = TestDb.Unique("EN") + ".xls";
+        Assert.False(importa(mala, Hoja(1, cab, Fila(cab.Length, 1, "uno", 3, referencia, 4, "Tres"))));
+        Assert.Equal("Se esperaba un valor de tipo entero en la columna " + cab[0] + "(1).", Celda("c:\\tmp\\log_" + mala, 2, e));
+    }
+
+    /// <summary>PRIRORIX takes its columns, types and first line from sp_MELVIFEN_ImportacionConfiguracion_Consulta.</summary>
+    [Fact]
+    public void EntidadNegocioPrirorix_AddsTwoEntitiesByConfiguration_RefusesMissingNameAndRepeatedFile()
+    {
+        Func<string, byte[], bool> importa = (archivo, contenido) =>
+            new Wms_Classes.clsFHL_Imp_Entidad_Negocio { BaseDeDatos = Db, ID_PersonaUsuario = Persona, carpetaGuardaArchivo = "c:\\tmp\\", fuFile = Sube("fuFile", archivo, contenido) }
+                .importacionEntidad_NegocioPRIRORIX();
+        var cab = F("Grupo", "Tipo", "Referencia", "Razon Social", "Calle", "Numero", "Codigo Postal", "Ciudad");
+        string referencia = TestDb.Unique("ENP"), archivo = referencia + ".xls";
+        byte[] ok = Hoja(1, cab, F("1", "1", referencia, "Uno", "Calle 1", "10", "01000", "CDMX"), F(null, null, referencia, "Dos", "Calle 2"));
+
+        Assert.True(importa(archivo, ok), Volcado("c:\\tmp\\log_" + archivo));
+        Assert.StartsWith("Entidad ", Celda("c:\\tmp\\log_" + archivo, 3, 9));
+        Assert.Equal(2, Cuenta(Db, "SELECT COUNT(*) FROM MELVIFEN_EntidadNegocio e JOIN MELVIFEN_EntidadNegocioDireccion d ON d.ID_EntidadNegocio = e.ID_EntidadNegocio WHERE e.Ene_Referencia = @p0", referencia));
+
+        Assert.False(importa(archivo, ok));
+        Assert.Equal("El archivo " + archivo + " ya fue procesado anteriormente.", Celda("c:\\tmp\\log_" + archivo, 1, 9));
+
+        string mala = TestDb.Unique("ENP") + ".xls";
+        Assert.False(importa(mala, Hoja(1, cab, F("1", "1", referencia, null, "Calle 3"))));
+        Assert.Equal("Son necesarias la referencia y la razon social.", Celda("c:\\tmp\\log_" + mala, 2, 9));
+    }
 }
