@@ -588,4 +588,48 @@ public class ImportsIITests
         Assert.False(importa(mala, Hoja(1, cab, F("1", "1", referencia, null, "Calle 3"))));
         Assert.Equal("Son necesarias la referencia y la razon social.", Celda("c:\\tmp\\log_" + mala, 2, 9));
     }
+
+    /// <summary>The manifest import keeps no list of files itself: the row procedure gives no answer for a file already
+    /// loaded, which the class reports as «Hubo un error en generar la cab» and does not load.</summary>
+    [Fact]
+    public void Manifiesto_MakesOneManifestOfTwoOrders_RefusesUnknownOrderAndRepeatedFile()
+    {
+        Func<string, byte[], bool> importa = (archivo, contenido) =>
+        {
+            var fu = Sube("fuLEnt", archivo, contenido);
+            return new clsMELVIFEN_Imp_Manifiesto().ManifiestoArchivoZensatec("", Persona.ToString(), fu, fu.Page, Db, 0, "1", "127.0.0.1");
+        };
+        Func<string> empleado = () =>
+        {
+            string n = new Random().Next(100000000, 999999999).ToString();
+            TestDb.Query(Db, "INSERT INTO MELVIFEN_PersonaFisica (PerF_Nombre, PerF_NumeroEmpleado) VALUES ('importacion II', @p0)", n);
+            return n;
+        };
+        Func<string> pedido = () =>
+        {
+            string n = TestDb.Unique("PED");
+            TestDb.Query(Db, "INSERT INTO FHL_OrdenSalida (ID_Incidencia, Osa_Orden) VALUES (@p0, @p0)", n);
+            return n;
+        };
+        string operador = empleado(), auxiliar = empleado(), placa = TestDb.Unique("PL").Substring(0, 10), archivo = TestDb.Unique("MAN") + ".xls";
+        TestDb.Query(Db, "INSERT INTO MELVIFEN_Vehiculo (Vit_Descripcion, Vit_Placas) VALUES ('importacion II', @p0)", placa);
+        Func<string, object[]> fila = p => Fila(19, 1, "JUAN", 2, "PEREZ LOPEZ", 3, "R1", 4, operador, 5, auxiliar, 6, "PEDRO", 9, "A1", 10, placa, 16, p);
+        byte[] ok = Hoja(1, F("Operador"), fila(pedido()), fila(pedido()));
+
+        Assert.True(importa(archivo, ok));
+        Assert.Equal("Se cargo el archivo.", Celda("c:\\tmp\\log_" + archivo, 1, 21));
+        Assert.Equal("Se genero el detalle", Celda("c:\\tmp\\log_" + archivo, 3, 22));
+        Assert.Equal(2, Cuenta(Db, "SELECT COUNT(*) FROM MELVIFEN_ImportacionManifiesto m JOIN MELVIFEN_ManifiestoOperador o ON o.ID_Incidencia = m.ID_Incidencia " +
+            "JOIN MELVIFEN_ManifiestoAuxiliar a ON a.ID_Incidencia = m.ID_Incidencia WHERE m.Imm_Archivo = @p0 AND o.ID_Vehiculo IS NOT NULL", archivo));
+
+        importa(archivo, ok);
+        Assert.Equal("Hubo un error en generar la cab", Celda("c:\\tmp\\log_" + archivo, 2, 22));
+        Assert.Equal("No se cargo el archivo.", Celda("c:\\tmp\\log_" + archivo, 1, 21));
+
+        string mala = TestDb.Unique("MAN") + ".xls";
+        importa(mala, Hoja(1, F("Operador"), fila(TestDb.Unique("NOPED"))));
+        Assert.Equal("/ No encontro el pedido", Celda("c:\\tmp\\log_" + mala, 2, 21));
+        Assert.Equal("No se cargo el archivo.", Celda("c:\\tmp\\log_" + mala, 1, 21));
+        Assert.Equal(0, Cuenta(Db, "SELECT COUNT(*) FROM MELVIFEN_ImportacionManifiesto WHERE Imm_Archivo = @p0", mala));
+    }
 }

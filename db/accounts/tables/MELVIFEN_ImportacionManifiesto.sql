@@ -1,0 +1,30 @@
+-- Lines of the delivery-manifest import (clsMELVIFEN_Imp_Manifiesto), one per sheet line: the crew, vehicle and order
+-- found for it, and the manifest (ID_Incidencia) sp_MELVIFEN_ImportarManifiestoDetalle made of it (Imm_Procesado 1).
+CREATE TABLE IF NOT EXISTS MELVIFEN_ImportacionManifiesto (
+  ID_ImportacionManifiesto INT AUTO_INCREMENT PRIMARY KEY,
+  Imm_Operador         VARCHAR(200) NULL,
+  Imm_NumeroOperador   VARCHAR(30) NULL,
+  Imm_NumeroAuxiliar   VARCHAR(30) NULL,
+  Imm_Auxiliar         VARCHAR(200) NULL,
+  Imm_NumAsesora       VARCHAR(50) NULL,
+  Imm_Placa            VARCHAR(20) NULL,
+  Imm_Vehiculo         VARCHAR(100) NULL,
+  Imm_Licencia         VARCHAR(50) NULL,
+  Imm_VigenciaLicencia VARCHAR(30) NULL,
+  Imm_Poliza           VARCHAR(50) NULL,
+  Imm_VigenciaPoliza   VARCHAR(30) NULL,
+  Imm_NumPedido        VARCHAR(100) NULL,
+  Imm_Pedido2          VARCHAR(100) NULL,
+  Imm_Con              VARCHAR(100) NULL,
+  ID_PersonaOperador   INT NULL,
+  ID_PersonaAuxiliar   INT NULL,
+  ID_Vehiculo          INT NULL,
+  ID_OrdenSalida       INT NULL,
+  ID_PersonaUsuario    INT NULL,
+  Imm_Archivo          VARCHAR(255) NOT NULL,
+  Imm_LineaExcel       INT NULL,
+  Imm_Procesado        TINYINT NOT NULL DEFAULT 0,
+  ID_Incidencia        VARCHAR(30) NULL,
+  Imm_FechaRegistro    DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+  KEY (Imm_Archivo), KEY (Imm_Procesado)
+);
