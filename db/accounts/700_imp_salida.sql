@@ -1,16 +1,6 @@
 -- Outbound-order imports (clsMELVIFEN_Imp_OrdenSalida): per-row staging (sp_MELVIFEN_ImpSal, named calls) and
 -- generation of the outbound orders from the staged rows of one file (sp_MELVIFEN_GeneraImpSalida).
 
--- The direct-SQL imports log in with the inline "user id='sa'; password='...'" of their connection strings; the
--- password literal is a placeholder in this copy and reads '<password>', 'YOUR_PASSWORD' or 'YOUR_DB_PASSWORD'
--- depending on the file. The stand-in hands that login to MariaDB, where 'sa' takes any of the three.
-CREATE OR REPLACE USER 'sa'@'127.0.0.1' IDENTIFIED VIA mysql_native_password USING PASSWORD('<password>')
-  OR mysql_native_password USING PASSWORD('YOUR_PASSWORD') OR mysql_native_password USING PASSWORD('YOUR_DB_PASSWORD');
-CREATE OR REPLACE USER 'sa'@'localhost' IDENTIFIED VIA mysql_native_password USING PASSWORD('<password>')
-  OR mysql_native_password USING PASSWORD('YOUR_PASSWORD') OR mysql_native_password USING PASSWORD('YOUR_DB_PASSWORD');
-GRANT ALL PRIVILEGES ON *.* TO 'sa'@'127.0.0.1';
-GRANT ALL PRIVILEGES ON *.* TO 'sa'@'localhost';
-
 -- The outbound-order tables are other areas' (FHL_OrdenSalida, FHL_OrdenSalidaDetalle, FHL_Producto; created before this
 -- file): the columns the generation writes or reads.
 ALTER TABLE FHL_OrdenSalida
