@@ -196,10 +196,10 @@ public class DataAccess
         loData.Id_Aplicacion = 6;
         loData.InicioV2 = false;
         loData.Valida();
-        Token1 = "10.10.4.15";
+        Token1 = loData.Token1;
         Token2 = BasedeDatos;
-        Token3 = "sa";
-        Token4 = "<password>";
+        Token3 = loData.Token3;
+        Token4 = loData.Token4;
         loData = null;
     }
 

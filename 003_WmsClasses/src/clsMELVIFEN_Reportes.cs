@@ -317,10 +317,8 @@ public class clsMELVIFEN_Reportes
             string nombreFinal = CarpetaDestinoArchivo + NombreFinal;
             string nombreExcel = "";
 
-            // This checks NombreFinal without the folder, while the stream below opens folder plus
-            // name; FileMode.Create still truncates the target.
-            if (File.Exists(NombreFinal))
-                File.Delete(NombreFinal);
+            if (File.Exists(nombreFinal))
+                File.Delete(nombreFinal);
 
             XlsFile fn = new XlsFile(Archivo);
 
