@@ -296,7 +296,7 @@ public class clsImpresion
            
 
             oRpt.SetDatabaseLogon(oData.Token3, oData.Token4, oData.Token1, oData.Token2);
-            oRpt.DataDefinition.RecordSelectionFormula = " {fhl_ordensalida.id_incidencia}=" + LiteralFormula(Incidencia.ToString(), '\'');
+            oRpt.DataDefinition.RecordSelectionFormula = " {fhl_ordensalida.id_incidencia}=" + LiteralFormula(aTickets.Length == 1 ? Incidencia.ToString() : aTickets[i], '\'');
             oRpt.DataDefinition.FormulaFields["Usuario"].Text = LiteralFormula(Usuario, '\'');
 
             if (NombreArchivo.Trim().Length > 0 || TipoArchivo == ExportFormatType.PortableDocFormat || TipoArchivo == ExportFormatType.Excel)
@@ -472,7 +472,7 @@ public class clsImpresion
 
            
             oRpt.SetDatabaseLogon(oData.Token3, oData.Token4, oData.Token1, oData.Token2);
-            oRpt.DataDefinition.RecordSelectionFormula = "{FHL_OrdenSalida.ID_Incidencia}=" + LiteralFormula(Incidencia.ToString(), '"');
+            oRpt.DataDefinition.RecordSelectionFormula = "{FHL_OrdenSalida.ID_Incidencia}=" + LiteralFormula(aTickets.Length == 1 ? Incidencia.ToString() : aTickets[i], '"');
 
             if (NombreArchivo.Trim().Length > 0 || TipoArchivo == ExportFormatType.PortableDocFormat || TipoArchivo == ExportFormatType.Excel)
             {
@@ -493,7 +493,7 @@ public class clsImpresion
                     }
                     else
                     {
-                        oRpt.ExportToDisk(TipoArchivo, CarpetaDestinoArchivo + "PackingList" + Incidencia.ToString() + Extension);
+                        oRpt.ExportToDisk(TipoArchivo, CarpetaDestinoArchivo + "PackingList" + aTickets[i] + Extension);
                     }
 
                 }
@@ -639,13 +639,13 @@ public class clsImpresion
             }
 
             if (PersonaEntidad != "FH_ZENSATEC" && PersonaEntidad != "FH_DISTRIBUCION" && PersonaEntidad.Trim() != "FH_RENVEVEL")
-            oRpt.SetParameterValue("@id_Manifiesto", Parameter_Field_Value[0].ToString(), "ShipMentSummary");
+            oRpt.SetParameterValue("@id_Manifiesto", aTickets.Length == 1 ? Parameter_Field_Value[0].ToString() : aTickets[i], "ShipMentSummary");
            
             oRpt.SetDatabaseLogon(oData.Token3, oData.Token4, oData.Token1, oData.Token2);
 
             if (PersonaEntidad.Trim()  == "FH_RENVEVEL")
             {
-                oRpt.DataDefinition.RecordSelectionFormula = "{FHL_Manifiesto.ID_Manifiesto}=ToNumber(" + LiteralFormula(Manifiesto.ToString(), '\'') + ")";          
+                oRpt.DataDefinition.RecordSelectionFormula = "{FHL_Manifiesto.ID_Manifiesto}=ToNumber(" + LiteralFormula(aTickets.Length == 1 ? Manifiesto.ToString() : aTickets[i], '\'') + ")";          
             }
             if (PersonaEntidad.Trim() != "FH_RENVEVEL")
             {
@@ -681,7 +681,7 @@ public class clsImpresion
                     }
                     else
                     {
-                        oRpt.ExportToDisk(TipoArchivo, CarpetaDestinoArchivo + "CartaPorteManifiesto_" + String.Format("{0:ss}", DateTime.Now) + Extension);
+                        oRpt.ExportToDisk(TipoArchivo, CarpetaDestinoArchivo + "CartaPorteManifiesto_" + aTickets[i] + "_" + String.Format("{0:ss}", DateTime.Now) + Extension);
                     }
 
                 }
@@ -845,13 +845,13 @@ public class clsImpresion
             }
 
             if (PersonaEntidad != "FH_ZENSATEC" && PersonaEntidad != "FH_DISTRIBUCION" && PersonaEntidad.Trim() != "FH_RENVEVEL")
-                oRpt.SetParameterValue("@id_Manifiesto", Parameter_Field_Value[0].ToString(), "ShipMentSummary");
+                oRpt.SetParameterValue("@id_Manifiesto", aTickets.Length == 1 ? Parameter_Field_Value[0].ToString() : aTickets[i], "ShipMentSummary");
 
             oRpt.SetDatabaseLogon(oData.Token3, oData.Token4, oData.Token1, oData.Token2);
 
             if (PersonaEntidad.Trim()  == "FH_RENVEVEL")
             {
-                oRpt.DataDefinition.RecordSelectionFormula = "{FHL_Manifiesto.ID_Manifiesto}=ToNumber(" + LiteralFormula(Manifiesto.ToString(), '\'') + ")";          
+                oRpt.DataDefinition.RecordSelectionFormula = "{FHL_Manifiesto.ID_Manifiesto}=ToNumber(" + LiteralFormula(aTickets.Length == 1 ? Manifiesto.ToString() : aTickets[i], '\'') + ")";          
             }
             if (PersonaEntidad.Trim() != "FH_RENVEVEL")
             {
@@ -886,7 +886,7 @@ public class clsImpresion
                     }
                     else
                     {
-                        oRpt.ExportToDisk(TipoArchivo, CarpetaDestinoArchivo + "Manifiesto_" + String.Format("{0:ss}", DateTime.Now) + Extension);
+                        oRpt.ExportToDisk(TipoArchivo, CarpetaDestinoArchivo + "Manifiesto_" + aTickets[i] + "_" + String.Format("{0:ss}", DateTime.Now) + Extension);
                     }
 
                 }
@@ -1069,7 +1069,7 @@ public class clsImpresion
                     }
                     else
                     {
-                        oRpt.ExportToDisk(TipoArchivo, CarpetaDestinoArchivo + "CertificadoAnalisis_" + String.Format("{0:ss}", DateTime.Now) + Extension);
+                        oRpt.ExportToDisk(TipoArchivo, CarpetaDestinoArchivo + "CertificadoAnalisis_" + aTickets[i] + "_" + String.Format("{0:ss}", DateTime.Now) + Extension);
                     }
 
                 }

@@ -4,7 +4,9 @@ using System.Data;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Runtime.Serialization.Json;
-using iTextSharp.text.pdf.qrcode;
+using ZXing;
+using ZXing.Common;
+using ZXing.QrCode;
 
 
 
@@ -63,26 +65,23 @@ public class clsMELVIFEN_QR_Code
             //
             QRCodeWriter writer = new QRCodeWriter();
             // The 300x300 size is the size of the matrix, so the bitmap is also 300x300 pixels.
-            ByteMatrix matriz = writer.Encode(Text, 300, 300, null);
-            sbyte[][] bits = matriz.GetArray();
+            BitMatrix matriz = writer.encode(Text, BarcodeFormat.QR_CODE, 300, 300, null);
 
             //
             // 2.- Representar el QR en imagen
             //
-            Bitmap imagen = new Bitmap(matriz.GetWidth(), matriz.GetHeight());
+            Bitmap imagen = new Bitmap(matriz.Width, matriz.Height);
             Graphics g = Graphics.FromImage(imagen);
             g.Clear(Color.White);
 
             //
             // 3.- Utilizar los bits para construir imagen
             //
-            for (int i = 0; i <= bits.Length - 1; i++)
+            for (int i = 0; i <= matriz.Width - 1; i++)
             {
-                for (int j = 0; j <= bits[i].Length - 1; j++)
+                for (int j = 0; j <= matriz.Height - 1; j++)
                 {
-                    // The matrix is read as bits[j][i] while drawn at (i, j); this is safe only
-                    // because the matrix is square.
-                    if (bits[j][i] == 0)
+                    if (matriz[i, j])
                         g.FillRectangle(Brushes.Black, i, j, 1, 1);
                     else
                         g.FillRectangle(Brushes.White, i, j, 1, 1);
