@@ -35,10 +35,7 @@ public class clsMELVIFEN_GeneraTXT : clsFHL_ClaseBase
             // second append to the same file. ID_Incidencia must be set here: the query tolerates
             // null, but Trim() on null throws and lands in the catch.
             RutaDeSalida = "c:\\tmp\\" + System.DateTime.Now.ToString("yyyyMMddHHmmss") + "_" + ID_Incidencia.Trim().Replace("-", "_") + "_LORRINOR           -CYREVIK         _0000001574P.BCD";
-            procesoTxtStd();
-            // True only means no exception was thrown; a failed query or an empty result still
-            // reaches this line, and the failure is only reported through generaResultado.
-            boRegresa = true;
+            boRegresa = procesoTxtStd();
         }
         catch (Exception Xcp)
         {
@@ -130,8 +127,7 @@ public class clsMELVIFEN_GeneraTXT : clsFHL_ClaseBase
             // Same fixed file name pattern as the inbound BCD file; only the stored procedure and
             // the backup folder differ.
             RutaDeSalida = "c:\\tmp\\" + System.DateTime.Now.ToString("yyyyMMddHHmmss") + "_" + ID_Incidencia.Trim().Replace("-", "_") + "_LORRINOR           -CYREVIK         _0000001574P.BCD";
-            procesoTxtStd();
-            boRegresa = true;
+            boRegresa = procesoTxtStd();
         }
         catch (Exception Xcp)
         {
@@ -411,7 +407,7 @@ public class clsMELVIFEN_GeneraTXT : clsFHL_ClaseBase
     /// </summary>
     public bool creaRutaDeSalida(string rutaACrear)
     {
-        if (Directory.Exists(Path.GetDirectoryName(rutaACrear)))
+        if (Path.GetDirectoryName(rutaACrear).Length == 0 || Directory.Exists(Path.GetDirectoryName(rutaACrear)))
         {
             return true;
         }

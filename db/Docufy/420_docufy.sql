@@ -1,0 +1,11 @@
+-- T-SQL's CHARINDEX and LEN, which clsMELVIFEN_Docufy's search text uses, as functions of this database.
+DROP FUNCTION IF EXISTS charindex;
+DROP FUNCTION IF EXISTS len;
+DELIMITER //
+CREATE FUNCTION charindex(buscado VARCHAR(1000), texto VARCHAR(4000)) RETURNS INT DETERMINISTIC
+  RETURN LOCATE(buscado, texto);
+//
+CREATE FUNCTION len(texto VARCHAR(4000)) RETURNS INT DETERMINISTIC
+  RETURN CHAR_LENGTH(RTRIM(texto));
+//
+DELIMITER ;
