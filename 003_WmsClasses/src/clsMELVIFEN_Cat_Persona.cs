@@ -344,7 +344,7 @@ public class clsMELVIFEN_Cat_Persona : clsFHL_ClaseBase
     public string EnviaCorreoConfirmacion()
     {
         Sentencia = "exec sp_MELVIFEN_Correo_ConfirmaUsuario @ID_PersonaUsuario=" + ID_Persona.ToString();
-        GeneraSet();
+        ExecConResultadoStd();
         return MensajeDeResultado;
     }
 
