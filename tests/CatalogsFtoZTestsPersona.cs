@@ -65,3 +65,25 @@ public class CatalogsFtoZTestsPersona
         Assert.Equal(new[] { "E1 - " + k + "a" }, CatalogsFtoZTests.Col(p.CargaPersonaConNumeroEmpleado(), "Nombre", "E1 - " + k));
     }
 }
+
+public class CatalogsFtoZTestsProveedor
+{
+    const string Db = CatalogsFtoZTests.Db;
+
+    [Fact]
+    public void Proveedor_lookups_run_in_the_account_database_and_filter()
+    {
+        string k = TestDb.Unique("Prv");
+        TestDb.Query(Db, "INSERT INTO MELVIFEN_Persona (Per_Nombre, Per_RazonSocial, Per_CodigoAx_Proveedor) VALUES (@p0, @p0, 'AX1'), (@p1, @p1, @p1), (@p2, @p2, NULL)", k + "a", k + "b", k + "c");
+        // CargaRSProveedor: in BasedeDatos (FH_TALRANO has none of these rows)
+        var p = new clsMELVIFEN_Cat_Proveedor { BasedeDatos = Db, Per_RazonSocial = k };
+        Assert.Equal(3, CatalogsFtoZTests.Col(p.CargaRSProveedor(), "Per_RazonSocial", k).Length);
+        p.Per_RazonSocial = k + "b";
+        Assert.Equal(new[] { k + "b" }, CatalogsFtoZTests.Col(p.CargaRSProveedor(), "Per_RazonSocial", k));
+        Assert.Empty(CatalogsFtoZTests.Col(new clsMELVIFEN_Cat_Proveedor { BasedeDatos = "FH_TALRANO", Per_RazonSocial = k }.CargaRSProveedor(), "Per_RazonSocial", k));
+        // ConsultaProveedor: the suppliers of the session's database
+        CatalogsFtoZTests.Session();
+        Assert.Equal(new[] { k + "a", k + "b" }, CatalogsFtoZTests.Col(new clsMELVIFEN_Cat_Proveedor { Per_RazonSocial = k }.ConsultaProveedor(), "Per_RazonSocial", k));
+        Assert.Equal(new[] { k + "b" }, CatalogsFtoZTests.Col(new clsMELVIFEN_Cat_Proveedor { Per_RazonSocial = k, Per_NumeroEmpleado = k + "b" }.ConsultaProveedor(), "Per_RazonSocial", k));
+    }
+}

@@ -17,7 +17,6 @@ public class clsMELVIFEN_Cat_Proveedor : clsMELVIFEN_Cat_Persona
 
     public DataSet CargaRSProveedor()
     {
-        // lProv only receives the database name; the query itself goes through loData.
         lProv = new clsMELVIFEN_Cat_Proveedor();
         ldsProveedor = new DataSet();
 
@@ -27,7 +26,7 @@ public class clsMELVIFEN_Cat_Proveedor : clsMELVIFEN_Cat_Persona
                                                           "@RazonSocial = '" + (Per_RazonSocial ?? "").Replace("'", "''") + "'," +
                                                           "@Sistemas = " + this.ID_PersonaUsuario.ToString();
        
-        lProv.BaseDeDatos = BasedeDatos;
+        loData.DataBase = BasedeDatos;
         loData.GetData(ref ldsProveedor);
 
         return ldsProveedor;

@@ -263,3 +263,40 @@ proc: BEGIN
   SELECT 0 AS Error, '' AS ErrorDesc;
 END //
 DELIMITER ;
+
+-- Proveedor.CargaRSProveedor: Execute sp_MELVIFEN_ConsultaPersona @ID_Persona='n',@RazonSocial='s',@Sistemas=<user>
+-- People by id ('0' = all) and part of the business name ('' = any).
+DROP PROCEDURE IF EXISTS sp_MELVIFEN_ConsultaPersona;
+DELIMITER //
+CREATE PROCEDURE sp_MELVIFEN_ConsultaPersona(IN ID_Persona VARCHAR(20), IN RazonSocial VARCHAR(200), IN Sistemas INT)
+BEGIN
+  DECLARE vId INT DEFAULT IFNULL(CAST(NULLIF(TRIM(ID_Persona), '') AS SIGNED), 0);
+  SELECT p.ID_Persona, p.Per_RazonSocial, CONCAT_WS(' ', p.Per_Nombre, p.Per_Paterno, p.Per_Materno) AS NombreCompleto,
+         p.Per_RFC, p.Per_Correo, p.Per_CodigoAx_Proveedor, p.ID_Estatus
+  FROM MELVIFEN_Persona p
+  WHERE (vId = 0 OR p.ID_Persona = vId) AND (IFNULL(RazonSocial, '') = '' OR p.Per_RazonSocial LIKE CONCAT('%', RazonSocial, '%'))
+  ORDER BY p.Per_RazonSocial;
+END //
+DELIMITER ;
+
+-- Proveedor.ConsultaProveedor (session database): Execute sp_MELVIFEN_Proveedor @ID_Persona=n [,@RazonSocial='s']
+--   [,@NombreCompleto='s'] [,@Clave='s'] ,@ID_Estatus=n
+-- The suppliers (people with an AX vendor code, Per_CodigoAx_Proveedor). 0 = any id / any status;
+-- the texts are parts of the business name, the full name, and the vendor code or employee number.
+DROP PROCEDURE IF EXISTS sp_MELVIFEN_Proveedor;
+DELIMITER //
+CREATE PROCEDURE sp_MELVIFEN_Proveedor(IN ID_Persona INT, IN RazonSocial VARCHAR(200), IN NombreCompleto VARCHAR(300),
+  IN Clave VARCHAR(50), IN ID_Estatus INT)
+BEGIN
+  SELECT p.ID_Persona, p.Per_RazonSocial, CONCAT_WS(' ', p.Per_Nombre, p.Per_Paterno, p.Per_Materno) AS NombreCompleto,
+         p.Per_CodigoAx_Proveedor AS Clave, p.Per_NumeroEmpleado, p.Per_RFC, p.ID_Estatus
+  FROM MELVIFEN_Persona p
+  WHERE IFNULL(p.Per_CodigoAx_Proveedor, '') <> ''
+    AND (IFNULL(ID_Persona, 0) = 0 OR p.ID_Persona = ID_Persona)
+    AND (IFNULL(ID_Estatus, 0) = 0 OR p.ID_Estatus = ID_Estatus)
+    AND (RazonSocial IS NULL OR p.Per_RazonSocial LIKE CONCAT('%', RazonSocial, '%'))
+    AND (NombreCompleto IS NULL OR CONCAT_WS(' ', p.Per_Nombre, p.Per_Paterno, p.Per_Materno) LIKE CONCAT('%', NombreCompleto, '%'))
+    AND (Clave IS NULL OR p.Per_CodigoAx_Proveedor = Clave OR p.Per_NumeroEmpleado = Clave)
+  ORDER BY p.Per_RazonSocial;
+END //
+DELIMITER ;
