@@ -85,6 +85,7 @@ public class clsMELVIFEN_Cat_ProductoTipo
     {
         loData.DataBase = System.Web.HttpContext.Current.Session["sBase"].ToString();
         loData.Sentencia = "exec sp_MELVIFEN_ProductoTipo @tipo = 2 " +
+                                                ",@ID_ProductoTipo = " + ID_ProductoTipo.ToString() +
                                                 ",@ID_PersonaUsuario = " + ID_PersonaUsuario.ToString() +
                                                 ",@Pit_Descripcion = '" + (Pit_Descripcion ?? "").Replace("'", "''") + "'";
         return ValidaErrorSP();
