@@ -152,10 +152,10 @@ public class clsMELVIFEN_Cat_PersonaFisica: clsFHL_ClaseBase
             +",@PerF_Apto="+PerF_Apto.ToString()+" "
             +",@PerF_AConsideracion="+PerF_AConsideracion.ToString()+" "
             +",@PerF_NoApto="+PerF_NoApto.ToString()+" "
-            +",@PerF_PrestacionesAdionales ='" + PerF_PrestacionesAdionales.Trim().Replace("'", "''") + " '"
-            +",@PerF_Sustituye ='" + PerF_Sustituye.Trim().Replace("'", "''") + " '"
-            +",@PerF_Nota ='" + PerF_Nota.Trim().Replace("'", "''") + " '"
-            +",@PerF_CorreoElectronico='" + PerF_CorreoElectronico.Trim().Replace("'", "''") + " '"
+            +",@PerF_PrestacionesAdionales ='" + PerF_PrestacionesAdionales.Trim().Replace("'", "''") + "'"
+            +",@PerF_Sustituye ='" + PerF_Sustituye.Trim().Replace("'", "''") + "'"
+            +",@PerF_Nota ='" + PerF_Nota.Trim().Replace("'", "''") + "'"
+            +",@PerF_CorreoElectronico='" + PerF_CorreoElectronico.Trim().Replace("'", "''") + "'"
             + ",@PerF_CuentaBancaria=" + PerF_CuentaBancaria.ToString() + " "
             + ",@PerF_MotivoSalida = '" + PerF_MotivoSalida.ToString().Trim().Replace("'", "''") +"',"
             + clsFHL_ClaseBase.validarParametro("@PerF_CuentaBancaria_Numero", PerF_CuentaBancaria_Numero, true)
@@ -426,7 +426,7 @@ public class clsMELVIFEN_Cat_PersonaFisica: clsFHL_ClaseBase
     public string BasedeDatos
     {
         get { return lSt_DataBase; }
-        set { lSt_DataBase = value; }
+        set { lSt_DataBase = value; BaseDeDatos = value; }
     }
 
     #endregion
@@ -441,10 +441,10 @@ public class clsMELVIFEN_Cat_PersonaFisica: clsFHL_ClaseBase
     public bool PerF_Apto { get; set; }
     public bool PerF_AConsideracion { get; set; }
     public bool PerF_NoApto { get; set; }
-    public string PerF_PrestacionesAdionales { get; set; }
-    public string PerF_Sustituye { get; set; }
-    public string PerF_Nota { get; set; }
-    public string PerF_CorreoElectronico { get; set; }
+    public string PerF_PrestacionesAdionales { get; set; } = "";
+    public string PerF_Sustituye { get; set; } = "";
+    public string PerF_Nota { get; set; } = "";
+    public string PerF_CorreoElectronico { get; set; } = "";
     public int PerF_CuentaBancaria { get; set; }
     public int ID_CertificadoTipo { get; set; }
 
@@ -629,7 +629,7 @@ public class clsMELVIFEN_Cat_PersonaFisica: clsFHL_ClaseBase
             loAxOp.AxPrv_Nombre = ldr_Datos["Name"].ToString();
             loAxOp.guardaProcOperador();
             this.ID_AxProveedor = ls_Axapta;
-            relacionaPersonaFisicaProveedor();
+            lBoo_Valido = relacionaPersonaFisicaProveedor();
         }
 
         // lBoo_Valido is returned exactly as assigned above. Callers should read generaResultado
