@@ -11,18 +11,13 @@ public class CatalogsFtoZTests
 {
     internal const string Db = "FH_RENVEVEL";
 
-    /// <summary>The web request a page runs in, with Session["sBase"] = the account database.</summary>
+    /// <summary>The web request a page runs in, with Session["sBase"] = the account database, as the sign-in leaves it.</summary>
     internal static void Session(string db = Db)
     {
-        // A request makes System.Web take over the configuration (it reads a web application's
-        // Web.config, which a test run has not): keep the program's own (the test project's App.config).
-        var cfg = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
-        object own = cfg.GetValue(null);
         var ctx = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
         SessionStateUtility.AddHttpSessionStateToContext(ctx, new HttpSessionStateContainer("t", new SessionStateItemCollection(),
             new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseUri, SessionStateMode.InProc, false));
         HttpContext.Current = ctx;
-        cfg.SetValue(null, own);
         ctx.Session["sBase"] = db;
     }
 

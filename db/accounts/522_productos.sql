@@ -1,13 +1,6 @@
 -- Product catalogs (clsMELVIFEN_Cat_ProductoEntidadNegocio, _ProductoFamilia, _ProductoKit,
 -- Wms_Classes.clsMELVIFEN_Cat_ProductoNegocio, _ProductoPresentacion, _ProductoTipo). Every account database.
 
--- The products are FHL_Producto (db/accounts/tables/FHL_Producto.sql, the product catalog's); this CREATE
--- only stands in when that file is not there, with the two columns read here.
-CREATE TABLE IF NOT EXISTS FHL_Producto (ID_Producto INT AUTO_INCREMENT PRIMARY KEY);
-ALTER TABLE FHL_Producto
-  ADD COLUMN IF NOT EXISTS Prd_ClaveProducto VARCHAR(50) NULL,
-  ADD COLUMN IF NOT EXISTS Prd_Descripcion   VARCHAR(250) NULL;
-
 -- ProductoEntidadNegocio: EXECUTE sp_MELVIFEN_ProductoEntidadNegocio @tipo=n, ...
 --   tipo 0: @Busqueda (part of the product key or description) or @ID_ProductoEntidadNegocio (one row);
 --   tipo 2: the rows of @ID_Producto (and of @ID_EntidadNegocio when > 0), narrowed by @Busqueda;

@@ -31,14 +31,6 @@ BEGIN
 END //
 DELIMITER ;
 
--- RegConteo: the inventory counts are MELVIFEN_InventarioConteo (db/accounts/tables/, the inventory
--- process's); this CREATE only stands in without that file, with the columns read here.
-CREATE TABLE IF NOT EXISTS MELVIFEN_InventarioConteo (ID_InventarioConteo INT AUTO_INCREMENT PRIMARY KEY);
-ALTER TABLE MELVIFEN_InventarioConteo
-  ADD COLUMN IF NOT EXISTS Inv_Referencia    VARCHAR(100) NULL,
-  ADD COLUMN IF NOT EXISTS ID_Estatus        INT NOT NULL DEFAULT 1,
-  ADD COLUMN IF NOT EXISTS ID_PersonaUsuario INT NULL;
-
 -- RegConteo.CargaCombo: sp_MELVIFEN_ConsultaCatInventarioConteo <Id_Estatus> : the counts in that status (0 = all).
 DROP PROCEDURE IF EXISTS sp_MELVIFEN_ConsultaCatInventarioConteo;
 DELIMITER //

@@ -361,13 +361,6 @@ END //
 DELIMITER ;
 
 -- Vehiculo.ObtieneoperadorVehiculo: execute sp_MELVIFEN_CargaPersonaVehiculo <ID_Vehiculo> : its active operators.
--- The assignments are FHL_PersonaVehiculo (db/accounts/tables/, clsFHL_Cat_PersonaVehiculo's); this CREATE only
--- stands in without that file.
-CREATE TABLE IF NOT EXISTS FHL_PersonaVehiculo (ID_PersonaVehiculo INT AUTO_INCREMENT PRIMARY KEY);
-ALTER TABLE FHL_PersonaVehiculo
-  ADD COLUMN IF NOT EXISTS ID_PersonaOperador INT NOT NULL,
-  ADD COLUMN IF NOT EXISTS ID_Vehiculo        INT NOT NULL,
-  ADD COLUMN IF NOT EXISTS ID_Estatus         INT NOT NULL DEFAULT 1;
 DROP PROCEDURE IF EXISTS sp_MELVIFEN_CargaPersonaVehiculo;
 DELIMITER //
 CREATE PROCEDURE sp_MELVIFEN_CargaPersonaVehiculo(IN ID_Vehiculo INT)

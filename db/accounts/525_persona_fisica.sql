@@ -97,15 +97,6 @@ proc: BEGIN
 END //
 DELIMITER ;
 
--- The delivered documents are MELVIFEN_PersonaFisicaDocumentos (db/accounts/tables/, clsMELVIFEN_Cat_DocumentosPersonaFisica's);
--- this CREATE only stands in without that file.
-CREATE TABLE IF NOT EXISTS MELVIFEN_PersonaFisicaDocumentos (ID_DocumentoPersonaFisica BIGINT AUTO_INCREMENT PRIMARY KEY);
-ALTER TABLE MELVIFEN_PersonaFisicaDocumentos
-  ADD COLUMN IF NOT EXISTS ID_PersonaFisica     INT NOT NULL,
-  ADD COLUMN IF NOT EXISTS ID_Documento         INT NOT NULL,
-  ADD COLUMN IF NOT EXISTS docPF_Recibido       TINYINT(1) NOT NULL DEFAULT 0,
-  ADD COLUMN IF NOT EXISTS docPF_FechaRecepcion DATETIME NULL;
-
 -- GuardaDocumentoPersonaFisica: sp_MELVIFEN_PersonaFisicaDocumentoCabEdit @ID_DocumentoPersonaFisica=n (0 = new),
 --   @id_personafisica=n, @id_Documento=n, @docPF_Recibido=True|False, @docPF_FechaRecepcion='yyyyMMdd'|null
 -- Refuses an unknown employee or no document. Result: Error, ErrorDesc, ID_DocumentoPersonaFisica.
