@@ -12,7 +12,7 @@ public class IntegrationsTests
     static AxaptaLlamada[] Recibido(string metodo, object primero)
     {
         lock (Axapta2Class.Recibidos)
-            return Axapta2Class.Recibidos.Where(l => l.Metodo == metodo && l.Args.Length > 0 && Equals(l.Args[0], primero)).ToArray();
+            return Axapta2Class.Recibidos.Where(l => l.Metodo == metodo && l.Args.Length > 0 && (primero == null || Equals(l.Args[0], primero))).ToArray();
     }
 
     [Fact]
@@ -173,5 +173,70 @@ public class IntegrationsTests
         Assert.Equal(2, t.Rows.Count);
         Assert.Equal("Flete", t.Rows[0]["Ocd_DescripcionProducto"]);
         Assert.Equal(1000.0, t.Rows[0]["Ocd_ImporteTotalSinIVA"]);
+    }
+
+    /// <summary>A ticket of the given entity in FH_DISTRIBUCION (its database: FH_TALRANO).</summary>
+    static string Ticket(int entidad)
+    {
+        string t = TestDb.Unique("T");
+        TestDb.Query("FH_DISTRIBUCION", "INSERT INTO MELVIFEN_Incidencia (ID_Incidencia, ID_PersonaEntidad) VALUES (@p0, @p1)", t, entidad);
+        return t;
+    }
+
+    [Fact]
+    public void GastosDeViaje_SeEnvianAAxYSeMarcanEnviados()
+    {
+        ProcessesITests.Sesion(Db);
+        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("es-MX");
+        string t = Ticket(2899), item = TestDb.Unique("IT");
+        TestDb.Query("FH_DISTRIBUCION", "INSERT INTO FHL_Contabilidad_Cat_Cuenta (Ctc_NumeroCuenta, Ctc_Descripcion) VALUES ('601-009', @p0)", item);
+        long concepto = Convert.ToInt64(TestDb.Query("FH_DISTRIBUCION", "SELECT ID_Cuenta FROM FHL_Contabilidad_Cat_Cuenta WHERE Ctc_Descripcion = @p0", item).Rows[0][0]);
+        TestDb.Query(Db, "INSERT INTO FHL_GastoViaje (ID_Incidencia, Gav_FechaSalida, Gav_FechaLlegada, VendAccount, Ciudad_Origen, Ciudad_Destino, Unidad, KMInicial, KMFinal) " +
+            "VALUES (@p0, '2026-03-02 07:30', '2026-03-03 18:15', 'PRV001', 'Monterrey', 'Saltillo', 'ECO-12', 1000, 1090)", t);
+        TestDb.Query(Db, "INSERT INTO MELVIFEN_IngresoEgreso (ID_Incidencia, ID_Concepto, ID_Estatus, ID_EstatusRegistro, Ieg_Importe, Ieg_Iva) VALUES (@p0, @p1, 1, 302, 350.00, 56), (@p0, @p1, 1, 302, 120.00, 0)", t, concepto);
+
+        var g = new clsFHL_Ax_Gasto(t) { BaseDeDatos = Db, ID_PersonaUsuario = 1 };
+        Assert.True(g.enviaGastosAxPorTicket(), g.MensajeDeResultado);
+
+        var cab = (AxaptaRecord)Recibido("InsertCompGtos", null).Select(l => l.Args[0]).OfType<AxaptaRecord>().Single(r => Equals(r.get_field("Folio"), t));
+        Assert.Equal("CajaCReemGtosTable", cab.Tabla);
+        Assert.Equal("03/03/2026", cab.get_field("Fecha_Llegada"));
+        Assert.Equal("90", cab.get_field("KMRecorrido"));
+        var lineas = Axapta2Class.Recibidos.ToArray().Where(l => l.Metodo == "InsertCompGtosLines" && Equals(l.Args[0], t)).ToArray();
+        Assert.Equal(2, lineas.Length);
+        Assert.Equal(item, lineas[0].Args[3]);
+        Assert.Equal("IVA16", lineas[0].Args[4]);
+
+        var e = TestDb.Query(Db, "SELECT ID_Estatus, Ieg_AxRecID, Ieg_AxRecIDPadre, Ieg_FechaEnvioAxapta FROM MELVIFEN_IngresoEgreso WHERE ID_Incidencia = @p0 ORDER BY ID_IngresoEgreso", t);
+        Assert.All(e.Rows.Cast<DataRow>(), r => { Assert.Equal(405, Convert.ToInt32(r[0])); Assert.True(Convert.ToInt64(r[1]) > 0); Assert.False(r[3] is DBNull); });
+        Assert.Equal(lineas[0].Respuesta, Convert.ToInt32(e.Rows[0][1]));
+        Assert.Equal(Convert.ToInt64(e.Rows[0][2]), Convert.ToInt64(e.Rows[1][2]));
+
+        var otro = new clsFHL_Ax_Gasto(Ticket(2)) { BaseDeDatos = Db };
+        Assert.False(otro.enviaGastosAxPorTicket());
+        Assert.NotEqual("", otro.MensajeDeResultado);
+    }
+
+    [Fact]
+    public void SolicitudDeDeposito_SeEnviaAAxYSeConsulta()
+    {
+        ProcessesITests.Sesion(Db);
+        string t = Ticket(2899);
+        TestDb.Query(Db, "INSERT INTO FHL_Gastos_SolicitudDeposito (ID_Incidencia, ID_PersonaOperador, CuentaContable, TotalSolicitudDeposito, EcoUnidad) VALUES (@p0, 7, 'PRV001', 1500.00, 'ECO-12')", t);
+        var g = new clsFHL_Ax_Gasto(t);
+        Assert.True(g.generaSolicitudDeposito(), g.MensajeDeResultado);
+        var sol = Recibido("InsertSolicitud", null).Select(l => l.Args[0]).OfType<AxaptaRecord>().Single(r => Equals(r.get_field("Folio"), t));
+        Assert.Equal("SolicitudDepCheqTable", sol.Tabla);
+        Assert.Equal("PRV001", sol.get_field("VendAccount"));
+        Assert.Equal("Deposito por Viaje Foraneo", sol.get_field("Concepto"));
+
+        var r = new clsFHL_Ax_Gasto(t) { BaseDeDatos = Db }.Consulta_Gastos_SolicitudDeposito().Tables[0].Rows.Cast<DataRow>().Single();
+        Assert.Equal(g.ID_SolicitudDepositoSistemaContable, Convert.ToInt32(r["ID_SolicitudDepositoSistemaContable"]));
+        Assert.Equal(1, Convert.ToInt32(r["ID_Estatus"]));
+
+        // a ticket with no request is refused before AX is called
+        var sin = new clsFHL_Ax_Gasto(Ticket(2899));
+        Assert.False(sin.generaSolicitudDeposito());
+        Assert.Contains("Manifiesto activo", sin.MensajeDeResultado);
     }
 }

@@ -99,3 +99,97 @@ BEGIN
   END IF;
 END //
 DELIMITER ;
+
+-- Expenses of a ticket to send to AX: one row a MELVIFEN_IngresoEgreso line with the trip's header data;
+-- the AX item is the concept synced from AX (FH_DISTRIBUCION.FHL_Contabilidad_Cat_Cuenta).
+DROP PROCEDURE IF EXISTS sp_FHL_GastosConsulaPorTicket;
+DELIMITER //
+CREATE PROCEDURE sp_FHL_GastosConsulaPorTicket(IN ID_Incidencia VARCHAR(30))
+BEGIN
+  IF NOT EXISTS (SELECT 1 FROM FHL_GastoViaje v WHERE v.ID_Incidencia = TRIM(ID_Incidencia)) THEN
+    SELECT 1 AS Error, CONCAT('El ticket ', IFNULL(ID_Incidencia, ''), ' no tiene datos de viaje.') AS ErrorDesc;
+  ELSEIF NOT EXISTS (SELECT 1 FROM MELVIFEN_IngresoEgreso e WHERE e.ID_Incidencia = TRIM(ID_Incidencia)) THEN
+    SELECT 1 AS Error, CONCAT('El ticket ', ID_Incidencia, ' no tiene gastos.') AS ErrorDesc;
+  ELSE
+    SELECT 0 AS Error, '' AS ErrorDesc,
+           v.ID_Incidencia AS Folio, v.Gav_FechaLlegada AS Fecha_Doc, v.Gav_FechaSalida AS Fecha_Salida, v.Gav_FechaLlegada AS Fecha_Llegada,
+           v.VendAccount, v.CustAccount, v.Ciudad_Origen, v.Ciudad_Destino, v.Unidad, v.KMInicial, v.KMFinal,
+           v.KMFinal - v.KMInicial AS KMRecorrido, v.Observaciones,
+           (SELECT SUM(t.Ieg_Importe) FROM MELVIFEN_IngresoEgreso t WHERE t.ID_Incidencia = v.ID_Incidencia) AS Total,
+           MONTH(v.Gav_FechaSalida) AS Monthsofyear,
+           e.Ieg_Importe AS Importe, IFNULL(c.Ctc_Descripcion, '') AS AxConceptoGasto,
+           IF(e.Ieg_Iva > 0, 'IVA16', 'IVA0') AS AxTaxGroup,
+           IFNULL(e.Ieg_AxRecID, 0) AS RecID,
+           IFNULL((SELECT MAX(t.Ieg_AxRecIDPadre) FROM MELVIFEN_IngresoEgreso t WHERE t.ID_Incidencia = v.ID_Incidencia), 0) AS RecIDPadre,
+           e.ID_IngresoEgreso, IFNULL(e.ID_EstatusRegistro, 302) AS ID_EstatusRegistro
+      FROM FHL_GastoViaje v
+      JOIN MELVIFEN_IngresoEgreso e ON e.ID_Incidencia = v.ID_Incidencia
+      LEFT JOIN FH_DISTRIBUCION.FHL_Contabilidad_Cat_Cuenta c ON c.ID_Cuenta = e.ID_Concepto
+     WHERE v.ID_Incidencia = TRIM(ID_Incidencia)
+     ORDER BY e.ID_IngresoEgreso;
+  END IF;
+END //
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS sp_FHL_GastosSolicitudDeposito;
+DELIMITER //
+CREATE PROCEDURE sp_FHL_GastosSolicitudDeposito(IN ID_Incidencia VARCHAR(30))
+BEGIN
+  -- the trip's request, or an empty one (the caller reports "not an active manifest")
+  SELECT s.ID_Incidencia, s.ID_PersonaOperador, s.CuentaContable, s.TotalSolicitudDeposito, s.EcoUnidad, s.ID_SolicitudDepositoSistemaContable
+    FROM FHL_Gastos_SolicitudDeposito s WHERE s.ID_Incidencia = TRIM(ID_Incidencia)
+  UNION ALL
+  SELECT '', 0, '', 0, '', 0 FROM DUAL
+   WHERE NOT EXISTS (SELECT 1 FROM FHL_Gastos_SolicitudDeposito s WHERE s.ID_Incidencia = TRIM(ID_Incidencia));
+END //
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS sp_FHL_IngresoEgresoSolicitudDeposito;
+DELIMITER //
+CREATE PROCEDURE sp_FHL_IngresoEgresoSolicitudDeposito(IN ID_Incidencia VARCHAR(30), IN ID_SolicitudDepositoSistemaContable INT)
+BEGIN
+  IF IFNULL(ID_SolicitudDepositoSistemaContable, 0) <= 0 THEN
+    SELECT 1 AS Error, 'Falta el número de solicitud del sistema contable.' AS ErrorDesc;
+  ELSE
+    UPDATE FHL_Gastos_SolicitudDeposito s SET s.ID_SolicitudDepositoSistemaContable = ID_SolicitudDepositoSistemaContable, s.Sds_FechaEnvio = NOW()
+     WHERE s.ID_Incidencia = TRIM(ID_Incidencia);
+    IF ROW_COUNT() = 0 THEN
+      SELECT 1 AS Error, 'La solicitud de depósito no existe.' AS ErrorDesc;
+    ELSE
+      SELECT 0 AS Error, '' AS ErrorDesc;
+    END IF;
+  END IF;
+END //
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS sp_FHL_Gastos_SolicitudDeposito;
+DELIMITER //
+CREATE PROCEDURE sp_FHL_Gastos_SolicitudDeposito(IN ID_Incidencia VARCHAR(30), IN ID_Estatus INT, IN ID_PersonaUsuario INT, IN ID_SolicitudDepositoSistemaContable INT)
+BEGIN
+  UPDATE FHL_Gastos_SolicitudDeposito s
+     SET s.ID_Estatus = IFNULL(ID_Estatus, s.ID_Estatus), s.ID_PersonaUsuario = IFNULL(ID_PersonaUsuario, s.ID_PersonaUsuario),
+         s.ID_SolicitudDepositoSistemaContable = IFNULL(ID_SolicitudDepositoSistemaContable, s.ID_SolicitudDepositoSistemaContable)
+   WHERE s.ID_Incidencia = TRIM(ID_Incidencia);
+  IF ROW_COUNT() = 0 AND NOT EXISTS (SELECT 1 FROM FHL_Gastos_SolicitudDeposito s WHERE s.ID_Incidencia = TRIM(ID_Incidencia)) THEN
+    SELECT 1 AS Error, 'La solicitud de depósito no existe.' AS ErrorDesc;
+  ELSE
+    SELECT 0 AS Error, '' AS ErrorDesc;
+  END IF;
+END //
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS sp_FHL_Gastos_SolicitudDepositoConsulta;
+DELIMITER //
+CREATE PROCEDURE sp_FHL_Gastos_SolicitudDepositoConsulta(IN ID_Incidencia VARCHAR(30), IN ID_Estatus INT, IN ID_PersonaOperador INT, IN FechaInicio VARCHAR(30), IN FechaTermino VARCHAR(30))
+BEGIN
+  SELECT s.ID_Incidencia, s.ID_PersonaOperador, s.CuentaContable, s.TotalSolicitudDeposito, s.EcoUnidad,
+         s.ID_SolicitudDepositoSistemaContable, s.ID_Estatus, s.Sds_FechaRegistro, s.Sds_FechaEnvio
+    FROM FHL_Gastos_SolicitudDeposito s
+   WHERE (NULLIF(ID_Incidencia, '') IS NULL OR s.ID_Incidencia = TRIM(ID_Incidencia))
+     AND (ID_Estatus IS NULL OR s.ID_Estatus = ID_Estatus)
+     AND (ID_PersonaOperador IS NULL OR s.ID_PersonaOperador = ID_PersonaOperador)
+     AND (FechaInicio IS NULL OR s.Sds_FechaRegistro >= STR_TO_DATE(FechaInicio, '%Y%m%d'))
+     AND (FechaTermino IS NULL OR s.Sds_FechaRegistro < STR_TO_DATE(FechaTermino, '%Y%m%d') + INTERVAL 1 DAY)
+   ORDER BY s.Sds_FechaRegistro DESC;
+END //
+DELIMITER ;
