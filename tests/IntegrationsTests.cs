@@ -239,4 +239,53 @@ public class IntegrationsTests
         Assert.False(sin.generaSolicitudDeposito());
         Assert.Contains("Manifiesto activo", sin.MensajeDeResultado);
     }
+
+    [Fact]
+    public void GuiaDeEmbarque_SeEnviaAAxConSusControles()
+    {
+        ProcessesITests.Sesion(Db);
+        string t = Ticket(2921), guia = TestDb.Unique("G");
+        TestDb.Query(Db, "INSERT INTO MELVIFEN_OrdenSalidaGuia (ID_Incidencia, No_Guia, Factura, ClaveCliente, Destino, Gui_Fecha) VALUES (@p0, @p1, 'FAC-9', 'CLI-1', 'DIR01', '2026-03-09 16:45')", t, guia);
+        TestDb.Query(Db, "INSERT INTO MELVIFEN_OrdenSalidaRelacionControles (ID_Incidencia, Referencia, Pedimento, Aduana, Peso, Bultos, Alto, Largo, Ancho) VALUES " +
+            "(@p0, 'REF-A', 6001234, '240', 12.5, 3, 1, 2, 3), (@p0, 'REF-B', 6001235, '240', 8, 1, 1, 1, 1)", t);
+
+        var g = new clsMELVIFEN_Prc_Guia_NL(t);
+        Assert.True(g.enviaGuiaAxPorTicket(), g.MensajeDeResultado);
+
+        var cab = Recibido("InsertGuia", guia).Single();
+        Assert.Equal(new object[] { guia, "FAC-9", "CLI-1", "DIR01", new DateTime(2026, 3, 9), "16:45" }, cab.Args);
+        var det = Axapta2Class.Recibidos.ToArray().Where(l => l.Metodo == "InsertGDetalle" && l.Args[0] is AxaptaRecord r && Equals(r.get_field("No_Guia"), guia))
+            .Select(l => (AxaptaRecord)l.Args[0]).ToArray();
+        Assert.Equal(new[] { "REF-A", "REF-B" }, det.Select(r => r.get_field("Referencia")));
+        Assert.Equal("6001234", det[0].get_field("Pedimento"));
+
+        Assert.Equal(cab.Respuesta, Convert.ToInt32(TestDb.Query(Db, "SELECT Gui_AxRecID FROM MELVIFEN_OrdenSalidaGuia WHERE ID_Incidencia = @p0", t).Rows[0][0]));
+        var c = TestDb.Query(Db, "SELECT Osc_AxRecID FROM MELVIFEN_OrdenSalidaRelacionControles WHERE ID_Incidencia = @p0 AND Osc_FechaEnvioAx IS NOT NULL", t);
+        Assert.Equal(2, c.Rows.Count);
+        Assert.False(g.debeEnviarControles());
+
+        // another entity's ticket is refused with code 4
+        var otro = new clsMELVIFEN_Prc_Guia_NL(Ticket(2899));
+        Assert.False(otro.enviaGuiaAxPorTicket());
+        Assert.Contains("No se implementado", otro.MensajeDeResultado);
+    }
+
+    [Fact]
+    public void Controles_SeBuscanEnAxYElEnvioPorTicketNoEstaTerminado()
+    {
+        ProcessesITests.Sesion(Db);
+        string control = TestDb.Unique("CTL");
+        var info = new clsMELVIFEN_Ax_Controles { Referencia = " " + control + " " }.obtieneInformacionDeControl();
+        var r = info.Tables[0].Rows.Cast<DataRow>().Single();
+        Assert.Equal("240", r["Aduana"]);
+        Assert.Equal("3", r["Bultos"]);
+        Assert.Single(Recibido("findRefNL", control));
+
+        // entity 2921's send reads the ticket's controls, then stops: the AX call was never written (code 5)
+        string t = Ticket(2921);
+        TestDb.Query(Db, "INSERT INTO MELVIFEN_OrdenSalidaRelacionControles (ID_Incidencia, Referencia, Pedimento, Aduana, Peso, Bultos) VALUES (@p0, 'REF-A', 6001234, '240', 12.5, 3)", t);
+        var env = new clsMELVIFEN_Ax_Controles(t);
+        Assert.False(env.enviaControlesAxPorTicket());
+        Assert.Equal(5, Convert.ToInt32(env.Resultado.Tables[env.Resultado.Tables.Count - 1].Rows[0]["Error"]));
+    }
 }

@@ -193,3 +193,71 @@ BEGIN
    ORDER BY s.Sds_FechaRegistro DESC;
 END //
 DELIMITER ;
+
+-- The entities whose tickets the AX jobs send, as each account sees them (see db/FH_ADS/800_ax.sql).
+INSERT IGNORE INTO MELVIFEN_PersonaEntidad (ID_PersonaEntidad, Pem_Nombre, Pem_RazonSocial, Pem_Alias, Pem_BaseDatos, Pem_Servidor)
+VALUES (2899, 'Ocurre', 'Ocurre', 'OCURRE', 'FH_TALRANO', '127.0.0.1'),
+       (2921, 'Entidad 2921', 'Entidad 2921', 'E2921', 'FH_TALRANO', '127.0.0.1');
+
+-- A ticket's guide to send to AX: header columns repeated on each control (detail) row, values as text.
+DROP PROCEDURE IF EXISTS sp_MELVIFEN_IncidenciaGUIACabConsulta;
+DELIMITER //
+CREATE PROCEDURE sp_MELVIFEN_IncidenciaGUIACabConsulta(IN ID_Incidencia VARCHAR(30))
+BEGIN
+  SELECT g.Factura, g.ClaveCliente, g.Destino, DATE_FORMAT(g.Gui_Fecha, '%Y-%m-%d') AS FechaGUIA, DATE_FORMAT(g.Gui_Fecha, '%H:%i') AS HoraGUIA,
+         g.Gui_AxRecID AS RecIDPadre, g.No_Guia, c.Referencia, IFNULL(CAST(c.Pedimento AS CHAR), '') AS Pedimento, IFNULL(c.Aduana, '') AS Aduana,
+         IFNULL(CAST(c.Peso AS CHAR), '') AS Peso, IFNULL(CAST(c.Bultos AS CHAR), '') AS Bultos, IFNULL(CAST(c.Alto AS CHAR), '') AS Alto,
+         IFNULL(CAST(c.Largo AS CHAR), '') AS Largo, IFNULL(CAST(c.Ancho AS CHAR), '') AS Ancho, CAST(c.Osc_AxRecID AS CHAR) AS RecID,
+         c.ID_OrdenSalidaRelacionControles
+    FROM MELVIFEN_OrdenSalidaGuia g
+    JOIN MELVIFEN_OrdenSalidaRelacionControles c ON c.ID_Incidencia = g.ID_Incidencia
+   WHERE g.ID_Incidencia = TRIM(ID_Incidencia)
+   ORDER BY c.ID_OrdenSalidaRelacionControles;
+END //
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS sp_MELVIFEN_OrdenSalidaRegistraFechaEnvioAx;
+DELIMITER //
+CREATE PROCEDURE sp_MELVIFEN_OrdenSalidaRegistraFechaEnvioAx(IN ID_Incidencia VARCHAR(30), IN RecID INT)
+BEGIN
+  DECLARE n INT;
+  UPDATE MELVIFEN_OrdenSalidaGuia g SET g.Gui_FechaEnvioAx = NOW(), g.Gui_AxRecID = IFNULL(RecID, g.Gui_AxRecID)
+   WHERE g.ID_Incidencia = TRIM(ID_Incidencia);
+  SET n = ROW_COUNT();
+  SELECT IF(n > 0, 0, 1) AS Error, IF(n > 0, '', 'La guía no existe.') AS ErrorDesc;
+END //
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS sp_MELVIFEN_OrdenSalidaRegistraFechaEnvioControlAx;
+DELIMITER //
+CREATE PROCEDURE sp_MELVIFEN_OrdenSalidaRegistraFechaEnvioControlAx(IN ID_OrdenSalidaRelacionControles INT, IN RecID INT)
+BEGIN
+  DECLARE n INT;
+  UPDATE MELVIFEN_OrdenSalidaRelacionControles c SET c.Osc_FechaEnvioAx = NOW(), c.Osc_AxRecID = IFNULL(RecID, c.Osc_AxRecID)
+   WHERE c.ID_OrdenSalidaRelacionControles = ID_OrdenSalidaRelacionControles;
+  SET n = ROW_COUNT();
+  SELECT IF(n > 0, 0, 1) AS Error, IF(n > 0, '', 'El control no existe.') AS ErrorDesc;
+END //
+DELIMITER ;
+
+-- Whether a ticket still has controls not sent to AX (1) or not (0).
+DROP PROCEDURE IF EXISTS sp_MELVIFEN_Controles_DebeEnviar;
+DELIMITER //
+CREATE PROCEDURE sp_MELVIFEN_Controles_DebeEnviar(IN ID_Incidencia VARCHAR(30), IN DevuelveSet INT)
+BEGIN
+  SELECT IF(EXISTS (SELECT 1 FROM MELVIFEN_OrdenSalidaRelacionControles c WHERE c.ID_Incidencia = TRIM(ID_Incidencia) AND c.Osc_FechaEnvioAx IS NULL), 1, 0) AS DebeEnviar;
+END //
+DELIMITER ;
+
+-- The controls of a ticket (@TIPO = 3), for clsMELVIFEN_Ax_Controles.
+DROP PROCEDURE IF EXISTS sp_MELVIFEN_OrdenSalidarelacioncontroles;
+DELIMITER //
+CREATE PROCEDURE sp_MELVIFEN_OrdenSalidarelacioncontroles(IN TIPO INT, IN TICKET VARCHAR(30))
+BEGIN
+  SELECT c.ID_OrdenSalidaRelacionControles, c.Referencia, c.Pedimento, IFNULL(c.Aduana, '') AS Aduana, IFNULL(CAST(c.Peso AS CHAR), '') AS Peso, c.Bultos,
+         IFNULL(CAST(c.Alto AS CHAR), '') AS Alto, IFNULL(CAST(c.Largo AS CHAR), '') AS Largo, IFNULL(CAST(c.Ancho AS CHAR), '') AS Ancho
+    FROM MELVIFEN_OrdenSalidaRelacionControles c
+   WHERE c.ID_Incidencia = TRIM(TICKET)
+   ORDER BY c.ID_OrdenSalidaRelacionControles;
+END //
+DELIMITER ;
