@@ -202,6 +202,8 @@ public class IntegrationsTests
         Assert.Equal("CajaCReemGtosTable", cab.Tabla);
         Assert.Equal("03/03/2026", cab.get_field("Fecha_Llegada"));
         Assert.Equal("90", cab.get_field("KMRecorrido"));
+        var llamada = Recibido("InsertCompGtos", null).Single(l => l.Args[0] is AxaptaRecord r && Equals(r.get_field("Folio"), t));
+        Assert.Equal(new object[] { "07:30", "18:15" }, new[] { llamada.Args[1], llamada.Args[2] }); // departure, then arrival time
         var lineas = Axapta2Class.Recibidos.ToArray().Where(l => l.Metodo == "InsertCompGtosLines" && Equals(l.Args[0], t)).ToArray();
         Assert.Equal(2, lineas.Length);
         Assert.Equal(item, lineas[0].Args[3]);
@@ -263,6 +265,12 @@ public class IntegrationsTests
         var c = TestDb.Query(Db, "SELECT Osc_AxRecID FROM MELVIFEN_OrdenSalidaRelacionControles WHERE ID_Incidencia = @p0 AND Osc_FechaEnvioAx IS NOT NULL", t);
         Assert.Equal(2, c.Rows.Count);
         Assert.False(g.debeEnviarControles());
+
+        // sent again: the header and the lines already in AX are updated, the lines with their data
+        int recDet = (int)Axapta2Class.Recibidos.ToArray().First(l => l.Metodo == "InsertGDetalle" && l.Args[0] is AxaptaRecord r && Equals(r.get_field("No_Guia"), guia)).Respuesta;
+        Assert.True(new clsMELVIFEN_Prc_Guia_NL(t).enviaGuiaAxPorTicket());
+        var act = Axapta2Class.Recibidos.ToArray().Where(l => l.Metodo == "InsertGDetalle" && Equals(l.Args[1], recDet)).Single();
+        Assert.Equal("REF-A", ((AxaptaRecord)act.Args[0]).get_field("Referencia"));
 
         // another entity's ticket is refused with code 4
         var otro = new clsMELVIFEN_Prc_Guia_NL(Ticket(2899));

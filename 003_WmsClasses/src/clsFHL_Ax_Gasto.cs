@@ -455,7 +455,7 @@ public class clsFHL_Ax_Gasto : clsFHL_ClaseBase {
                 // Arrival and departure times go separately as HH:mm, because the date fields
                 // carry only dd/MM/yyyy.
                 RecIDPadre = oAxData.GuardaGasto("DMS2AX", "InsertCompGtos", "CajaCReemGtosTable", arregloCamposCab(), arregloDatosCab(),
-                    Fecha_Llegada.ToString("HH:mm"), Fecha_Salida.ToString("HH:mm"));
+                    Fecha_Salida.ToString("HH:mm"), Fecha_Llegada.ToString("HH:mm"));
             }
             // GuardaGasto returns 0 when the header was not stored.
             if (RecIDPadre == 0) {

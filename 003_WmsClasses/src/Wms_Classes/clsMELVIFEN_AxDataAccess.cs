@@ -1372,6 +1372,9 @@ namespace Wms_Classes
                     bitacora("DMS2AX");
                     bitacora("Metodo : InsertGDetalle");
                     bitacora("RecID : " + RecID.ToString());
+                    venTableBuffer = axConn.CreateRecord("Guias_Detalle");
+                    for (int i = 0; i < Campos.Length; i++)
+                        venTableBuffer.set_field(Campos[i].ToString(), Valores[i].ToString());
                     iResp = (int)axConn.CallStaticClassMethod("DMS2AX", "InsertGDetalle", venTableBuffer, RecID, noValue, noValue, noValue, noValue);
                     bitacora("Respuesta método InsertGDetalle : " + iResp.ToString());
                 }
