@@ -296,4 +296,39 @@ public class IntegrationsTests
         Assert.False(env.enviaControlesAxPorTicket());
         Assert.Equal(5, Convert.ToInt32(env.Resultado.Tables[env.Resultado.Tables.Count - 1].Rows[0]["Error"]));
     }
+
+    [Fact]
+    public void AyudantesGenericos_LeenYEscribenEnAxYDejanBitacora()
+    {
+        var ax = new clsMELVIFEN_AxDataAccess();
+        string reg = TestDb.Unique("R");
+        Assert.Equal("True", ax.Escribe("DMS2AX", "InsertRegistro", "MiTabla", new[] { "Campo1", "Campo2" }, new[] { reg, "v2" }));
+        var esc = Recibido("InsertRegistro", null).Select(l => (AxaptaRecord)l.Args[0]).Single(r => Equals(r.get_field("Campo1"), reg));
+        Assert.Equal("MiTabla", esc.Tabla);
+        Assert.Equal(new[] { "IVA16", "IVA0" }, ax.ObtieneTaxGroup().Tables[0].Rows.Cast<DataRow>().Select(r => r["taxItemGroup"].ToString()));
+        Assert.Equal(2, ax.GetData("DMS2AX", "getListProv").Tables[0].Rows.Count);
+        Assert.Equal("OK", ax.EliminaDetalleGastos(77));
+        Assert.Equal("OK", ax.ConsultaFactura("DMS2AX", "BuscaFactura", " F-1 "));
+        Assert.Equal(new object[] { "F-1", null, null, null, null, null }, Recibido("BuscaFactura", "F-1").Last().Args);
+
+        string linea = TestDb.Unique("BIT");
+        clsMELVIFEN_AxDataAccess.bitacora(linea);
+        string archivo = System.IO.Path.Combine("c:\\tmp\\Bitacora\\SistemaContable\\" + DateTime.Today.ToString("yyyy") + "\\" + DateTime.Today.ToString("MM") + "\\" + DateTime.Today.ToString("dd") + "\\" + DateTime.Today.ToString("yyyyMMdd") + ".txt");
+        Assert.Contains("| " + linea, System.IO.File.ReadAllText(archivo));
+    }
+
+    [Fact]
+    public void DireccionesDeEntregaDeAx_YProveedoresDeWms()
+    {
+        ProcessesITests.Sesion(Db);
+        string cli = TestDb.Unique("CLI");
+        var dirs = new clsMELVIFEN_Prc_Guia_NL { ClaveCliente = cli }.obtieneDireccionesDeEntrega();
+        Assert.Equal(new[] { "DIR01", "DIR02" }, dirs.Tables[0].Rows.Cast<DataRow>().Select(r => r["Codigo_Direccion"].ToString()));
+        Assert.Single(Recibido("lookupDestinos", cli));
+
+        int empresa = new Random().Next(100000, 999999999);
+        TestDb.Query("Expediente", "INSERT INTO Ax_Proveedores (Prov_ID_Empresa, Prov_Numero, Prov_Nombre) VALUES (@p0, 'PRV001', 'Transportes Uno')", empresa);
+        var p = new clsMELVIFEN_Ax_Proveedor("EMP1", "", "") { Prov_ID_Empresa = empresa };
+        Assert.Equal("PRV001", p.ConsultaProveedoresWMS().Tables[0].Rows.Cast<DataRow>().Single()["Prov_Numero"]);
+    }
 }
