@@ -1,0 +1,17 @@
+-- EDI 945 Direccion rows saved by clsMELVIFEN_EDI_Writer.Edi_945_Guarda (values as sent).
+CREATE TABLE IF NOT EXISTS MELVIFEN_Edi_945_Direccion (
+  ID_Edi_945_Direccion INT AUTO_INCREMENT PRIMARY KEY,
+  ID_Edi_945 INT NOT NULL,
+  ID_Incidencia VARCHAR(30) NULL,
+  ID_PersonaUsuario INT NULL,
+  Edi_945_Direccion_N101 VARCHAR(100) NULL,
+  Edi_945_Direccion_N102 VARCHAR(100) NULL,
+  Edi_945_Direccion_N103 VARCHAR(100) NULL,
+  Edi_945_Direccion_N104 VARCHAR(100) NULL,
+  Edi_945_Direccion_N301 VARCHAR(100) NULL,
+  Edi_945_Direccion_N401 VARCHAR(100) NULL,
+  Edi_945_Direccion_N402 VARCHAR(100) NULL,
+  Edi_945_Direccion_N403 VARCHAR(100) NULL,
+  Edi_945_Direccion_N404 VARCHAR(100) NULL,
+  Edi_FechaRegistro DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);

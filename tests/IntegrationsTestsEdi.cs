@@ -1,0 +1,52 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+/// <summary>EDI X12 945 of an outbound order (issue 17) through clsMELVIFEN_EDI_Writer.</summary>
+public class IntegrationsTestsEdi
+{
+    const string Db = "FH_TALRANO";
+
+    /// <summary>An outbound order (ticket) with two lines.</summary>
+    internal static string Orden(string po)
+    {
+        string t = TestDb.Unique("OS");
+        TestDb.Query(Db, "INSERT INTO FHL_OrdenSalida (ID_Incidencia, Osa_Orden, Osa_Referencia, Osa_FechaEmbarque, Osa_Guia, Osa_Peso, Osa_Bultos, Osa_ContactoEntrega, Osa_Area) " +
+            "VALUES (@p0, @p1, @p2, '2026-04-06 10:00', 'GUIA-77', 125.5, 4, 'Tienda Centro', 'Av. Juarez 100')", t, "ORD-" + t, po);
+        TestDb.Query(Db, "INSERT INTO FHL_OrdenSalidaDetalle (ID_OrdenSalida, ID_Incidencia, ID_Producto, Osd_Cantidad, Osd_Lote) " +
+            "SELECT ID_OrdenSalida, ID_Incidencia, 5001, 10, 'L-1' FROM FHL_OrdenSalida WHERE ID_Incidencia = @p0 UNION ALL " +
+            "SELECT ID_OrdenSalida, ID_Incidencia, 5002, 3, 'L-2' FROM FHL_OrdenSalida WHERE ID_Incidencia = @p0", t);
+        return t;
+    }
+
+    [Fact]
+    public void Edi945_SeCargaDeLaOrdenSeGuardaYElArchivoTieneSusSegmentos()
+    {
+        ProcessesITests.Sesion(Db);
+        string po = TestDb.Unique("PO"), t = Orden(po);
+        var w = new clsMELVIFEN_EDI_Writer { BaseDeDatos = Db, ID_Incidencia = t, ID_PersonaUsuario = 1 };
+        Assert.True(w.Edi_945_CargaDesdeIncidencia(), w.MensajeDeResultado);
+        Assert.True(w.Edi_945_Guarda(), w.MensajeDeResultado);
+        Assert.True(w.generaTxt(), w.MensajeDeResultado);
+
+        string archivo = "c:\\tmp\\Edi945\\Edi_945_" + t + "_" + w.ID_Edi_945 + ".txt";
+        string[] seg = File.ReadAllText(archivo).Split(new[] { "~\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+        Assert.StartsWith("ISA*00*", seg[0]);
+        Assert.Contains(seg, s => s == "ST*945*0001");
+        Assert.Contains(seg, s => s.StartsWith("W06*F*ORD-" + t + "*20260406*" + t) && s.EndsWith("*" + po));
+        Assert.Equal(2, seg.Count(s => s.StartsWith("LX*")));
+        Assert.Contains(seg, s => s.StartsWith("W12*CC*10*10*0*EA*000000005001*VN*5001"));
+        Assert.Contains(seg, s => s == "N9*LT*L-2");
+        Assert.Contains(seg, s => s.StartsWith("W03*13*125.5*KG"));
+        Assert.Contains(seg, s => s.StartsWith("IEA*1*" + w.ID_Edi_945.ToString("000000000")));
+
+        Assert.Equal(2, Convert.ToInt32(TestDb.Query(Db, "SELECT COUNT(*) FROM MELVIFEN_Edi_945_Detalle WHERE ID_Edi_945 = @p0", w.ID_Edi_945).Rows[0][0]));
+        Assert.Equal(po, TestDb.Query(Db, "SELECT Edi_945_W0606 FROM MELVIFEN_Edi_945 WHERE ID_Edi_945 = @p0", w.ID_Edi_945).Rows[0][0]);
+
+        // an unknown ticket is refused
+        var x = new clsMELVIFEN_EDI_Writer { BaseDeDatos = Db, ID_Incidencia = TestDb.Unique("NO"), ID_PersonaUsuario = 1 };
+        Assert.False(x.Edi_945_CargaDesdeIncidencia());
+    }
+}
