@@ -41,6 +41,7 @@ public class IntegrationsTestsEdi
         Assert.Contains(seg, s => s == "N9*LT*L-2");
         Assert.Contains(seg, s => s.StartsWith("W03*13*125.5*KG"));
         Assert.Contains(seg, s => s.StartsWith("IEA*1*" + w.ID_Edi_945.ToString("000000000")));
+        Assert.Equal("SE*" + (seg.Length - 4) + "*0001", seg[seg.Length - 3]); // segments from ST to SE
 
         Assert.Equal(2, Convert.ToInt32(TestDb.Query(Db, "SELECT COUNT(*) FROM MELVIFEN_Edi_945_Detalle WHERE ID_Edi_945 = @p0", w.ID_Edi_945).Rows[0][0]));
         Assert.Equal(po, TestDb.Query(Db, "SELECT Edi_945_W0606 FROM MELVIFEN_Edi_945 WHERE ID_Edi_945 = @p0", w.ID_Edi_945).Rows[0][0]);
