@@ -50,4 +50,24 @@ public class IntegrationsTestsEdi
         var x = new clsMELVIFEN_EDI_Writer { BaseDeDatos = Db, ID_Incidencia = TestDb.Unique("NO"), ID_PersonaUsuario = 1 };
         Assert.False(x.Edi_945_CargaDesdeIncidencia());
     }
+
+    [Fact]
+    public void Edi945_PorManifiesto_GeneraUnArchivoPorOrden()
+    {
+        ProcessesITests.Sesion(Db);
+        string m = TestDb.Unique("MAN"), o1 = Orden("P1"), o2 = Orden("P2");
+        TestDb.Query("FH_DISTRIBUCION", "INSERT INTO FHL_Manifiesto (ID_Incidencia) VALUES (@p0)", m);
+        TestDb.Query("FH_DISTRIBUCION", "INSERT INTO FHL_ManifiestoDetalle (ID_Manifiesto, ID_IncidenciaTicket, Mad_BaseDatos, Mad_Secuencia) " +
+            "SELECT ID_Manifiesto, @p1, @p3, 1 FROM FHL_Manifiesto WHERE ID_Incidencia = @p0 UNION ALL SELECT ID_Manifiesto, @p2, @p3, 2 FROM FHL_Manifiesto WHERE ID_Incidencia = @p0", m, o1, o2, Db);
+        var w = new clsMELVIFEN_EDI_Writer { ID_IncidenciaManifiesto = m };
+        Assert.True(w.Edi_945_GeneraDesdeManifiesto(), w.MensajeDeResultado);
+        Assert.Equal("2 transacciones EDI - 945 generadas.", w.MensajeDeResultado);
+        foreach (var o in new[] { o1, o2 })
+        {
+            var id = TestDb.Query(Db, "SELECT ID_Edi_945 FROM MELVIFEN_Edi_945 WHERE ID_Incidencia = @p0", o);
+            Assert.Single(id.Rows); // the trial save was rolled back
+            Assert.Contains("W06*F*ORD-" + o, File.ReadAllText("c:\\tmp\\Edi945\\Edi_945_" + o + "_" + id.Rows[0][0] + ".txt"));
+        }
+        Assert.False(new clsMELVIFEN_EDI_Writer { ID_IncidenciaManifiesto = TestDb.Unique("NO") }.Edi_945_GeneraDesdeManifiesto());
+    }
 }
