@@ -70,4 +70,27 @@ public class IntegrationsTestsEdi
         }
         Assert.False(new clsMELVIFEN_EDI_Writer { ID_IncidenciaManifiesto = TestDb.Unique("NO") }.Edi_945_GeneraDesdeManifiesto());
     }
+
+    [Fact]
+    public void Empaque_GuardaPaquetesYSusLineasSinPasarDeLoPedido()
+    {
+        string t = Orden(TestDb.Unique("PO"));
+        var e = new Wms_Classes.clsMELVIFEN_Prc_Empaque { BasedeDatos = Db, id_incidencia = t, ID_PersonaUsuario = 1, NEmpaque = "CAJA-1", ID_Estatus = 1, ID_TipoCaja = 2 };
+        Assert.Equal("Tienda Centro", e.CargaTiendas().Tables[0].Rows[0]["Tienda"]);
+        var g = e.GuardaEmpaque().Tables[0].Rows[0];
+        Assert.Equal(0, Convert.ToInt32(g["Error"]));
+        e.id_OrdenSalidaDetalleEmpaque = Convert.ToInt32(g["ID_OrdenSalidaDetalleEmpaque"]);
+        Assert.Equal(0, Convert.ToInt32(e.GuardaEmpaque().Tables[0].Rows[0]["Error"])); // saved again with its id: an update
+
+        e.id_producto = 5001; e.cantidad = 6; e.id_procesado = 1;
+        Assert.Equal(0, Convert.ToInt32(e.GuardaDetalleEmpaque().Tables[0].Rows[0]["Error"]));
+        e.cantidad = 5; // only 4 of 10 left
+        Assert.Contains("excede", e.GuardaDetalleEmpaque().Tables[0].Rows[0]["ErrorDesc"].ToString());
+
+        Assert.Equal(6m, Convert.ToDecimal(e.CargaDetalleEmpaque().Tables[0].Rows.Cast<DataRow>().Single()["Cantidad"]));
+        var prod = e.CargaProducto().Tables[0].Rows.Cast<DataRow>().Single(r => Convert.ToInt32(r["ID_Producto"]) == 5001);
+        Assert.Equal(6m, Convert.ToDecimal(prod["Empacado"]));
+        Assert.Single(e.CargaEmpaque().Tables[0].Rows);
+        Assert.Equal(4, e.CargaTipoEmpaque().Tables[0].Rows.Count);
+    }
 }
