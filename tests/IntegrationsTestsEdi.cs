@@ -93,4 +93,21 @@ public class IntegrationsTestsEdi
         Assert.Single(e.CargaEmpaque().Tables[0].Rows);
         Assert.Equal(4, e.CargaTipoEmpaque().Tables[0].Rows.Count);
     }
+
+    [Fact]
+    public void Facturacion_GuardaElPedidoDeVentaYReportaPorDestino()
+    {
+        string pv = TestDb.Unique("PV");
+        var f = new Wms_Classes.clsMELVIFEN_Prc_Facturacion { DataBase = Db, ConsecutivoPV = pv, NoInventario = "INV-1", ID_Departamento = 3, ID_Moneda = "USD", Referencia = "REF-1", ID_RecID = 5001 };
+        Assert.True(f.GuardaPedidoVenta(), f.MensajeDeResultado);
+        Assert.Equal("USD", TestDb.Query(Db, "SELECT ID_Moneda FROM MELVIFEN_PedidoVentaCab WHERE Pvc_ConsecutivoPV = @p0", pv).Rows[0][0]);
+        Assert.False(new Wms_Classes.clsMELVIFEN_Prc_Facturacion { DataBase = Db, ID_Moneda = "USD" }.GuardaPedidoVenta());
+
+        string t = Orden(TestDb.Unique("PO")), destino = TestDb.Unique("Tienda ");
+        TestDb.Query(Db, "UPDATE FHL_OrdenSalida SET Osa_ContactoEntrega = @p1 WHERE ID_Incidencia = @p0", t, destino);
+        TestDb.Query(Db, "INSERT INTO MELVIFEN_IngresoEgreso (ID_Incidencia, ID_Concepto, ID_Estatus, Ieg_Importe, Ieg_Iva, Ieg_ImporteConIva) VALUES (@p0, 1, 1, 100, 16, 116)", t);
+        var r = new Wms_Classes.clsMELVIFEN_Prc_Facturacion { DataBase = Db, FechaInicio = DateTime.Today.AddDays(-1), FechaTermino = DateTime.Today.AddDays(1) }
+            .consultaFacturacionDestinos().Tables[0].Rows.Cast<DataRow>().Single(x => x["Destino"].ToString() == destino);
+        Assert.Equal(116m, Convert.ToDecimal(r["ImporteConIva"]));
+    }
 }
