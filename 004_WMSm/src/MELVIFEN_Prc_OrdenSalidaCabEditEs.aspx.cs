@@ -398,7 +398,7 @@ namespace WMS_m
             int intID_EntidadNegocio;
             int intID_EntidadNegocioDireccion;
             string strScripts = "";
-            clsMELVIFEN_Cat_Producto oProducto = new clsMELVIFEN_Cat_Producto();
+            clsFHL_Cat_Producto oProducto = new clsFHL_Cat_Producto();
             oProducto.BasedeDatos = HttpContext.Current.Session["sBase"].ToString().Trim();
             oProducto.Prd_ClaveProducto = this.txtBuscaProducto.Value.Trim();
             oProducto.ID_ProductoFamiliaConsultaDetalle = _ID_ProductoFamiliaConsultaDetalle;
@@ -1273,7 +1273,7 @@ namespace WMS_m
 
             List<Producto_Disponible> lstDevol = new List<Producto_Disponible>();
  
-            clsMELVIFEN_Cat_Producto oProducto = new clsMELVIFEN_Cat_Producto();
+            clsFHL_Cat_Producto oProducto = new clsFHL_Cat_Producto();
             oProducto.BasedeDatos = HttpContext.Current.Session["sBase"].ToString().Trim();
             oProducto.Prd_ClaveProducto = strBusqueda.Trim();
             oProducto.ID_PersonaUsuario = int.Parse(HttpContext.Current.Session["ID_Persona"].ToString());
