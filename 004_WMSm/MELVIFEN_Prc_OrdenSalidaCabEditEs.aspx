@@ -128,6 +128,8 @@
         function cambiaCapturaSegunProcedimientoDistribucion(inicio) { }
         function afterModalShown() { }
         wmsPickRows('<%= grdOrdenSalidaDetalle.ClientID %>', '<%= txtID_OrdenSalidaDetalle.ClientID %>', 0);
+        wmsPickRows('<%= grdOrdenSalidaDetalle.ClientID %>', '<%= txtID_Producto.ClientID %>', 1);
+        wmsPickRows('<%= grdOrdenSalidaDetalle.ClientID %>', '<%= txtCantidadEdita.ClientID %>', 4);
         wmsPickMany('<%= grdDetalleMasivo.ClientID %>', '<%= txtID_Producto_Seleccionado.ClientID %>', 'ID_Producto', 4);
     </script>
 </asp:Content>

@@ -125,7 +125,7 @@ public class clsMELVIFEN_WS_Interfaz : clsFHL_ClaseBase
 
         try
         {
-            String _url = "https://gateway.partner.example:4080/int/services/SOAP/Mexico3PL/v1";
+            String _url = System.Configuration.ConfigurationManager.AppSettings["PartnerGatewayUrl"] ?? "https://gateway.partner.example:4080/int/services/SOAP/Mexico3PL/v1";
             clsFHL_Bitacora_Base.Escribe("_url : " + _url);
             String _action = "http://integration.partner.example/int/services/mexico3pl/v1/MEXICO3PLPortType/" + XML;
             clsFHL_Bitacora_Base.Escribe("_action : " + _action);

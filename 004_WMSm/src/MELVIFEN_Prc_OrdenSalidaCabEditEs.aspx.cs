@@ -889,7 +889,7 @@ namespace WMS_m
         }
         protected void imgEditaPartida_Click(object sender, ImageClickEventArgs e)
         {
-            guardaDetalleUnitario(txtID_Producto.Value.Trim(), txtCantidadEdita.Value.Trim());
+            guardaDetalleUnitario(txtID_Producto.Value.Trim(), txtCantidadEdita.Value.Trim(), txtID_OrdenSalidaDetalle.Value.Trim());
         }
 
         protected void imgGuardaDetalleMasivo_Click(object sender, ImageClickEventArgs e)

@@ -11,14 +11,15 @@ ALTER TABLE FHL_OrdenSalida
 ALTER TABLE FHL_OrdenSalidaDetalle
   ADD COLUMN IF NOT EXISTS Osd_Serie VARCHAR(100) NULL;
 
--- the origin client cls_FHL_Combos.EntidadNegocio_CargaClienteOrigen looks for, with one address
+-- the origin client cls_FHL_Combos.EntidadNegocio_CargaClienteOrigen looks for, with address 1:
+-- EntidadNegocioDireccion_CargaCombo selects address "1" in every address list it binds, and the
+-- origin's address list is bound twice when a saved order opens, so address 1 must be the origin's.
 INSERT INTO MELVIFEN_EntidadNegocio (Ene_RazonSocial, ID_Estatus)
   SELECT 'FENRADEX LOGISTICA', 1 FROM DUAL
   WHERE NOT EXISTS (SELECT 1 FROM MELVIFEN_EntidadNegocio WHERE Ene_RazonSocial = 'FENRADEX LOGISTICA');
-INSERT INTO FHL_EntidadNegocioDireccion (ID_EntidadNegocio, End_Calle, End_contacto, ID_Estatus)
-  SELECT e.ID_EntidadNegocio, 'Almacen central', 'Recepcion', 1 FROM MELVIFEN_EntidadNegocio e
-  WHERE e.Ene_RazonSocial = 'FENRADEX LOGISTICA'
-    AND NOT EXISTS (SELECT 1 FROM FHL_EntidadNegocioDireccion d WHERE d.ID_EntidadNegocio = e.ID_EntidadNegocio);
+INSERT INTO FHL_EntidadNegocioDireccion (ID_EntidadNegocioDireccion, ID_EntidadNegocio, End_Calle, End_contacto, ID_Estatus)
+  SELECT 1, MIN(e.ID_EntidadNegocio), 'Almacen central', 'Recepcion', 1 FROM MELVIFEN_EntidadNegocio e WHERE e.Ene_RazonSocial = 'FENRADEX LOGISTICA'
+  ON DUPLICATE KEY UPDATE ID_EntidadNegocio = VALUES(ID_EntidadNegocio), End_Calle = VALUES(End_Calle), End_contacto = VALUES(End_contacto), ID_Estatus = 1;
 
 -- GuardaOrdenSalida: every argument arrives as text (bools as 'True'/'False', dates 'yyyyMMdd[ HH:mm]').
 -- An empty @ID_Incidencia makes a new order ("yymm-<id>"); otherwise that order is updated.

@@ -124,7 +124,8 @@ END //
 DELIMITER ;
 
 -- clsMELVIFEN_Cat_Cliente.CargaCombo: exec ... 1,-88888,'text'. Mode 1 = combo of the active
--- entities; ID -88888 = all; the text is a part of Ene_RazonSocial. Read: ID_EntidadNegocio, Ene_RazonSocial.
+-- entities; ID -88888 = all; the text is a part of Ene_RazonSocial or an entity's id (the order editor
+-- reloads a saved order's clients by their id). Read: ID_EntidadNegocio, Ene_RazonSocial.
 DROP PROCEDURE IF EXISTS sp_MELVIFEN_ConsultaCatCliente;
 DELIMITER //
 CREATE PROCEDURE sp_MELVIFEN_ConsultaCatCliente(IN Tipo INT, IN ID_EntidadNegocio INT, IN Ene_RazonSocial VARCHAR(250))
@@ -134,7 +135,7 @@ BEGIN
   FROM MELVIFEN_EntidadNegocio e
   WHERE e.ID_Estatus = 1
     AND (IFNULL(ID_EntidadNegocio, 0) <= 0 OR e.ID_EntidadNegocio = ID_EntidadNegocio)
-    AND (vDesc IS NULL OR e.Ene_RazonSocial LIKE CONCAT('%', vDesc, '%'))
+    AND (vDesc IS NULL OR e.Ene_RazonSocial LIKE CONCAT('%', vDesc, '%') OR CAST(e.ID_EntidadNegocio AS CHAR) = vDesc)
   ORDER BY e.Ene_RazonSocial;
 END //
 DELIMITER ;
