@@ -202,6 +202,14 @@ public class OrderEditorTests
         Assert.Equal(new[] { s.ProdB }, s.B.Rows("grdDisponibleValida").Select(r => r[2]));
         Assert.Empty(TestDb.Query(Db, "SELECT 1 FROM FHL_OrdenSalida WHERE ID_Incidencia = @p0 AND Osa_FechaEnvioOperacion IS NOT NULL", ticket).Rows);
 
+        // the partner refuses an order without its reference: nothing is sent
+        s.B.Post(Cph + "imgGuardar", Cph + "txtOsa_Referencia", "");
+        Assert.Equal("Datos guardados con éxito.", s.B.Message);
+        s.B.Post(Cph + "imgEnviarConDisponibleParcial");
+        Assert.Equal("No fue posible enviar la orden debido a un error en el Web Service de Boston. La orden no trae referencia", s.B.Message);
+        Assert.Empty(TestDb.Query(Db, "SELECT 1 FROM FHL_OrdenSalida WHERE ID_Incidencia = @p0 AND Osa_FechaEnvioOperacion IS NOT NULL", ticket).Rows);
+
+        s.B.Post(Cph + "imgGuardar", Cph + "txtOsa_Referencia", "Ref " + s.K);
         s.B.Post(Cph + "imgEnviarConDisponibleParcial");
         Assert.Equal("Orden " + ticket + " enviada a operación", s.B.Message);
         string received = new HttpClient().GetStringAsync(Partner + "/received").Result;

@@ -1,14 +1,17 @@
 // Stand-in for the partner's SOAP gateway that clsMELVIFEN_WS_Interfaz.Envia posts an order's
 // MELVIFEN_Wst_44 message to (the code's fixed https address; Web.config's PartnerGatewayUrl points
 // it here). Each POST is kept and answered as ProcesaRespuesta reads it: MELVIFEN_Wst_03 with
-// ID_Estatus 340 (accepted, a new UUIDReferencia) or 341 with a message (a message without lines).
+// ID_Estatus 340 (accepted, a new UUIDReferencia) or 341 with a message (an order without lines
+// or without its reference).
 // GET /received shows what it received (SOAPAction, Authorization and body of each POST, oldest first).
 //   dotnet PartnerGateway.dll [--port 8096]
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Text;
+using System.Xml.Linq;
 
 static class Program
 {
@@ -43,10 +46,12 @@ static class Program
         string entry = "SOAPAction: " + ctx.Request.Headers["SOAPAction"] + "\nAuthorization: " + ctx.Request.Headers["Authorization"] + "\n" + body;
         lock (Received) Received.Add(entry);
         Console.WriteLine(entry);
-        bool lines = body.Contains("<Partida>");
-        string estatus = lines ? "340" : "341";
-        string mensaje = lines ? "Orden recibida" : "La orden no trae partidas";
-        string referencia = lines ? Guid.NewGuid().ToString() : "";
+        var xml = XDocument.Parse(body);
+        string mensaje = !xml.Descendants().Any(e => e.Name.LocalName == "Partida") ? "La orden no trae partidas"
+            : xml.Descendants().Where(e => e.Name.LocalName == "Referencia").All(e => e.Value.Trim() == "") ? "La orden no trae referencia" : null;
+        string estatus = mensaje == null ? "340" : "341";
+        string referencia = mensaje == null ? Guid.NewGuid().ToString() : "";
+        if (mensaje == null) mensaje = "Orden recibida";
         answer = "<soapenv:Envelope xmlns:soapenv=\"http://schemas.xmlsoap.org/soap/envelope/\"><soapenv:Body><MELVIFEN_Wst_03>"
             + "<MELVIFEN_Wst_03_Header><ID_Estatus>" + estatus + "</ID_Estatus></MELVIFEN_Wst_03_Header>"
             + "<Wst_03_Detail><Mensaje>" + mensaje + "</Mensaje><UUIDReferencia>" + referencia + "</UUIDReferencia></Wst_03_Detail>"
