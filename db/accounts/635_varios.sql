@@ -326,13 +326,7 @@ proc: BEGIN
 END //
 DELIMITER ;
 
-DROP PROCEDURE IF EXISTS sp_MELVIFEN_PersonaProductoFavorito_Consulta;
-DELIMITER //
-CREATE PROCEDURE sp_MELVIFEN_PersonaProductoFavorito_Consulta(IN ID_Persona INT)
-BEGIN
-  SELECT f.ID_Persona, f.ID_Producto, f.ID_Estatus FROM MELVIFEN_PersonaProductoFavorito f WHERE f.ID_Persona = ID_Persona ORDER BY f.ID_Producto;
-END //
-DELIMITER ;
+-- sp_MELVIFEN_PersonaProductoFavorito_Consulta is in 320_ordensalida_edit.sql (the order editor's favourites list).
 
 -- Execute sp_MELVIFEN_ProductoValuado op, usuario, id, producto, tipoValor, valorGrupo, entidad, moneda, valor
 -- op 0 query (0/'' = any), 1 save (id 0 = new), 2 value groups, 3 value types, 4 group types, 5 currencies.
