@@ -10,7 +10,7 @@ set -euo pipefail
 ROOT="$(cd "$(dirname "${BASH_SOURCE[0]}")" && pwd)"
 RUN="$ROOT/.run"
 HOST=127.0.0.1 DB_PORT=${DB_PORT:-3306} TDS_PORT=${TDS_PORT:-1433}
-FCGI_PORT=${FCGI_PORT:-9000} WEB_PORT=${WEB_PORT:-8080} SHOP_PORT=8095 SMTP_PORT=2525
+FCGI_PORT=${FCGI_PORT:-9000} WEB_PORT=${WEB_PORT:-8080} SHOP_PORT=8095 SMTP_PORT=2525 PARTNER_PORT=8096
 ME="$(id -un)"
 cd "$ROOT"
 mkdir -p "$RUN"
@@ -116,6 +116,17 @@ start_shop() {
   wait_port $SHOP_PORT "shop stand-in" shop
 }
 
+# --- the partner's SOAP gateway stand-in (stubs/PartnerGateway, for clsMELVIFEN_WS_Interfaz) -----
+start_partner() {
+  if port_open $PARTNER_PORT; then log "partner gateway stand-in already answers on $HOST:$PARTNER_PORT"; return; fi
+  dotnet build stubs/PartnerGateway/PartnerGateway.csproj -c Release -nologo >"$RUN/partner-build.log" 2>&1 \
+    || { tail -n 30 "$RUN/partner-build.log"; die "stubs/PartnerGateway does not build"; }
+  log "starting the partner gateway stand-in on $HOST:$PARTNER_PORT"
+  setsid nohup dotnet stubs/PartnerGateway/bin/Release/net10.0/PartnerGateway.dll --port $PARTNER_PORT </dev/null >"$RUN/partner.log" 2>&1 &
+  echo $! > "$RUN/partner.pid"
+  wait_port $PARTNER_PORT "partner gateway stand-in" partner
+}
+
 # --- a mail server stand-in (stubs/Smtp): each message becomes an .eml file in .run/mail -----
 start_smtp() {
   if port_open $SMTP_PORT; then log "mail stand-in already answers on $HOST:$SMTP_PORT"; return; fi
@@ -178,6 +189,7 @@ stop_one() { # pidname label
 stop_all() {
   stop_one nginx nginx
   stop_one fastcgi fastcgi-mono-server4
+  stop_one partner "partner gateway stand-in"
   stop_one smtp "mail stand-in"
   stop_one shop "shop stand-in"
   stop_one sqlserver "SQL Server stand-in"
@@ -188,14 +200,14 @@ case "${1:-}" in
   db)    start_mariadb; start_sqlserver ;;
   web)   start_web; print_urls ;;
   test)
-    build; start_mariadb; start_sqlserver; start_shop; start_smtp; start_web
+    build; start_mariadb; start_sqlserver; start_shop; start_smtp; start_partner; start_web
     if [ ! -f tests/Tests.csproj ]; then log "SKIP tests: tests/Tests.csproj not there yet"; exit 0; fi
     set +e
     dotnet test tests/Tests.csproj -c Release
     rc=$?
     log "tests exit code $rc"
     exit $rc ;;
-  start) build; start_mariadb; start_sqlserver; start_shop; start_smtp; start_web; print_urls ;;
+  start) build; start_mariadb; start_sqlserver; start_shop; start_smtp; start_partner; start_web; print_urls ;;
   stop)  stop_all ;;
   *)     sed -n '2,8s/^# \{0,1\}//p' "$0"; exit 2 ;;
 esac
