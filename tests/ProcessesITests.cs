@@ -387,4 +387,34 @@ public class ProcessesITests
         Assert.True(oe.GuardaOrdenEntrada(), oe.Error_OrdenEntrada);
         Assert.Empty(sin.Consulta_OrdenRecepcion_SinEntrada().Tables[0].Rows);
     }
+
+    [Fact]
+    public void Vehicle_service_order_is_saved_loaded_and_notified_and_planning_status_is_read_by_range_and_day()
+    {
+        Sesion(Db);
+        int vehiculo = Producto();
+        var sv = Vacios(new clsFHL_Prc_OrdenServicioVehicular { BasedeDatos = Db, ID_Vehiculo = vehiculo, ID_Procedimiento = 1, ID_PersonaUsuariuo = 1,
+            ID_PersonaOperador = 4, Osv_FechaInicio = new DateTime(2026, 1, 5), Osv_HoraFechaInicio = "08:00",
+            Osv_FechaEstimadaTerminoVehiculo = new DateTime(2026, 1, 6), Osv_HoraFechaEstimadaTerminoVehiculo = "18:00",
+            Osv_FechaEstimadaTerminoOperador = new DateTime(2026, 1, 6), Osv_HoraFechaEstimadaTerminoOperador = "18:00",
+            Osv_Importe = "1500.5", Osv_TrabajoARealizar = "frenos" });
+        var g = sv.GuardarServicioVehicular().Tables[0];
+        Assert.Equal("0", g.Rows[0]["Error"].ToString());
+        string ticket = g.Rows[0]["ID_Incidencia"].ToString();
+        var carga = new clsFHL_Prc_OrdenServicioVehicular { BasedeDatos = Db, ID_Vehiculo = vehiculo, FechaInicio = "", FechaTermino = "" }.CargaOrdenServicioVehicular().Tables[0];
+        Assert.Equal(ticket, carga.Rows[0]["ID_Incidencia"]);
+        Assert.Equal(1500.50m, carga.Rows[0]["Osv_Importe"]);
+        Assert.Equal(new DateTime(2026, 1, 6, 18, 0, 0), carga.Rows[0]["Osv_FechaEstimadaTerminoVehiculo"]);
+        sv.EnviaNotificacionInicioServicio(ticket);
+        sv.Osv_FechaTermino = new DateTime(2026, 1, 4); sv.Osv_HoraFechaTermino = "00:00";
+        Assert.Equal("2", sv.GuardarServicioVehicular().Tables[0].Rows[0]["Error"].ToString());   // ends before it starts
+
+        int persona = Producto();
+        TestDb.Query(Db, "INSERT INTO FHL_Planeacion (ID_Persona, Pla_Referencia, Pla_FechaInicio, ID_Estatus) VALUES (@p0, 'ruta', @p1, 1), (@p0, 'ruta', @p2, 3)",
+            persona, DateTime.Today.AddHours(10), new DateTime(2026, 1, 5, 9, 0, 0));
+        var pl = new clsFHL_Prc_Planeacion { BasedeDatos = Db, ID_Persona = persona, ID_Incidencia = "", Referencia = "" };
+        Assert.Equal(2, pl.PlaneacionEstatusConsulta().Tables[0].Rows.Count);     // no end date set: no upper bound
+        Assert.Equal(2, pl.PlaneacionEstatusConsultaDia().Tables[0].Rows.Count);
+        Assert.Single(pl.PlaneacionEstatusConsultaDíaGrid().Tables[0].Select("ID_Persona = " + persona));   // today
+    }
 }

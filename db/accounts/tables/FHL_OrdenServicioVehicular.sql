@@ -1,0 +1,28 @@
+-- Vehicle service orders (clsFHL_Prc_OrdenServicioVehicular). ID_Estatus 1 = scheduled (pending approval) unless sent.
+CREATE TABLE IF NOT EXISTS FHL_OrdenServicioVehicular (
+  ID_OrdenServicioVehicular INT AUTO_INCREMENT PRIMARY KEY,
+  ID_Incidencia          VARCHAR(30) NOT NULL UNIQUE,
+  ID_Vehiculo            INT NULL,
+  ID_Procedimiento       INT NULL,
+  ID_PersonaUsuario      INT NULL,
+  ID_EntidadNegocioProveedor INT NULL,
+  ID_Moneda              INT NULL,
+  ID_PersonaOperador     INT NULL,
+  ID_Estatus             INT NOT NULL DEFAULT 1,
+  ID_PersonaEntidad      INT NULL,
+  ID_NivelCombustible    INT NULL,
+  ID_MotivoOrdServVehicular INT NULL,
+  Osv_ContactoProveedor  VARCHAR(150) NULL,
+  Osv_FechaInicio        DATETIME NULL,
+  Osv_FechaTermino       DATETIME NULL,
+  Osv_FechaEstimadaTerminoVehiculo DATETIME NULL,
+  Osv_FechaEstimadaTerminoOperador DATETIME NULL,
+  Osv_Documento          VARCHAR(100) NULL,
+  Osv_Importe            DECIMAL(18,2) NULL,
+  Osv_ImporteIVA         DECIMAL(18,2) NULL,
+  Osv_Kilometraje        INT NULL,
+  Osv_TrabajoARealizar   VARCHAR(1000) NULL,
+  Osv_PreAprobar         TINYINT NOT NULL DEFAULT 0,
+  Inc_Notas              VARCHAR(1000) NULL,
+  Osv_FechaRegistro      DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
