@@ -417,4 +417,42 @@ public class ProcessesITests
         Assert.Equal(2, pl.PlaneacionEstatusConsultaDia().Tables[0].Rows.Count);
         Assert.Single(pl.PlaneacionEstatusConsultaDíaGrid().Tables[0].Select("ID_Persona = " + persona));   // today
     }
+
+    [Fact]
+    public void Organisation_is_saved_found_listed_for_its_user_configured_and_resolves_its_database_and_employee_events_close_once()
+    {
+        string rfc = TestDb.Unique("R");
+        var pe = new clsFHL_Cat_PersonaEntidad { BasedeDatos = Db, Pem_RazonSocial = "Razon " + rfc, Pem_RFC = rfc, Pem_Direccion = "Calle 1", Pem_Alias = rfc, ID_PersonaUsuario = 1 };
+        var g = pe.GuardaPersonaEntidadADS().Tables[0];
+        Assert.Equal("0", g.Rows[0]["Error"].ToString());
+        int id = Convert.ToInt32(g.Rows[0]["ID_PersonaEntidad"]);
+        var otra = new clsFHL_Cat_PersonaEntidad { BasedeDatos = Db, Pem_RazonSocial = "Otra", Pem_RFC = rfc, Pem_Direccion = "c", Pem_Alias = "o" };
+        Assert.Contains("RFC", otra.GuardaPersonaEntidadADS().Tables[0].Rows[0]["ErrorDesc"].ToString());
+        var busca = new clsFHL_Cat_PersonaEntidad { BasedeDatos = Db, Pem_Alias = rfc, TipoBusqueda = 0 };
+        Assert.Equal(id, Convert.ToInt32(busca.ConsultaPersonaEntidad().Tables[0].Rows[0]["ID_PersonaEntidad"]));
+        Assert.Equal(id, Convert.ToInt32(busca.ConsultaPersonaEntidadADS().Tables[0].Rows[0]["ID_PersonaEntidad"]));
+        int usuario = Producto();
+        TestDb.Query("FH_ADS", "INSERT INTO FHL_PersonaEntidadUsuario (ID_PersonaUsuario, ID_PersonaEntidad) VALUES (@p0, @p1)", usuario, id);
+        var porUsuario = new clsFHL_Cat_PersonaEntidad { BasedeDatos = Db, ID_Persona = usuario }.CargaPersonaEntidadPorUsuario().Tables[0];
+        Assert.Equal(id, Convert.ToInt32(porUsuario.Rows[0]["ID_PersonaEntidad"]));
+        Assert.Single(new clsFHL_Cat_PersonaEntidad { BasedeDatos = Db }.CargaCombo().Tables[0].Select("ID_PersonaEntidad = " + id));
+
+        var op = new clsFHL_Cat_PersonaEntidad { BasedeDatos = Db, ID_PersonaEntidad = id, ID_Cedis = 3, ID_OpcionConfiguracion = 9, ID_PersonaUsuario = 1, DevuelveSet = true };
+        Assert.Equal("0", op.GuardaOpcionPorCedis().Tables[0].Rows[0]["Error"].ToString());
+        Assert.Single(op.CargaOpcionPorCedis().Tables[0].Rows);
+        Assert.Single(new clsFHL_Cat_PersonaEntidad { ID_PersonaEntidad = id, ID_Cedis = 3 }.PersonaEntidadTarifaEdicion().Tables[0].Rows);
+        Assert.Equal("FH_TALRANO", new clsFHL_Cat_PersonaEntidad { ID_PersonaEntidad = 2 }.obtenerBaseDeDatos());
+
+        var ev = Vacios(new clsFHL_Cat_PersonaEvento { BasedeDatos = Db, ID_Incidencia = "", ID_PersonaEmpleado = usuario, ID_EstatusEvento = 1, ID_PersonaUsuario = 1,
+            Pev_FechaInicial = new DateTime(2026, 2, 2), Pev_FechaTermino = new DateTime(2026, 2, 4), Pev_CantidadDias = 3, Pev_Motivo = "vacaciones" });
+        var ge = ev.GuardaPersonaEvento().Tables[0];
+        Assert.Equal("0", ge.Rows[0]["Error"].ToString());
+        var ticket = ge.Rows[0]["ID_Incidencia"].ToString();
+        var lista = Vacios(new clsFHL_Cat_PersonaEvento { BasedeDatos = Db, ID_Incidencia = ticket }).CargaPersonaEvento().Tables[0];
+        Assert.Equal("vacaciones", lista.Rows[0]["Pev_Motivo"]);
+        ev.ID_Incidencia = ticket;
+        Assert.True(ev.TerminaTicket());
+        Assert.False(ev.TerminaTicket());
+        Assert.Equal(3m, Convert.ToDecimal(ev.CargaPersonaInfo().Tables[0].Rows[0]["DiasTomados"]));
+    }
 }
