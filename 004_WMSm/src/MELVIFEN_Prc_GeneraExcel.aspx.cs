@@ -308,6 +308,7 @@ public class MELVIFEN_Prc_GeneraExcel : System.Web.UI.Page
         if (Session["sBase"].ToString().Trim().ToUpper() == "FH_TALTEDEX" && lsPlantilla.Trim() == "FH_Rpt_Plantillas_Entradas")
         {
             clsFHL_prc_OrdenEntrada oOEntrada = new clsFHL_prc_OrdenEntrada();
+            oOEntrada.BasedeDatos = Session["sBase"].ToString();
             oOEntrada.ID_Incidencia = Session["ID_Incidencia"].ToString();
             oOEntrada.Ruta = Session["Archivo"].ToString();
             oOEntrada.EnviaCorreo();
