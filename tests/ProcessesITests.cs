@@ -268,6 +268,25 @@ public class ProcessesITests
         Assert.Equal(2, oe.BultosPorPallet().Tables[0].Rows.Count);
         Assert.True(oe.Afecta_Entrada(), oe.Error_OrdenEntrada);  // the rest of the ticket
         Assert.Equal("2", TestDb.Query(Db, "SELECT ID_Estatus FROM FHL_OrdenEntrada WHERE ID_Incidencia = @p0", oe.ID_Incidencia).Rows[0][0].ToString());
+        oe.ID_InconformidadCIL = 3;
+        Assert.False(oe.EditaOrdenEntradaCIL());                  // a posted receipt is not edited
+        Assert.Contains("afectada", oe.Error_OrdenEntrada);
+    }
+
+    [Fact]
+    public void Receipt_CIL_header_is_saved_with_its_nonconformity_and_edited()
+    {
+        string r = TestDb.Unique("CIL");
+        var oe = Vacios(new clsFHL_prc_OrdenEntrada { BasedeDatos = Db, ID_Incidencia = "", ID_PersonaEntidad = 2, ID_PersonaUsuario = 1, ID_Estatus = 1,
+            Oen_Referencia = r, ID_InconformidadCIL = 5 });
+        Assert.True(oe.GuardaOrdenEntradaCIL(), oe.Error_OrdenEntrada);
+        oe.Oen_Referencia = r + "-b"; oe.ID_InconformidadCIL = 6; oe.Oen_FechaLlegadaAlmacen = new DateTime(2026, 1, 7, 9, 30, 0);
+        Assert.True(oe.EditaOrdenEntradaCIL(), oe.Error_OrdenEntrada);
+        var fila = TestDb.Query(Db, "SELECT Oen_Referencia, ID_Inconformidad, ID_Almacen, Oen_FechaLlegadaAlmacen FROM FHL_OrdenEntrada WHERE ID_Incidencia = @p0", oe.ID_Incidencia);
+        Assert.Equal(r + "-b", fila.Rows[0][0]);
+        Assert.Equal(6, Convert.ToInt32(fila.Rows[0][1]));
+        Assert.Equal(new DateTime(2026, 1, 7, 9, 30, 0), fila.Rows[0][3]);
+        Assert.Single(new clsFHL_prc_OrdenEntrada { BasedeDatos = Db, Oen_Referencia = r, FechaInicio = "", FechaTermino = "" }.ConsultaOrdenesEntrada("1").Tables[0].Rows);
     }
 
     [Fact]

@@ -86,7 +86,8 @@ BEGIN
 END //
 DELIMITER ;
 
--- EditaOrdenEntradaCIL: header fields of the CIL screen on an existing, unposted receipt.
+-- EditaOrdenEntradaCIL: header fields of the CIL screen on an existing, unposted receipt. The caller takes "no exception" as
+-- success, so a refusal is raised as an error.
 DROP PROCEDURE IF EXISTS sp_FHL_OrdenentradaCabEditUpdate;
 DELIMITER //
 CREATE PROCEDURE sp_FHL_OrdenentradaCabEditUpdate(
@@ -100,7 +101,10 @@ BEGIN
     o.ID_Almacen = id_almacen, o.ID_Inconformidad = ID_Inconformidad,
     o.ID_IncidenciaOrdenRecepcion = IFNULL(ID_IncidenciaOrdenRecepcion, o.ID_IncidenciaOrdenRecepcion)
   WHERE o.ID_Incidencia = id_incidencia AND o.ID_Estatus <> 2;
-  SELECT IF(ROW_COUNT() > 0, 0, 1) AS Error, IF(ROW_COUNT() > 0, '', 'La orden de entrada no existe o ya fue afectada.') AS ErrorDesc;
+  IF ROW_COUNT() = 0 AND NOT EXISTS (SELECT 1 FROM FHL_OrdenEntrada o WHERE o.ID_Incidencia = id_incidencia AND o.ID_Estatus <> 2) THEN
+    SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'La orden de entrada no existe o ya fue afectada.';
+  END IF;
+  SELECT 0 AS Error, '' AS ErrorDesc;
 END //
 DELIMITER ;
 
