@@ -474,4 +474,20 @@ public class ProcessesITests
         Assert.False(ev.TerminaTicket());
         Assert.Equal(3m, Convert.ToDecimal(ev.CargaPersonaInfo().Tables[0].Rows[0]["DiasTomados"]));
     }
+
+    [Fact]
+    public void Parcel_guide_statuses_are_imported_looked_up_and_the_undelivered_listed()
+    {
+        string guia = TestDb.Unique("G");
+        var os = Vacios(new clsFHL_Prc_OrdenSalida { BasedeDatos = Db, Guia = guia, Carrier = "DHL", Status = "EN TRANSITO", Referencia = "ref-" + guia });
+        Assert.Equal("0", os.GuardaImportacionBRIVOTIX().Tables[0].Rows[0]["Error"].ToString());
+        Assert.Single(os.ObtieneGuiasBRIVOTIX().Tables[0].Select("ImpPaq_Guia = '" + guia + "'"));
+        os.Status = "ENTREGADO";
+        Assert.Equal("0", os.GuardaImportacionBRIVOTIX().Tables[0].Rows[0]["Error"].ToString());
+        Assert.Empty(os.ObtieneGuiasBRIVOTIX().Tables[0].Select("ImpPaq_Guia = '" + guia + "'"));
+        os.ID_Incidencia = "";
+        Assert.Equal(2, os.ObtieneGuias(guia, "1", "").Tables[0].Rows.Count);
+        os.Guia = "";
+        Assert.Equal("1", os.GuardaImportacionBRIVOTIX().Tables[0].Rows[0]["Error"].ToString());
+    }
 }
