@@ -304,6 +304,8 @@ public class ProcessesITests
         Assert.Equal("MANIOBRA", os.ObtienePartidasServicioAdicional().Tables[0].Rows[0]["Sda_Observacion"]);
         os.ID_ServicioAdicional = 0;
         Assert.False(os.GuardaOrdenSalidaServicioAdicional());   // the procedure's refusal is the result
+        os.InicializaSalidaServicioAdicionalOrdenSalida();
+        Assert.Equal(0, os.ObtienePartidasServicioAdicional().Tables[0].Rows.Count);
 
         Assert.True(os.SeguimientoRecolecciones(2, os.ID_Incidencia, "20260105 08:00", "20260105 18:00"));
         Assert.True(os.SeguimientoRecolecciones(1, os.ID_Incidencia, "", ""));
