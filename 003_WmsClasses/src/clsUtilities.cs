@@ -103,13 +103,14 @@ public class ClsUtilities
                 break;
 
         }
-        Attachment data;
+        Attachment data = null;
         // If the file cannot be opened as an attachment, the method returns silently and sends
-        // nothing.
+        // nothing; without a file (Archivo not set) the message goes without attachment.
         try
         {
             // create the file attachment for this e-mail message
-            data = new Attachment(Archivo, ct);
+            if (!string.IsNullOrEmpty(Archivo))
+                data = new Attachment(Archivo, ct);
         }
         catch
         {
@@ -125,7 +126,7 @@ public class ClsUtilities
                 correovalido = dsc.Tables[0].Rows[0]["pag_valor"].ToString().Trim();
                 correomsj = new MailMessage(dsCorreo.Tables[0].Rows[0]["UsuarioMensaje"].ToString().Trim(), Correos, Asunto, CuerpodelMensaje);
                 correomsj.IsBodyHtml = true;
-                if (Archivo.Trim().Length > 0)
+                if (data != null)
                 {
                     data.ContentDisposition.FileName = System.IO.Path.GetFileName(Archivo);
                     correomsj.Attachments.Add(data);
@@ -155,7 +156,7 @@ public class ClsUtilities
             finally
             {
                 correomsj = null;
-                data.Dispose();
+                if (data != null) data.Dispose();
             }
 
         }

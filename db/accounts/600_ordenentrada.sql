@@ -108,7 +108,8 @@ BEGIN
 END //
 DELIMITER ;
 
--- GuardaOrdenEntradaDetalle: new line when @id_ordenentradadetalle = 0, otherwise update.
+-- GuardaOrdenEntradaDetalle: new line when @id_ordenentradadetalle = 0, otherwise update. The receipt takes its first line's
+-- warehouse when it has none (the posted-receipt notice goes by the receipt's warehouse).
 -- Reads Tables[0]: error ("0" ok), id_ordenentradadetalle, TarimaFH, myErrorDesc.
 DROP PROCEDURE IF EXISTS sp_FHL_OrdenentradaDetEdit;
 DELIMITER //
@@ -158,6 +159,7 @@ BEGIN
       d.Oed_Proyecto = Oed_Proyecto, d.Oed_PrecioUnitarioCompra = Oed_PrecioUnitarioCompra,
       d.Oed_PrecioUnitarioVenta = Oed_PrecioUnitarioVenta, d.Oed_FechaCaducidad = fn_FHL_FechaTexto(Oed_FechaCaducidad)
     WHERE d.ID_OrdenEntradaDetalle = vId;
+    UPDATE FHL_OrdenEntrada o SET o.ID_Almacen = IFNULL(o.ID_Almacen, ID_Almacen) WHERE o.ID_OrdenEntrada = vOe;
     SELECT 0 AS error, '' AS myErrorDesc, d.ID_OrdenEntradaDetalle AS id_ordenentradadetalle, d.Oed_TarimaFH AS TarimaFH
     FROM FHL_OrdenEntradaDetalle d WHERE d.ID_OrdenEntradaDetalle = vId;
   END IF;
