@@ -510,4 +510,34 @@ public class ProcessesITests
         os.Guia = "";
         Assert.Equal("1", os.GuardaImportacionBRIVOTIX().Tables[0].Rows[0]["Error"].ToString());
     }
+
+    [Fact]
+    public void Outbound_queries_return_the_order_its_lines_pallets_serials_and_shipped_stock()
+    {
+        Sesion(Db);
+        int p = Producto();
+        var oe = Recibo(p, TestDb.Unique("REC"));
+        Assert.True(oe.Afecta_Entrada(), oe.Error_OrdenEntrada);
+        string r = TestDb.Unique("OS");
+        var os = Salida(r);
+        os.ID_OrdenSalidaDetalle = 0; os.ID_Producto = p; os.Osd_Cantidad = 12; os.ID_OrdenEntradaDetalle = 0; os.Oda_Cantidad = 0;
+        os.ID_OrdenSalidaDetalle = Convert.ToInt64(os.GuardaOrdenSalidaDetalle().Tables[0].Rows[0]["ID_OrdenSalidaDetalle"]);
+        os.Oda_Cantidad = 12; os.Osl_Tarima = "";
+        Assert.Equal("0", Error(os.GuardaOrdenSalidaDetalleAparta("A")));
+
+        Assert.Equal(r, os.EditaXTicket().Tables[0].Rows[0]["Osa_Referencia"]);
+        os.Osa_ProductoDet = "";
+        Assert.Equal(12m, Convert.ToDecimal(os.ObtienePartidasDetalle().Tables[0].Rows[0]["Oda_Cantidad"]));
+        Assert.Equal(1, Convert.ToInt32(os.ValidaSalida().Tables[0].Rows[0]["Completa"]));
+        Assert.Equal(new[] { "T1", "T2" }, os.ConsultaTarimaPorTicket().Tables[0].Rows.Cast<DataRow>().Select(x => x["Oed_Tarima"].ToString()).ToArray());
+        Assert.Equal(2, os.ConsultaOrdenSalidaDetalleApartado().Tables[0].Rows.Count);
+        os.ID_Almacen = 1; os.Oed_Serie = "";
+        Assert.Equal(3m, Convert.ToDecimal(os.ConsultaOrdenSalidaDetalleDisponible().Tables[0].Rows[0]["Disponible"]));
+        Assert.Single(os.ConsultaOrdenesSalidaCab(os.ID_Incidencia + ",OS-NINGUNO").Tables[0].Rows);
+        os.FechaInicio = ""; os.FechaTermino = "";
+        Assert.Single(os.SeguimientoSalidas("1", "es-MX", "", "", r).Tables[0].Rows);
+        Assert.Equal("0", Error(os.Afecta_Salida()));
+        Assert.Equal(12m, Convert.ToDecimal(os.GeneraDatosArchivoSAP().Tables[0].Compute("SUM(Oda_Cantidad)", "")));
+        Assert.Equal(oe.ID_Incidencia, os.GeneraDatosArchivoSAP().Tables[0].Rows[0]["ID_IncidenciaEntrada"]);
+    }
 }
