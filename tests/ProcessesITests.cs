@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Web;
 using System.Web.SessionState;
 using Xunit;
@@ -15,16 +14,11 @@ public class ProcessesITests
     /// <summary>The pages run these classes with Session["sBase"] set to the account database: the same here.</summary>
     internal static void Sesion(string db)
     {
-        // Mono switches the process to the web configuration when System.Web starts; outside a web server that finds no
-        // settings, so the test keeps the program's own configuration (App.config) as a page's Web.config would give it.
-        var cfg = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static);
-        var propio = cfg.GetValue(null);
         var ctx = new HttpContext(new HttpRequest("", "http://127.0.0.1/wms/", ""), new HttpResponse(new StringWriter()));
         var items = new SessionStateItemCollection();
         SessionStateUtility.AddHttpSessionStateToContext(ctx, new HttpSessionStateContainer("t", items,
             new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
         HttpContext.Current = ctx;
-        cfg.SetValue(null, propio);
         HttpContext.Current.Session["sBase"] = db;
         HttpContext.Current.Session["ID_Persona"] = "1";
     }
@@ -284,6 +278,9 @@ public class ProcessesITests
         oe.Oed_Tarima = "T2";
         Assert.Equal(5m, Convert.ToDecimal(oe.ConsultaTarimaPorTicket().Tables[0].Rows[0]["Cantidad"]));
         Assert.Equal(2, oe.BultosPorPallet().Tables[0].Rows.Count);
+        Assert.Equal(2, oe.ConsultaTotalTarimas().Count(t => t.ID_Incidencia == oe.ID_Incidencia));
+        Assert.NotEmpty(oe.CargaComboMotivoRetraso().Tables[0].Rows);
+        Assert.Equal(2, oe.ConsultaOrdenesEntradaxIncidencia().Tables[0].Rows.Count == 1 ? 2 : 0);
         Assert.True(oe.Afecta_Entrada(), oe.Error_OrdenEntrada);  // the rest of the ticket
         Assert.Equal("2", TestDb.Query(Db, "SELECT ID_Estatus FROM FHL_OrdenEntrada WHERE ID_Incidencia = @p0", oe.ID_Incidencia).Rows[0][0].ToString());
         oe.ID_InconformidadCIL = 3;
