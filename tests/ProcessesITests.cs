@@ -537,4 +537,22 @@ public class ProcessesITests
         Assert.Equal(12m, Convert.ToDecimal(os.GeneraDatosArchivoSAP().Tables[0].Compute("SUM(Oda_Cantidad)", "")));
         Assert.Equal(oe.ID_Incidencia, os.GeneraDatosArchivoSAP().Tables[0].Rows[0]["ID_IncidenciaEntrada"]);
     }
+
+    [Fact]
+    public void Receipt_line_keeps_its_kit_key_and_its_own_provider_across_saves()
+    {
+        string clave = TestDb.Unique("KIT");
+        TestDb.Query(Db, "INSERT INTO FHL_Producto (Prd_ClaveProducto, Prd_Descripcion) VALUES (@p0, 'kit')", clave);
+        int kit = Convert.ToInt32(TestDb.Query(Db, "SELECT ID_Producto FROM FHL_Producto WHERE Prd_ClaveProducto = @p0", clave).Rows[0][0]);
+        var oe = Vacios(new clsFHL_prc_OrdenEntrada { BasedeDatos = Db, ID_Incidencia = "", ID_PersonaEntidad = 2, ID_PersonaUsuario = 1, ID_Estatus = 1,
+            Oen_Referencia = TestDb.Unique("REC"), ID_EntidadNegocioProveedor = 7 });
+        Assert.True(oe.GuardaOrdenEntrada(), oe.Error_OrdenEntrada);
+        oe.ID_Producto = Producto(); oe.ID_Almacen = 1; oe.Oed_CantidadRecibida = 1; oe.Oed_ProductoKit = clave; oe.ID_EntidadNegocioProveedorDetalle = 9;
+        Assert.True(oe.GuardaOrdenEntradaDetalle(), oe.Error_OrdenEntrada);
+        Assert.True(oe.GuardaOrdenEntradaDetalle(), oe.Error_OrdenEntrada);   // the same line saved again
+        var d = TestDb.Query(Db, "SELECT ID_ProductoKit, ID_EntidadNegocioProveedor FROM FHL_OrdenEntradaDetalle WHERE ID_OrdenEntradaDetalle = @p0", oe.ID_OrdenEntradaDetalle);
+        Assert.Equal(kit, Convert.ToInt32(d.Rows[0][0]));
+        Assert.Equal(9, Convert.ToInt32(d.Rows[0][1]));
+        Assert.Equal(7, oe.ID_EntidadNegocioProveedor);
+    }
 }

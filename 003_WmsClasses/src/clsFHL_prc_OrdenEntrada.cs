@@ -596,13 +596,12 @@ public class clsFHL_prc_OrdenEntrada : clsFHL_ClaseBase
         }
     }
     /// <summary>
-    /// Shares the header's provider field, so setting the detail provider also changes
-    /// ID_EntidadNegocioProveedor.
+    /// The line's provider, apart from the header's ID_EntidadNegocioProveedor.
     /// </summary>
     public int ID_EntidadNegocioProveedorDetalle
     {
-        get { return lIn_ID_EntidadNegocioProveedor; }
-        set { lIn_ID_EntidadNegocioProveedor = value; }
+        get { return lIn_ID_EntidadNegocioProveedoretalle; }
+        set { lIn_ID_EntidadNegocioProveedoretalle = value; }
     }
 
     public int ID_EntidadNegocioCliente
@@ -1940,9 +1939,9 @@ public class clsFHL_prc_OrdenEntrada : clsFHL_ClaseBase
         }
         loData.DataBase = this.BasedeDatos;
 
-        // The kit key typed by the user is replaced by its product id, or by the literal null when
-        // empty or not found. This overwrites the Oed_ProductoKit property, so a second save sends
-        // that id or "null" as the key to look up.
+        // The kit key typed by the user is sent as its product id, or as the literal null when
+        // empty or not found; Oed_ProductoKit keeps the key.
+        string lsProductoKit;
         if (Oed_ProductoKit.Trim().Length > 0)
         {
             lo_Producto.BasedeDatos = this.BasedeDatos;
@@ -1950,13 +1949,13 @@ public class clsFHL_prc_OrdenEntrada : clsFHL_ClaseBase
             lds_Ordenentrada = lo_Producto.BuscaProducto();
             if (lds_Ordenentrada.Tables[0].Rows.Count > 0)
             {
-                Oed_ProductoKit = lds_Ordenentrada.Tables[0].Rows[0]["id_Producto"].ToString();
+                lsProductoKit = lds_Ordenentrada.Tables[0].Rows[0]["id_Producto"].ToString();
             }
             else
-                Oed_ProductoKit = "null";
+                lsProductoKit = "null";
         }
         else
-            Oed_ProductoKit = "null";
+            lsProductoKit = "null";
 
 
 
@@ -1967,7 +1966,7 @@ public class clsFHL_prc_OrdenEntrada : clsFHL_ClaseBase
         loData.Sentencia = "Execute sp_FHL_OrdenentradaDetEdit @id_ordenentradadetalle = " + this.ID_OrdenEntradaDetalle.ToString().Trim() +
             ",@id_ordenentradaPadre = null " + ",@id_ordenentrada = " + this.ID_OrdenEntrada.ToString().Trim() + ",@id_incidencia = '" + EscapaSql(this.ID_Incidencia.ToString().Trim()) + "',@id_estatus= " + this.ID_Estatus.ToString().Trim() + ",@ID_Almacen = " +
             this.ID_Almacen.ToString().Trim() + ",@ID_Localizacion = '" + EscapaSql(this.ID_Localidad.ToString().Trim()) + "',@ID_Producto = " + this.ID_Producto.ToString().Trim() +
-            ",@ID_ProductoKit= "+ EscapaSql(Oed_ProductoKit.ToString().Trim())+",@ID_UnidadMedidaAsn= " + this.ID_UnidadMedida.ToString().Trim() + ",@ID_Pais= " + auxpais.ToString().Trim() +
+            ",@ID_ProductoKit= "+ EscapaSql(lsProductoKit.Trim())+",@ID_UnidadMedidaAsn= " + this.ID_UnidadMedida.ToString().Trim() + ",@ID_Pais= " + auxpais.ToString().Trim() +
             ",@ID_PersonaUsuario = " + this.ID_PersonaUsuario.ToString().Trim() +
             ",@Oed_CantidadAsn = " + this.Oed_CantidadAsn.ToString().Trim() + ",@Oed_CantidadRecibida = " + this.Oed_CantidadRecibida.ToString().Trim() +
             ",@Oed_Lote = '"  + EscapaSql(this.Oed_Lote.ToString().Trim()) + "',@Oed_Serie = '" + EscapaSql(this.Oed_Serie.ToString().Trim()) + "',@Oed_SerieKit = '"  + EscapaSql(this.Oed_SerieKit.ToString().Trim()) + "',@Oed_SerieFabrica = '" + EscapaSql(this.Oed_SerieFabrica.ToString().Trim()) +
