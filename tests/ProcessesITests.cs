@@ -7,8 +7,10 @@ using System.Web.SessionState;
 using Xunit;
 
 /// <summary>Process classes (issue 14): receipts, outbound orders, production, manifests, ... through their public classes.</summary>
-public class ProcessesITests
+public class ProcessesITests : IDisposable
 {
+    public void Dispose() => HttpContext.Current = null;   // no session left behind for the next test
+
     const string Db = "FH_TALRANO";
 
     /// <summary>The pages run these classes with Session["sBase"] set to the account database: the same here.</summary>
