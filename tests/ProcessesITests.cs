@@ -1,29 +1,26 @@
 using System;
 using System.Data;
 using System.IO;
-using System.Reflection;
+using System.Linq;
 using System.Web;
 using System.Web.SessionState;
 using Xunit;
 
 /// <summary>Process classes (issue 14): receipts, outbound orders, production, manifests, ... through their public classes.</summary>
-public class ProcessesITests
+public class ProcessesITests : IDisposable
 {
+    public void Dispose() => HttpContext.Current = null;   // no session left behind for the next test
+
     const string Db = "FH_TALRANO";
 
     /// <summary>The pages run these classes with Session["sBase"] set to the account database: the same here.</summary>
     internal static void Sesion(string db)
     {
-        // Mono switches the process to the web configuration when System.Web starts; outside a web server that finds no
-        // settings, so the test keeps the program's own configuration (App.config) as a page's Web.config would give it.
-        var cfg = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static);
-        var propio = cfg.GetValue(null);
         var ctx = new HttpContext(new HttpRequest("", "http://127.0.0.1/wms/", ""), new HttpResponse(new StringWriter()));
         var items = new SessionStateItemCollection();
         SessionStateUtility.AddHttpSessionStateToContext(ctx, new HttpSessionStateContainer("t", items,
             new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
         HttpContext.Current = ctx;
-        cfg.SetValue(null, propio);
         HttpContext.Current.Session["sBase"] = db;
         HttpContext.Current.Session["ID_Persona"] = "1";
     }
@@ -76,6 +73,23 @@ public class ProcessesITests
 
         Assert.False(oe.Afecta_Entrada());
         Assert.Contains("ya fue afectada", oe.Error_OrdenEntrada);
+
+        // the "receipt posted" notice went to the account's receipt mailing list (warehouse 1 is in ID_AlmacenNotificacionEntrada)
+        string mail = null;
+        for (int i = 0; i < 50 && mail == null; i++, System.Threading.Thread.Sleep(100))
+            mail = Directory.Exists(MailDir()) ? Directory.GetFiles(MailDir(), "*.eml").Select(File.ReadAllText).FirstOrDefault(m => m.Contains("Ticket " + oe.ID_Incidencia + " Orden de Entrada")) : null;
+        Assert.NotNull(mail);
+        Assert.Contains(TestDb.Query(Db, "SELECT Pag_Valor FROM FHL_GestionParametro WHERE Pag_Parametro = 'ID_CorreosNotificacionEntrada'").Rows[0][0].ToString(), mail);
+    }
+
+    /// <summary>The SMTP stand-in's folder (stubs/Smtp, started by run.sh): WMS_MAIL_DIR, else .run/mail of this checkout.</summary>
+    static string MailDir()
+    {
+        string dir = Environment.GetEnvironmentVariable("WMS_MAIL_DIR");
+        if (dir != null) return dir;
+        var d = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+        while (d != null && !File.Exists(Path.Combine(d.FullName, "run.sh"))) d = d.Parent;
+        return Path.Combine(d.FullName, ".run", "mail");
     }
 
     static clsFHL_Prc_OrdenSalida Salida(string referencia)
@@ -266,8 +280,30 @@ public class ProcessesITests
         oe.Oed_Tarima = "T2";
         Assert.Equal(5m, Convert.ToDecimal(oe.ConsultaTarimaPorTicket().Tables[0].Rows[0]["Cantidad"]));
         Assert.Equal(2, oe.BultosPorPallet().Tables[0].Rows.Count);
+        Assert.Equal(2, oe.ConsultaTotalTarimas().Count(t => t.ID_Incidencia == oe.ID_Incidencia));
+        Assert.NotEmpty(oe.CargaComboMotivoRetraso().Tables[0].Rows);
+        Assert.Equal(2, oe.ConsultaOrdenesEntradaxIncidencia().Tables[0].Rows.Count == 1 ? 2 : 0);
         Assert.True(oe.Afecta_Entrada(), oe.Error_OrdenEntrada);  // the rest of the ticket
         Assert.Equal("2", TestDb.Query(Db, "SELECT ID_Estatus FROM FHL_OrdenEntrada WHERE ID_Incidencia = @p0", oe.ID_Incidencia).Rows[0][0].ToString());
+        oe.ID_InconformidadCIL = 3;
+        Assert.False(oe.EditaOrdenEntradaCIL());                  // a posted receipt is not edited
+        Assert.Contains("afectada", oe.Error_OrdenEntrada);
+    }
+
+    [Fact]
+    public void Receipt_CIL_header_is_saved_with_its_nonconformity_and_edited()
+    {
+        string r = TestDb.Unique("CIL");
+        var oe = Vacios(new clsFHL_prc_OrdenEntrada { BasedeDatos = Db, ID_Incidencia = "", ID_PersonaEntidad = 2, ID_PersonaUsuario = 1, ID_Estatus = 1,
+            Oen_Referencia = r, ID_InconformidadCIL = 5 });
+        Assert.True(oe.GuardaOrdenEntradaCIL(), oe.Error_OrdenEntrada);
+        oe.Oen_Referencia = r + "-b"; oe.ID_InconformidadCIL = 6; oe.Oen_FechaLlegadaAlmacen = new DateTime(2026, 1, 7, 9, 30, 0);
+        Assert.True(oe.EditaOrdenEntradaCIL(), oe.Error_OrdenEntrada);
+        var fila = TestDb.Query(Db, "SELECT Oen_Referencia, ID_Inconformidad, ID_Almacen, Oen_FechaLlegadaAlmacen FROM FHL_OrdenEntrada WHERE ID_Incidencia = @p0", oe.ID_Incidencia);
+        Assert.Equal(r + "-b", fila.Rows[0][0]);
+        Assert.Equal(6, Convert.ToInt32(fila.Rows[0][1]));
+        Assert.Equal(new DateTime(2026, 1, 7, 9, 30, 0), fila.Rows[0][3]);
+        Assert.Single(new clsFHL_prc_OrdenEntrada { BasedeDatos = Db, Oen_Referencia = r, FechaInicio = "", FechaTermino = "" }.ConsultaOrdenesEntrada("1").Tables[0].Rows);
     }
 
     [Fact]
@@ -285,6 +321,8 @@ public class ProcessesITests
         Assert.Equal("MANIOBRA", os.ObtienePartidasServicioAdicional().Tables[0].Rows[0]["Sda_Observacion"]);
         os.ID_ServicioAdicional = 0;
         Assert.False(os.GuardaOrdenSalidaServicioAdicional());   // the procedure's refusal is the result
+        os.InicializaSalidaServicioAdicionalOrdenSalida();
+        Assert.Equal(0, os.ObtienePartidasServicioAdicional().Tables[0].Rows.Count);
 
         Assert.True(os.SeguimientoRecolecciones(2, os.ID_Incidencia, "20260105 08:00", "20260105 18:00"));
         Assert.True(os.SeguimientoRecolecciones(1, os.ID_Incidencia, "", ""));
@@ -386,5 +424,137 @@ public class ProcessesITests
         Vacios(oe).ID_IncidenciaRecepcion = ticketRec;
         Assert.True(oe.GuardaOrdenEntrada(), oe.Error_OrdenEntrada);
         Assert.Empty(sin.Consulta_OrdenRecepcion_SinEntrada().Tables[0].Rows);
+    }
+
+    [Fact]
+    public void Vehicle_service_order_is_saved_loaded_and_notified_and_planning_status_is_read_by_range_and_day()
+    {
+        Sesion(Db);
+        int vehiculo = Producto();
+        var sv = Vacios(new clsFHL_Prc_OrdenServicioVehicular { BasedeDatos = Db, ID_Vehiculo = vehiculo, ID_Procedimiento = 1, ID_PersonaUsuariuo = 1,
+            ID_PersonaOperador = 4, Osv_FechaInicio = new DateTime(2026, 1, 5), Osv_HoraFechaInicio = "08:00",
+            Osv_FechaEstimadaTerminoVehiculo = new DateTime(2026, 1, 6), Osv_HoraFechaEstimadaTerminoVehiculo = "18:00",
+            Osv_FechaEstimadaTerminoOperador = new DateTime(2026, 1, 6), Osv_HoraFechaEstimadaTerminoOperador = "18:00",
+            Osv_Importe = "1500.5", Osv_TrabajoARealizar = "frenos" });
+        var g = sv.GuardarServicioVehicular().Tables[0];
+        Assert.Equal("0", g.Rows[0]["Error"].ToString());
+        string ticket = g.Rows[0]["ID_Incidencia"].ToString();
+        var carga = new clsFHL_Prc_OrdenServicioVehicular { BasedeDatos = Db, ID_Vehiculo = vehiculo, FechaInicio = "", FechaTermino = "" }.CargaOrdenServicioVehicular().Tables[0];
+        Assert.Equal(ticket, carga.Rows[0]["ID_Incidencia"]);
+        Assert.Equal(1500.50m, carga.Rows[0]["Osv_Importe"]);
+        Assert.Equal(new DateTime(2026, 1, 6, 18, 0, 0), carga.Rows[0]["Osv_FechaEstimadaTerminoVehiculo"]);
+        sv.EnviaNotificacionInicioServicio(ticket);
+        sv.Osv_FechaTermino = new DateTime(2026, 1, 4); sv.Osv_HoraFechaTermino = "00:00";
+        Assert.Equal("2", sv.GuardarServicioVehicular().Tables[0].Rows[0]["Error"].ToString());   // ends before it starts
+
+        int persona = Producto();
+        TestDb.Query(Db, "INSERT INTO FHL_Planeacion (ID_Persona, Pla_Referencia, Pla_FechaInicio, ID_Estatus) VALUES (@p0, 'ruta', @p1, 1), (@p0, 'ruta', @p2, 3)",
+            persona, DateTime.Today.AddHours(10), new DateTime(2026, 1, 5, 9, 0, 0));
+        var pl = new clsFHL_Prc_Planeacion { BasedeDatos = Db, ID_Persona = persona, ID_Incidencia = "", Referencia = "" };
+        Assert.Equal(2, pl.PlaneacionEstatusConsulta().Tables[0].Rows.Count);     // no end date set: no upper bound
+        Assert.Equal(2, pl.PlaneacionEstatusConsultaDia().Tables[0].Rows.Count);
+        Assert.Single(pl.PlaneacionEstatusConsultaDíaGrid().Tables[0].Select("ID_Persona = " + persona));   // today
+    }
+
+    [Fact]
+    public void Organisation_is_saved_found_listed_for_its_user_configured_and_resolves_its_database_and_employee_events_close_once()
+    {
+        string rfc = TestDb.Unique("R");
+        var pe = new clsFHL_Cat_PersonaEntidad { BasedeDatos = Db, Pem_RazonSocial = "Razon " + rfc, Pem_RFC = rfc, Pem_Direccion = "Calle 1", Pem_Alias = rfc, ID_PersonaUsuario = 1 };
+        var g = pe.GuardaPersonaEntidadADS().Tables[0];
+        Assert.Equal("0", g.Rows[0]["Error"].ToString());
+        int id = Convert.ToInt32(g.Rows[0]["ID_PersonaEntidad"]);
+        var otra = new clsFHL_Cat_PersonaEntidad { BasedeDatos = Db, Pem_RazonSocial = "Otra", Pem_RFC = rfc, Pem_Direccion = "c", Pem_Alias = "o" };
+        Assert.Contains("RFC", otra.GuardaPersonaEntidadADS().Tables[0].Rows[0]["ErrorDesc"].ToString());
+        var busca = new clsFHL_Cat_PersonaEntidad { BasedeDatos = Db, Pem_Alias = rfc, TipoBusqueda = 0 };
+        Assert.Equal(id, Convert.ToInt32(busca.ConsultaPersonaEntidad().Tables[0].Rows[0]["ID_PersonaEntidad"]));
+        Assert.Equal(id, Convert.ToInt32(busca.ConsultaPersonaEntidadADS().Tables[0].Rows[0]["ID_PersonaEntidad"]));
+        int usuario = Producto();
+        TestDb.Query("FH_ADS", "INSERT INTO FHL_PersonaEntidadUsuario (ID_PersonaUsuario, ID_PersonaEntidad) VALUES (@p0, @p1)", usuario, id);
+        var porUsuario = new clsFHL_Cat_PersonaEntidad { BasedeDatos = Db, ID_Persona = usuario }.CargaPersonaEntidadPorUsuario().Tables[0];
+        Assert.Equal(id, Convert.ToInt32(porUsuario.Rows[0]["ID_PersonaEntidad"]));
+        Assert.Single(new clsFHL_Cat_PersonaEntidad { BasedeDatos = Db }.CargaCombo().Tables[0].Select("ID_PersonaEntidad = " + id));
+
+        var op = new clsFHL_Cat_PersonaEntidad { BasedeDatos = Db, ID_PersonaEntidad = id, ID_Cedis = 3, ID_OpcionConfiguracion = 9, ID_PersonaUsuario = 1, DevuelveSet = true };
+        Assert.Equal("0", op.GuardaOpcionPorCedis().Tables[0].Rows[0]["Error"].ToString());
+        Assert.Single(op.CargaOpcionPorCedis().Tables[0].Rows);
+        Assert.Single(new clsFHL_Cat_PersonaEntidad { ID_PersonaEntidad = id, ID_Cedis = 3 }.PersonaEntidadTarifaEdicion().Tables[0].Rows);
+        Assert.Equal("FH_TALRANO", new clsFHL_Cat_PersonaEntidad { ID_PersonaEntidad = 2 }.obtenerBaseDeDatos());
+
+        var ev = Vacios(new clsFHL_Cat_PersonaEvento { BasedeDatos = Db, ID_Incidencia = "", ID_PersonaEmpleado = usuario, ID_EstatusEvento = 1, ID_PersonaUsuario = 1,
+            Pev_FechaInicial = new DateTime(2026, 2, 2), Pev_FechaTermino = new DateTime(2026, 2, 4), Pev_CantidadDias = 3, Pev_Motivo = "vacaciones" });
+        var ge = ev.GuardaPersonaEvento().Tables[0];
+        Assert.Equal("0", ge.Rows[0]["Error"].ToString());
+        var ticket = ge.Rows[0]["ID_Incidencia"].ToString();
+        var lista = Vacios(new clsFHL_Cat_PersonaEvento { BasedeDatos = Db, ID_Incidencia = ticket }).CargaPersonaEvento().Tables[0];
+        Assert.Equal("vacaciones", lista.Rows[0]["Pev_Motivo"]);
+        ev.ID_Incidencia = ticket;
+        Assert.True(ev.TerminaTicket());
+        Assert.False(ev.TerminaTicket());
+        Assert.Equal(3m, Convert.ToDecimal(ev.CargaPersonaInfo().Tables[0].Rows[0]["DiasTomados"]));
+    }
+
+    [Fact]
+    public void Parcel_guide_statuses_are_imported_looked_up_and_the_undelivered_listed()
+    {
+        string guia = TestDb.Unique("G");
+        var os = Vacios(new clsFHL_Prc_OrdenSalida { BasedeDatos = Db, Guia = guia, Carrier = "DHL", Status = "EN TRANSITO", Referencia = "ref-" + guia });
+        Assert.Equal("0", os.GuardaImportacionBRIVOTIX().Tables[0].Rows[0]["Error"].ToString());
+        Assert.Single(os.ObtieneGuiasBRIVOTIX().Tables[0].Select("ImpPaq_Guia = '" + guia + "'"));
+        os.Status = "ENTREGADO";
+        Assert.Equal("0", os.GuardaImportacionBRIVOTIX().Tables[0].Rows[0]["Error"].ToString());
+        Assert.Empty(os.ObtieneGuiasBRIVOTIX().Tables[0].Select("ImpPaq_Guia = '" + guia + "'"));
+        os.ID_Incidencia = "";
+        Assert.Equal(2, os.ObtieneGuias(guia, "1", "").Tables[0].Rows.Count);
+        os.Guia = "";
+        Assert.Equal("1", os.GuardaImportacionBRIVOTIX().Tables[0].Rows[0]["Error"].ToString());
+    }
+
+    [Fact]
+    public void Outbound_queries_return_the_order_its_lines_pallets_serials_and_shipped_stock()
+    {
+        Sesion(Db);
+        int p = Producto();
+        var oe = Recibo(p, TestDb.Unique("REC"));
+        Assert.True(oe.Afecta_Entrada(), oe.Error_OrdenEntrada);
+        string r = TestDb.Unique("OS");
+        var os = Salida(r);
+        os.ID_OrdenSalidaDetalle = 0; os.ID_Producto = p; os.Osd_Cantidad = 12; os.ID_OrdenEntradaDetalle = 0; os.Oda_Cantidad = 0;
+        os.ID_OrdenSalidaDetalle = Convert.ToInt64(os.GuardaOrdenSalidaDetalle().Tables[0].Rows[0]["ID_OrdenSalidaDetalle"]);
+        os.Oda_Cantidad = 12; os.Osl_Tarima = "";
+        Assert.Equal("0", Error(os.GuardaOrdenSalidaDetalleAparta("A")));
+
+        Assert.Equal(r, os.EditaXTicket().Tables[0].Rows[0]["Osa_Referencia"]);
+        os.Osa_ProductoDet = "";
+        Assert.Equal(12m, Convert.ToDecimal(os.ObtienePartidasDetalle().Tables[0].Rows[0]["Oda_Cantidad"]));
+        Assert.Equal(1, Convert.ToInt32(os.ValidaSalida().Tables[0].Rows[0]["Completa"]));
+        Assert.Equal(new[] { "T1", "T2" }, os.ConsultaTarimaPorTicket().Tables[0].Rows.Cast<DataRow>().Select(x => x["Oed_Tarima"].ToString()).ToArray());
+        Assert.Equal(2, os.ConsultaOrdenSalidaDetalleApartado().Tables[0].Rows.Count);
+        os.ID_Almacen = 1; os.Oed_Serie = "";
+        Assert.Equal(3m, Convert.ToDecimal(os.ConsultaOrdenSalidaDetalleDisponible().Tables[0].Rows[0]["Disponible"]));
+        Assert.Single(os.ConsultaOrdenesSalidaCab(os.ID_Incidencia + ",OS-NINGUNO").Tables[0].Rows);
+        os.FechaInicio = ""; os.FechaTermino = "";
+        Assert.Single(os.SeguimientoSalidas("1", "es-MX", "", "", r).Tables[0].Rows);
+        Assert.Equal("0", Error(os.Afecta_Salida()));
+        Assert.Equal(12m, Convert.ToDecimal(os.GeneraDatosArchivoSAP().Tables[0].Compute("SUM(Oda_Cantidad)", "")));
+        Assert.Equal(oe.ID_Incidencia, os.GeneraDatosArchivoSAP().Tables[0].Rows[0]["ID_IncidenciaEntrada"]);
+    }
+
+    [Fact]
+    public void Receipt_line_keeps_its_kit_key_and_its_own_provider_across_saves()
+    {
+        string clave = TestDb.Unique("KIT");
+        TestDb.Query(Db, "INSERT INTO FHL_Producto (Prd_ClaveProducto, Prd_Descripcion) VALUES (@p0, 'kit')", clave);
+        int kit = Convert.ToInt32(TestDb.Query(Db, "SELECT ID_Producto FROM FHL_Producto WHERE Prd_ClaveProducto = @p0", clave).Rows[0][0]);
+        var oe = Vacios(new clsFHL_prc_OrdenEntrada { BasedeDatos = Db, ID_Incidencia = "", ID_PersonaEntidad = 2, ID_PersonaUsuario = 1, ID_Estatus = 1,
+            Oen_Referencia = TestDb.Unique("REC"), ID_EntidadNegocioProveedor = 7 });
+        Assert.True(oe.GuardaOrdenEntrada(), oe.Error_OrdenEntrada);
+        oe.ID_Producto = Producto(); oe.ID_Almacen = 1; oe.Oed_CantidadRecibida = 1; oe.Oed_ProductoKit = clave; oe.ID_EntidadNegocioProveedorDetalle = 9;
+        Assert.True(oe.GuardaOrdenEntradaDetalle(), oe.Error_OrdenEntrada);
+        Assert.True(oe.GuardaOrdenEntradaDetalle(), oe.Error_OrdenEntrada);   // the same line saved again
+        var d = TestDb.Query(Db, "SELECT ID_ProductoKit, ID_EntidadNegocioProveedor FROM FHL_OrdenEntradaDetalle WHERE ID_OrdenEntradaDetalle = @p0", oe.ID_OrdenEntradaDetalle);
+        Assert.Equal(kit, Convert.ToInt32(d.Rows[0][0]));
+        Assert.Equal(9, Convert.ToInt32(d.Rows[0][1]));
+        Assert.Equal(7, oe.ID_EntidadNegocioProveedor);
     }
 }
