@@ -1001,7 +1001,7 @@ namespace WMS_m
         private void generaAcuse(string _ID_Incidencia)
         {
             clsMELVIFEN_QR_Code qr = new clsMELVIFEN_QR_Code(_ID_Incidencia);
-            clsMELVIFEN_Prc_OrdenSalida BackOrder = new clsMELVIFEN_Prc_OrdenSalida();
+            clsFHL_Prc_OrdenSalida BackOrder = new clsFHL_Prc_OrdenSalida();
             if (qr.QRGeneraAcuce() == true)
             {
                 BackOrder.BasedeDatos = Session["sBase"].ToString();

@@ -10,7 +10,7 @@ namespace WMS_m.WCFEmailMELVIFEN {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.Runtime.Serialization.DataContractAttribute(Name="SettingsMail", Namespace="http://schemas.datacontract.org/2004/07/WS_Email.EmailMELVIFEN")]
     [System.SerializableAttribute()]
-    public partial class SettingsMail : object, System.Runtime.Serialization.IExtensibleDataObject {
+    public partial class SettingsMail : object, System.Runtime.Serialization.IExtensibleDataObject, System.ComponentModel.INotifyPropertyChanged {
         
         [System.NonSerializedAttribute()]
         private System.Runtime.Serialization.ExtensionDataObject extensionDataField;
@@ -152,6 +152,183 @@ namespace WMS_m.WCFEmailMELVIFEN {
                 }
             }
         }
+        
+        [System.Runtime.Serialization.OptionalFieldAttribute()]
+        private bool IsSendGridField;
+        
+        [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false)]
+        public bool IsSendGrid {
+            get {
+                return this.IsSendGridField;
+            }
+            set {
+                this.IsSendGridField = value;
+                this.RaisePropertyChanged("IsSendGrid");
+            }
+        }
+        
+        [System.Runtime.Serialization.OptionalFieldAttribute()]
+        private string HeaderField;
+        
+        [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false)]
+        public string Header {
+            get {
+                return this.HeaderField;
+            }
+            set {
+                this.HeaderField = value;
+                this.RaisePropertyChanged("Header");
+            }
+        }
+        
+        [System.Runtime.Serialization.OptionalFieldAttribute()]
+        private WMS_m.WCFEmailMELVIFEN.eSignature SignatureField;
+        
+        [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false)]
+        public WMS_m.WCFEmailMELVIFEN.eSignature Signature {
+            get {
+                return this.SignatureField;
+            }
+            set {
+                this.SignatureField = value;
+                this.RaisePropertyChanged("Signature");
+            }
+        }
+        
+        [System.Runtime.Serialization.OptionalFieldAttribute()]
+        private WMS_m.WCFEmailMELVIFEN.eSistema SistemaField;
+        
+        [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false)]
+        public WMS_m.WCFEmailMELVIFEN.eSistema Sistema {
+            get {
+                return this.SistemaField;
+            }
+            set {
+                this.SistemaField = value;
+                this.RaisePropertyChanged("Sistema");
+            }
+        }
+        
+        [System.Runtime.Serialization.OptionalFieldAttribute()]
+        private string ToField;
+        
+        [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false)]
+        public string To {
+            get {
+                return this.ToField;
+            }
+            set {
+                this.ToField = value;
+                this.RaisePropertyChanged("To");
+            }
+        }
+        
+        [System.Runtime.Serialization.OptionalFieldAttribute()]
+        private string CopyField;
+        
+        [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false)]
+        public string Copy {
+            get {
+                return this.CopyField;
+            }
+            set {
+                this.CopyField = value;
+                this.RaisePropertyChanged("Copy");
+            }
+        }
+        
+        [System.Runtime.Serialization.OptionalFieldAttribute()]
+        private string SubjectField;
+        
+        [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false)]
+        public string Subject {
+            get {
+                return this.SubjectField;
+            }
+            set {
+                this.SubjectField = value;
+                this.RaisePropertyChanged("Subject");
+            }
+        }
+        
+        [System.Runtime.Serialization.OptionalFieldAttribute()]
+        private string AliasField;
+        
+        [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false)]
+        public string Alias {
+            get {
+                return this.AliasField;
+            }
+            set {
+                this.AliasField = value;
+                this.RaisePropertyChanged("Alias");
+            }
+        }
+        
+        [System.Runtime.Serialization.OptionalFieldAttribute()]
+        private WMS_m.WCFEmailMELVIFEN.ePriority PriorityField;
+        
+        [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false)]
+        public WMS_m.WCFEmailMELVIFEN.ePriority Priority {
+            get {
+                return this.PriorityField;
+            }
+            set {
+                this.PriorityField = value;
+                this.RaisePropertyChanged("Priority");
+            }
+        }
+        
+        [System.Runtime.Serialization.OptionalFieldAttribute()]
+        private string FromField;
+        
+        [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false)]
+        public string From {
+            get {
+                return this.FromField;
+            }
+            set {
+                this.FromField = value;
+                this.RaisePropertyChanged("From");
+            }
+        }
+        
+        [System.Runtime.Serialization.OptionalFieldAttribute()]
+        private WMS_m.WCFEmailMELVIFEN.Attached[] AttachmentsField;
+        
+        [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false)]
+        public WMS_m.WCFEmailMELVIFEN.Attached[] Attachments {
+            get {
+                return this.AttachmentsField;
+            }
+            set {
+                this.AttachmentsField = value;
+                this.RaisePropertyChanged("Attachments");
+            }
+        }
+        
+        [System.Runtime.Serialization.OptionalFieldAttribute()]
+        private string MessageField;
+        
+        [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false)]
+        public string Message {
+            get {
+                return this.MessageField;
+            }
+            set {
+                this.MessageField = value;
+                this.RaisePropertyChanged("Message");
+            }
+        }
+        
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+        
+        protected void RaisePropertyChanged(string propertyName) {
+            System.ComponentModel.PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
+            if ((propertyChanged != null)) {
+                propertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+            }
+        }
     }
     
     /// <summary>
@@ -171,7 +348,7 @@ namespace WMS_m.WCFEmailMELVIFEN {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.Runtime.Serialization.DataContractAttribute(Name="EmailResult", Namespace="http://schemas.datacontract.org/2004/07/WS_Email.EmailMELVIFEN")]
     [System.SerializableAttribute()]
-    public partial class EmailResult : object, System.Runtime.Serialization.IExtensibleDataObject {
+    public partial class EmailResult : object, System.Runtime.Serialization.IExtensibleDataObject, System.ComponentModel.INotifyPropertyChanged {
         
         [System.NonSerializedAttribute()]
         private System.Runtime.Serialization.ExtensionDataObject extensionDataField;
@@ -233,6 +410,96 @@ namespace WMS_m.WCFEmailMELVIFEN {
                 }
             }
         }
+        
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+        
+        protected void RaisePropertyChanged(string propertyName) {
+            System.ComponentModel.PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
+            if ((propertyChanged != null)) {
+                propertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+            }
+        }
+    }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="Attached", Namespace="http://schemas.datacontract.org/2004/07/WS_Email.EmailMELVIFEN")]
+    [System.SerializableAttribute()]
+    public partial class Attached : object, System.Runtime.Serialization.IExtensibleDataObject, System.ComponentModel.INotifyPropertyChanged {
+        
+        [System.NonSerializedAttribute()]
+        private System.Runtime.Serialization.ExtensionDataObject extensionDataField;
+        
+        [global::System.ComponentModel.BrowsableAttribute(false)]
+        public System.Runtime.Serialization.ExtensionDataObject ExtensionData {
+            get {
+                return this.extensionDataField;
+            }
+            set {
+                this.extensionDataField = value;
+            }
+        }
+        
+        [System.Runtime.Serialization.OptionalFieldAttribute()]
+        private byte[] BinaryField;
+        
+        [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false)]
+        public byte[] Binary {
+            get {
+                return this.BinaryField;
+            }
+            set {
+                this.BinaryField = value;
+                this.RaisePropertyChanged("Binary");
+            }
+        }
+        
+        [System.Runtime.Serialization.OptionalFieldAttribute()]
+        private string NameField;
+        
+        [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false)]
+        public string Name {
+            get {
+                return this.NameField;
+            }
+            set {
+                this.NameField = value;
+                this.RaisePropertyChanged("Name");
+            }
+        }
+        
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+        
+        protected void RaisePropertyChanged(string propertyName) {
+            System.ComponentModel.PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
+            if ((propertyChanged != null)) {
+                propertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+            }
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="eSignature", Namespace="http://schemas.datacontract.org/2004/07/WS_Email.EmailMELVIFEN")]
+    public enum eSignature : int {
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        EmpresaMELVIFEN = 0,
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="eSistema", Namespace="http://schemas.datacontract.org/2004/07/WS_Email.EmailMELVIFEN")]
+    public enum eSistema : int {
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        SendGrid = 0,
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="ePriority", Namespace="http://schemas.datacontract.org/2004/07/WS_Email.EmailMELVIFEN")]
+    public enum ePriority : int {
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        High = 0,
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
