@@ -138,8 +138,7 @@ BEGIN
         SET vId = LAST_INSERT_ID();
         SET vTicket = CONCAT('TK', LPAD(vId, 8, '0'));
         UPDATE FHL_OrdenSalida o SET o.ID_Incidencia = vTicket, o.ID_Estatus = 1 WHERE o.ID_OrdenSalida = vId;
-        INSERT IGNORE INTO FH_DISTRIBUCION.MELVIFEN_Incidencia (ID_Incidencia, ID_PersonaEntidad, ID_Estatus, Inc_Referencia, ID_PersonaUsuario)
-        VALUES (vTicket, ID_PersonaEntidad, 1, TRIM(Osa_Referencia), ID_PersonaUsuario);
+        INSERT IGNORE INTO FH_DISTRIBUCION.MELVIFEN_Incidencia (ID_Incidencia, ID_PersonaEntidad) VALUES (vTicket, ID_PersonaEntidad);
       END IF;
       UPDATE FHL_OrdenSalida o SET
         o.ID_PersonaEntidad = ID_PersonaEntidad, o.ID_PersonaUsuario = ID_PersonaUsuario,
@@ -277,7 +276,6 @@ BEGIN
     SELECT 3 AS Error, 'El ticket no tiene partidas.' AS ErrorDesc;
   ELSE
     UPDATE FHL_OrdenSalida o SET o.ID_Estatus = 2, o.Osa_FechaAfectacion = NOW() WHERE o.ID_OrdenSalida = vId;
-    UPDATE FH_DISTRIBUCION.MELVIFEN_Incidencia i SET i.ID_Estatus = 2 WHERE i.ID_Incidencia = TRIM(Id_Incidencia);
     SELECT 0 AS Error, '' AS ErrorDesc;
   END IF;
 END //
