@@ -133,4 +133,39 @@ public class TalraNoEditorTests
         b.Post("imgBuscaProductoConsultaInventario");
         Assert.Contains("modDetalleMasivoConsultaInventario", b.Body);
     }
+
+    /// <summary>The e-mail service stand-in's folder: WMS_EMAIL_DIR, or .run/email of the checkout the tests run from.</summary>
+    static string EmailDir()
+    {
+        string d = Environment.GetEnvironmentVariable("WMS_EMAIL_DIR");
+        if (!string.IsNullOrEmpty(d)) return d;
+        var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+        while (dir != null && !File.Exists(Path.Combine(dir.FullName, "run.sh"))) dir = dir.Parent;
+        return Path.Combine(dir.FullName, ".run", "email");
+    }
+
+    [Fact]
+    public void Sending_to_production_changes_the_status_and_mails_the_picking_list_inside_and_to_the_client()
+    {
+        var b = NewTicketEditor(out string store, out int[] prd);
+        string ticket = CreateTicket(b, store, TestDb.Unique("REF"));
+        b.Post("imgGuardaDetalleMasivo", "txtID_Producto_Seleccionado", prd[0] + ",3,F-1|" + prd[1] + ",2,F-2|");
+
+        b.Post("imgEnviarOrdenSalida");
+        Assert.Equal("Se ha enviado el ticket a produccion.", b.Alert);
+        Assert.Equal("2", TestDb.Query(Db, "SELECT ID_Estatus FROM FHL_OrdenSalida WHERE ID_Incidencia = @p0", ticket).Rows[0][0].ToString());
+        Assert.EndsWith("_" + ticket + "_ACUSE.jpg", TestDb.Query(Db, "SELECT Osa_QrCode FROM FHL_OrdenSalida WHERE ID_Incidencia = @p0", ticket).Rows[0][0].ToString());
+
+        var mails = Directory.GetDirectories(EmailDir()).Select(d => new { d, text = File.ReadAllText(Path.Combine(d, "message.txt")) })
+                             .Where(m => m.text.Contains(ticket)).ToList();
+        Assert.Equal(2, mails.Count);
+        Assert.Contains(mails, m => m.text.Contains("To: produccion@talrano.example"));
+        Assert.Contains(mails, m => m.text.Contains("To: cliente@talrano.example"));
+        foreach (var m in mails)
+            Assert.StartsWith("%PDF", File.ReadAllText(Path.Combine(m.d, "ListaSurtido" + ticket + ".pdf")));
+
+        // a ticket already in production is not sent again
+        b.Post("imgEnviarOrdenSalida");
+        Assert.Equal("El ticket ya fue enviado a produccion.", b.Alert);
+    }
 }

@@ -280,3 +280,66 @@ BEGIN
   END IF;
 END //
 DELIMITER ;
+
+-- Exec sp_FHL_InfoOrdenSalidaGenerada_Mobil @Id_Incidencia: the internal e-mail of a ticket sent to
+-- production (recipients from the parameters CorreoTicketMobil / CorreoTicketMobilCopia); the picking
+-- list goes with it. DebeEnviarListaSurtido is 'True'/'False' (the page bool.Parses it).
+DROP PROCEDURE IF EXISTS sp_FHL_InfoOrdenSalidaGenerada_Mobil;
+DELIMITER //
+CREATE PROCEDURE sp_FHL_InfoOrdenSalidaGenerada_Mobil(IN Id_Incidencia VARCHAR(30))
+BEGIN
+  SELECT CONCAT('Ticket ', o.ID_Incidencia, ' enviado a produccion') AS Asunto,
+         CONCAT('El ticket ', o.ID_Incidencia, ' (referencia ', IFNULL(o.Osa_Referencia, ''), ') para ', IFNULL(e.Ene_RazonSocial, ''),
+                ', ', IFNULL(d.End_Calle, ''), ', con ', (SELECT COUNT(*) FROM FHL_OrdenSalidaDetalle x WHERE x.ID_OrdenSalida = o.ID_OrdenSalida),
+                ' partida(s) y ', IFNULL(o.Osa_Bultos, 0), ' bulto(s), compromiso ', DATE_FORMAT(o.Osa_FechaCompromisoTermino, '%d/%m/%Y %H:%i'),
+                ', fue enviado a produccion.') AS CuerpoCorreo,
+         (SELECT g.Pag_Valor FROM FHL_GestionParametro g WHERE g.Pag_Parametro = 'CorreoTicketMobil') AS Destinatarios,
+         IFNULL((SELECT g.Pag_Valor FROM FHL_GestionParametro g WHERE g.Pag_Parametro = 'CorreoTicketMobilCopia'), '') AS Copia,
+         IFNULL(a.Alm_Descripcion, '') AS Almacen, 'True' AS DebeEnviarListaSurtido
+  FROM FHL_OrdenSalida o
+  LEFT JOIN FHL_EntidadNegocio e ON e.ID_EntidadNegocio = o.ID_EntidadNegocioClienteDestino
+  LEFT JOIN FHL_EntidadNegocioDireccion d ON d.ID_EntidadNegocioDireccion = o.ID_EntidadNegocioDireccionDestino
+  LEFT JOIN FHL_Almacen a ON a.ID_Almacen = o.ID_Almacen
+  WHERE o.ID_Incidencia = TRIM(Id_Incidencia);
+END //
+DELIMITER ;
+
+-- Exec sp_FHL_InfoOrdenSalidaGenerada_Mobil_Cliente @Id_Incidencia: the client's e-mail of the same
+-- ticket (recipients from CorreoTicketMobilCliente), with the picking list too.
+DROP PROCEDURE IF EXISTS sp_FHL_InfoOrdenSalidaGenerada_Mobil_Cliente;
+DELIMITER //
+CREATE PROCEDURE sp_FHL_InfoOrdenSalidaGenerada_Mobil_Cliente(IN Id_Incidencia VARCHAR(30))
+BEGIN
+  SELECT CONCAT('Su ticket ', o.ID_Incidencia, ' fue recibido') AS Asunto,
+         CONCAT('Su ticket ', o.ID_Incidencia, ' (referencia ', IFNULL(o.Osa_Referencia, ''), ') fue recibido y enviado a produccion.') AS CuerpoCorreo,
+         (SELECT g.Pag_Valor FROM FHL_GestionParametro g WHERE g.Pag_Parametro = 'CorreoTicketMobilCliente') AS Destinatarios,
+         '' AS Copia, IFNULL(a.Alm_Descripcion, '') AS Almacen, 'True' AS DebeEnviarListaSurtido
+  FROM FHL_OrdenSalida o
+  LEFT JOIN FHL_Almacen a ON a.ID_Almacen = o.ID_Almacen
+  WHERE o.ID_Incidencia = TRIM(Id_Incidencia);
+END //
+DELIMITER ;
+
+-- sp_listaSurtidoPrueba_09Oct2020 '<ticket>' (positional): the picking list of a ticket, one row a line,
+-- for clsMELVIFEN_Reportes.PackigList (header cells from the first row, the lines as the band "Lista").
+DROP PROCEDURE IF EXISTS sp_listaSurtidoPrueba_09Oct2020;
+DELIMITER //
+CREATE PROCEDURE sp_listaSurtidoPrueba_09Oct2020(IN Ticket VARCHAR(30))
+BEGIN
+  SELECT o.ID_Incidencia, o.ID_Incidencia AS Ticket, IFNULL(a.Alm_Descripcion, '') AS Almacen,
+         IFNULL(pe.Pem_Alias, '') AS CuentaAlmacen, IFNULL(e.Ene_RazonSocial, '') AS Cliente,
+         CONCAT(IFNULL(e.Ene_RazonSocial, ''), ' ', IFNULL(d.End_Calle, '')) AS Destino,
+         IFNULL(o.Osa_Referencia, '') AS ReferenciaPedido, IFNULL(o.Osa_Referencia, '') AS Identificador,
+         IFNULL(d.End_Ciudad, '') AS Ciu_Descripcion, '' AS Zon_Descripcion,
+         p.Prd_ClaveProducto, p.Prd_Descripcion, CAST(x.Osd_Cantidad AS SIGNED) AS Cantidad, IFNULL(x.Osd_Lote, '') AS Lote
+  FROM FHL_OrdenSalida o
+  JOIN FHL_OrdenSalidaDetalle x ON x.ID_OrdenSalida = o.ID_OrdenSalida
+  JOIN FHL_Producto p ON p.ID_Producto = x.ID_Producto
+  LEFT JOIN FHL_Almacen a ON a.ID_Almacen = o.ID_Almacen
+  LEFT JOIN FHL_EntidadNegocio e ON e.ID_EntidadNegocio = o.ID_EntidadNegocioClienteDestino
+  LEFT JOIN FHL_EntidadNegocioDireccion d ON d.ID_EntidadNegocioDireccion = o.ID_EntidadNegocioDireccionDestino
+  LEFT JOIN FH_ADS.FHL_PersonaEntidad pe ON pe.ID_PersonaEntidad = o.ID_PersonaEntidad
+  WHERE o.ID_Incidencia = TRIM(Ticket)
+  ORDER BY x.ID_OrdenSalidaDetalle;
+END //
+DELIMITER ;
