@@ -992,7 +992,7 @@ namespace WMS_m
             rpt.ticket = ticket;
             if (rpt.PackigList() == true)
             {
-                fileListaDeSurtidoRpt = new FileInfo("c:\\tmp\\ListaSurtido" + ticket + ".pdf");
+                fileListaDeSurtidoRpt = new FileInfo("C:\\tmp\\ListaSurtido" + ticket + ".pdf");
             }
             rpt = null;
             return fileListaDeSurtidoRpt;

@@ -60,7 +60,8 @@ static class Program
         if (att != null)
             foreach (XElement a in att.Elements())
             {
-                string name = Path.GetFileName(Child(a, "Name"));
+                string name = Child(a, "Name");
+                name = name.Substring(name.LastIndexOfAny(new[] { '\\', '/' }) + 1);   // a Windows path's file name too
                 string bin = Child(a, "Binary");
                 if (name != "" && bin != "") File.WriteAllBytes(Path.Combine(folder, name), Convert.FromBase64String(bin));
             }
