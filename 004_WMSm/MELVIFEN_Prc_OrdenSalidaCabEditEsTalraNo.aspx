@@ -124,7 +124,8 @@
         function openModalBultos() { $('#modBultos').modal(); }
         function calculaTotalesConsultaInventario() { }
         function afterModalShown() { }
-        wmsPickRows('<%= grdOrdenSalidaDetalle.ClientID %>', '<%= txtID_OrdenSalidaDetalle.ClientID %>', 0);
+        wmsPickRows('<%= grdDetalle_Agrupado.ClientID %>', '<%= txtID_OrdenSalidaDetalle.ClientID %>', 0);
+        wmsPickRows('<%= grdDetalle_Agrupado.ClientID %>', '<%= txtID_Producto.ClientID %>', 1);
         wmsPickMany('<%= grdDetalleMasivo.ClientID %>', '<%= txtID_Producto_Seleccionado.ClientID %>', 'ID_Producto', 3);
     </script>
 </asp:Content>

@@ -34,6 +34,9 @@ INSERT IGNORE INTO FHL_GestionParametro (Pag_Parametro, Pag_Valor, Pag_Descripci
   ('CorreoTicketMobil', 'produccion@talrano.example', 'Recipients of the internal ticket e-mail'),
   ('CorreoTicketMobilCopia', '', 'Copy of the internal ticket e-mail'),
   ('CorreoTicketMobilCliente', 'cliente@talrano.example', 'Recipients of the client ticket e-mail');
+-- A pickup procedure: with it, the page's product search asks for the package count instead.
+INSERT INTO FH_ADS.FHL_Procedimiento (Pro_Nombre, Pro_Tipo)
+SELECT 'Recolección', 'S' FROM DUAL WHERE NOT EXISTS (SELECT 1 FROM FH_ADS.FHL_Procedimiento p WHERE p.Pro_Nombre = 'Recolección');
 UPDATE FH_ADS.FHL_PersonaEntidad SET ID_AxClienteContable = 'C-TALRANO'
 WHERE Pem_BaseDatos = 'FH_TALRANO' AND ID_AxClienteContable IS NULL;
 
@@ -157,19 +160,20 @@ END //
 DELIMITER ;
 
 -- Exec sp_FHL_InfoOrdenSalida_Mobil @Id_Incidencia: the ticket, one row a line (a ticket without lines
--- gives one row). The header columns repeat; Bultos (the pickup package count) is on the first row only,
+-- gives one row): the line's columns first (a click on a row of the page's grid picks the line and its
+-- product), then the header's, which repeat; Bultos (the pickup package count) is on the first row only,
 -- so the page's sum over the rows is the ticket's count.
 DROP PROCEDURE IF EXISTS sp_FHL_InfoOrdenSalida_Mobil;
 DELIMITER //
 CREATE PROCEDURE sp_FHL_InfoOrdenSalida_Mobil(IN Id_Incidencia VARCHAR(30))
 BEGIN
-  SELECT o.ID_Incidencia, o.Osa_Referencia AS Referencia, o.ID_PersonaEntidad, o.ID_Almacen, o.ID_Estatus AS Id_Estatus,
+  SELECT d.ID_OrdenSalidaDetalle, d.ID_Producto, p.Prd_ClaveProducto, p.Prd_Descripcion, CAST(d.Osd_Cantidad AS SIGNED) AS Piezas, d.Osd_Lote AS Factura,
+         o.ID_Incidencia, o.Osa_Referencia AS Referencia, o.ID_PersonaEntidad, o.ID_Almacen, o.ID_Estatus AS Id_Estatus,
          o.ID_ProcedimientoAlmacen, o.ID_TipoServicioDistribucion AS Id_TipoServDis,
          o.ID_EntidadNegocioClienteDestino, o.ID_EntidadNegocioDireccionDestino,
          o.Osa_AreaContacto AS AreaContacto, o.Osa_Observaciones AS Observaciones,
          o.Osa_FechaCompromisoTermino AS FechaComTermino, DATE_FORMAT(o.Osa_FechaCompromisoTermino, '%H:%i') AS HoraComTermino,
-         IF(ROW_NUMBER() OVER (ORDER BY d.ID_OrdenSalidaDetalle) = 1, IFNULL(o.Osa_Bultos, 0), 0) AS Bultos,
-         d.ID_OrdenSalidaDetalle, p.Prd_ClaveProducto, p.Prd_Descripcion, CAST(d.Osd_Cantidad AS SIGNED) AS Piezas, d.Osd_Lote AS Factura
+         IF(ROW_NUMBER() OVER (ORDER BY d.ID_OrdenSalidaDetalle) = 1, IFNULL(o.Osa_Bultos, 0), 0) AS Bultos
   FROM FHL_OrdenSalida o
   LEFT JOIN FHL_OrdenSalidaDetalle d ON d.ID_OrdenSalida = o.ID_OrdenSalida
   LEFT JOIN FHL_Producto p ON p.ID_Producto = d.ID_Producto
