@@ -10,7 +10,7 @@ set -euo pipefail
 ROOT="$(cd "$(dirname "${BASH_SOURCE[0]}")" && pwd)"
 RUN="$ROOT/.run"
 HOST=127.0.0.1 DB_PORT=${DB_PORT:-3306} TDS_PORT=${TDS_PORT:-1433}
-FCGI_PORT=${FCGI_PORT:-9000} WEB_PORT=${WEB_PORT:-8080} SHOP_PORT=8095 SMTP_PORT=2525 PARTNER_PORT=8096
+FCGI_PORT=${FCGI_PORT:-9000} WEB_PORT=${WEB_PORT:-8080} SHOP_PORT=8095 SMTP_PORT=2525 PARTNER_PORT=8096 EMAIL_PORT=8097
 ME="$(id -un)"
 cd "$ROOT"
 mkdir -p "$RUN"
@@ -127,6 +127,17 @@ start_partner() {
   wait_port $PARTNER_PORT "partner gateway stand-in" partner
 }
 
+# --- the WCF e-mail service stand-in (stubs/EmailService, for the TalraNo editor) -----------------
+start_email() {
+  if port_open $EMAIL_PORT; then log "e-mail service stand-in already answers on $HOST:$EMAIL_PORT"; return; fi
+  dotnet build stubs/EmailService/EmailService.csproj -c Release -nologo >"$RUN/email-build.log" 2>&1 \
+    || { tail -n 30 "$RUN/email-build.log"; die "stubs/EmailService does not build"; }
+  log "starting the e-mail service stand-in on $HOST:$EMAIL_PORT (messages in .run/email)"
+  setsid nohup dotnet stubs/EmailService/bin/Release/net10.0/EmailService.dll --port $EMAIL_PORT --dir "$RUN/email" </dev/null >"$RUN/email.log" 2>&1 &
+  echo $! > "$RUN/email.pid"
+  wait_port $EMAIL_PORT "e-mail service stand-in" email
+}
+
 # --- a mail server stand-in (stubs/Smtp): each message becomes an .eml file in .run/mail -----
 start_smtp() {
   if port_open $SMTP_PORT; then log "mail stand-in already answers on $HOST:$SMTP_PORT"; return; fi
@@ -189,6 +200,7 @@ stop_one() { # pidname label
 stop_all() {
   stop_one nginx nginx
   stop_one fastcgi fastcgi-mono-server4
+  stop_one email "e-mail service stand-in"
   stop_one partner "partner gateway stand-in"
   stop_one smtp "mail stand-in"
   stop_one shop "shop stand-in"
@@ -200,14 +212,14 @@ case "${1:-}" in
   db)    start_mariadb; start_sqlserver ;;
   web)   start_web; print_urls ;;
   test)
-    build; start_mariadb; start_sqlserver; start_shop; start_smtp; start_partner; start_web
+    build; start_mariadb; start_sqlserver; start_shop; start_smtp; start_partner; start_email; start_web
     if [ ! -f tests/Tests.csproj ]; then log "SKIP tests: tests/Tests.csproj not there yet"; exit 0; fi
     set +e
     dotnet test tests/Tests.csproj -c Release
     rc=$?
     log "tests exit code $rc"
     exit $rc ;;
-  start) build; start_mariadb; start_sqlserver; start_shop; start_smtp; start_partner; start_web; print_urls ;;
+  start) build; start_mariadb; start_sqlserver; start_shop; start_smtp; start_partner; start_email; start_web; print_urls ;;
   stop)  stop_all ;;
   *)     sed -n '2,8s/^# \{0,1\}//p' "$0"; exit 2 ;;
 esac
