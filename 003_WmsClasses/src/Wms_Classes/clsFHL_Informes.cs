@@ -3227,7 +3227,7 @@ namespace Wms_Classes
 
                 case "KPIInventario":
                     oData.DataBase = BaseDeDatos;
-                    oData.Sentencia = "EXEC sp_FHL_Rpt_KPIInventario  @Tipo = 2 , @FechaInicio = '" + strFecInicio.Trim() + "', @FechaFin = '" + strFecTermino.Replace("''", "") + "'";
+                    oData.Sentencia = "EXEC sp_FHL_Rpt_KPIInventario  @Tipo = 2 , @FechaInicio = '" + strFecInicio.Replace("''", "") + "', @FechaFin = '" + strFecTermino.Replace("''", "") + "'";
                     oData.GetData(ref ds);
 
                     if (ds.Tables[0].Rows.Count > 0)
