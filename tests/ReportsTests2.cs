@@ -53,6 +53,26 @@ public class ReportsTests2
     }
 
     [Fact]
+    public void Informes_builds_valid_requests_for_blank_filters_and_keeps_the_Excel_table_names()
+    {
+        Func<string, Wms_Classes.clsFHL_Informes> k = key => new Wms_Classes.clsFHL_Informes { Reporte = key, Id_Persona = "5", Lote = "", CuentraPrevio = "" };
+        var loc = k("Localidades"); loc.almacen = "3";
+        Assert.Equal("exec sp_FHL_Localidad @OptWeb = 4,@ID_Almacen = 3", Request(loc)[0]);
+        var inc = k("Incoming"); inc.fechaInicio = "20240101";
+        Assert.Equal("exec sp_FHL_Rpt_Incoming @FechaInicio = '20240101'", Request(inc)[0]);
+        Assert.Equal("Execute sp_FHL_Rpt_ValidacionSalidas @FechaInicio = '', @FechaTermino = '', @ID_Incidencia = '', @Referencia = ''", Request(k("validacionDeSalidas"))[0]);
+        var conteo = k("InventarioConteo"); conteo.Excel = "1";
+        Assert.Equal("EXECUTE sp_FHL_ScaneoInventarioReporte 0,0,0,'',NULL", Request(conteo)[0]);
+        var lista = k("ListaSurtido"); lista.Cuenta = "FH_EVRORIA"; lista.ticket = "T-1";
+        Assert.Equal(new[] { "@Id_Incidencia,@Id_Incidencia2", "T-1,T-1", "ListaSurtido.rpt" }, Request(lista));
+        var dif = k("DiferenciasEscaneoEntradasSerie"); dif.Cuenta = "FH_OUTSHINE"; dif.ticket = "T-2";
+        Assert.Equal(new[] { "Execute sp_FHL_Rpt_DiferenciasEscanerEntradas  @ID_Incidencia = 'T-2'", "DiferenciasEntrada", "EntradaD" }, Request(dif));
+        var privanex = k("SalidasDetallado"); privanex.Excel = "1"; privanex.Cuenta = "FH_PRIVANEX_PR"; privanex.ID_Incidencia_Produccion = "GIS-1";
+        Assert.Contains("GIS-1", Request(privanex)[0]);
+        Assert.Equal("PlantillaImportacion", Request(k("PlantillaImportacion"))[1]);
+    }
+
+    [Fact]
     public void SystemToSystem_request_fills_the_template_with_the_compared_rows()
     {
         string archivo = TestDb.Unique("sts") + ".xls";

@@ -137,7 +137,7 @@ namespace Wms_Classes
                 }
                 if (almacen.Trim() == "" || almacen.Trim() == "-1")
                 {
-                    almacen = "";
+                    almacen = "NULL";
                 }
 
                 if (producto.Trim() == "")
@@ -264,7 +264,7 @@ namespace Wms_Classes
                 }
                 if (Excel == "1")
                 {
-                    if (sBase != "FH_PRIVANEX_PR" || sBase != "FH_PRIVANEX_PROD")
+                    if (sBase != "FH_PRIVANEX_PR" && sBase != "FH_PRIVANEX_PROD")
                     {
                         if (strFecInicio.Trim().Length > 2)
                         {
@@ -296,7 +296,7 @@ namespace Wms_Classes
                 }
                 else
                 {
-                    if (sBase != "FH_PRIVANEX_PR" || sBase != "FH_PRIVANEX_PROD")
+                    if (sBase != "FH_PRIVANEX_PR" && sBase != "FH_PRIVANEX_PROD")
                     {
                         Parametros = "@Id_Incidencia,@Oen_entrada,@FechaInicio,@FechaTermino,@EstatusEntrada,@lang,@Id_Persona,@ID_AlmacenDet,@ID_Producto";
                         vParametros = ticket + "," + referencia + "," + strFecInicio + "," + strFecTermino + "," + estatus.Trim() +
@@ -530,7 +530,7 @@ namespace Wms_Classes
                 {
                     if (serie.Trim() == "")
                     {
-                        if (Cuenta != "FH_PRIVANEX_PR" || Cuenta != "FH_PRIVANEX_PROD")
+                        if (Cuenta != "FH_PRIVANEX_PR" && Cuenta != "FH_PRIVANEX_PROD")
                         {
 
 
@@ -571,7 +571,7 @@ namespace Wms_Classes
                     else
                     {
 
-                        if (Cuenta != "FH_PRIVANEX_PR" || Cuenta != "FH_PRIVANEX_PROD")
+                        if (Cuenta != "FH_PRIVANEX_PR" && Cuenta != "FH_PRIVANEX_PROD")
                         {
                             Parametros = "EXECUTE sp_FHL_Rpt_Salida '" + strFecInicio.Replace("''", "") + "','" + strFecTermino.Replace("''", "") + "'," + estatus.Trim() + ",'es-MX',"
                                         + Id_Persona + "," + almacen + "," + producto + ",'" + ticket.Trim() + "','" + referencia.Trim() + "','" + serie.Trim() + "'";
@@ -784,7 +784,8 @@ namespace Wms_Classes
                                                             serie);
                 }
 
-                ReporteCrystal = "DiferenciasEscaneoEntradasSerie.rpt";
+                if (Excel != "2")
+                    ReporteCrystal = "DiferenciasEscaneoEntradasSerie.rpt";
             }
 
             if (Reporte == "DiferenciasEscaneoEntradasPallet")
@@ -852,6 +853,7 @@ namespace Wms_Classes
 
                             ticket = ticket + "," + ticket;
                         }
+                        vParametros = ticket;
                     }
                     else if (Cuenta == "FH_ELVERIX")
                     {
@@ -1353,7 +1355,7 @@ namespace Wms_Classes
             if (Reporte == "PlantillaImportacion")
             {
                 Parametros = "EXECUTE sp_FHL_TablaXyRelacionadas '" + tablaPlantilla + "'";
-                vParametros = "Empleados";
+                vParametros = "PlantillaImportacion";
 
                 ReporteCrystal = "Inv";
                 Excel = "2";
@@ -1662,10 +1664,10 @@ namespace Wms_Classes
 
             if (Reporte == "validacionDeSalidas")
             {
-                if (strFecInicio.Trim().Length > 0)
+                if (fechaInicio.Trim().Length > 0)
                     strFecInicio = "'" + string.Format("{0:yyyyMMdd}", DateTime.Parse(strFecInicio)) + "'";
 
-                if (strFecTermino.Trim().Length > 0)
+                if (fechaTermino.Trim().Length > 0)
                     strFecTermino = "'" + string.Format("{0:yyyyMMdd}", DateTime.Parse(strFecTermino)) + "'";
 
                 Parametros = "Execute sp_FHL_Rpt_ValidacionSalidas @FechaInicio = " + strFecInicio.Trim() + ", @FechaTermino = " + strFecTermino.Trim() + ", @ID_Incidencia = '" + ticket.Trim() + "', @Referencia = '" + referencia.Trim() + "'";
@@ -1755,9 +1757,9 @@ namespace Wms_Classes
             if (Reporte == "Incoming")
             {
                 Parametros = "exec sp_FHL_Rpt_Incoming " +
-                    ValidaParametro("@ID_Incidencia", ticket, true) +
+                    (ValidaParametro("@ID_Incidencia", ticket, true) +
                     ValidaParametro(",@FechaInicio", fechaInicio, true) +
-                    ValidaParametro(",@FechaTermino", fechaTermino, true);
+                    ValidaParametro(",@FechaTermino", fechaTermino, true)).TrimStart(',');
 
                 vParametros = "Incoming";
 
@@ -1770,7 +1772,7 @@ namespace Wms_Classes
             {
                 Parametros = "exec sp_FHL_Localidad " +
                     ValidaParametro("@OptWeb", "4", false) +
-                    ValidaParametro("@ID_Almacen", almacen, false);
+                    ValidaParametro(",@ID_Almacen", almacen, false);
 
                 vParametros = "RPT_Localidades";
 
@@ -2577,7 +2579,7 @@ namespace Wms_Classes
                 {
                     if (serie.Trim() == "")
                     {
-                        if (Cuenta != "FH_PRIVANEX_PR" || Cuenta != "FH_PRIVANEX_PROD")
+                        if (Cuenta != "FH_PRIVANEX_PR" && Cuenta != "FH_PRIVANEX_PROD")
                         {
 
                             Parametros = "EXECUTE [sp_FHL_Rpt_SalidasDetalladoPorKit] '" + strFecInicio.Replace("''", "") + "','" + strFecTermino.Replace("''", "") + "'," + estatus.Trim() + ",'es-MX',"
@@ -2604,7 +2606,7 @@ namespace Wms_Classes
                     else
                     {
 
-                        if (Cuenta != "FH_PRIVANEX_PR" || Cuenta != "FH_PRIVANEX_PROD")
+                        if (Cuenta != "FH_PRIVANEX_PR" && Cuenta != "FH_PRIVANEX_PROD")
                         {
                             Parametros = "EXECUTE [sp_FHL_Rpt_SalidasDetalladoPorKit] '" + strFecInicio.Replace("''", "") + "','" + strFecTermino.Replace("''", "") + "'," + estatus.Trim() + ",'es-MX',"
                                         + Id_Persona + "," + almacen + "," + producto + ",'" + ticket.Trim() + "','" + referencia.Trim() + "','" + serie.Trim() + "'";
@@ -2751,7 +2753,8 @@ namespace Wms_Classes
                     Excel = "2";
                 }
 
-                ReporteCrystal = "DiferenciasEscaneoReubicacion.rpt";
+                if (Excel != "2")
+                    ReporteCrystal = "DiferenciasEscaneoReubicacion.rpt";
             }
 
 
