@@ -992,7 +992,7 @@ namespace WMS_m
             rpt.ticket = ticket;
             if (rpt.PackigList() == true)
             {
-                fileListaDeSurtidoRpt = new FileInfo("c:\\tmp\\ListaSurtido" + ticket + ".pdf");
+                fileListaDeSurtidoRpt = new FileInfo("C:\\tmp\\ListaSurtido" + ticket + ".pdf");
             }
             rpt = null;
             return fileListaDeSurtidoRpt;
@@ -1001,7 +1001,7 @@ namespace WMS_m
         private void generaAcuse(string _ID_Incidencia)
         {
             clsMELVIFEN_QR_Code qr = new clsMELVIFEN_QR_Code(_ID_Incidencia);
-            clsMELVIFEN_Prc_OrdenSalida BackOrder = new clsMELVIFEN_Prc_OrdenSalida();
+            clsFHL_Prc_OrdenSalida BackOrder = new clsFHL_Prc_OrdenSalida();
             if (qr.QRGeneraAcuce() == true)
             {
                 BackOrder.BasedeDatos = Session["sBase"].ToString();

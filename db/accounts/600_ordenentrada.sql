@@ -86,7 +86,8 @@ BEGIN
 END //
 DELIMITER ;
 
--- EditaOrdenEntradaCIL: header fields of the CIL screen on an existing, unposted receipt.
+-- EditaOrdenEntradaCIL: header fields of the CIL screen on an existing, unposted receipt. The caller takes "no exception" as
+-- success, so a refusal is raised as an error.
 DROP PROCEDURE IF EXISTS sp_FHL_OrdenentradaCabEditUpdate;
 DELIMITER //
 CREATE PROCEDURE sp_FHL_OrdenentradaCabEditUpdate(
@@ -100,11 +101,15 @@ BEGIN
     o.ID_Almacen = id_almacen, o.ID_Inconformidad = ID_Inconformidad,
     o.ID_IncidenciaOrdenRecepcion = IFNULL(ID_IncidenciaOrdenRecepcion, o.ID_IncidenciaOrdenRecepcion)
   WHERE o.ID_Incidencia = id_incidencia AND o.ID_Estatus <> 2;
-  SELECT IF(ROW_COUNT() > 0, 0, 1) AS Error, IF(ROW_COUNT() > 0, '', 'La orden de entrada no existe o ya fue afectada.') AS ErrorDesc;
+  IF ROW_COUNT() = 0 AND NOT EXISTS (SELECT 1 FROM FHL_OrdenEntrada o WHERE o.ID_Incidencia = id_incidencia AND o.ID_Estatus <> 2) THEN
+    SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'La orden de entrada no existe o ya fue afectada.';
+  END IF;
+  SELECT 0 AS Error, '' AS ErrorDesc;
 END //
 DELIMITER ;
 
--- GuardaOrdenEntradaDetalle: new line when @id_ordenentradadetalle = 0, otherwise update.
+-- GuardaOrdenEntradaDetalle: new line when @id_ordenentradadetalle = 0, otherwise update. The receipt takes its first line's
+-- warehouse when it has none (the posted-receipt notice goes by the receipt's warehouse).
 -- Reads Tables[0]: error ("0" ok), id_ordenentradadetalle, TarimaFH, myErrorDesc.
 DROP PROCEDURE IF EXISTS sp_FHL_OrdenentradaDetEdit;
 DELIMITER //
@@ -154,6 +159,7 @@ BEGIN
       d.Oed_Proyecto = Oed_Proyecto, d.Oed_PrecioUnitarioCompra = Oed_PrecioUnitarioCompra,
       d.Oed_PrecioUnitarioVenta = Oed_PrecioUnitarioVenta, d.Oed_FechaCaducidad = fn_FHL_FechaTexto(Oed_FechaCaducidad)
     WHERE d.ID_OrdenEntradaDetalle = vId;
+    UPDATE FHL_OrdenEntrada o SET o.ID_Almacen = IFNULL(o.ID_Almacen, ID_Almacen) WHERE o.ID_OrdenEntrada = vOe;
     SELECT 0 AS error, '' AS myErrorDesc, d.ID_OrdenEntradaDetalle AS id_ordenentradadetalle, d.Oed_TarimaFH AS TarimaFH
     FROM FHL_OrdenEntradaDetalle d WHERE d.ID_OrdenEntradaDetalle = vId;
   END IF;
