@@ -71,7 +71,7 @@ public class IntegrationsTests
     {
         string nombre = TestDb.Unique("N");
         string cuenta = new clsMELVIFEN_AxOperador().InsertarProveedor(nombre + "|Calle 1|555|556|OPE|MXN|RFC010101AAA|MX|EFE|64000|NL|Monterrey|www|a@b.c|811|812|IVA16|alias|es-mx|Monterrey|Calle 1");
-        Assert.StartsWith("PRV", cuenta);
+        Assert.True(int.Parse(cuenta) > 0);
         var alta = Axapta2Class.Recibidos.ToArray().Single(l => l.Metodo == "InsertarProveedor" && l.Args[0] is AxaptaRecord r && Equals(r.get_field("Name"), nombre));
         var reg = (AxaptaRecord)alta.Args[0];
         Assert.Equal("VendTable", reg.Tabla);

@@ -149,7 +149,7 @@ namespace AxaptaCOMConnector
                 case "InsertCompGtosLines":
                 case "InsertGDetalle":
                 case "InsertGuia": return NuevoRecId();                         // RecId (int)
-                case "InsertarProveedor": return "PRV" + NuevoRecId();         // new vendor AccountNum
+                case "InsertarProveedor": return NuevoRecId().ToString();      // new vendor AccountNum (numeric: the caller parses it)
                 case "GetAmountPO": return 1250.0;
                 case "GetSolicitantePO": return "Solicitante AX";
                 case "GetItemGroupPO": return "601-001 Fletes";
