@@ -109,5 +109,7 @@ public class IntegrationsTestsEdi
         var r = new Wms_Classes.clsMELVIFEN_Prc_Facturacion { DataBase = Db, FechaInicio = DateTime.Today.AddDays(-1), FechaTermino = DateTime.Today.AddDays(1) }
             .consultaFacturacionDestinos().Tables[0].Rows.Cast<DataRow>().Single(x => x["Destino"].ToString() == destino);
         Assert.Equal(116m, Convert.ToDecimal(r["ImporteConIva"]));
+        var c = new Wms_Classes.clsMELVIFEN_Prc_Facturacion { DataBase = Db, Referencia = "", FechaInicio = DateTime.Today.AddDays(-1), FechaTermino = DateTime.Today.AddDays(1) };
+        Assert.True(c.GeneraCalculo(), c.MensajeDeResultado);
     }
 }

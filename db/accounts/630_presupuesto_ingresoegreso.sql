@@ -278,6 +278,10 @@ BEGIN
   ELSE
     SELECT * FROM tmp_FacturacionEnvio t ORDER BY t.ID_Incidencia, t.ID_IngresoEgreso;
   END IF;
+  -- the billing calculation (report 1, clsMELVIFEN_Prc_Facturacion.GeneraCalculo) reads its result from the last table
+  IF IFNULL(ID_Reporte, 1) = 1 THEN
+    SELECT 0 AS Error, CONCAT((SELECT COUNT(*) FROM tmp_FacturacionEnvio), ' partidas calculadas') AS ErrorDesc;
+  END IF;
   DROP TEMPORARY TABLE tmp_FacturacionEnvio;
 END //
 DELIMITER ;
