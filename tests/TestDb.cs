@@ -11,7 +11,7 @@ static class TestDb
 
     public static DataTable Query(string db, string sql, params object[] values)
     {
-        using (var cn = new MySqlConnection("Server=127.0.0.1;Port=3306;User ID=wms;Password=wms;Database=" + db))
+        using (var cn = new MySqlConnection("Server=127.0.0.1;Port=" + (Environment.GetEnvironmentVariable("WMS_MARIADB_PORT") ?? "3306") + ";User ID=wms;Password=wms;Database=" + db))
         using (var cmd = new MySqlCommand(sql, cn))
         {
             for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
