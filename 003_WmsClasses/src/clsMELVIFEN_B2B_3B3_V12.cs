@@ -40,8 +40,8 @@ public class clsMELVIFEN_B2B_3B3_V12 : clsFHL_ClaseBase
         ParamAdd("@ID_B2B_MeasureUOM_Weight");
         ParamAdd("@ID_Carrier");
 
-        // The _DT values are DateTime properties, so a value that was never set reaches the
-        // procedure as DateTime.MinValue, not as null.
+        // The _DT values are DateTime properties; a value that was never set (DateTime.MinValue)
+        // reaches the procedure as NULL.
         ParamAdd("@B3B3_StatusEvent_DateTime_DT");
         ParamAdd("@B3B3_ShipInfo_ProcessRoleIdentifier");
         ParamAdd("@B3B3_Customs_Country");
@@ -101,10 +101,9 @@ public class clsMELVIFEN_B2B_3B3_V12 : clsFHL_ClaseBase
             Directory.CreateDirectory(DirectorioSalida);
         }
 
-        // GetDirectoryName drops the last path segment. The file therefore lands inside the dated
-        // folder only if DirectorioSalida ends with a separator. The name carries milliseconds,
-        // for example MELVIFEN_320240305_142501123.XML.
-        RutaSalida = (Path.GetDirectoryName(DirectorioSalida) + Path.DirectorySeparatorChar) + "MELVIFEN_3B3" + System.DateTime.Now.ToString("yyyyMMdd_HHmmssfff") + ".XML";
+        // The file lands inside the dated folder. The name carries milliseconds,
+        // for example MELVIFEN_3B320240305_142501123.XML.
+        RutaSalida = Path.Combine(DirectorioSalida, "MELVIFEN_3B3" + System.DateTime.Now.ToString("yyyyMMdd_HHmmssfff") + ".XML");
 
         try
         {

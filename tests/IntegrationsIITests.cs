@@ -1,0 +1,103 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+/// <summary>B2B jobs of issue 17 (3B3, catalogs, 3B18) through their classes, on data made here.</summary>
+public class IntegrationsIITests
+{
+    const string Db = "FH_TALRANO";
+
+    static int Estatus(string clave, string desc)
+    {
+        var o = new clsMELVIFEN_B2B_ShipmentStatus(Db, 1) { Bsp_Clave = clave, Bsp_Descripcion = desc, ID_PersonaUsuario = 1 };
+        Assert.True(o.Guarda(), o.MensajeDeResultado);
+        return Convert.ToInt32(o.LastRow()["ID_B2B_ShipmentStatus"]);
+    }
+
+    [Fact]
+    public void TiposDePuerto_SeGuardanYSeListanParaElCombo_LaClaveRepetidaSeRechaza()
+    {
+        string c1 = TestDb.Unique("PT"), c2 = TestDb.Unique("PT");
+        foreach (var c in new[] { c1, c2 })
+            Assert.True(new clsMELVIFEN_B2B_PortType(Db, 1) { BPT_Clave = c, BPT_Descripcion = "Puerto " + c, ID_PersonaUsuario = 1 }.Guarda());
+        var dup = new clsMELVIFEN_B2B_PortType(Db, 1) { BPT_Clave = c1 };
+        Assert.False(dup.Guarda());
+        Assert.Contains("ya existe", dup.MensajeDeResultado);
+        var t = new clsMELVIFEN_B2B_PortType(Db, 1).Consulta().Tables[0];
+        var mias = t.Rows.Cast<DataRow>().Where(r => r["BPT_Clave"].ToString() == c1 || r["BPT_Clave"].ToString() == c2).ToList();
+        Assert.Equal(new[] { c1 + " - Puerto " + c1, c2 + " - Puerto " + c2 }.OrderBy(x => x), mias.Select(r => r["ClaveDescripcion"].ToString()).OrderBy(x => x));
+    }
+
+    [Fact]
+    public void EstatusDeEmbarque_SeGuardanYSeConsultan_LaClaveVaciaSeRechaza()
+    {
+        string c1 = TestDb.Unique("SS"), c2 = TestDb.Unique("SS");
+        int id1 = Estatus(c1, "Recogido"), id2 = Estatus(c2, "Entregado");
+        var o = new clsMELVIFEN_B2B_ShipmentStatus(Db, 1) { ID_B2B_ShipmentStatus = id2 };
+        Assert.Equal(c2 + " - Entregado", o.Consulta().Tables[0].Rows.Cast<DataRow>().Single()["ClaveDescripcion"]);
+        var vacio = new clsMELVIFEN_B2B_ShipmentStatus(Db, 1) { Bsp_Descripcion = "sin clave" };
+        Assert.False(vacio.Guarda());
+        Assert.True(id1 < id2);
+    }
+
+    [Fact]
+    public void EstatusAduanal3B18_SeGuarda_SinPedimentoSeRechaza()
+    {
+        int incidencia = new Random().Next(100000000, 999999999);
+        TestDb.Query(Db, "INSERT INTO B2B_3B18CAB (ID_Incidencia) VALUES (@p0)", incidencia);
+        int cab = Convert.ToInt32(TestDb.Query(Db, "SELECT MAX(ID_B2B_3B18_Cab) FROM B2B_3B18CAB WHERE ID_Incidencia = @p0", incidencia).Rows[0][0]);
+        string p1 = TestDb.Unique("PED"), p2 = TestDb.Unique("PED");
+        var o = new clsB2B_3B18_Imp_Aduana_Estatus { BaseDeDatos = Db, ID_B2B_3B18_Cab = cab, ID_Incidencia = incidencia, ID_PersonaUsuario = 1, ID_Estatus = 1,
+            IAE_Pedimento = p1, IAE_AduanaClave = "240", IAE_AduanaNombre = "Nuevo Laredo", IAE_FechaAduanaLlegada = new DateTime(2026, 12, 1, 9, 30, 0), IAE_Retenido = true };
+        Assert.True(o.Guarda(), o.MensajeDeResultado);
+        o.IAE_Pedimento = p2; o.IAE_Retenido = false; o.IAE_FechaAduanaLibera = new DateTime(2026, 12, 2);
+        Assert.True(o.Guarda(), o.MensajeDeResultado);
+        var t = TestDb.Query(Db, "SELECT IAE_Pedimento, IAE_Retenido, IAE_FechaAduanaLlegada, IAE_FechaAduanaLibera FROM B2B_3B18_Imp_Aduana_Estatus WHERE ID_B2B_3B18_Cab = @p0 ORDER BY 1", cab);
+        Assert.Equal(2, t.Rows.Count);
+        var r1 = t.Rows.Cast<DataRow>().Single(r => r[0].ToString() == p1);
+        Assert.Equal(new DateTime(2026, 12, 1, 9, 30, 0), Convert.ToDateTime(r1[2]));
+        Assert.True(Convert.ToBoolean(r1[1]));
+        o.IAE_Pedimento = "";
+        Assert.False(o.Guarda());
+    }
+
+    [Fact]
+    public void Reporte3B3v12_SeGuardaSeEscribeYPosicionaElSiguienteEstatus_SinEstatusSeRechaza()
+    {
+        int incidencia = new Random().Next(100000000, 999999999);
+        int s1 = Estatus(TestDb.Unique("SS"), "Recogido"), s2 = Estatus(TestDb.Unique("SS"), "En transito");
+        string guia = TestDb.Unique("TRK");
+        var o = new clsMELVIFEN_B2B_3B3_V12 { BaseDeDatos = Db, ID_PersonaUsuario = 1, ID_Incidencia = incidencia, ID_B2B_ShipmentStatus = s1,
+            B3B3_StatusEvent_DateTime_DT = new DateTime(2026, 12, 10, 8, 0, 0), B3B3_StatusEvent_Description = "Recogido en planta",
+            B3B3_TrackingReference_ShipmentTrackingIdentifier = guia, B3B3_ShipVia_CityName = "Monterrey" };
+        Assert.True(o.Guarda(), o.MensajeDeResultado);
+        var seg = o.ConsultaSeguimiento().Tables[0];
+        Assert.Equal(guia, seg.Rows[0]["B3B3_TrackingReference_ShipmentTrackingIdentifier"]);
+        Assert.Equal(new DateTime(2026, 12, 10, 8, 0, 0), Convert.ToDateTime(seg.Rows[0]["B3B3_StatusEvent_DateTime_DT"]));
+
+        var combo = new clsMELVIFEN_B2B_ShipmentStatus(Db, 1) { ID_Incidencia = incidencia };
+        combo.Consulta_OnTransit_Ordenado();
+        combo.asignaValores();
+        Assert.Equal(s2, combo.ID_B2B_ShipmentStatus_Combo_Posiciona);
+
+        Assert.True(o.B2B_ShipmentStatus_ID_XML_Tipo(), o.MensajeDeResultado);
+
+        string dir = Path.Combine(Path.GetTempPath(), TestDb.Unique("b2b"), "yyyy", "MM", "dd");
+        o.DirectorioSalida = dir;
+        o.XML = "<Pip3B3ShipmentStatusNotification><Guia>" + guia + "</Guia></Pip3B3ShipmentStatusNotification>";
+        o.EscribeXML();
+        Assert.Equal(Path.Combine(dir.Replace("yyyy", DateTime.Now.ToString("yyyy")).Replace("MM", DateTime.Now.ToString("MM")).Replace("dd", DateTime.Now.ToString("dd"))), Path.GetDirectoryName(o.RutaSalida));
+        Assert.Equal(o.XML, File.ReadAllText(o.RutaSalida));
+
+        TestDb.Query(Db, "INSERT INTO B2B_3B18CAB (ID_Incidencia) VALUES (@p0)", incidencia);
+        o.ID_B2B_3B18_Cab = Convert.ToInt32(TestDb.Query(Db, "SELECT MAX(ID_B2B_3B18_Cab) FROM B2B_3B18CAB WHERE ID_Incidencia = @p0", incidencia).Rows[0][0]);
+        o.C3b18_GUIAConfirmada = guia;
+        Assert.True(o.B2B_3b18CAB_ActulizaGuia(), o.MensajeDeResultado);
+        Assert.Equal(guia, TestDb.Query(Db, "SELECT C3b18_GUIAConfirmada FROM B2B_3B18CAB WHERE ID_B2B_3B18_Cab = @p0", o.ID_B2B_3B18_Cab).Rows[0][0]);
+
+        o.ID_B2B_ShipmentStatus = 0;
+        Assert.False(o.Guarda());
+    }
+}
