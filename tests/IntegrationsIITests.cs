@@ -100,4 +100,50 @@ public class IntegrationsIITests
         o.ID_B2B_ShipmentStatus = 0;
         Assert.False(o.Guarda());
     }
+
+    /// <summary>A ticket of the account (numeric id, as the 3B3 classes carry it) with its reference.</summary>
+    static int Incidencia(string referencia)
+    {
+        int id = new Random(Guid.NewGuid().GetHashCode()).Next(100000000, 999999999);
+        TestDb.Query(Db, "INSERT INTO MELVIFEN_Incidencia (ID_Incidencia, Inc_Referencia) VALUES (@p0, @p1)", id.ToString(), referencia);
+        return id;
+    }
+
+    [Fact]
+    public void Genera3b3v11_EscribeElTextoYSuXmlYLosRegistra_EstatusInexistenteSeRechaza()
+    {
+        string salida = Path.Combine(Path.GetTempPath(), "wms_b2b_3b3", "yyyy", "MM", "dd");
+        TestDb.Query("FH_GESTION", "INSERT INTO FH_GestionParametro (Pag_Parametro, Pag_Valor) VALUES ('ID_b2b_out', @p0) ON DUPLICATE KEY UPDATE Pag_Valor = @p0", salida);
+        string carrier = TestDb.Unique("SCAC");
+        TestDb.Query(Db, "INSERT INTO MELVIFEN_Carrier (Car_Descripcion) VALUES (@p0)", carrier);
+        int idCarrier = Convert.ToInt32(TestDb.Query(Db, "SELECT id_Carrier FROM MELVIFEN_Carrier WHERE Car_Descripcion = @p0", carrier).Rows[0][0]);
+        string pedido = TestDb.Unique("ORD");
+        int inc = Incidencia(pedido);
+        string c1 = TestDb.Unique("PU"), c2 = TestDb.Unique("DL");
+        int s1 = Estatus(c1, "Recogido/Pickup"), s2 = Estatus(c2, "Entregado en destino");
+
+        foreach (var s in new[] { s1, s2 })
+        {
+            var o = new clsMELVIFEN_B2B_3b3_v11_01 { BaseDeDatos = Db, ID_Incidencia = inc, ID_Carrier = idCarrier, ID_B2B_ShipmentStatus = s, ID_PersonaUsuario = 1 };
+            Assert.True(o.Genera3b3(), o.MensajeError + " " + o.MensajeDeResultado + " " + o.strError);
+            Assert.StartsWith(salida.Replace("yyyy", DateTime.Now.ToString("yyyy")).Replace("MM", DateTime.Now.ToString("MM")).Replace("dd", DateTime.Now.ToString("dd")), o.RutaSalida);
+            string[] txt = File.ReadAllLines(Path.ChangeExtension(o.RutaSalida, ".TXT"));
+            Assert.Equal(4, txt.Length);
+            Assert.StartsWith("SSH|", txt[3]);
+            var xml = System.Xml.Linq.XDocument.Load(o.RutaSalida).Root.Element("SSH");
+            Assert.Equal(pedido, xml.Element("OrderNumber").Value);
+            Assert.Equal(carrier, xml.Element("ScacCode").Value);
+            Assert.Equal(s == s1 ? c1 : c2, xml.Element("ShipCode").Value);
+            Assert.Equal(s == s1 ? "Recogido" : "Entregado en destino", xml.Element("ShipDescription").Value);
+            var reg = TestDb.Query(Db, "SELECT x.ID_XML_Tipo, x.Xsa_XML_ArchivoNombre, x.Xsa_XML FROM B2B_3B3CAB c JOIN MELVIFEN_XML_Saliente x ON x.ID_XML_Saliente = c.ID_XML_Saliente WHERE c.ID_B2B_3B3_Cab = @p0", o.ID_B2B_3B3_Cab);
+            Assert.Equal(4, Convert.ToInt32(reg.Rows[0][0]));
+            Assert.Equal(Path.GetFileName(o.RutaSalida), reg.Rows[0][1]);
+            Assert.Equal(File.ReadAllText(o.RutaSalida), reg.Rows[0][2]);
+        }
+        Assert.Equal(2L, Convert.ToInt64(TestDb.Query(Db, "SELECT COUNT(*) FROM B2B_3B3CAB WHERE ID_Incidencia = @p0", inc).Rows[0][0]));
+
+        var mal = new clsMELVIFEN_B2B_3b3_v11_01 { BaseDeDatos = Db, ID_Incidencia = inc, ID_Carrier = idCarrier, ID_B2B_ShipmentStatus = 999999999, C3B3_SSHShipCode = "X", ID_PersonaUsuario = 1 };
+        Assert.False(mal.Genera3b3());
+        Assert.Contains("no existe", mal.MensajeDeResultado);
+    }
 }

@@ -59,7 +59,7 @@ using System.IO;
 
             //Traductor
 
-            CallTraduction ct = new CallTraduction();
+            ATEB.Traductor.CallTraduction ct = new ATEB.Traductor.CallTraduction();
             try
             {
                 #region inserta a la 3b3 Cab
@@ -101,7 +101,7 @@ using System.IO;
                 // Consecutivo_3B11_Cab does not reach the query.
                 this.Sentencia = "declare @id_3b11_cab numeric(18); set @id_3b11_cab = " + Consecutivo_3B11_Cab + "; ";
                 this.Sentencia = "";
-                this.Sentencia += "select  top 1";
+                this.Sentencia += "select  top 1 ";
                 this.Sentencia += "Id_B2B_3B3_cab,Id_Incidencia,almacen,C3B3_DocRegId,C3B3_DocPipId,";
                 this.Sentencia += "C3B3_DocFunCode,C3B3_DocDocId,C3B3_DocDocVersion,C3B3_F_RRegId,";
                 this.Sentencia += "C3B3_F_RClassCode,C3B3_F_RPartnerId,C3B3_F_RPartnerName,";
@@ -124,11 +124,10 @@ using System.IO;
                 #region ejecutar la consulta anterior
                 DataSet ds = this.GeneraSet();
                 linea_truncada = "Genero el query para generar archivo 3b3";
-                // With no row the method returns true without Commit or Rollback, leaving the
-                // transaction open.
                 if (ds.Tables[0].Rows.Count == 0)
                 {
                     linea_truncada = "NO encontro datos para generar el archivo";
+                    this.Rollback();
                     return true;
                 }
                 linea_truncada = "Encontro datos para generar archivo 3b3";
@@ -142,6 +141,7 @@ using System.IO;
                 {
                     CarpetaDestino = ds_disco.Tables[0].Rows[0][0].ToString();
                 }
+                if (!string.IsNullOrEmpty(CarpetaDestino)) DirectorioSalida = CarpetaDestino;
                 linea_truncada = "Obtuvo la carpeta destino para generar el archivo";
 
                 this.Sentencia = "select  fh_calranex.dbo.nombrearchivo ('" + EntidadActual + "')";
@@ -394,7 +394,7 @@ using System.IO;
                 // run.
                 if (!actualizaID_XML_Saliente()) //Intenta actualizar y si no puede genera mensajes
                 {
-                    generaResultado(1, XMLS.MensajeDeResultado);
+                    generaResultado(1, this.MensajeDeResultado);
                     this.Rollback();
                     return false;
                 }
@@ -508,12 +508,11 @@ using System.IO;
 
         private Boolean obtiene_max_ID_B2B_3B3_Cab()
         {
-            // On an empty table the ID stays at its prior value, and 0 or less is treated as
-            // failure, so the first 3B3 ever cannot be generated this way.
+            // On an empty table the ID stays at 0, so the first 3B3 compares against 0.
             Sentencia = "SELECT TOP 1 BB.ID_B2B_3B3_Cab FROM B2B_3B3CAB BB ORDER BY BB.ID_B2B_3B3_Cab DESC";
             GeneraSet();
             asignaValores();
-            if (ID_B2B_3B3_Cab <= 0)
+            if (ID_B2B_3B3_Cab < 0)
             {
                 generaResultado(1,
                                 "No se pudo obtener el ID del último 3B3.");
