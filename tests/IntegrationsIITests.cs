@@ -146,4 +146,67 @@ public class IntegrationsIITests
         Assert.False(mal.Genera3b3());
         Assert.Contains("no existe", mal.MensajeDeResultado);
     }
+
+    static string Wst02(string uuid, string referencia, string cantidad) =>
+        "<?xml version=\"1.0\" encoding=\"utf-8\"?><MELVIFEN_Wst_02><ID_PersonaEntidad>2</ID_PersonaEntidad><UUID>" + uuid + "</UUID><Osa_Referencia>" + referencia +
+        "</Osa_Referencia><Detalle><Prd_ClaveProducto>P-1</Prd_ClaveProducto><Osd_Cantidad>5</Osd_Cantidad></Detalle>" +
+        "<Detalle><Prd_ClaveProducto>P-2</Prd_ClaveProducto><Osd_Cantidad>" + cantidad + "</Osd_Cantidad></Detalle></MELVIFEN_Wst_02>";
+
+    /// <summary>As a receiving service would: recognise the root, write it to disk, validate against the XSD, file it by account and date, store it and its acknowledgement.</summary>
+    static clsXML_Functions.clsMELVIFEN_XML_Entrante Recibe(string xml, string nombre)
+    {
+        var x = new clsXML_Functions.clsMELVIFEN_XML_Entrante { strXML = xml, XML_ArchivoNombre = nombre,
+            XSD_Ruta = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "XSD", "MELVIFEN_Wst_02.xsd") };
+        Assert.True(x.Xti_Nombre_Get(), x.MensajeDeResultado);
+        Assert.True(x.XML_EscribeEnDisco(xml), x.MensajeDeResultado);
+        x.XML_ValidaEstructura();
+        Assert.True(x.GeneraWst03(), x.MensajeDeResultado);
+        return x;
+    }
+
+    [Fact]
+    public void XmlDelSocio_ValidaArchivaPorCuentaYFechaGuardaYAcusa_CantidadNoNumericaSeRechaza()
+    {
+        string uuid = Guid.NewGuid().ToString();
+        TestDb.Query(Db, "INSERT INTO FHL_Wst_Sesion (Wst_Ses_UUID, ID_PersonaUsuario) VALUES (@p0, 1)", uuid);
+        string nombre = TestDb.Unique("W02") + ".xml", referencia = TestDb.Unique("REF");
+        var x = Recibe(Wst02(uuid, referencia, "2.5"), nombre);
+        Assert.Equal(Db, x.BaseDeDatos);
+        Assert.Equal(uuid, x.UUID);
+        Assert.Equal(string.Join("\\", "C:", "TMP", "XML_Entrante", Db, "MELVIFEN_Wst_02", DateTime.Now.ToString("yyyy"), DateTime.Now.ToString("MM"), DateTime.Now.ToString("dd"), nombre), x.XML_Ruta);
+        Assert.Contains(referencia, File.ReadAllText(x.XML_Ruta));
+        Assert.Equal(340, x.MELVIFEN_Wst_03_Resp.MELVIFEN_Wst_03_Header.ID_Estatus);
+        Assert.True(x.ID_PersonaUsuario_get(), x.MensajeDeResultado);
+        Assert.Equal(1, x.ID_PersonaUsuario);
+        Assert.True(x.XML_Entrante_Guarda(), x.MensajeDeResultado);
+        Assert.True(x.ID_XML_Entrante > 0);
+        Assert.True(x.XML_Saliente_Guarda(), x.MensajeDeResultado);
+        var acuse = TestDb.Query(Db, "SELECT Xsa_XML, Xsa_XML_ArchivoNombre FROM MELVIFEN_XML_Saliente WHERE ID_XML_Entrante = @p0", x.ID_XML_Entrante);
+        Assert.Contains("<ID_Estatus>340</ID_Estatus>", acuse.Rows[0][0].ToString());
+        Assert.Contains(uuid, acuse.Rows[0][0].ToString());
+        Assert.Equal("Resp_" + nombre, acuse.Rows[0][1]);
+
+        var mal = Recibe(Wst02(uuid, TestDb.Unique("REF"), "dos"), TestDb.Unique("W02") + ".xml");
+        Assert.Equal(341, mal.MELVIFEN_Wst_03_Resp.MELVIFEN_Wst_03_Header.ID_Estatus);
+        Assert.Contains("Osd_Cantidad", mal.MensajeDeResultado);
+    }
+
+    [Fact]
+    public void ValidadoresDeEntradaDelServicio_AceptanUnMensajeBuenoYRechazanUnoMalo()
+    {
+        var v = new clsMELVIFEN_Wst_ClaseBase();
+        var t = new DataTable("Wst_02");
+        foreach (var c in new[] { "Osa_Referencia", "ID_Almacen", "Osd_Cantidad", "Osa_Urgente", "Osa_FechaEmbarque" }) t.Columns.Add(c);
+        t.Rows.Add("REF-1", "1", "2.5", "true", "2026-12-14");
+        var ds = new DataSet(); ds.Tables.Add(t);
+        Func<DataRow, bool> valida = r => v.validaCampoString(r["Osa_Referencia"].ToString(), "Osa_Referencia", true, 10) && v.validaCampoEntero(r["ID_Almacen"].ToString(), "ID_Almacen", true)
+            && v.validaCampoFloat(r["Osd_Cantidad"].ToString(), "Osd_Cantidad", true) && v.validaCampoBool(r["Osa_Urgente"].ToString(), "Osa_Urgente", false)
+            && v.validaCampoDateTime(r["Osa_FechaEmbarque"].ToString(), "Osa_FechaEmbarque", true);
+        Assert.True(!v.DataSetEsNulo(ds) && v.DataSetTablesCount(ds, 1) && !v.DataTableSinRows(t, "Wst_02") && v.validaColumnas(t, "Osa_Referencia|ID_Almacen|Osd_Cantidad", "Wst_02"));
+        Assert.True(valida(t.Rows[0]));
+        Assert.False(v.validaColumnas(t, "Osa_Referencia|Prd_ClaveProducto", "Wst_02"));
+        foreach (var malo in new[] { new[] { "REFERENCIA-LARGA", "1", "2.5", "true", "2026-12-14" }, new[] { "REF-2", "uno", "2.5", "true", "2026-12-14" },
+                                     new[] { "REF-3", "1", "", "true", "2026-12-14" }, new[] { "REF-4", "1", "2", "si", "2026-12-14" }, new[] { "REF-5", "1", "2", "", "31/31/2026" } })
+            Assert.False(valida(t.Rows.Add(malo)), string.Join("|", malo));
+    }
 }

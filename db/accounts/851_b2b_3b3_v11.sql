@@ -65,14 +65,22 @@ BEGIN
 END //
 DELIMITER ;
 
--- Registers (or updates) an outgoing XML: its file name and text are required.
+-- Registers (or updates) an outgoing XML: its type (unless it answers an incoming one), file name and text are required. The acknowledgement of an
+-- incoming XML (clsMELVIFEN_XML_Entrante.XML_Saliente_Guarda) sends only ID_XML_Entrante, the user and the text:
+-- the type and the name come from the incoming row.
 DROP PROCEDURE IF EXISTS sp_MELVIFEN_XML_Saliente;
 DELIMITER //
 CREATE PROCEDURE sp_MELVIFEN_XML_Saliente(IN ID_XML_Saliente INT, IN ID_XML_Tipo INT, IN ID_PersonaUsuario INT, IN ID_Estatus INT,
-  IN Xsa_XML_ArchivoNombre VARCHAR(260), IN Xsa_XML LONGTEXT, IN Xsa_FechaGeneracionArchivo VARCHAR(40), IN Xsa_FechaEnvio VARCHAR(40))
+  IN Xsa_XML_ArchivoNombre VARCHAR(260), IN Xsa_XML LONGTEXT, IN Xsa_FechaGeneracionArchivo VARCHAR(40), IN Xsa_FechaEnvio VARCHAR(40),
+  IN ID_XML_Entrante INT)
 BEGIN
   DECLARE vId INT DEFAULT NULLIF(ID_XML_Saliente, 0);
-  IF IFNULL(Xsa_XML_ArchivoNombre, '') = '' OR IFNULL(Xsa_XML, '') = '' OR ID_XML_Tipo IS NULL THEN
+  IF ID_XML_Entrante IS NOT NULL THEN
+    SELECT IFNULL(ID_XML_Tipo, e.ID_XML_Tipo), IFNULL(Xsa_XML_ArchivoNombre, CONCAT('Resp_', e.Xen_XML_ArchivoNombre))
+      INTO ID_XML_Tipo, Xsa_XML_ArchivoNombre
+    FROM MELVIFEN_XML_Entrante e WHERE e.ID_XML_Entrante = ID_XML_Entrante;
+  END IF;
+  IF IFNULL(Xsa_XML_ArchivoNombre, '') = '' OR IFNULL(Xsa_XML, '') = '' OR (ID_XML_Tipo IS NULL AND ID_XML_Entrante IS NULL) THEN
     SELECT 1 AS Error, 'Faltan el tipo, el nombre o el contenido del XML.' AS ErrorDesc, 0 AS ID_XML_Saliente;
   ELSE
     IF vId IS NULL THEN
@@ -80,11 +88,42 @@ BEGIN
       SET vId = LAST_INSERT_ID();
     END IF;
     UPDATE MELVIFEN_XML_Saliente x SET x.ID_XML_Tipo = ID_XML_Tipo, x.ID_PersonaUsuario = ID_PersonaUsuario, x.ID_Estatus = IFNULL(ID_Estatus, 1),
-      x.Xsa_XML_ArchivoNombre = Xsa_XML_ArchivoNombre, x.Xsa_XML = Xsa_XML,
+      x.Xsa_XML_ArchivoNombre = Xsa_XML_ArchivoNombre, x.Xsa_XML = Xsa_XML, x.ID_XML_Entrante = ID_XML_Entrante,
       x.Xsa_FechaGeneracionArchivo = IFNULL(fn_FHL_FechaTexto(Xsa_FechaGeneracionArchivo), NOW()),
       x.Xsa_FechaEnvio = fn_FHL_FechaTexto(Xsa_FechaEnvio)
     WHERE x.ID_XML_Saliente = vId;
     SELECT 0 AS Error, 'XML registrado.' AS ErrorDesc, vId AS ID_XML_Saliente;
+  END IF;
+END //
+DELIMITER ;
+
+-- Stores an incoming XML (type by its root name's catalog number when given); returns its id.
+DROP PROCEDURE IF EXISTS sp_MELVIFEN_XML_Entrante;
+DELIMITER //
+CREATE PROCEDURE sp_MELVIFEN_XML_Entrante(IN ID_XML_Tipo INT, IN ID_PersonaUsuario INT, IN ID_Estatus INT,
+  IN Xen_XML_ArchivoNombre VARCHAR(260), IN Xen_XML LONGTEXT)
+BEGIN
+  IF IFNULL(Xen_XML_ArchivoNombre, '') = '' OR IFNULL(Xen_XML, '') = '' THEN
+    SELECT 1 AS Error, 'Faltan el nombre o el contenido del XML.' AS ErrorDesc, 0 AS ID_XML_Entrante;
+  ELSE
+    INSERT INTO MELVIFEN_XML_Entrante (ID_XML_Tipo, ID_PersonaUsuario, ID_Estatus, Xen_XML_ArchivoNombre, Xen_XML, Xen_FechaRegistro)
+    VALUES (ID_XML_Tipo, ID_PersonaUsuario, IFNULL(ID_Estatus, 1), Xen_XML_ArchivoNombre, Xen_XML, NOW());
+    SELECT 0 AS Error, 'XML recibido.' AS ErrorDesc, LAST_INSERT_ID() AS ID_XML_Entrante;
+  END IF;
+END //
+DELIMITER ;
+
+-- The partner's UUID (in the incoming XML) must be an active FHL_Wst_Sesion row; returns its user.
+DROP PROCEDURE IF EXISTS sp_MELVIFEN_validaUUID;
+DELIMITER //
+CREATE PROCEDURE sp_MELVIFEN_validaUUID(IN UUID VARCHAR(64))
+BEGIN
+  DECLARE vUsuario INT DEFAULT NULL;
+  SELECT s.ID_PersonaUsuario INTO vUsuario FROM FHL_Wst_Sesion s WHERE s.Wst_Ses_UUID = TRIM(UUID) AND s.ID_Estatus = 1;
+  IF vUsuario IS NULL THEN
+    SELECT 1 AS Error, CONCAT('El UUID ', IFNULL(UUID, ''), ' no es valido.') AS ErrorDesc;
+  ELSE
+    SELECT 0 AS Error, 'UUID valido.' AS ErrorDesc, vUsuario AS ID_PersonaUsuario;
   END IF;
 END //
 DELIMITER ;

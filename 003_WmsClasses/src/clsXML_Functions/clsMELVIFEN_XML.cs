@@ -119,9 +119,9 @@ namespace clsXML_Functions
             {
                 // GetDirectoryName drops only the trailing separator, so the whole date folder
                 // chain is created.
-                if (!System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(rutaFinal)))
+                if (!System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(rutaFinal))))
                 {
-                    System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(rutaFinal));
+                    System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(rutaFinal)));
                 }
                 rutaFinal += XML_ArchivoNombre;
                 // File.Move throws if the target already exists, so a repeated file name on the
@@ -243,7 +243,7 @@ namespace clsXML_Functions
                 }
                 // The file name and text are captured only when validation passes. On the failure
                 // path the reader stays open and holds the file.
-                XML_ArchivoNombre = System.IO.Path.GetFileName(XML_Ruta);
+                XML_ArchivoNombre = System.IO.Path.GetFileName(XML_Ruta.Replace('\\', System.IO.Path.DirectorySeparatorChar));
                 strXML = XML_ToString();
                 xmlReader.Close();
                 xmlReader = null;
@@ -479,9 +479,9 @@ namespace clsXML_Functions
             rutaFinal = rutaFinal.Replace("dd", fecha.ToString("dd"));
             try
             {
-                if (!System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(rutaFinal)))
+                if (!System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(rutaFinal))))
                 {
-                    System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(rutaFinal));
+                    System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(rutaFinal)));
                 }
                 rutaFinal += XML_ArchivoNombre;
                 File.WriteAllText(rutaFinal,strXml_0);
