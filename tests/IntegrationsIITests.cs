@@ -209,4 +209,32 @@ public class IntegrationsIITests
                                      new[] { "REF-3", "1", "", "true", "2026-12-14" }, new[] { "REF-4", "1", "2", "si", "2026-12-14" }, new[] { "REF-5", "1", "2", "", "31/31/2026" } })
             Assert.False(valida(t.Rows.Add(malo)), string.Join("|", malo));
     }
+
+    [Fact]
+    public void Timbrado_DevuelveElTimbreDelXmlEnviado_UnXmlInvalidoNoSeTimbra()
+    {
+        // The client derives from WCF's ClientBase, which tests/Tests.csproj does not reference: created and called by reflection.
+        object cliente = Activator.CreateInstance(typeof(Wms_Classes.timbrado.AuthenticationHeader).Assembly.GetType("Wms_Classes.timbrado.ServicioTimbradoPruebasSoapClient"));
+        Func<Wms_Classes.timbrado.AuthenticationHeader, byte[], Tuple<Wms_Classes.timbrado.Error, string>> genera = (a, x) =>
+        {
+            var args = new object[] { a, x, null };
+            var e = (Wms_Classes.timbrado.Error)cliente.GetType().GetMethod("GeneraTimbre", new[] { a.GetType(), typeof(byte[]), typeof(string).MakeByRefType() }).Invoke(cliente, args);
+            return Tuple.Create(e, (string)args[2]);
+        };
+        var auth = new Wms_Classes.timbrado.AuthenticationHeader { Usuario = "wms", Contrasena = "wms" };
+        string f1 = TestDb.Unique("F"), f2 = TestDb.Unique("F");
+        byte[] cfdi1 = System.Text.Encoding.UTF8.GetBytes("<Comprobante Version=\"3.3\" Folio=\"" + f1 + "\" Total=\"116.00\" />");
+        byte[] cfdi2 = System.Text.Encoding.UTF8.GetBytes("<Comprobante Version=\"3.3\" Folio=\"" + f2 + "\" Total=\"58.00\" />");
+        var r1 = genera(auth, cfdi1);
+        string t1 = r1.Item2, t2 = genera(auth, cfdi2).Item2, t1b = genera(auth, cfdi1).Item2;
+        // Mono's WCF client does not read the Error header of the response back (it stays null): the stamp is checked.
+        Assert.True(r1.Item2 != null, "sin timbre");
+        var timbre = System.Xml.Linq.XElement.Parse(t1);
+        string sello = BitConverter.ToString(System.Security.Cryptography.SHA256.Create().ComputeHash(cfdi1)).Replace("-", "");
+        Assert.Equal(sello, (string)timbre.Attribute("SelloCFD"));
+        Assert.Equal((string)timbre.Attribute("UUID"), (string)System.Xml.Linq.XElement.Parse(t1b).Attribute("UUID"));
+        Assert.NotEqual((string)timbre.Attribute("UUID"), (string)System.Xml.Linq.XElement.Parse(t2).Attribute("UUID"));
+        var mal = genera(auth, System.Text.Encoding.UTF8.GetBytes("no es xml"));
+        Assert.Null(mal.Item2);
+    }
 }
