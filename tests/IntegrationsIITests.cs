@@ -237,4 +237,22 @@ public class IntegrationsIITests
         var mal = genera(auth, System.Text.Encoding.UTF8.GetBytes("no es xml"));
         Assert.Null(mal.Item2);
     }
+
+    [Fact]
+    public void EnvioFtp_SubeElArchivoALaCarpetaDelServidor_UnArchivoInexistenteFalla()
+    {
+        var cfg = System.Configuration.ConfigurationManager.AppSettings;
+        foreach (var contenido in new[] { "ISA*00*uno~", "ISA*00*dos~" })
+        {
+            string archivo = Path.Combine(Path.GetTempPath(), TestDb.Unique("ftp") + ".edi");
+            File.WriteAllText(archivo, contenido);
+            new ClsUtilities().SendFtpFile(archivo);
+            var baja = (System.Net.FtpWebRequest)System.Net.WebRequest.Create("ftp://" + cfg["FtpServidor"] + "/fh_calranex/out/pendiente/" + Path.GetFileName(archivo));
+            baja.Credentials = new System.Net.NetworkCredential(cfg["FtpUsuario"], cfg["FtpPassword"]);
+            baja.Method = System.Net.WebRequestMethods.Ftp.DownloadFile;
+            using (var r = new StreamReader(baja.GetResponse().GetResponseStream()))
+                Assert.Equal(contenido, r.ReadToEnd());
+        }
+        Assert.ThrowsAny<IOException>(() => new ClsUtilities().SendFtpFile(Path.Combine(Path.GetTempPath(), TestDb.Unique("no") + ".edi")));
+    }
 }

@@ -387,10 +387,11 @@ public class ClsUtilities
     /// </summary>
     public void SendFtpFile(string ficheroEnviar)
     {
-        string servidorFTP = "10.10.4.4";
+        // The server (host[:port]) and its login are settings (Web.config: FtpServidor, FtpUsuario, FtpPassword).
+        string servidorFTP = System.Configuration.ConfigurationManager.AppSettings["FtpServidor"];
         string CarpetaFTP = @"/fh_calranex/out/pendiente/";
-        string usuarioFTP = "<ftp-user>";
-        string passwordFTP = "<ftp-password>";
+        string usuarioFTP = System.Configuration.ConfigurationManager.AppSettings["FtpUsuario"];
+        string passwordFTP = System.Configuration.ConfigurationManager.AppSettings["FtpPassword"];
         string uri = "ftp://" + servidorFTP + CarpetaFTP + System.IO.Path.GetFileName(ficheroEnviar);
         System.Net.FtpWebRequest ftpWeb = (System.Net.FtpWebRequest)System.Net.WebRequest.Create(uri);
         ftpWeb.Credentials = new System.Net.NetworkCredential(usuarioFTP, passwordFTP);
