@@ -204,6 +204,13 @@ public class IntegrationsIITests
             && v.validaCampoDateTime(r["Osa_FechaEmbarque"].ToString(), "Osa_FechaEmbarque", true);
         Assert.True(!v.DataSetEsNulo(ds) && v.DataSetTablesCount(ds, 1) && !v.DataTableSinRows(t, "Wst_02") && v.validaColumnas(t, "Osa_Referencia|ID_Almacen|Osd_Cantidad", "Wst_02"));
         Assert.True(valida(t.Rows[0]));
+        string uuid = Guid.NewGuid().ToString();
+        TestDb.Query("FH_ADS", "INSERT INTO FHL_Wst_Sesion (Wst_Ses_UUID, ID_PersonaUsuario) VALUES (@p0, 7)", uuid);
+        v.UUID = uuid;
+        Assert.True(v.validaSesion());
+        Assert.Equal(7, v.ID_PersonaUsuario);
+        v.UUID = Guid.NewGuid().ToString();
+        Assert.False(v.validaSesion());
         Assert.False(v.validaColumnas(t, "Osa_Referencia|Prd_ClaveProducto", "Wst_02"));
         foreach (var malo in new[] { new[] { "REFERENCIA-LARGA", "1", "2.5", "true", "2026-12-14" }, new[] { "REF-2", "uno", "2.5", "true", "2026-12-14" },
                                      new[] { "REF-3", "1", "", "true", "2026-12-14" }, new[] { "REF-4", "1", "2", "si", "2026-12-14" }, new[] { "REF-5", "1", "2", "", "31/31/2026" } })
