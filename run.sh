@@ -10,7 +10,7 @@ set -euo pipefail
 ROOT="$(cd "$(dirname "${BASH_SOURCE[0]}")" && pwd)"
 RUN="$ROOT/.run"
 HOST=127.0.0.1 DB_PORT=${DB_PORT:-3306} TDS_PORT=${TDS_PORT:-1433}
-FCGI_PORT=${FCGI_PORT:-9000} WEB_PORT=${WEB_PORT:-8080} SHOP_PORT=8095 SMTP_PORT=2525 PARTNER_PORT=8096 EMAIL_PORT=8097
+FCGI_PORT=${FCGI_PORT:-9000} WEB_PORT=${WEB_PORT:-8080} SHOP_PORT=8095 SMTP_PORT=2525 PARTNER_PORT=8096 EMAIL_PORT=8097 STAMP_PORT=8098 FTP_PORT=2121
 ME="$(id -un)"
 cd "$ROOT"
 mkdir -p "$RUN"
@@ -138,6 +138,27 @@ start_email() {
   wait_port $EMAIL_PORT "e-mail service stand-in" email
 }
 
+# --- the e-invoice stamping service stand-in (stubs/Stamping) --------------------------------------
+start_stamping() {
+  if port_open $STAMP_PORT; then log "stamping stand-in already answers on $HOST:$STAMP_PORT"; return; fi
+  dotnet build stubs/Stamping/Stamping.csproj -c Release -nologo >"$RUN/stamping-build.log" 2>&1 \
+    || { tail -n 30 "$RUN/stamping-build.log"; die "stubs/Stamping does not build"; }
+  log "starting the stamping stand-in on $HOST:$STAMP_PORT"
+  setsid nohup dotnet stubs/Stamping/bin/Release/net10.0/Stamping.dll --port $STAMP_PORT </dev/null >"$RUN/stamping.log" 2>&1 &
+  echo $! > "$RUN/stamping.pid"
+  wait_port $STAMP_PORT "stamping stand-in" stamping
+}
+
+# --- an FTP server (Debian's python3-pyftpdlib) for ClsUtilities.SendFtpFile ----------------------
+start_ftp() {
+  if port_open $FTP_PORT; then log "FTP server already answers on $HOST:$FTP_PORT"; return; fi
+  mkdir -p "$RUN/ftp/fh_calranex/out/pendiente"
+  log "starting the FTP server on $HOST:$FTP_PORT (files in .run/ftp, login wms/wms)"
+  setsid nohup /usr/bin/python3 -m pyftpdlib -i $HOST -p $FTP_PORT -w -d "$RUN/ftp" -u wms -P wms </dev/null >"$RUN/ftp.log" 2>&1 &
+  echo $! > "$RUN/ftp.pid"
+  wait_port $FTP_PORT "FTP server" ftp
+}
+
 # --- a mail server stand-in (stubs/Smtp): each message becomes an .eml file in .run/mail -----
 start_smtp() {
   if port_open $SMTP_PORT; then log "mail stand-in already answers on $HOST:$SMTP_PORT"; return; fi
@@ -200,6 +221,8 @@ stop_one() { # pidname label
 stop_all() {
   stop_one nginx nginx
   stop_one fastcgi fastcgi-mono-server4
+  stop_one ftp "FTP server"
+  stop_one stamping "stamping stand-in"
   stop_one email "e-mail service stand-in"
   stop_one partner "partner gateway stand-in"
   stop_one smtp "mail stand-in"
@@ -212,14 +235,14 @@ case "${1:-}" in
   db)    start_mariadb; start_sqlserver ;;
   web)   start_web; print_urls ;;
   test)
-    build; start_mariadb; start_sqlserver; start_shop; start_smtp; start_partner; start_email; start_web
+    build; start_mariadb; start_sqlserver; start_shop; start_smtp; start_partner; start_email; start_stamping; start_ftp; start_web
     if [ ! -f tests/Tests.csproj ]; then log "SKIP tests: tests/Tests.csproj not there yet"; exit 0; fi
     set +e
     dotnet test tests/Tests.csproj -c Release
     rc=$?
     log "tests exit code $rc"
     exit $rc ;;
-  start) build; start_mariadb; start_sqlserver; start_shop; start_smtp; start_partner; start_email; start_web; print_urls ;;
+  start) build; start_mariadb; start_sqlserver; start_shop; start_smtp; start_partner; start_email; start_stamping; start_ftp; start_web; print_urls ;;
   stop)  stop_all ;;
   *)     sed -n '2,8s/^# \{0,1\}//p' "$0"; exit 2 ;;
 esac
