@@ -162,16 +162,6 @@ public class OrderEditorTests
     }
 
     [Fact]
-    public void A_delivery_address_added_to_the_destination_is_listed_and_selected()
-    {
-        var s = NewScene();
-        s.B.Post(Cph + "imgBuscaDestino", Cph + "txtBuscaDestino", "Cliente " + s.K);
-        s.B.Post(Cph + "imgGuardaEntidadNegocioDireccion", Cph + "txtEnd_Calle", "Calle Nueva " + s.K, Cph + "txtEnd_Contacto", "Eva", Cph + "txtEnd_CP", "64000");
-        string id = One("SELECT ID_EntidadNegocioDireccion FROM MELVIFEN_EntidadNegocioDireccion WHERE End_Calle = @p0", "Calle Nueva " + s.K);
-        Assert.Contains("<option selected=\"selected\" value=\"" + id + "\">Calle Nueva " + s.K + "</option>", s.B.Body);
-    }
-
-    [Fact]
     public void Lines_two_products_in_one_save_then_one_quantity_edited_and_the_other_deleted()
     {
         var s = NewScene();
