@@ -197,6 +197,11 @@ start_web() {
       || { tail -n 20 "$RUN/nginx.log"; die "nginx did not start"; }
     wait_port $WEB_PORT nginx nginx 30
   fi
+  # ASP.NET compiles each page at its first request: have that done once, one page at a time
+  local f
+  for f in 004_WMSm/*.aspx 002_part/*.asmx; do
+    curl -s -o /dev/null -m 300 "http://$HOST:$WEB_PORT/$([ "${f%%/*}" = 002_part ] && echo ws || echo wms)/${f#*/}" || true
+  done
 }
 
 print_urls() {
