@@ -21,6 +21,11 @@ INSERT INTO FHL_EntidadNegocioDireccion (ID_EntidadNegocioDireccion, ID_EntidadN
   SELECT 1, MIN(e.ID_EntidadNegocio), 'Almacen central', 'Recepcion', 1 FROM MELVIFEN_EntidadNegocio e WHERE e.Ene_RazonSocial = 'FENRADEX LOGISTICA'
   ON DUPLICATE KEY UPDATE ID_EntidadNegocio = VALUES(ID_EntidadNegocio), End_Calle = VALUES(End_Calle), End_contacto = VALUES(End_contacto), ID_Estatus = 1;
 
+-- the order header's other lists (status, distribution centre, carrier) need one entry each for a first order
+INSERT IGNORE INTO MELVIFEN_Estatus (ID_Estatus, Est_Nombre, Est_Combo) VALUES (1, 'Activo', '1,2'), (2, 'Inactivo', '1,2');
+INSERT IGNORE INTO MELVIFEN_Cedis (ID_Cedis, Cedis_Descripcion, Cedis_Default) VALUES (1, 'CEDIS CENTRAL', 1);
+INSERT IGNORE INTO MELVIFEN_Transportista (ID_Transportista, Tra_Descripcion) VALUES (1, 'TRANSPORTE PROPIO');
+
 -- GuardaOrdenSalida: every argument arrives as text (bools as 'True'/'False', dates 'yyyyMMdd[ HH:mm]').
 -- An empty @ID_Incidencia makes a new order ("yymm-<id>"); otherwise that order is updated.
 -- Last result: Error, ErrorDes (and ErrorDesc), id_incidencia, the commitment dates, billing values.
