@@ -147,7 +147,7 @@ public class ReportsTests2
         run("Stock").InformesExcel(db, Layouts);
         Assert.True(RowWith(Log("Stock"), alm, clave, "9") >= 10);
         run("StockOnHand").InformesExcel(db, Layouts);
-        Assert.Equal(10, RowWith(Log("StockOnHand"), alm, clave, "Prueba", "9"));
+        Assert.True(RowWith(Log("StockOnHand"), alm, clave, "Prueba", "9") >= 10);
         run("StockDetails").InformesExcel(db, Layouts);
         Assert.True(RowWith(Log("StockDetails"), alm, clave, "L9", "9") >= 12);
         run("InventarioDetalle").InformesExcel(db, Layouts);

@@ -22,7 +22,7 @@ INSERT INTO FHL_EntidadNegocioDireccion (ID_EntidadNegocioDireccion, ID_EntidadN
   ON DUPLICATE KEY UPDATE ID_EntidadNegocio = VALUES(ID_EntidadNegocio), End_Calle = VALUES(End_Calle), End_contacto = VALUES(End_contacto), ID_Estatus = 1;
 
 -- the order header's other lists (status, distribution centre, carrier) need one entry each for a first order
-INSERT IGNORE INTO MELVIFEN_Estatus (ID_Estatus, Est_Nombre, Est_Combo) VALUES (1, 'Activo', '1,2'), (2, 'Inactivo', '1,2');
+INSERT IGNORE INTO MELVIFEN_Estatus (ID_Estatus, Est_Nombre, ID_EstatusTipo, Est_Combo) VALUES (1, 'Capturado', 2, '1,2'), (2, 'En Produccion', 2, '1,2');
 INSERT IGNORE INTO MELVIFEN_Cedis (ID_Cedis, Cedis_Descripcion, Cedis_Default) VALUES (1, 'CEDIS CENTRAL', 1);
 INSERT IGNORE INTO MELVIFEN_Transportista (ID_Transportista, Tra_Descripcion) VALUES (1, 'TRANSPORTE PROPIO');
 
