@@ -9,6 +9,8 @@ using Xunit;
 /// The report catalogue (clsFHL_Informes / clsMELVIFEN_InformeProduccion .Informes), SystemToSystem's request run as the
 /// Excel page runs it, the fixed-layout sheets (InformesExcel) and the invoice (InformesExcelFacturacion) (issue 16).
 /// </summary>
+// The fixed layouts read the whole stock: run alone, after the tests that change it in parallel.
+[Collection("web session")]
 public class ReportsTests2
 {
     static readonly string Root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../.."));
