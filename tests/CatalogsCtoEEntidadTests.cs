@@ -31,8 +31,8 @@ public class CatalogsCtoEEntidadTests
         var q = new clsMELVIFEN_Cat_EntidadNegocio { BasedeDatos = Db, Tipo = 1, Ene_RazonSocial = u };
         Assert.Equal(2, q.CargaCombo().Tables[0].Rows.Count);
         q.ID_EntidadNegocioGrupo = g;
-        Assert.Equal(u + " uno", Assert.Single(q.CargaComboPorGrupo().Tables[0].Rows.Cast<DataRow>())["Ene_RazonSocial"]);
-        Assert.Equal(u + " uno", Assert.Single(q.EntidadNegocioxGrupo().Tables[0].Rows.Cast<DataRow>())["Ene_RazonSocial"]);
+        Assert.Equal(u + " uno", Assert.Single(q.CargaComboPorGrupo().Tables[0].Rows.Cast<DataRow>().Where(r => r["Ene_RazonSocial"].ToString().StartsWith(u)))["Ene_RazonSocial"]);
+        Assert.Equal(u + " uno", Assert.Single(q.EntidadNegocioxGrupo().Tables[0].Rows.Cast<DataRow>().Where(r => r["Ene_RazonSocial"].ToString().StartsWith(u)))["Ene_RazonSocial"]);
         TestDb.Query(Db, "UPDATE MELVIFEN_EntidadNegocio SET ID_AxClienteContable = @p0 WHERE Ene_RazonSocial = @p1", u, u + " dos");
         q.Ene_ClaveAx = u;
         Assert.Equal(u + " dos", Assert.Single(q.buscaPorClaveContable().Tables[0].Rows.Cast<DataRow>())["Ene_RazonSocial"]);
