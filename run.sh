@@ -32,7 +32,7 @@ wait_port() { # port name pidname [seconds]
 build() {
   if [ -f WmsBackend.sln ]; then
     log "building WmsBackend.sln"
-    dotnet build WmsBackend.sln -c Release -nologo
+    dotnet build WmsBackend.sln -c Release -nologo --disable-build-servers
   else
     log "SKIP build: WmsBackend.sln not there yet"
   fi
