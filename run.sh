@@ -243,7 +243,7 @@ case "${1:-}" in
     build; start_mariadb; start_sqlserver; start_shop; start_smtp; start_partner; start_email; start_stamping; start_ftp; start_web
     if [ ! -f tests/Tests.csproj ]; then log "SKIP tests: tests/Tests.csproj not there yet"; exit 0; fi
     set +e
-    dotnet test tests/Tests.csproj -c Release
+    dotnet test tests/Tests.csproj -c Release --no-build
     rc=$?
     log "tests exit code $rc"
     exit $rc ;;
