@@ -104,49 +104,27 @@ start_sqlserver() {
   wait_port $TDS_PORT "SQL Server stand-in" sqlserver
 }
 
-# --- the shop's REST API stand-in (stubs/Shop, for Wst_43/44) ------------------------------------
-start_shop() {
-  if port_open $SHOP_PORT; then log "shop stand-in already answers on $HOST:$SHOP_PORT"; return; fi
-  if [ ! -f stubs/Shop/Shop.csproj ]; then log "SKIP: stubs/Shop is not there yet"; return; fi
-  dotnet build stubs/Shop/Shop.csproj -c Release -nologo >"$RUN/shop-build.log" 2>&1 \
-    || { tail -n 30 "$RUN/shop-build.log"; die "stubs/Shop does not build"; }
-  log "starting the shop stand-in on $HOST:$SHOP_PORT"
-  setsid nohup dotnet stubs/Shop/bin/Release/net10.0/Shop.dll --port $SHOP_PORT </dev/null >"$RUN/shop.log" 2>&1 &
-  echo $! > "$RUN/shop.pid"
-  wait_port $SHOP_PORT "shop stand-in" shop
+# --- the small stand-ins of stubs/ (net10.0 programs): name, pid/log name, label, port, extra arguments
+#   Shop: the shop's REST API (Wst_43/44); PartnerGateway: the partner's SOAP gateway (clsMELVIFEN_WS_Interfaz);
+#   EmailService: the WCF e-mail service (TalraNo editor, messages in .run/email); Stamping: e-invoice stamping;
+#   Smtp: a mail server, each message an .eml file in .run/mail.
+start_stub() {
+  local stub=$1 id=$2 label=$3 port=$4; shift 4
+  if port_open $port; then log "$label already answers on $HOST:$port"; return; fi
+  dotnet build stubs/$stub/$stub.csproj -c Release -nologo >"$RUN/$id-build.log" 2>&1 \
+    || { tail -n 30 "$RUN/$id-build.log"; die "stubs/$stub does not build"; }
+  log "starting the $label on $HOST:$port"
+  setsid nohup dotnet stubs/$stub/bin/Release/net10.0/$stub.dll --port $port "$@" </dev/null >"$RUN/$id.log" 2>&1 &
+  echo $! > "$RUN/$id.pid"
+  wait_port $port "$label" $id
 }
-
-# --- the partner's SOAP gateway stand-in (stubs/PartnerGateway, for clsMELVIFEN_WS_Interfaz) -----
-start_partner() {
-  if port_open $PARTNER_PORT; then log "partner gateway stand-in already answers on $HOST:$PARTNER_PORT"; return; fi
-  dotnet build stubs/PartnerGateway/PartnerGateway.csproj -c Release -nologo >"$RUN/partner-build.log" 2>&1 \
-    || { tail -n 30 "$RUN/partner-build.log"; die "stubs/PartnerGateway does not build"; }
-  log "starting the partner gateway stand-in on $HOST:$PARTNER_PORT"
-  setsid nohup dotnet stubs/PartnerGateway/bin/Release/net10.0/PartnerGateway.dll --port $PARTNER_PORT </dev/null >"$RUN/partner.log" 2>&1 &
-  echo $! > "$RUN/partner.pid"
-  wait_port $PARTNER_PORT "partner gateway stand-in" partner
-}
-
-# --- the WCF e-mail service stand-in (stubs/EmailService, for the TalraNo editor) -----------------
-start_email() {
-  if port_open $EMAIL_PORT; then log "e-mail service stand-in already answers on $HOST:$EMAIL_PORT"; return; fi
-  dotnet build stubs/EmailService/EmailService.csproj -c Release -nologo >"$RUN/email-build.log" 2>&1 \
-    || { tail -n 30 "$RUN/email-build.log"; die "stubs/EmailService does not build"; }
-  log "starting the e-mail service stand-in on $HOST:$EMAIL_PORT (messages in .run/email)"
-  setsid nohup dotnet stubs/EmailService/bin/Release/net10.0/EmailService.dll --port $EMAIL_PORT --dir "$RUN/email" </dev/null >"$RUN/email.log" 2>&1 &
-  echo $! > "$RUN/email.pid"
-  wait_port $EMAIL_PORT "e-mail service stand-in" email
-}
-
-# --- the e-invoice stamping service stand-in (stubs/Stamping) --------------------------------------
-start_stamping() {
-  if port_open $STAMP_PORT; then log "stamping stand-in already answers on $HOST:$STAMP_PORT"; return; fi
-  dotnet build stubs/Stamping/Stamping.csproj -c Release -nologo >"$RUN/stamping-build.log" 2>&1 \
-    || { tail -n 30 "$RUN/stamping-build.log"; die "stubs/Stamping does not build"; }
-  log "starting the stamping stand-in on $HOST:$STAMP_PORT"
-  setsid nohup dotnet stubs/Stamping/bin/Release/net10.0/Stamping.dll --port $STAMP_PORT </dev/null >"$RUN/stamping.log" 2>&1 &
-  echo $! > "$RUN/stamping.pid"
-  wait_port $STAMP_PORT "stamping stand-in" stamping
+start_stubs() {
+  start_stub Shop shop "shop stand-in" $SHOP_PORT
+  start_stub Smtp smtp "mail stand-in" $SMTP_PORT --dir "$RUN/mail"
+  start_stub PartnerGateway partner "partner gateway stand-in" $PARTNER_PORT
+  start_stub EmailService email "e-mail service stand-in" $EMAIL_PORT --dir "$RUN/email"
+  start_stub Stamping stamping "stamping stand-in" $STAMP_PORT
+  start_ftp
 }
 
 # --- an FTP server (Debian's python3-pyftpdlib) for ClsUtilities.SendFtpFile ----------------------
@@ -157,17 +135,6 @@ start_ftp() {
   setsid nohup /usr/bin/python3 -m pyftpdlib -i $HOST -p $FTP_PORT -w -d "$RUN/ftp" -u wms -P wms </dev/null >"$RUN/ftp.log" 2>&1 &
   echo $! > "$RUN/ftp.pid"
   wait_port $FTP_PORT "FTP server" ftp
-}
-
-# --- a mail server stand-in (stubs/Smtp): each message becomes an .eml file in .run/mail -----
-start_smtp() {
-  if port_open $SMTP_PORT; then log "mail stand-in already answers on $HOST:$SMTP_PORT"; return; fi
-  dotnet build stubs/Smtp/Smtp.csproj -c Release -nologo >"$RUN/smtp-build.log" 2>&1 \
-    || { tail -n 30 "$RUN/smtp-build.log"; die "stubs/Smtp does not build"; }
-  log "starting the mail stand-in on $HOST:$SMTP_PORT (messages in .run/mail)"
-  setsid nohup dotnet stubs/Smtp/bin/Release/net10.0/Smtp.dll --port $SMTP_PORT --dir "$RUN/mail" </dev/null >"$RUN/smtp.log" 2>&1 &
-  echo $! > "$RUN/smtp.pid"
-  wait_port $SMTP_PORT "mail stand-in" smtp
 }
 
 # --- fastcgi-mono-server4 + nginx ------------------------------------------------------------
@@ -240,14 +207,14 @@ case "${1:-}" in
   db)    start_mariadb; start_sqlserver ;;
   web)   start_web; print_urls ;;
   test)
-    build; start_mariadb; start_sqlserver; start_shop; start_smtp; start_partner; start_email; start_stamping; start_ftp; start_web
+    build; start_mariadb; start_sqlserver; start_stubs; start_web
     if [ ! -f tests/Tests.csproj ]; then log "SKIP tests: tests/Tests.csproj not there yet"; exit 0; fi
     set +e
     dotnet test tests/Tests.csproj -c Release --no-build
     rc=$?
     log "tests exit code $rc"
     exit $rc ;;
-  start) build; start_mariadb; start_sqlserver; start_shop; start_smtp; start_partner; start_email; start_stamping; start_ftp; start_web; print_urls ;;
+  start) build; start_mariadb; start_sqlserver; start_stubs; start_web; print_urls ;;
   stop)  stop_all ;;
   *)     sed -n '2,8s/^# \{0,1\}//p' "$0"; exit 2 ;;
 esac

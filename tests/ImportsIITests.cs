@@ -15,61 +15,12 @@ public class ImportsIITests
     const string Db = "FH_RENVEVEL";
     const int Persona = 1;
 
-    /// <summary>A POST whose multipart body carries one file in the given form field.</summary>
-    class Subida : SimpleWorkerRequest
-    {
-        readonly byte[] cuerpo;
-        readonly string tipo;
-
-        public Subida(string campo, string archivo, byte[] contenido) : base("/", App, "Importa.aspx", "", new StringWriter())
-        {
-            string b = "----imp2" + Guid.NewGuid().ToString("N");
-            tipo = "multipart/form-data; boundary=" + b;
-            var ms = new MemoryStream();
-            byte[] cab = Encoding.UTF8.GetBytes("--" + b + "\r\nContent-Disposition: form-data; name=\"" + campo + "\"; filename=\"" + archivo +
-                "\"\r\nContent-Type: application/octet-stream\r\n\r\n");
-            byte[] pie = Encoding.UTF8.GetBytes("\r\n--" + b + "--\r\n");
-            ms.Write(cab, 0, cab.Length); ms.Write(contenido, 0, contenido.Length); ms.Write(pie, 0, pie.Length);
-            cuerpo = ms.ToArray();
-        }
-
-        public override string GetHttpVerbName() => "POST";
-        public override string MapPath(string virtualPath) => Path.Combine(App, virtualPath.TrimStart('/'));
-        public override string GetKnownRequestHeader(int index) =>
-            index == HeaderContentType ? tipo : index == HeaderContentLength ? cuerpo.Length.ToString() : base.GetKnownRequestHeader(index);
-        public override byte[] GetPreloadedEntityBody() => cuerpo;
-        public override bool IsEntireEntityBodyIsPreloaded() => true;
-        public override int ReadEntityBody(byte[] buffer, int size) => 0;
-    }
-
-    /// <summary>The request's application folder: its web.config carries the test configuration's appSettings, as the web
-    /// application's does (DataAccess reads them from there under a request), set up as Mono's ASP.NET host does.</summary>
-    static readonly string App = Aplicacion();
-
-    static string Aplicacion()
-    {
-        string dir = Path.Combine(Path.GetTempPath(), "imp2-app");
-        Directory.CreateDirectory(dir);
-        var s = new StringBuilder();
-        foreach (string k in System.Configuration.ConfigurationManager.AppSettings)
-            s.Append("<add key=\"" + k + "\" value=\"" + System.Configuration.ConfigurationManager.AppSettings[k] + "\" />");
-        File.WriteAllText(Path.Combine(dir, "web.config"), "<configuration><appSettings>" + s + "</appSettings></configuration>");
-        AppDomain.CurrentDomain.SetData(".:!MonoAspNetHostedApp!:.", "yes");
-        AppDomain.CurrentDomain.SetData(".appVPath", "/");
-        AppDomain.CurrentDomain.SetData(".appPath", dir);
-        return dir;
-    }
-
     /// <summary>Posts the file under the control's ID and returns the page's upload control holding it.</summary>
     static AsyncFileUpload Sube(string id, string archivo, byte[] contenido)
     {
-        HttpContext.Current = new HttpContext(new Subida(id, archivo, contenido));
         // The application's pages run in es-MX (MELVIFEN_InicioSesionEs); the imports parse "30/12/1899" in it.
         System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("es-MX");
-        var page = new Page();
-        var fu = new AsyncFileUpload { ID = id };
-        page.Controls.Add(fu);
-        return fu;
+        return ImportsITests.Post(archivo, contenido, id);
     }
 
     /// <summary>The logged-in user's session as the pages leave it: Id_Persona and the account database sBase.</summary>

@@ -65,12 +65,12 @@ public class ImportsITests
         return dir;
     }
 
-    /// <summary>Posts the file and returns the page's upload control holding it.</summary>
-    internal static AsyncFileUpload Post(string fileName, byte[] content)
+    /// <summary>Posts the file under the control's ID and returns the page's upload control holding it.</summary>
+    internal static AsyncFileUpload Post(string fileName, byte[] content, string id = "fuLEnt")
     {
-        HttpContext.Current = new HttpContext(new PostWorker("fuLEnt", fileName, content));
+        HttpContext.Current = new HttpContext(new PostWorker(id, fileName, content));
         var page = new Page();
-        var fu = new AsyncFileUpload { ID = "fuLEnt" };
+        var fu = new AsyncFileUpload { ID = id };
         page.Controls.Add(fu);
         return fu;
     }
