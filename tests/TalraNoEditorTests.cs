@@ -162,7 +162,10 @@ public class TalraNoEditorTests
         Assert.Contains(mails, m => m.text.Contains("To: produccion@talrano.example"));
         Assert.Contains(mails, m => m.text.Contains("To: cliente@talrano.example"));
         foreach (var m in mails)
+        {
             Assert.StartsWith("%PDF", File.ReadAllText(Path.Combine(m.d, "ListaSurtido" + ticket + ".pdf")));
+            Assert.Single(Directory.GetFiles(m.d, "*_" + ticket + "_ACUSE.jpg"));
+        }
 
         // a ticket already in production is not sent again
         b.Post("imgEnviarOrdenSalida");

@@ -929,6 +929,11 @@ namespace WMS_m
                         attachedListaSurtido.Binary = GetBinaryFile(fileListaDeSurtidoRpt.FullName);
                         attachedListaSurtido.Name = fileListaDeSurtidoRpt.Name;
                     }
+                    if (System.IO.File.Exists(rutaAcuse))
+                    {
+                        attached.Binary = GetBinaryFile(rutaAcuse);
+                        attached.Name = new System.IO.FileInfo(rutaAcuse).Name;
+                    }
                 }
 
                 configMail.IsSendGrid = true;
@@ -942,7 +947,7 @@ namespace WMS_m
                 configMail.Priority = WMS_m.WCFEmailMELVIFEN.ePriority.High;
                 configMail.From = "notificacion@empresa.example";
                 if (fileListaDeSurtidoRpt != null && bool.Parse(dsMessage.Tables[0].Rows[0]["DebeEnviarListaSurtido"].ToString()) == true)
-                    configMail.Attachments = new WMS_m.WCFEmailMELVIFEN.Attached[] { attachedListaSurtido };
+                    configMail.Attachments = attached.Name == null ? new WMS_m.WCFEmailMELVIFEN.Attached[] { attachedListaSurtido } : new WMS_m.WCFEmailMELVIFEN.Attached[] { attachedListaSurtido, attached };
 
                 configMail.Message = cuerpoCorreo;
 
@@ -998,6 +1003,8 @@ namespace WMS_m
             return fileListaDeSurtidoRpt;
         }
 
+        private string rutaAcuse = "";
+
         private void generaAcuse(string _ID_Incidencia)
         {
             clsMELVIFEN_QR_Code qr = new clsMELVIFEN_QR_Code(_ID_Incidencia);
@@ -1007,6 +1014,7 @@ namespace WMS_m
                 BackOrder.BasedeDatos = Session["sBase"].ToString();
                 BackOrder.ID_Incidencia = _ID_Incidencia;
                 BackOrder.Osa_QrCode = qr.RutaSalidaQR;
+                rutaAcuse = qr.RutaSalidaQR;
                 BackOrder.actualizaQR();
             }
         }
