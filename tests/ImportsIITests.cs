@@ -583,4 +583,58 @@ public class ImportsIITests
         Assert.Equal("No se cargo el archivo.", Celda("c:\\tmp\\log_" + mala, 1, 21));
         Assert.Equal(0, Cuenta(Db, "SELECT COUNT(*) FROM MELVIFEN_ImportacionManifiesto WHERE Imm_Archivo = @p0", mala));
     }
+
+    [Fact]
+    public void TabuladorCliente_MakesTwoRates_RefusesTextStateAndRepeatedFile()
+    {
+        Func<string, byte[], bool> importa = (archivo, contenido) =>
+            new clsMELVIFEN_Imp_Tabulador { BaseDeDatos = Db, ID_PersonaUsuario = Persona, carpetaGuardaArchivo = "c:\\tmp\\" }
+                .importaTabulador_FH_CLIENTE(Sube("fuFile", archivo, contenido));
+        var cab = F("CEDIS", "Tipo Servicio", "Modo de envio", "Tipo de Mercancía", "ID Origen", "Origen", "ID Destino", "Destino", "Zona",
+            "Familia Vehiculo", "Costo Flete Directo", "# de Personas de maniobras", "Costo x persona de maniobras",
+            "Total a facturar maniobras de servicio directo", "Unidad de medida", "Peso Inicial", "Peso Final", "Costo Unitario por Unidad de medida",
+            "Minimo a facturar flete", "Costo de maniobra x kilo Consolidado", "Costo x pallet para servicio en ruta", "Moneda", "Tiempo de entrega",
+            "Cliente", "Costo Unitario por Tiro dentro del rango correspondiente");
+        Func<object, object[]> fila = origen => F("C1", "Directo", "T", "Seca", origen, "JAL", "2", "SON", "A", "Torton", "1000", "2", "150", "300", "KG",
+            "0", "500", "3.5", "800", "1.2", "90", "MXN", "2", "Cliente", "10");
+        string archivo = TestDb.Unique("TAB") + ".xls";
+        byte[] ok = Hoja(1, cab, fila("1"), fila("3"));
+
+        Assert.True(importa(archivo, ok), Volcado("c:\\tmp\\log_" + archivo));
+        Assert.Equal("Linea registrada.", Celda("c:\\tmp\\log_" + archivo, 3, 26));
+        Assert.Equal(2, Cuenta(Db, "SELECT COUNT(*) FROM MELVIFEN_ImportacionTabulador i JOIN MELVIFEN_TabuladorCab c ON c.ID_Tabulador = i.ID_Tabulador " +
+            "JOIN MELVIFEN_TabuladorDet d ON d.ID_Tabulador = c.ID_Tabulador WHERE i.ImpTab_Archivo = @p0 AND d.TabDet_CostoFleteDirecto = 1000", archivo));
+
+        Assert.False(importa(archivo, ok));
+        Assert.Equal("El archivo " + archivo + " ya fue procesado anteriormente.", Celda("c:\\tmp\\log_" + archivo, 1, 26));
+
+        string mala = TestDb.Unique("TAB") + ".xls";
+        Assert.False(importa(mala, Hoja(1, cab, fila("uno"))));
+        Assert.Equal("Se esperaba un valor de tipo entero en la columna ID Origen(5).", Celda("c:\\tmp\\log_" + mala, 2, 26));
+    }
+
+    [Fact]
+    public void TabuladorSystemToSystem_StagesTwoLinesAndHandsOnTheComparison_RefusesUnknownProductAndRepeatedFile()
+    {
+        Func<string, byte[], bool> importa = (archivo, contenido) =>
+        {
+            var fu = Sube("fuFile", archivo, contenido);
+            Sesion(Db);
+            return new clsMELVIFEN_Imp_Tabulador { BaseDeDatos = Db, ID_PersonaUsuario = Persona, carpetaGuardaArchivo = "c:\\tmp\\" }.importaTST_FH_BOSTON(fu);
+        };
+        var cab = F("Clave Producto", "Almacen", "Cantidad");
+        string archivo = TestDb.Unique("STS") + ".xls";
+        byte[] ok = Hoja(1, cab, F(Producto(Db), "A1", "4"), F(Producto(Db), "A1", "6"));
+
+        Assert.True(importa(archivo, ok), Volcado("c:\\tmp\\log_" + archivo));
+        Assert.Equal(10, Cuenta(Db, "SELECT SUM(ImpSTS_Cantidad) FROM MELVIFEN_ImportacionSTS WHERE ImpSTS_Archivo = @p0", archivo));
+        Assert.Equal("Execute sp_FHL_ComparacionSystemToSystem @ImpSTS_Archivo = '" + archivo + "'", HttpContext.Current.Session["XlsSentencia"]);
+
+        Assert.False(importa(archivo, ok));
+        Assert.Equal("El archivo " + archivo + " ya fue procesado anteriormente.", Celda("c:\\tmp\\log_" + archivo, 1, 4));
+
+        string mala = TestDb.Unique("STS") + ".xls", clave = TestDb.Unique("NOPRD");
+        Assert.False(importa(mala, Hoja(1, cab, F(clave, "A1", "4"))));
+        Assert.Equal("No existe el producto " + clave + ".", Celda("c:\\tmp\\log_" + mala, 2, 4));
+    }
 }

@@ -239,6 +239,11 @@ public class clsMELVIFEN_Imp_Tabulador : clsMELVIFEN_ClaseBase_Importacion
             }
 
             Sentencia = "EXEC sp_MELVIFEN_ImportacionTabulador_Procesa @ImpTab_Archivo = '" + fileName.Trim().Replace("'", "''") + "',@ID_PersonaUsuario = " + ID_PersonaUsuario.ToString();
+            if (!ExecConResultadoStd())
+            {
+                Rollback();
+                return false;
+            }
             Commit();
             flxlPartidas.Save(carpetaGuardaArchivo + "log_" + fileName.Trim());
 

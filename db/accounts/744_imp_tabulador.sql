@@ -1,11 +1,9 @@
--- clsMELVIFEN_Imp_Tabulador (out of the build until Wms_Classes.clsFHL_Informes compiles: it needs the Dynamics AX
--- stand-in's clsFHL_Ax_OrdenCompra). Ready for its two imports:
+-- clsMELVIFEN_Imp_Tabulador's two imports:
 -- importaTST_FH_BOSTON: sp_MELVIFEN_ImportacionSTS_ArchivoProcesado refuses a file name already loaded,
 --   sp_MELVIFEN_ImportacionSTS stores one line (a key that is no product is refused); the comparison report reads them.
 -- importaTabulador_FH_CLIENTE: sp_MELVIFEN_ImportacionTabulador_ArchivoProcesado / sp_MELVIFEN_ImportacionTabulador
 --   (a line without origin or destination state is refused) / sp_MELVIFEN_ImportacionTabulador_Procesa (makes one rate
---   header MELVIFEN_TabuladorCab with its line MELVIFEN_TabuladorDet per staged line; the class builds this call but
---   commits without running it).
+--   header MELVIFEN_TabuladorCab with its line MELVIFEN_TabuladorDet per staged line).
 
 DROP PROCEDURE IF EXISTS sp_MELVIFEN_ImportacionSTS_ArchivoProcesado;
 DELIMITER //
