@@ -1,7 +1,5 @@
-// Waits for the login the code names to reach the SQL Server stand-in: clsMELVIFEN_Cat_Moneda, _TipoServicioDistribucion
-// and _VehiculoFamilia open their own connection to the organisation's server with user id 'sa' and the passwords
-// 'YOUR_DB_PASSWORD', '<DB_PASSWORD>' and '<password>', which this machine's MariaDB does not have. Move this file up
-// to tests/ once they log in.
+// clsMELVIFEN_Cat_Moneda, _TipoServicioDistribucion and _VehiculoFamilia open their own connection to the organisation's
+// server with user id 'sa' and the code's passwords, which db/FH_ADS/000_logins.sql gives this machine's MariaDB.
 using System;
 using Xunit;
 

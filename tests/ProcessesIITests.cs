@@ -369,6 +369,14 @@ public class ProcessesIITests
         Assert.True(z.CargaZona().Tables[0].Rows.Count >= 2);
         Assert.Contains(z.CargaZonaLocalForaneo().Tables[0].Rows.Cast<DataRow>(), x => (string)x["Zon_Tipo"] == "F");
         Assert.Contains(z.CargaZonaLocalForaneoAmbas().Tables[0].Rows.Cast<DataRow>(), x => (string)x["Zon_TipoDescripcion"] == "Local");
+
+        // an external entity's zones come from its own server (SqlClient takes 127.0.0.1\X.4.4,1433 as this machine's stand-in)
+        int ent = new Random().Next(100000, 900000), zona = new Random().Next(100000, 900000);
+        TestDb.Query("FH_TALRANO", "INSERT INTO MELVIFEN_Zona (ID_Zona, Zon_Descripcion, Zon_Tipo) VALUES (@p0, @p1, 'F')", zona, "Ext " + zona);
+        TestDb.Query(Db, "INSERT INTO MELVIFEN_PersonaEntidad (ID_PersonaEntidad, Pem_BaseDatos, Pem_Servidor) VALUES (@p0, 'FH_TALRANO', @p1)", ent, "127.0.0.1\\X.4.4,1433");
+        Session(Db, 27);
+        try { Assert.Contains(new clsMELVIFEN_Zona { BasedeDatos = Db, ID_PersonaEntidad = ent }.CargaZonaLocalForaneo().Tables[0].Rows.Cast<DataRow>(), x => (string)x["Zon_Descripcion"] == "Ext " + zona); }
+        finally { HttpContext.Current = null; }
     }
 
     [Fact]
