@@ -536,6 +536,7 @@ public class ProcessesIITests
         Assert.Equal(10000, r["pers_Kilometraje"]);
         Assert.Equal(new DateTime(2024, 1, 1), r["pers_FechaInicioSemestre1"]);
         Assert.Single(p.MuestraCatPeriocidadServicios().Tables[0].Rows);
+        Assert.Contains(new cls_FHL_PeriocidadServicio { BasedeDatos = Db }.CargaCombo().Tables[0].Rows.Cast<DataRow>(), x => (string)x["Observaciones"] == obs);
         var again = new cls_FHL_PeriocidadServicio { BasedeDatos = Db, ID_Procedimiento = p.ID_Procedimiento, Id_VehiculoTipo = 2, ID_TipoPeriocidad = 1, Observaciones = "x" };
         Assert.False(again.Guarda());
         Assert.StartsWith("Ya existe esa periodicidad", again.Error);

@@ -34,8 +34,8 @@ public class cls_FHL_PeriocidadServicio
 
     public DataSet CargaCombo()
     {
-        // The statement is just "EXEC " with no procedure name, and no database is set here.
-        loData.Sentencia = "EXEC ";
+        loData.DataBase = BasedeDatos;
+        loData.Sentencia = "EXEC sp_FHL_Consulta_PeriocidadServicios ''";
         loData.GetData(ref dsDatos);
         return dsDatos;
     }
