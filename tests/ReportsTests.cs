@@ -286,6 +286,7 @@ public class ReportsTests
             "(@p0, @p1, 'Factura', 'pdf', './docs/', 'f1.pdf', '2024-05-01')", "|1851|" + doc + "|" + ticket + "|", "Dictamen Factura " + doc);
         var porTexto = new clsMELVIFEN_Docufy { Documento = doc }.BuscaDocumentos().Tables[0];
         Assert.Single(porTexto.Rows);
+        Assert.Equal("docs/f1.pdf", porTexto.Rows[0]["Ruta"]);
         Assert.Equal(ticket, porTexto.Rows[0]["Ticket"]);
         Assert.Equal("Factura " + doc, porTexto.Rows[0]["doctype"]);
 

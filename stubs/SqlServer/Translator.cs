@@ -8,6 +8,7 @@
 //   DECLARE @x type [= v], ...                -> SET @x = v|NULL (MariaDB user variables)
 //   GETDATE() -> NOW(), ISNULL( -> IFNULL(, SELECT TOP n ... -> ... LIMIT n, WITH (NOLOCK) -> dropped,
 //   [name] -> `name`, db..obj / db.dbo.obj / dbo.obj -> db.obj / obj, N'...' -> '...'
+//   a + b where a or b is text (a string literal or a text function's call) -> CONCAT(a, b)
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -320,7 +321,7 @@ static class Translator
             }
             o.Add(x);
         }
-        return Emit(Top(o));
+        return Emit(Top(Concat(o)));
     }
 
     /// <summary>SELECT [DISTINCT] TOP n | TOP (n) ... -> SELECT ... LIMIT n (at the end of the same parenthesis level).</summary>
@@ -355,6 +356,102 @@ static class Translator
         }
         if (limits.Remove(0, out var last)) o.Add(new Token(Tk.Word, " LIMIT " + last));
         return o;
+    }
+
+    static readonly HashSet<string> TextFunctions = new(StringComparer.OrdinalIgnoreCase)
+    {
+        "CONCAT", "RTRIM", "LTRIM", "TRIM", "REPLACE", "SUBSTRING", "LEFT", "RIGHT", "UPPER", "LOWER", "REVERSE", "SPACE", "REPLICATE", "CHAR", "NCHAR", "STR",
+    };
+    static readonly HashSet<string> NotOperands = new(StringComparer.OrdinalIgnoreCase)
+    {
+        "AND", "OR", "NOT", "IN", "IS", "LIKE", "BETWEEN", "EXISTS", "SELECT", "FROM", "WHERE", "ON", "AS", "BY", "CASE", "WHEN", "THEN", "ELSE",
+        "END", "SET", "VALUES", "RETURN", "HAVING", "UNION", "ALL", "DISTINCT", "INTO", "IF", "WHILE", "JOIN", "NULL",
+    };
+
+    /// <summary>T-SQL's string '+' -> CONCAT(a, b) where an operand is a string literal, a call of a text function
+    /// (CAST/CONVERT to a char type, IFNULL/COALESCE with a string literal) or such a value in parentheses;
+    /// any other '+' stays numeric. Repeats until no '+' changes, so a + b + c -> CONCAT(CONCAT(a, b), c).</summary>
+    static List<Token> Concat(List<Token> t)
+    {
+        for (int p = 0; p < t.Count; p++)
+        {
+            if (!t[p].IsPunct("+")) continue;
+            int le = p - 1;
+            while (le >= 0 && t[le].Kind == Tk.Space) le--;
+            int ls = OperandStart(t, le), rs = NextNonSpace(t, p + 1), re = OperandEnd(t, rs);
+            if (ls < 0 || re < 0 || !(IsText(t, ls, le) || IsText(t, rs, re))) continue;
+            var c = new List<Token> { new(Tk.Word, "CONCAT"), new(Tk.Punct, "(") };
+            c.AddRange(t.GetRange(ls, le - ls + 1));
+            c.Add(new Token(Tk.Punct, ","));
+            c.Add(new Token(Tk.Space, " "));
+            c.AddRange(t.GetRange(rs, re - rs + 1));
+            c.Add(new Token(Tk.Punct, ")"));
+            t = [.. t.GetRange(0, ls), .. c, .. t.GetRange(re + 1, t.Count - re - 1)];
+            p = -1;
+        }
+        return t;
+    }
+
+    /// <summary>The first token of the operand that ends at e (literal, [qualified] name, (group), f(args)); -1 if none.</summary>
+    static int OperandStart(List<Token> t, int e)
+    {
+        if (e < 0) return -1;
+        if (t[e].Kind == Tk.Str) return e;
+        if (t[e].IsName) { while (e >= 2 && t[e - 1].IsPunct(".") && t[e - 2].IsName) e -= 2; return NotOperands.Contains(t[e].Text) && t[e].Kind == Tk.Word ? -1 : e; }
+        if (!t[e].IsPunct(")")) return -1;
+        int depth = 0, i = e;
+        for (; i >= 0; i--)
+        {
+            if (t[i].IsPunct(")")) depth++;
+            else if (t[i].IsPunct("(") && --depth == 0) break;
+        }
+        if (i < 0) return -1;
+        int f = i - 1;
+        while (f >= 0 && t[f].Kind == Tk.Space) f--;
+        return f >= 0 && t[f].Kind == Tk.Word && !NotOperands.Contains(t[f].Text) ? f : i;
+    }
+
+    /// <summary>The last token of the operand that starts at s; -1 if none.</summary>
+    static int OperandEnd(List<Token> t, int s)
+    {
+        if (s >= t.Count) return -1;
+        if (t[s].Kind == Tk.Str) return s;
+        int i = s;
+        if (t[s].IsName)
+        {
+            if (t[s].Kind == Tk.Word && NotOperands.Contains(t[s].Text)) return -1;
+            while (i + 2 < t.Count && t[i + 1].IsPunct(".") && t[i + 2].IsName) i += 2;
+            int n = NextNonSpace(t, i + 1);
+            if (!(t[s].Kind == Tk.Word && n < t.Count && t[n].IsPunct("("))) return i;
+            i = n;
+        }
+        if (!t[i].IsPunct("(")) return -1;
+        for (int depth = 0; i < t.Count; i++)
+        {
+            if (t[i].IsPunct("(")) depth++;
+            else if (t[i].IsPunct(")") && --depth == 0) return i;
+        }
+        return -1;
+    }
+
+    /// <summary>Whether the operand t[s..e] is text: a string literal, a text function's call, CAST/CONVERT to a
+    /// char type, IFNULL/COALESCE with a string literal argument, or one of these in parentheses.</summary>
+    static bool IsText(List<Token> t, int s, int e)
+    {
+        if (t[s].Kind == Tk.Str) return s == e;
+        if (t[s].IsPunct("("))
+        {
+            int a = NextNonSpace(t, s + 1), b = e - 1;
+            while (b > a && t[b].Kind == Tk.Space) b--;
+            return a <= b && OperandEnd(t, a) == b && IsText(t, a, b);
+        }
+        if (t[s].Kind != Tk.Word || !t[e].IsPunct(")") || s == e) return false;
+        string f = t[s].Text.ToUpperInvariant();
+        var args = t.GetRange(s, e - s + 1);
+        bool charType = args.Any(x => x.Kind == Tk.Word && x.Text.ToUpperInvariant() is "VARCHAR" or "NVARCHAR" or "CHAR" or "NCHAR");
+        return TextFunctions.Contains(f)
+            || (f is "CAST" or "CONVERT" && charType)
+            || (f is "IFNULL" or "ISNULL" or "COALESCE" && args.Any(x => x.Kind == Tk.Str));
     }
 
     static Token? PrevWord(List<Token> o)
