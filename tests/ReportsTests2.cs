@@ -74,30 +74,62 @@ public class ReportsTests2
         Assert.Equal("PlantillaImportacion", Request(k("PlantillaImportacion"))[1]);
     }
 
-    [Fact]
-    public void SystemToSystem_request_fills_the_template_with_the_compared_rows()
+    /// <summary>The next request of the same browser: a GET of the Excel page, its files in 004_WMSm; keeps the body sent.</summary>
+    class PaginaExcel : System.Web.Hosting.SimpleWorkerRequest
     {
-        string archivo = TestDb.Unique("sts") + ".xls";
-        int prod = 500000000 + new Random().Next(100000000);
-        TestDb.Query("FH_RENVEVEL", "INSERT INTO FHL_Inventario (ID_Almacen, ID_Producto, Inv_Cantidad) VALUES (NULL, @p0, 7)", prod);
-        TestDb.Query("FH_RENVEVEL", "INSERT INTO MELVIFEN_ImportacionSTS (ImpSTS_ClaveProducto, ImpSTS_Almacen, ImpSTS_Cantidad, ID_Producto, ImpSTS_Archivo, ImpSTS_LineaExcel) " +
-            "VALUES ('K1', '', 10, @p0, @p1, 2), ('K2', '', 4, @p2, @p1, 3)", prod, archivo, prod + 1);
-        var rpt = new Wms_Classes.clsFHL_Informes { ticket = archivo, Reporte = "SystemToSystem" };
-        string[] req = Request(rpt, "FH_BOSTON");
+        public readonly MemoryStream Body = new MemoryStream();
+        public PaginaExcel() : base("/", Root + "/004_WMSm/", "MELVIFEN_Prc_GeneraExcel.aspx", "", new StringWriter()) { }
+        public override string MapPath(string virtualPath) => Path.Combine(Root + "/004_WMSm", virtualPath.TrimStart('/'));
+        public override void SendResponseFromMemory(byte[] data, int length) => Body.Write(data, 0, length);
+    }
 
-        // as MELVIFEN_Prc_GeneraExcel runs it: the text on the session's account, its table into informes/<sBase>/<template>.xls
-        var ds = new DataSet();
-        var data = new DataAccess { DataBase = "FH_RENVEVEL", Sentencia = req[0] };
-        data.GetData(ref ds);
-        var xlr = new FlexCel.Report.FlexCelReport();
-        xlr.AddTable(req[2], ds.Tables[0]);
-        xlr.SetValue("BookCount", 0);
-        var output = new MemoryStream();
-        using (var tpl = File.OpenRead(Root + "/004_WMSm/informes/FH_RENVEVEL/" + req[1] + ".xls")) xlr.Run(tpl, output);
-        ISheet sheet = new HSSFWorkbook(new MemoryStream(output.ToArray())).GetSheetAt(0);
-        Assert.Equal("K1", sheet.GetRow(3).GetCell(1).StringCellValue);
+    // No page of the application calls importaTST_FH_BOSTON, so no web session can receive its request: the import runs
+    // under a posted upload and a session as a page would run it, then the Excel page (WMSm.dll's MELVIFEN_Prc_GeneraExcel)
+    // runs in this process on that same session, as the browser's next request would.
+    [Fact]
+    public void SystemToSystem_import_leaves_its_request_and_the_Excel_page_writes_the_compared_rows()
+    {
+        string db = "FH_RENVEVEL", clave = TestDb.Unique("STS"), archivo = clave + ".xls";
+        TestDb.Query(db, "INSERT INTO FHL_Producto (Prd_ClaveProducto, Prd_Descripcion) VALUES (@p0, 'sts'), (@p1, 'sts')", clave + "A", clave + "B");
+        TestDb.Query(db, "INSERT INTO FHL_Inventario (ID_Producto, Inv_Cantidad) SELECT ID_Producto, 7 FROM FHL_Producto WHERE Prd_ClaveProducto = @p0", clave + "A");
+        var hoja = new FlexCel.XlsAdapter.XlsFile(true);
+        object[][] filas = { new object[] { "Clave Producto", "Almacen", "Cantidad" }, new object[] { clave + "A", null, 10 }, new object[] { clave + "B", null, 4 } };
+        for (int r = 0; r < filas.Length; r++)
+            for (int c = 0; c < 3; c++)
+                if (filas[r][c] != null) hoja.SetCellValue(r + 1, c + 1, filas[r][c]);
+        var xls = new MemoryStream();
+        hoja.Save(xls);
+
+        var fu = ImportsITests.Post(archivo, xls.ToArray(), "fuFile");
+        var peticion = new PaginaExcel();
+        System.Web.SessionState.HttpSessionState sesion = null;
+        var estado = new System.Web.SessionState.HttpSessionStateContainer("sts", new System.Web.SessionState.SessionStateItemCollection(),
+            new System.Web.HttpStaticObjectsCollection(), 20, true, System.Web.HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false);
+        try
+        {
+            System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(System.Web.HttpContext.Current, estado);
+            sesion = System.Web.HttpContext.Current.Session;
+            sesion["sBase"] = db;
+            var imp = new clsMELVIFEN_Imp_Tabulador { BaseDeDatos = db, ID_PersonaUsuario = 1 };
+            Assert.True(imp.importaTST_FH_BOSTON(fu), imp.MensajeDeResultado);
+            Assert.Equal("Execute sp_FHL_ComparacionSystemToSystem @ImpSTS_Archivo = '" + archivo + "'", sesion["XlsSentencia"]);
+            Assert.Equal("FH_SystemToSystem", sesion["XlsPlantilla"]);
+
+            var ctx = new System.Web.HttpContext(peticion);
+            System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(ctx, estado);
+            System.Web.HttpContext.Current = ctx;
+            var pagina = (System.Web.IHttpHandler)Activator.CreateInstance(
+                System.Reflection.Assembly.LoadFrom(Root + "/004_WMSm/bin/WMSm.dll").GetType("MELVIFEN_Prc_GeneraExcel", true));
+            pagina.ProcessRequest(ctx);
+            ctx.Response.Flush();       // what the host does at the end of the request
+            Assert.Equal("application/excel", ctx.Response.ContentType);
+        }
+        finally { System.Web.HttpContext.Current = null; }
+
+        ISheet sheet = new HSSFWorkbook(new MemoryStream(peticion.Body.ToArray())).GetSheetAt(0);
+        Assert.Equal(clave + "A", sheet.GetRow(3).GetCell(1).StringCellValue);
         Assert.Equal(new[] { 10.0, 7, 3 }, new[] { sheet.GetRow(3).GetCell(3).NumericCellValue, sheet.GetRow(3).GetCell(4).NumericCellValue, sheet.GetRow(3).GetCell(5).NumericCellValue });
-        Assert.Equal("K2", sheet.GetRow(4).GetCell(1).StringCellValue);
+        Assert.Equal(clave + "B", sheet.GetRow(4).GetCell(1).StringCellValue);
         Assert.Equal(4.0, sheet.GetRow(4).GetCell(5).NumericCellValue);
     }
 
