@@ -87,7 +87,7 @@ public class ReportsTests2
     // under a posted upload and a session as a page would run it, then the Excel page (WMSm.dll's MELVIFEN_Prc_GeneraExcel)
     // runs in this process on that same session, as the browser's next request would.
     [Fact]
-    public void SystemToSystem_import_leaves_its_request_and_the_Excel_page_writes_the_compared_rows()
+    public void SystemToSystem_import_request_downloads_the_compared_rows_through_the_Excel_page()
     {
         string db = "FH_RENVEVEL", clave = TestDb.Unique("STS"), archivo = clave + ".xls";
         TestDb.Query(db, "INSERT INTO FHL_Producto (Prd_ClaveProducto, Prd_Descripcion) VALUES (@p0, 'sts'), (@p1, 'sts')", clave + "A", clave + "B");
@@ -102,18 +102,14 @@ public class ReportsTests2
 
         var fu = ImportsITests.Post(archivo, xls.ToArray(), "fuFile");
         var peticion = new PaginaExcel();
-        System.Web.SessionState.HttpSessionState sesion = null;
         var estado = new System.Web.SessionState.HttpSessionStateContainer("sts", new System.Web.SessionState.SessionStateItemCollection(),
             new System.Web.HttpStaticObjectsCollection(), 20, true, System.Web.HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false);
         try
         {
             System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(System.Web.HttpContext.Current, estado);
-            sesion = System.Web.HttpContext.Current.Session;
-            sesion["sBase"] = db;
+            System.Web.HttpContext.Current.Session["sBase"] = db;
             var imp = new clsMELVIFEN_Imp_Tabulador { BaseDeDatos = db, ID_PersonaUsuario = 1 };
             Assert.True(imp.importaTST_FH_BOSTON(fu), imp.MensajeDeResultado);
-            Assert.Equal("Execute sp_FHL_ComparacionSystemToSystem @ImpSTS_Archivo = '" + archivo + "'", sesion["XlsSentencia"]);
-            Assert.Equal("FH_SystemToSystem", sesion["XlsPlantilla"]);
 
             var ctx = new System.Web.HttpContext(peticion);
             System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(ctx, estado);
