@@ -1598,12 +1598,12 @@ public class clsFHL_prc_OrdenEntrada : clsFHL_ClaseBase
                     // calls act only when it returned without settling, as on its early returns.
                     if (EnviaNotificacionBostonEntradaAfectada())
                     {
-                        Commit();
+                        if (transaccionIniciada) Commit();
                         lb_Retorno = true;
                     }
                     else
                     {
-                        Rollback();
+                        if (transaccionIniciada) Rollback();
                         lb_Retorno = false;
                     }
                 }
@@ -1624,6 +1624,8 @@ public class clsFHL_prc_OrdenEntrada : clsFHL_ClaseBase
             }
             Error_OrdenEntrada = lEx.Message;
         }
+        // The settled transaction's connection is closed, so a later posting on this object opens its own.
+        if (oConexion != null) { oConexion.Close(); oConexion = null; transaccionIniciada = false; }
         // The e-mail notice goes out for every successful posting except databases whose name
         // contains "renvevel", in any case ("FH_Renvevel" sends its own).
         if (lb_Retorno && !BasedeDatos.ToLower().Contains("renvevel"))

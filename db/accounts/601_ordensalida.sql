@@ -302,6 +302,7 @@ BEGIN
   DECLARE vBlo INT;
   DECLARE vLineas INT DEFAULT 0;
   DECLARE vFaltan INT DEFAULT 0;
+  DECLARE vPropia INT DEFAULT (@@in_transaction = 0);
   SELECT o.ID_OrdenSalida, o.ID_Estatus, o.Osa_Bloqueada INTO vOs, vEst, vBlo FROM FHL_OrdenSalida o WHERE o.ID_Incidencia = ID_Incidencia;
   SELECT COUNT(*) INTO vLineas FROM FHL_OrdenSalidaDetalle s WHERE s.ID_OrdenSalida = vOs;
   SELECT COUNT(*) INTO vFaltan FROM FHL_OrdenSalidaDetalle s
@@ -318,14 +319,14 @@ BEGIN
   ELSEIF vLineas = 0 OR vFaltan > 0 THEN
     SELECT 5 AS error, CONCAT('La orden de salida tiene ', IF(vLineas = 0, 'sin partidas', CONCAT(vFaltan, ' partida(s) sin apartar completas')), '.') AS Descripcion;
   ELSE
-    START TRANSACTION;
+    IF vPropia THEN START TRANSACTION; END IF;   -- inside the caller's transaction (FH_BOSTON) the caller settles it
     UPDATE FHL_OrdenEntradaDetalle d
       JOIN (SELECT a.ID_OrdenEntradaDetalle, SUM(a.Oda_Cantidad) q FROM FHL_OrdenSalidaDetalleApartado a
             JOIN FHL_OrdenSalidaDetalle s ON s.ID_OrdenSalidaDetalle = a.ID_OrdenSalidaDetalle
             WHERE s.ID_OrdenSalida = vOs GROUP BY a.ID_OrdenEntradaDetalle) x ON x.ID_OrdenEntradaDetalle = d.ID_OrdenEntradaDetalle
     SET d.Oed_CantidadApartada = d.Oed_CantidadApartada - x.q, d.Oed_CantidadSalida = d.Oed_CantidadSalida + x.q;
     UPDATE FHL_OrdenSalida o SET o.ID_Estatus = 2, o.Osa_FechaAfectacion = NOW() WHERE o.ID_OrdenSalida = vOs;
-    COMMIT;
+    IF vPropia THEN COMMIT; END IF;
     SELECT 0 AS error, CONCAT('Orden de salida ', ID_Incidencia, ' afectada.') AS Descripcion;
   END IF;
 END //

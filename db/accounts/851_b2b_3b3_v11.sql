@@ -97,14 +97,16 @@ BEGIN
 END //
 DELIMITER ;
 
--- Stores an incoming XML (type by its root name's catalog number when given); returns its id.
+-- Stores an incoming XML (type by its root name's catalog number when given); returns its id. A reply the partner gateway
+-- gave (the FH_BOSTON posting interface sends no file name) is named by the time it arrived.
 DROP PROCEDURE IF EXISTS sp_MELVIFEN_XML_Entrante;
 DELIMITER //
 CREATE PROCEDURE sp_MELVIFEN_XML_Entrante(IN ID_XML_Tipo INT, IN ID_PersonaUsuario INT, IN ID_Estatus INT,
   IN Xen_XML_ArchivoNombre VARCHAR(260), IN Xen_XML LONGTEXT)
 BEGIN
-  IF IFNULL(Xen_XML_ArchivoNombre, '') = '' OR IFNULL(Xen_XML, '') = '' THEN
-    SELECT 1 AS Error, 'Faltan el nombre o el contenido del XML.' AS ErrorDesc, 0 AS ID_XML_Entrante;
+  SET Xen_XML_ArchivoNombre = IFNULL(NULLIF(Xen_XML_ArchivoNombre, ''), CONCAT('Respuesta_', DATE_FORMAT(NOW(6), '%Y%m%d%H%i%s%f'), '.xml'));
+  IF IFNULL(Xen_XML, '') = '' THEN
+    SELECT 1 AS Error, 'Falta el contenido del XML.' AS ErrorDesc, 0 AS ID_XML_Entrante;
   ELSE
     INSERT INTO MELVIFEN_XML_Entrante (ID_XML_Tipo, ID_PersonaUsuario, ID_Estatus, Xen_XML_ArchivoNombre, Xen_XML, Xen_FechaRegistro)
     VALUES (ID_XML_Tipo, ID_PersonaUsuario, IFNULL(ID_Estatus, 1), Xen_XML_ArchivoNombre, Xen_XML, NOW());

@@ -287,13 +287,14 @@ sealed class TdsSession(TcpClient client, Options opt, int id)
         finally { lock (gate) running = null; }
     }
 
-    /// <summary>A procedure's parameter names (information_schema, cached), or null if there is no such procedure.</summary>
+    /// <summary>A procedure's parameter names (information_schema, cached), or null if there is no such procedure.
+    /// An OUT/INOUT parameter's name comes with a leading '@'.</summary>
     string[] Lookup(string schema, string proc, out string key)
     {
         key = ((schema ?? currentDb) + "." + proc).ToLowerInvariant();
         if (ParamCache.TryGetValue(key, out var cached)) return cached;
         var cmd = new MySqlCommand(
-            "SELECT p.PARAMETER_NAME FROM information_schema.ROUTINES r LEFT JOIN information_schema.PARAMETERS p" +
+            "SELECT p.PARAMETER_NAME, p.PARAMETER_MODE FROM information_schema.ROUTINES r LEFT JOIN information_schema.PARAMETERS p" +
             " ON p.SPECIFIC_SCHEMA = r.ROUTINE_SCHEMA AND p.SPECIFIC_NAME = r.SPECIFIC_NAME AND p.ORDINAL_POSITION > 0" +
             " WHERE r.ROUTINE_TYPE = 'PROCEDURE' AND r.ROUTINE_SCHEMA = COALESCE(@schema, DATABASE()) AND r.ROUTINE_NAME = @proc" +
             " ORDER BY p.ORDINAL_POSITION", db);
@@ -302,7 +303,7 @@ sealed class TdsSession(TcpClient client, Options opt, int id)
         var names = new List<string>();
         bool found = false;
         using (var r = cmd.ExecuteReader())
-            while (r.Read()) { found = true; if (!r.IsDBNull(0)) names.Add(r.GetString(0)); }
+            while (r.Read()) { found = true; if (!r.IsDBNull(0)) names.Add((r.GetString(1) == "IN" ? "" : "@") + r.GetString(0)); }
         if (!found) return null;
         return ParamCache[key] = names.ToArray();
     }

@@ -30,7 +30,7 @@ sealed record Step(string Text, bool IsUse = false, string ProcKey = null);
 /// <summary>A T-SQL error found while translating (sent back as a SQL Server error).</summary>
 sealed class TSqlError(int number, string message) : Exception(message) { public int Number { get; } = number; }
 
-/// <summary>Returns the procedure's parameter names in order (without '@'), or null if no such procedure.</summary>
+/// <summary>Returns the procedure's parameter names in order (without '@'; an OUT/INOUT one with a leading '@'), or null if no such procedure.</summary>
 delegate string[] ParamLookup(string schema, string proc, out string key);
 
 static class Translator
@@ -239,13 +239,14 @@ static class Translator
             if (arg.Count > 1 && (arg[^1].IsWord("OUTPUT") || arg[^1].IsWord("OUT"))) arg = Trim(arg.GetRange(0, arg.Count - 1));
             string value = Value(arg);
             if (names == null) { values.Add(value); continue; }        // unknown procedure: MariaDB will say so
-            int idx = name == null ? pos++ : Array.FindIndex(names, p => p.Equals(name, StringComparison.OrdinalIgnoreCase));
+            int idx = name == null ? pos++ : Array.FindIndex(names, p => p.TrimStart('@').Equals(name, StringComparison.OrdinalIgnoreCase));
             if (name != null && idx < 0) throw new TSqlError(8145, $"@{name} is not a parameter for procedure {proc}.");
             if (idx >= names.Length) throw new TSqlError(8144, $"Procedure or function {proc} has too many arguments specified.");
             values[idx] = value;
         }
         string target = (schema != null ? Quote(schema) + "." : "") + Quote(proc);
-        string call = $"CALL {target}({string.Join(", ", values.Select(v => v ?? "NULL"))})";
+        // an OUT parameter not sent (SQL Server lets it default) gets a user variable of its own, which MariaDB requires
+        string call = $"CALL {target}({string.Join(", ", values.Select((v, k) => v ?? (names != null && names[k].StartsWith('@') ? "@_out_" + names[k][1..] : "NULL")))})";
         if (retVar == null) return [new Step(call, ProcKey: key)];
         // EXEC @r = proc: a procedure gives a return value by setting the user variable @RETURN_VALUE (default 0).
         return [new Step("SET @RETURN_VALUE = NULL"), new Step(call, ProcKey: key), new Step($"SET {retVar} = IFNULL(@RETURN_VALUE, 0)")];
