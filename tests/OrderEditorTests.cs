@@ -162,6 +162,22 @@ public class OrderEditorTests
     }
 
     [Fact]
+    public void A_delivery_address_added_to_the_destination_is_listed_selected_and_used_by_the_order()
+    {
+        var s = NewScene();
+        s.B.Post(Cph + "imgBuscaDestino", Cph + "txtBuscaDestino", "Cliente " + s.K);
+        s.B.Post(Cph + "imgGuardaEntidadNegocioDireccion", Cph + "txtEnd_Calle", "Calle Nueva " + s.K, Cph + "txtEnd_Contacto", "Eva", Cph + "txtEnd_CP", "64000");
+        Assert.Equal("Dirección guardada.", s.B.Message);
+        string id = One("SELECT ID_EntidadNegocioDireccion FROM MELVIFEN_EntidadNegocioDireccion WHERE ID_EntidadNegocio = @p0 AND End_Calle = @p1", s.Cliente, "Calle Nueva " + s.K);
+        var list = Regex.Match(s.B.Body, "<select name=\"" + Regex.Escape(Cph) + "ddl_ID_EntidadNegocioDireccionDestino\".*?</select>", RegexOptions.Singleline).Value;
+        Assert.Contains("<option value=\"" + s.Direccion + "\">Calle " + s.K + "</option>", list);
+        Assert.Contains("<option selected=\"selected\" value=\"" + id + "\">Calle Nueva " + s.K + "</option>", list);
+
+        s.B.Post(Cph + "imgGuardar", Cph + "txtOsa_Referencia", "Ref " + s.K);
+        Assert.Equal(id, One("SELECT ID_EntidadNegocioDireccionDestino FROM FHL_OrdenSalida WHERE ID_PersonaUsuario = @p0", s.User));
+    }
+
+    [Fact]
     public void Lines_two_products_in_one_save_then_one_quantity_edited_and_the_other_deleted()
     {
         var s = NewScene();

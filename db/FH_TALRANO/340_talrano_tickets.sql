@@ -27,9 +27,12 @@ INSERT IGNORE INTO FHL_Producto (ID_Producto, Prd_ClaveProducto, Prd_Descripcion
 INSERT INTO FHL_Inventario (ID_Almacen, ID_Producto, Inv_Lote, Inv_Cantidad)
 SELECT 1, p.ID_Producto, 'L-01', 100 FROM FHL_Producto p
 WHERE p.ID_Producto IN (1, 2) AND NOT EXISTS (SELECT 1 FROM FHL_Inventario i WHERE i.ID_Almacen = 1 AND i.ID_Producto = p.ID_Producto);
-INSERT IGNORE INTO FHL_EntidadNegocio (ID_EntidadNegocio, Ene_RazonSocial) VALUES (1, 'TIENDA CENTRO');
-INSERT IGNORE INTO FHL_EntidadNegocioDireccion (ID_EntidadNegocioDireccion, ID_EntidadNegocio, End_Calle, End_contacto)
-VALUES (1, 1, 'Av. Juarez 10', 'Gerente');
+-- (entities and addresses are shared with the other entity names, db/accounts/015: no fixed ids)
+INSERT INTO FHL_EntidadNegocio (Ene_RazonSocial)
+SELECT 'TIENDA CENTRO' FROM DUAL WHERE NOT EXISTS (SELECT 1 FROM FHL_EntidadNegocio e WHERE e.Ene_RazonSocial = 'TIENDA CENTRO');
+INSERT INTO FHL_EntidadNegocioDireccion (ID_EntidadNegocio, End_Calle, End_contacto)
+SELECT e.ID_EntidadNegocio, 'Av. Juarez 10', 'Gerente' FROM FHL_EntidadNegocio e WHERE e.Ene_RazonSocial = 'TIENDA CENTRO'
+  AND NOT EXISTS (SELECT 1 FROM FHL_EntidadNegocioDireccion d WHERE d.ID_EntidadNegocio = e.ID_EntidadNegocio) ORDER BY e.ID_EntidadNegocio LIMIT 1;
 INSERT IGNORE INTO FHL_GestionParametro (Pag_Parametro, Pag_Valor, Pag_Descripcion) VALUES
   ('CorreoTicketMobil', 'produccion@talrano.example', 'Recipients of the internal ticket e-mail'),
   ('CorreoTicketMobilCopia', '', 'Copy of the internal ticket e-mail'),
