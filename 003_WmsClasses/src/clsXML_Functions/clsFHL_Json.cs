@@ -114,8 +114,8 @@ namespace clsXML_Functions
             fecha = ServerGetDate();
             // The placeholders are replaced in this order, so on 2024-03-05 "\yyyy\MM\dd\" becomes
             // "\2024\03\05\". Xti_Nombre is part of the string at this point and is also subject
-            // to the replacement.
-            strDir = strDir.Replace("yyyy", fecha.ToString("yyyy")).Replace("MM", fecha.ToString("MM")).Replace("dd", fecha.ToString("dd"));
+            // to the replacement; the application's folder is not.
+            strDir = strBase + strDir.Substring(strBase.Length).Replace("yyyy", fecha.ToString("yyyy")).Replace("MM", fecha.ToString("MM")).Replace("dd", fecha.ToString("dd"));
 
             try
             {
@@ -381,7 +381,7 @@ namespace clsXML_Functions
             string strDir = strBase + Xti_Nombre.Trim() + "\\yyyy\\MM\\dd\\";
             DateTime fecha;
             fecha = ServerGetDate();
-            strDir = strDir.Replace("yyyy", fecha.ToString("yyyy")).Replace("MM", fecha.ToString("MM")).Replace("dd", fecha.ToString("dd"));
+            strDir = strBase + strDir.Substring(strBase.Length).Replace("yyyy", fecha.ToString("yyyy")).Replace("MM", fecha.ToString("MM")).Replace("dd", fecha.ToString("dd"));
                 
             try
             {
