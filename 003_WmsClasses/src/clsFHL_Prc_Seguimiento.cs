@@ -135,7 +135,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
 
         if (!resultado)
         {
-            Error = ds.Tables[0].Rows[0]["Error"].ToString().Trim();; 
+            Error = ds.Tables[0].Rows[0]["Descripcion"].ToString().Trim();
         }
 
         return resultado;
@@ -859,7 +859,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
 
             if (ds.Tables[0].Rows.Count > 0)
             {
-                oData.Sentencia = "exec FH_GESTION..Sp_ADS_ActualizaEstatusA @Id_Incidencia =" + id_incidencia + ",@Id_Proceso=" + id_Proceso + ",@Id_IncidenciaDetalle =-1,@Id_Persona=" + id_Persona + ",@Fecha='"+Fecha+"',@Condicion='T'";
+                oData.Sentencia = "exec FH_GESTION..Sp_ADS_ActualizaEstatusA @Id_Incidencia ='" + id_incidencia + "',@Id_Proceso=" + id_Proceso + ",@Id_IncidenciaDetalle =-1,@Id_Persona=" + id_Persona + ",@Fecha='"+Fecha+"',@Condicion='T'";
                 oData.GetData(ref ds);
 
                 resultado = int.Parse(ds.Tables[0].Rows[0][0].ToString()) == 0;
@@ -895,7 +895,8 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
     {
         bool registrecorded = false;
 
-        ArchivoDestino = ArchivoDestino + "ReporteSeguimiento" + string.Format("{0:ddMMyyyy_HHmmss}", DateTime.Now) + ".xls";
+        int previo = (ArchivoDestino ?? "").IndexOf("ReporteSeguimiento");
+        ArchivoDestino = (previo < 0 ? ArchivoDestino : ArchivoDestino.Substring(0, previo)) + "ReporteSeguimiento" + string.Format("{0:ddMMyyyy_HHmmss}", DateTime.Now) + ".xls";
 
         // Create a new FlexCelReport object
         FlexCelReport fr = new FlexCelReport();
@@ -903,7 +904,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
         try
         {
             //Add some fixed values to our template
-            fr.AddTable("Fac", ds.Tables[0]);
+            fr.AddTable("Fac", dsInfo.Tables[0]);
 
             fr.SetValue("BookCount", 0);
 
@@ -933,7 +934,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
     {
         bool registrecorded = false;
 
-        ArchivoDestino = @"c:\tmp\rpt_Productos_" + string.Format("{0:yyyyMMdd_HHss}", DateTime.Now) + ".xls";
+        ArchivoDestino = @"c:\tmp\rpt_Productos_" + string.Format("{0:yyyyMMdd_HHmmss}", DateTime.Now) + ".xls";
 
         oData.DataBase = BasedeDatos;
         oData.Sentencia = "exec sp_FHL_ComparaProductosPeru @SalesOrder='" + Orden + "'";
@@ -987,7 +988,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
         int NumRows = 0;
         int RowCount = 0;
 
-        ArchivoDestino = @"c:\tmp\" + Orden + "_" + string.Format("{0:yyyyMMdd_HHss}", DateTime.Now) + ".xls";
+        ArchivoDestino = @"c:\tmp\" + Orden + "_" + string.Format("{0:yyyyMMdd_HHmmss}", DateTime.Now) + ".xls";
         
         oData.DataBase = BasedeDatos;
         oData.Sentencia = "exec sp_FHL_GeneraArchivoPeru @SalesOrder='" + Orden.Trim() + "'";
@@ -1040,7 +1041,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
 
         int NumRows = 0;
         int RowCount = 0;
-        ArchivoDestino = @"c:\tmp\" + Orden + "_" + string.Format("{0:yyyyMMdd_HHss}", DateTime.Now) + ".xls";
+        ArchivoDestino = @"c:\tmp\" + Orden + "_" + string.Format("{0:yyyyMMdd_HHmmss}", DateTime.Now) + ".xls";
 
         oData.DataBase = BasedeDatos;
         oData.Sentencia = "exec sp_FHL_GeneraArchivoBolivia '" + Orden.Trim() + "'";
@@ -1097,7 +1098,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
 
         int NumRows = 0;
         int RowCount = 0;
-        ArchivoDestino = @"c:\tmp\" + Orden + "_" + string.Format("{0:yyyyMMdd_HHss}", DateTime.Now) + ".xls";
+        ArchivoDestino = @"c:\tmp\" + Orden + "_" + string.Format("{0:yyyyMMdd_HHmmss}", DateTime.Now) + ".xls";
 
         oData.DataBase = BasedeDatos;
         oData.Sentencia = "exec sp_FHL_GeneraArchivoEcuador @SalesOrder='" + Orden.Trim() + "'";

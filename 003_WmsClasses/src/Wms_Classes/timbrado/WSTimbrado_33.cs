@@ -9,7 +9,9 @@ namespace Wms_Classes.timbrado {
     [System.ServiceModel.ServiceContractAttribute(Namespace="https://test.timbrado.com.mx/cfdi/", ConfigurationName="timbrado.ServicioTimbradoPruebasSoap")]
     public interface ServicioTimbradoPruebasSoap {
         [System.ServiceModel.OperationContractAttribute(Action="https://test.timbrado.com.mx/cfdi/GeneraTimbre", ReplyAction="*")]
-        [System.ServiceModel.XmlSerializerFormatAttribute()]
+        // Mono's XmlSerializer formatter never reads a reply's SOAP headers (the Error header came back null); the
+        // DataContract formatter does, and writes the same message (headers and base64 body) for this contract.
+        [System.ServiceModel.DataContractFormatAttribute()]
         GeneraTimbreResponse GeneraTimbre(GeneraTimbreRequest request);
     }
     

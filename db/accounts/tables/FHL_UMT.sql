@@ -1,0 +1,6 @@
+-- Tariff units of measure (sp_FHL_Cat_UMT).
+CREATE TABLE IF NOT EXISTS FHL_UMT (
+  ID_UMT      INT AUTO_INCREMENT PRIMARY KEY,
+  Descripcion VARCHAR(250) NOT NULL,
+  ID_Estatus  INT NOT NULL DEFAULT 1
+);
