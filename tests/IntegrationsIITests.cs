@@ -218,7 +218,7 @@ public class IntegrationsIITests
     }
 
     [Fact]
-    public void Timbrado_DevuelveElTimbreDelXmlEnviado_UnXmlInvalidoNoSeTimbra()
+    public void Timbrado_DevuelveElTimbreDelXmlEnviado_UnXmlInvalidoOSinUsuarioTraeElErrorDelServicio()
     {
         // The client derives from WCF's ClientBase, which tests/Tests.csproj does not reference: created and called by reflection.
         object cliente = Activator.CreateInstance(typeof(Wms_Classes.timbrado.AuthenticationHeader).Assembly.GetType("Wms_Classes.timbrado.ServicioTimbradoPruebasSoapClient"));
@@ -234,8 +234,8 @@ public class IntegrationsIITests
         byte[] cfdi2 = System.Text.Encoding.UTF8.GetBytes("<Comprobante Version=\"3.3\" Folio=\"" + f2 + "\" Total=\"58.00\" />");
         var r1 = genera(auth, cfdi1);
         string t1 = r1.Item2, t2 = genera(auth, cfdi2).Item2, t1b = genera(auth, cfdi1).Item2;
-        // Mono's WCF client does not read the Error header of the response back (it stays null): the stamp is checked.
         Assert.True(r1.Item2 != null, "sin timbre");
+        Assert.Equal(0, r1.Item1.Codigo);
         var timbre = System.Xml.Linq.XElement.Parse(t1);
         string sello = BitConverter.ToString(System.Security.Cryptography.SHA256.Create().ComputeHash(cfdi1)).Replace("-", "");
         Assert.Equal(sello, (string)timbre.Attribute("SelloCFD"));
@@ -243,6 +243,10 @@ public class IntegrationsIITests
         Assert.NotEqual((string)timbre.Attribute("UUID"), (string)System.Xml.Linq.XElement.Parse(t2).Attribute("UUID"));
         var mal = genera(auth, System.Text.Encoding.UTF8.GetBytes("no es xml"));
         Assert.Null(mal.Item2);
+        Assert.Equal(301, mal.Item1.Codigo);
+        Assert.StartsWith("El XML no es valido", mal.Item1.Descripcion);
+        var sinUsuario = genera(new Wms_Classes.timbrado.AuthenticationHeader(), cfdi1);
+        Assert.Equal(new object[] { 300, "Usuario no valido.", null }, new object[] { sinUsuario.Item1.Codigo, sinUsuario.Item1.Descripcion, sinUsuario.Item2 });
     }
 
     [Fact]
