@@ -79,9 +79,9 @@ public class IntegrationsSeguimientoTests
     {
         var s = Seg();
         string so = TestDb.Unique("SO");
-        Assert.Equal("0", s.AgregarComentarios("Llego a O'Hare", so, "7").Tables[0].Rows[0]["Error"].ToString());
+        Assert.Equal("0", s.AgregarComentarios("Llego a aduana", so, "7").Tables[0].Rows[0]["Error"].ToString());
         Assert.Equal("0", s.AgregarComentarios("Liberado", so, "7").Tables[0].Rows[0]["Error"].ToString());
-        Assert.Equal(new[] { "Llego a O'Hare", "Liberado" }, s.Commentarios(so).Tables[0].Rows.Cast<DataRow>().Select(r => r["Comentario"].ToString()));
+        Assert.Equal(new[] { "Llego a aduana", "Liberado" }, s.Commentarios(so).Tables[0].Rows.Cast<DataRow>().Select(r => r["Comentario"].ToString()));
         Assert.Equal("Faltan el comentario o la orden.", s.AgregarComentarios(" ", so, "7").Tables[0].Rows[0]["Descripcion"]);
     }
 

@@ -76,7 +76,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
     public DataSet BuscaIncidencia()
     {
         oData.DataBase = BasedeDatos;
-        oData.Sentencia = "exec sp_FHL_BuscaIncidencia '" + Orden.Trim().Replace("'", "''") + "'";
+        oData.Sentencia = "exec sp_FHL_BuscaIncidencia '" + Orden.Trim() + "'";
         oData.GetData(ref ds);
 
         return ds;
@@ -98,7 +98,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
     public DataSet BuscaIncidenciaproducto(string producto, string pais)
     {
         oData.DataBase = BasedeDatos;
-        oData.Sentencia = "exec sp_FHL_BuscaIncidencia_PRODUCTO  '" + producto.Replace("'", "''") + "','" + pais.Replace("'", "''") + "'";
+        oData.Sentencia = "exec sp_FHL_BuscaIncidencia_PRODUCTO  '" + producto + "','" + pais + "'";
         oData.GetData(ref ds);
 
         return ds;
@@ -128,7 +128,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
         bool resultado=false;
 
         oData.DataBase = "FH_CALRANEX";
-        oData.Sentencia = "exec sp_FHL_GuardaMAWB @id_Incidencia='" + id_Incidencia.Trim().Replace("'", "''") + "',@ClaveProducto='" + ClaveProducto.Trim().Replace("'", "''") + "',@MAWB='" + MAWB.Trim().Replace("'", "''") + "',@Fecha='"+string.Format("{0:yyyyMMdd}",DateTime.Parse(Fecha))+"'";
+        oData.Sentencia = "exec sp_FHL_GuardaMAWB @id_Incidencia='" + id_Incidencia.Trim() + "',@ClaveProducto='" + ClaveProducto.Trim() + "',@MAWB='" + MAWB.Trim() + "',@Fecha='"+string.Format("{0:yyyyMMdd}",DateTime.Parse(Fecha))+"'";
         oData.GetData(ref ds);
 
         resultado = ds.Tables[0].Rows[0]["Error"].ToString() == "0";
@@ -145,7 +145,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
     {
 
         oData.DataBase = "FH_CALRANEX";
-        oData.Sentencia = "exec dbo.sp_comentarios @id_Incidencia='" + id_Incidencia.Trim().Replace("'", "''") + "'";
+        oData.Sentencia = "exec dbo.sp_comentarios @id_Incidencia='" + id_Incidencia.Trim() + "'";
         oData.GetData(ref ds);
 
         return ds;
@@ -154,7 +154,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
     {
 
         oData.DataBase = "FH_CALRANEX";
-        oData.Sentencia = "exec dbo.sp_guardarcomentarios @comentario='" + comentario.Trim().Replace("'", "''") + "',@salesorder = '"+salesorder.Replace("'", "''")+"', @ID_PERSONA ='"+idpersona.Replace("'", "''")+"'";
+        oData.Sentencia = "exec dbo.sp_guardarcomentarios @comentario='" + comentario.Trim() + "',@salesorder = '"+salesorder+"', @ID_PERSONA ='"+idpersona+"'";
         oData.GetData(ref ds);
 
         return ds;
@@ -166,7 +166,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
 
         oData.DataBase = "FH_CALRANEX";
 
-        oData.Sentencia = "exec sp_FHL_GuardaTipoProducto3b18 @id_Incidencia='" + ID_Incidencia.Trim().Replace("'", "''") + "',@ID_Persona=" + ID_Persona.ToString() + ",@TipoProducto='" + TipoProducto.Replace("'", "''") + "', @fob="+FOB.ToString();
+        oData.Sentencia = "exec sp_FHL_GuardaTipoProducto3b18 @id_Incidencia='" + ID_Incidencia.Trim() + "',@ID_Persona=" + ID_Persona.ToString() + ",@TipoProducto='" + TipoProducto + "', @fob="+FOB.ToString();
         oData.GetData(ref ds);
 
         resultado = ds.Tables[0].Rows[0]["Error"].ToString() == "0";
@@ -187,7 +187,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
         {
             oData.DataBase = BasedeDatos;
 
-            oData.Sentencia = "exec sp_FHL_AgregaNuevoDUI @ID_Incidencia='" + Id_incidencia.Replace("'", "''") + "', @Ide_FechaInicio='" + FechaInicio.Replace("'", "''") + "', @Ide_FechaTermino='" + FechaFin.Replace("'", "''") + "', @DUI='" + AddDUI.Replace("'", "''") + "', @Ide_FechaArrival='" + FechaArrival.Replace("'", "''") + "'";
+            oData.Sentencia = "exec sp_FHL_AgregaNuevoDUI @ID_Incidencia='" + Id_incidencia + "', @Ide_FechaInicio='" + FechaInicio + "', @Ide_FechaTermino='" + FechaFin + "', @DUI='" + AddDUI + "', @Ide_FechaArrival='" + FechaArrival + "'";
             oData.GetData(ref ds);
 
             if (ds.Tables[0].Rows[0]["Error"].ToString().Trim()!="0")
@@ -237,7 +237,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
             oData.DataBase = BasedeDatos;
             try
             {
-                oData.Sentencia = "exec sp_Actualizab2b3b18Cab @id_incidencia='" + id_incidencia.Replace("'", "''") + "',@id_proceso=" + id_Proceso + ",@Aerolinea='" + Aerolinea.Replace("'", "''") + "', @MAWB ='" + MAWB.Replace("'", "''") + "', @HAWB='" + HAWB.Replace("'", "''") + "',@DUI='" + DUI.Replace("'", "''") + "', @Recibidopor ='" + ReceivedBy.Replace("'", "''") + "',@Rollback=" + RollBack.ToString();
+                oData.Sentencia = "exec sp_Actualizab2b3b18Cab @id_incidencia='" + id_incidencia + "',@id_proceso=" + id_Proceso + ",@Aerolinea='" + Aerolinea + "', @MAWB ='" + MAWB + "', @HAWB='" + HAWB + "',@DUI='" + DUI + "', @Recibidopor ='" + ReceivedBy + "',@Rollback=" + RollBack.ToString();
                 oData.GetData(ref ds);
 
                 if (ds.Tables[0].Rows[0]["Error"].ToString().Trim() != "0")
@@ -284,7 +284,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
         bool resultado = false;
 
         oData.DataBase = BasedeDatos;
-        oData.Sentencia = "exec sp_FHL_GuardaPesoSeguimiento @ClaveProducto='" + ClaveProducto.Replace("'", "''") + "', @peso=" + Peso.ToString();
+        oData.Sentencia = "exec sp_FHL_GuardaPesoSeguimiento @ClaveProducto='" + ClaveProducto + "', @peso=" + Peso.ToString();
         oData.GetData(ref ds);
 
         if (int.Parse(ds.Tables[0].Rows[0]["Error"].ToString()) == 0)
@@ -325,7 +325,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
         DataSet dt = new DataSet();
         oData.DataBase = BasedeDatos;
 
-        oData.Sentencia = "exec sp_FHL_Cat_CodigoRequisito @id_CodigoRequisito=" + ID_Requisito.ToString() + ", @Descripcion='" + CodigoRequisito.Replace("'", "''") + "'";
+        oData.Sentencia = "exec sp_FHL_Cat_CodigoRequisito @id_CodigoRequisito=" + ID_Requisito.ToString() + ", @Descripcion='" + CodigoRequisito + "'";
         if (Borrar)
             oData.Sentencia = oData.Sentencia + ",@Baja=1";
         
@@ -352,7 +352,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
         DataSet dt = new DataSet();
         oData.DataBase = BasedeDatos;
 
-        oData.Sentencia = "exec sp_FHL_Cat_AplicaRestriccion @id_AplicaRestriccion=" + ID_AplicaRestriccion.ToString() + ", @Descripcion='" + Restriccion.Replace("'", "''") + "'";
+        oData.Sentencia = "exec sp_FHL_Cat_AplicaRestriccion @id_AplicaRestriccion=" + ID_AplicaRestriccion.ToString() + ", @Descripcion='" + Restriccion + "'";
         if (Baja)
             oData.Sentencia = oData.Sentencia + ", @Baja=1";
         
@@ -381,7 +381,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
         DataSet dt = new DataSet();
         oData.DataBase = BasedeDatos;
 
-        oData.Sentencia = "exec sp_FHL_Cat_UMT @id_UMT=" + ID_UMT.ToString() + ", @Descripcion='" + Descripcion.Replace("'", "''") + "'";
+        oData.Sentencia = "exec sp_FHL_Cat_UMT @id_UMT=" + ID_UMT.ToString() + ", @Descripcion='" + Descripcion + "'";
         if (Baja)
             oData.Sentencia = oData.Sentencia + ", @Baja=1";
         
@@ -408,7 +408,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
         DataSet dt = new DataSet();
         oData.DataBase = BasedeDatos;
 
-        oData.Sentencia = "exec sp_FHL_Dependencia @id_Dependencia=" + ID_Institucion.ToString() + ", @Nombre='" + Descripcion.Replace("'", "''") + "', @Pais='" + Pais.Replace("'", "''") + "', @Baja=1";
+        oData.Sentencia = "exec sp_FHL_Dependencia @id_Dependencia=" + ID_Institucion.ToString() + ", @Nombre='" + Descripcion + "', @Pais='" + Pais + "', @Baja=1";
         oData.GetData(ref dt);
         if (int.Parse(dt.Tables[0].Rows[0]["Error"].ToString()) != 0)
         {
@@ -429,7 +429,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
         DataSet dt = new DataSet();
         oData.DataBase = BasedeDatos;
 
-        oData.Sentencia = "exec sp_FHL_Dependencia @id_Dependencia=" + ID_Institucion.ToString() + ", @Nombre='" + Descripcion.Replace("'", "''") + "', @Pais='" + Pais.Replace("'", "''") + "'";
+        oData.Sentencia = "exec sp_FHL_Dependencia @id_Dependencia=" + ID_Institucion.ToString() + ", @Nombre='" + Descripcion + "', @Pais='" + Pais + "'";
         oData.GetData(ref dt);
         if (int.Parse(dt.Tables[0].Rows[0]["Error"].ToString()) != 0) 
         {
@@ -453,7 +453,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
         DataSet dt = new DataSet();
         oData.DataBase = BasedeDatos;
 
-        oData.Sentencia = "exec sp_FHL_TipoRestriccion @Id_TipoRestriccion=" + ID_TipoRestriccion.ToString() + ", @Descripcion='" + Descripcion.Replace("'", "''") + "'";
+        oData.Sentencia = "exec sp_FHL_TipoRestriccion @Id_TipoRestriccion=" + ID_TipoRestriccion.ToString() + ", @Descripcion='" + Descripcion + "'";
         if (Baja)
             oData.Sentencia = oData.Sentencia + ",@Baja=1";
         
@@ -511,7 +511,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
             Pais = "PER";
 
         oData.DataBase = BasedeDatos;
-        oData.Sentencia = "exec SP_fhl_ConsultaDependencias @ParaCombo=1, @Pais='" + Pais.Trim().Replace("'", "''") + "'";
+        oData.Sentencia = "exec SP_fhl_ConsultaDependencias @ParaCombo=1, @Pais='" + Pais.Trim() + "'";
 
         oData.GetData(ref ds);
 
@@ -534,21 +534,21 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
         bool resultado = false;
         oData.DataBase = BasedeDatos;
         oData.Sentencia = "EXEC  sp_FHL_GuardaFraccion " +
-            "@claveProducto='" + claveProducto.Trim().Replace("'", "''") + "', @Descripcion='" + Descripcion.Trim().Replace("'", "''") + "' , @Fraccion='" + Fraccion.Replace("'", "''") + "', @codigoComplementario='" + codigoComplementario.Trim().Replace("'", "''") + "', @codigoSuplementario='" + codigoSuplementario.Trim().Replace("'", "''") + "', " +
-            "@Id_InstitucionRegulatoria='" + Id_InstitucionRegulatoria.Trim().Replace("'", "''") + "', @Id_TipoRestriccion=" + Id_TipoRestriccion + ", @FechaAplicaRestriccion='" + FechaAplicaRestriccion.Replace("'", "''") + "', @Pais='" + Pais.Trim().Replace("'", "''") + "', @Comentarios='" + Comentarios.Trim().Replace("'", "''") + "', @Peso=" + Peso + "" +
-            ",@UMC='" + UMC.Trim().Replace("'", "''") + "',@UMT='" + UMT.Replace("'", "''") + "', @Subpartida_ROCALVI='" + Subpartida_ROCALVI.Replace("'", "''") + "'," +
-            "@Advalorem='" + Advalorem.Replace("'", "''") + "',@Tnan='" + Tnan.Replace("'", "''") + "', @Restriccion='" + Restriccion.Replace("'", "''") + "'," +
-            "@Tiempo_para_Gestionar_La_Licencia='" + Tiempo_para_Gestionar_La_Licencia.Replace("'", "''") + "'," +
-            "@Tipo_de_Cable_Funcion_Principal='" + Tipo_de_Cable_Funcion_Principal.Replace("'", "''") + "'," +
-            "@SubPartida_tipo_Cable='" + SubPartida_tipo_Cable.Replace("'", "''") + "'," +
-            "@AD_VALOREM=" + AD_VALOREM.ToString() + ", @Arancel_especifico='" + Arancel_especifico.Replace("'", "''") + "'," +
+            "@claveProducto='" + claveProducto.Trim() + "', @Descripcion='" + Descripcion.Trim() + "' , @Fraccion='" + Fraccion + "', @codigoComplementario='" + codigoComplementario.Trim() + "', @codigoSuplementario='" + codigoSuplementario.Trim() + "', " +
+            "@Id_InstitucionRegulatoria='" + Id_InstitucionRegulatoria.Trim() + "', @Id_TipoRestriccion=" + Id_TipoRestriccion + ", @FechaAplicaRestriccion='" + FechaAplicaRestriccion + "', @Pais='" + Pais.Trim() + "', @Comentarios='" + Comentarios.Trim() + "', @Peso=" + Peso + "" +
+            ",@UMC='" + UMC.Trim() + "',@UMT='" + UMT + "', @Subpartida_ROCALVI='" + Subpartida_ROCALVI + "'," +
+            "@Advalorem='" + Advalorem + "',@Tnan='" + Tnan + "', @Restriccion='" + Restriccion + "'," +
+            "@Tiempo_para_Gestionar_La_Licencia='" + Tiempo_para_Gestionar_La_Licencia + "'," +
+            "@Tipo_de_Cable_Funcion_Principal='" + Tipo_de_Cable_Funcion_Principal + "'," +
+            "@SubPartida_tipo_Cable='" + SubPartida_tipo_Cable + "'," +
+            "@AD_VALOREM=" + AD_VALOREM.ToString() + ", @Arancel_especifico='" + Arancel_especifico + "'," +
             "@ANTIDUMPING=" + ANTIDUMPING.ToString() + ",@FONDO_INNFA=" + FONDO_INNFA.ToString() + "," +
             "@ICE_AD_VALOREM=" + ICE_AD_VALOREM.ToString() + ",@PORCENTAJE_TECH=" + PORCENTAJE_TECH.ToString() + "," +
             "@SALVAGUARDIA=" + SALVAGUARDIA.ToString() + ", @INCREMENTO_ICE=" + INCREMENTO_ICE.ToString() + "," +
-            "@AEC=" + AEC.ToString() + ",@Iva=" + Iva.ToString() + ",@Codigo_de_requisito='" + Codigo_de_requisito.Replace("'", "''") + "'," +
-            "@Criterio_adicional_de_aplicacion='" + Criterio_adicional_de_aplicacion.Replace("'", "''") + "', " +
-            "@Factor_Conversion_UMC_UMT='" + Factor_Conversion_UMC_UMT.Replace("'", "''") + "', " +
-            "@ClaveUMT='" + Clave_UMT.Replace("'", "''") + "'";
+            "@AEC=" + AEC.ToString() + ",@Iva=" + Iva.ToString() + ",@Codigo_de_requisito='" + Codigo_de_requisito + "'," +
+            "@Criterio_adicional_de_aplicacion='" + Criterio_adicional_de_aplicacion + "', " +
+            "@Factor_Conversion_UMC_UMT='" + Factor_Conversion_UMC_UMT + "', " +
+            "@ClaveUMT='" + Clave_UMT + "'";
 
         oData.GetData(ref ds);
 
@@ -569,7 +569,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
 
         oData.DataBase = BasedeDatos;
         oData.Sentencia = "EXEC sp_FHL_ProductoAgenciaGubernamental @opcion=1," +
-                    "@ClaveProducto ='" + ClaveProducto.Replace("'", "''") + "',@ID_Dependencia=" + ID_InsitucionRegulatoria + ", @pais='" + Pais.Replace("'", "''") + "'";
+                    "@ClaveProducto ='" + ClaveProducto + "',@ID_Dependencia=" + ID_InsitucionRegulatoria + ", @pais='" + Pais + "'";
         oData.GetData(ref ds);
 
         if (ds.Tables[0].Rows[0]["Error"].ToString().Trim() != "0")
@@ -590,8 +590,8 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
 
         oData.DataBase = BasedeDatos;
         oData.Sentencia = "EXEC sp_FHL_GuardaProductoFraccionAplicaRestriccion " +
-                    "@ClaveProducto ='" + ClaveProducto.Replace("'", "''") + "',@ID_Dependencia=" + ID_InsitucionRegulatoria + ", @ID_TipoRestriccion=" + Id_TipoRestriccion + "," +
-                    "@FehaAplicaRestriccion='" + FechaAplicaRestriccion.Replace("'", "''") + "'";
+                    "@ClaveProducto ='" + ClaveProducto + "',@ID_Dependencia=" + ID_InsitucionRegulatoria + ", @ID_TipoRestriccion=" + Id_TipoRestriccion + "," +
+                    "@FehaAplicaRestriccion='" + FechaAplicaRestriccion + "'";
         oData.GetData(ref ds);
 
         if (ds.Tables[0].Rows[0]["Error"].ToString().Trim() != "0")
@@ -612,7 +612,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
 
         oData.DataBase = BasedeDatos;
         oData.Sentencia = "EXEC sp_FHL_ProductoAgenciaGubernamental @opcion=2," +
-                    "@ClaveProducto ='" + ClaveProducto.Replace("'", "''") + "',@ID_Dependencia=" + ID_InsitucionRegulatoria + ", @pais='" + Pais.Replace("'", "''") + "'";
+                    "@ClaveProducto ='" + ClaveProducto + "',@ID_Dependencia=" + ID_InsitucionRegulatoria + ", @pais='" + Pais + "'";
         oData.GetData(ref ds);
 
         if (ds.Tables[0].Rows[0]["Error"].ToString().Trim() != "0")
@@ -632,7 +632,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
 
         oData.DataBase = BasedeDatos;
         oData.Sentencia = "EXEC sp_FHL_ProductoFraccionDependenciaRestriccion @opcion=1," +
-            "@ClaveProducto ='" + ClaveProducto.Replace("'", "''") + "',@ID_Dependencia=" + ID_InsitucionRegulatoria + ", @ID_TipoRestriccion=" + ID_TipoRestriccion + ", @FechaAplicacion='" + FechaAplicaRestriccion.Replace("'", "''") + "'";
+            "@ClaveProducto ='" + ClaveProducto + "',@ID_Dependencia=" + ID_InsitucionRegulatoria + ", @ID_TipoRestriccion=" + ID_TipoRestriccion + ", @FechaAplicacion='" + FechaAplicaRestriccion + "'";
         oData.GetData(ref ds);
 
         if (ds.Tables[0].Rows[0]["Error"].ToString().Trim() != "0")
@@ -652,7 +652,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
 
         oData.DataBase = BasedeDatos;
         oData.Sentencia = "EXEC sp_FHL_ProductoFraccionDependenciaRestriccion @opcion=2," +
-            "@ClaveProducto ='" + ClaveProducto.Replace("'", "''") + "',@ID_Dependencia=" + ID_InsitucionRegulatoria + ", @ID_TipoRestriccion=" + ID_TipoRestriccion + ", @FechaAplicacion=null";
+            "@ClaveProducto ='" + ClaveProducto + "',@ID_Dependencia=" + ID_InsitucionRegulatoria + ", @ID_TipoRestriccion=" + ID_TipoRestriccion + ", @FechaAplicacion=null";
         oData.GetData(ref ds);
 
         if (ds.Tables[0].Rows[0]["Error"].ToString().Trim() != "0")
@@ -669,7 +669,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
     public void MuestraProductoDependencias(ListBox lst, string ClaveProducto, string Pais)
     {
         oData.DataBase = BasedeDatos;
-        oData.Sentencia = "EXEC sp_FHL_ProductoAgenciaGubernamental @opcion=3,@ClaveProducto ='" + ClaveProducto.Replace("'", "''") + "', @ID_Dependencia=-1,@pais='"+Pais.Replace("'", "''")+"'";
+        oData.Sentencia = "EXEC sp_FHL_ProductoAgenciaGubernamental @opcion=3,@ClaveProducto ='" + ClaveProducto + "', @ID_Dependencia=-1,@pais='"+Pais+"'";
         oData.GetData(ref ds);
         lst.DataSource = ds;
         lst.DataTextField = "dep_Nombre";
@@ -682,7 +682,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
     {
         oData.DataBase = BasedeDatos;
         oData.Sentencia = "EXEC sp_FHL_ProductoFraccionDependenciaRestriccion @opcion=3," +
-            "@ClaveProducto ='" + ClaveProducto.Replace("'", "''") + "',@ID_Dependencia=" + ID_InsitucionRegulatoria + ", @ID_TipoRestriccion=-1, @FechaAplicacion=null";
+            "@ClaveProducto ='" + ClaveProducto + "',@ID_Dependencia=" + ID_InsitucionRegulatoria + ", @ID_TipoRestriccion=-1, @FechaAplicacion=null";
         oData.GetData(ref ds);
         lst.DataSource = ds;
         lst.DataTextField = "TipoRestriccion";
@@ -694,7 +694,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
     {
         oData.DataBase = BasedeDatos;
         oData.Sentencia = "EXEC sp_FHL_ProductoFraccionDependenciaRestriccion @opcion=4," +
-            "@ClaveProducto ='" + ClaveProducto.Replace("'", "''") + "',@ID_Dependencia=" + ID_InsitucionRegulatoria + ", @ID_TipoRestriccion=" + ID_TipoRestriccion + ", @FechaAplicacion=null";
+            "@ClaveProducto ='" + ClaveProducto + "',@ID_Dependencia=" + ID_InsitucionRegulatoria + ", @ID_TipoRestriccion=" + ID_TipoRestriccion + ", @FechaAplicacion=null";
         oData.GetData(ref ds);
         if (ds.Tables.Count > 0)
         {
@@ -716,12 +716,12 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
         try
         {
             oData.DataBase = BasedeDatos;
-            oData.Sentencia = "exec sp_FHL_ActualizaFracion @ClaveProducto='" + ClaveProducto.Replace("'", "''") + "',@Fraccion='" + FraccionArancelaria.Replace("'", "''") + "',@DescripcionEs='" + DescripcionEspanol.Replace("'", "''") + "', @id_PersonaUsuario=" + HttpContext.Current.Session["ID_Persona"].ToString() + ",";
-            oData.Sentencia = oData.Sentencia + "@Descripcion_es_Peru='" + DescripcionEspanolPeru.Trim().Replace("'", "''") + "',@Fraccion_Peru='" + Fraccion_Peru.Trim().Replace("'", "''") + "',";
+            oData.Sentencia = "exec sp_FHL_ActualizaFracion @ClaveProducto='" + ClaveProducto + "',@Fraccion='" + FraccionArancelaria + "',@DescripcionEs='" + DescripcionEspanol + "', @id_PersonaUsuario=" + HttpContext.Current.Session["ID_Persona"].ToString() + ",";
+            oData.Sentencia = oData.Sentencia + "@Descripcion_es_Peru='" + DescripcionEspanolPeru.Trim() + "',@Fraccion_Peru='" + Fraccion_Peru.Trim() + "',";
             oData.Sentencia = oData.Sentencia + "@RequiereRestriccionArancelaria =" + RequiereRestriccionArancelaria.ToString() + ",@RequiereHomologacion=" + RequiereHomologacion.ToString() + ",";
-            oData.Sentencia = oData.Sentencia + "@CertificadoDeHomologacion='" + Homologacion.Trim().Replace("'", "''") + "',@EsDigital=" + EsDigital.ToString() + ",";
+            oData.Sentencia = oData.Sentencia + "@CertificadoDeHomologacion='" + Homologacion.Trim() + "',@EsDigital=" + EsDigital.ToString() + ",";
             oData.Sentencia = oData.Sentencia + "@PagaImpuestosalaPercepcion=" + PagaImpuestoPersepcion.ToString() + ",";
-            oData.Sentencia = oData.Sentencia + "@Observaciones='" + Observaciones.Trim().Replace("'", "''") + "',@ID_Dependencia=" + ID_Dependencia.ToString() + ",@pais='" + Pais.Trim().Replace("'", "''") + "',@ApprovalDate='" + approvaldate.ToString().Trim().Replace("'", "''") + "'";
+            oData.Sentencia = oData.Sentencia + "@Observaciones='" + Observaciones.Trim() + "',@ID_Dependencia=" + ID_Dependencia.ToString() + ",@pais='" + Pais.Trim() + "',@ApprovalDate='" + approvaldate.ToString().Trim() + "'";
             
             oData.GetData(ref ds);
 
@@ -747,7 +747,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
         bool resultado = false;
 
         oData.DataBase = "FH_CALRANEX";
-        oData.Sentencia = "exec sp_FHL_GuardarJobNumber3b18 @id_Incidencia='" + ID_Incidencia.Trim().Replace("'", "''") + "',@ID_Persona=" + ID_Persona.ToString() + ", @job='"+jobNumber.Replace("'", "''")+"'";
+        oData.Sentencia = "exec sp_FHL_GuardarJobNumber3b18 @id_Incidencia='" + ID_Incidencia.Trim() + "',@ID_Persona=" + ID_Persona.ToString() + ", @job='"+jobNumber+"'";
         oData.GetData(ref ds);
 
         resultado = ds.Tables[0].Rows[0]["Error"].ToString() == "0";
@@ -763,7 +763,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
     public DataSet MostrarCausasDeRetraso(string ticket)
     {
         oData.DataBase = BasedeDatos;
-        oData.Sentencia = "Exec sp_FHL_CausasRetrasoMostrar @ticket='" + ticket.Replace("'", "''") + "'";
+        oData.Sentencia = "Exec sp_FHL_CausasRetrasoMostrar @ticket='" + ticket + "'";
         oData.GetData(ref ds);
 
         return ds;
@@ -772,7 +772,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
     public DataSet BuscarCausasDeRetraso(string texto)
     {
         oData.DataBase = BasedeDatos;
-        oData.Sentencia = "Exec sp_FHL_CausasRetrasoBuscar @texto='" + texto.Replace("'", "''") + "'";
+        oData.Sentencia = "Exec sp_FHL_CausasRetrasoBuscar @texto='" + texto + "'";
         oData.GetData(ref ds);
 
         return ds;
@@ -781,7 +781,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
     public DataSet ObtenerProcesosIncidenciaDetalle(string idIncidencia)
     {
         oData.DataBase = BasedeDatos;
-        oData.Sentencia = "Exec sp_FHL_CausasRetrasoProcesos @ticket = '" + idIncidencia.Replace("'", "''") + "'";
+        oData.Sentencia = "Exec sp_FHL_CausasRetrasoProcesos @ticket = '" + idIncidencia + "'";
         oData.GetData(ref ds);
 
         return ds;
@@ -792,7 +792,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
         bool resultado = false;
 
         oData.DataBase = BasedeDatos;
-        oData.Sentencia = "sp_FHL_ProductoAgenciaGubernamental @OPCION ="+Opcion.ToString()+",@ClaveProducto='"+ClaveProducto.ToString().Replace("'", "''")+"' , @ID_Dependencia ="+ID_Dependencia.ToString();
+        oData.Sentencia = "sp_FHL_ProductoAgenciaGubernamental @OPCION ="+Opcion.ToString()+",@ClaveProducto='"+ClaveProducto.ToString()+"' , @ID_Dependencia ="+ID_Dependencia.ToString();
         oData.GetData(ref ds);
 
         if (ds.Tables[0].Rows[0]["Error"].ToString() != "0")
@@ -810,7 +810,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
     {
         DataSet dt = new DataSet();
         oData.DataBase = BasedeDatos;
-        oData.Sentencia = "sp_FHL_ProductoAgenciaGubernamental @OPCION =3,@ClaveProducto='" + ClaveProducto.ToString().Replace("'", "''") + "'";
+        oData.Sentencia = "sp_FHL_ProductoAgenciaGubernamental @OPCION =3,@ClaveProducto='" + ClaveProducto.ToString() + "'";
         oData.GetData(ref dt);
 
         return dt;
@@ -820,10 +820,10 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
         string idEstatus, string idPersonaUsuario)
     {
         oData.DataBase = BasedeDatos;
-        oData.Sentencia = "Exec sp_FHL_CausasRetrasoAgregar @ID_Incidencia = '" + idIncidencia.Replace("'", "''") + "' ,"+
-            "@ID_IncidenciaDetalle = '" + IdIncidenciaDetalle.Replace("'", "''") + "' ,"+
-            "@ID_Estatus = '" + idEstatus.Replace("'", "''") + "' ,"+
-            "@ID_PersonaUsuario = '" + idPersonaUsuario.Replace("'", "''") + "'";
+        oData.Sentencia = "Exec sp_FHL_CausasRetrasoAgregar @ID_Incidencia = '" + idIncidencia + "' ,"+
+            "@ID_IncidenciaDetalle = '" + IdIncidenciaDetalle + "' ,"+
+            "@ID_Estatus = '" + idEstatus + "' ,"+
+            "@ID_PersonaUsuario = '" + idPersonaUsuario + "'";
         oData.GetData(ref ds);
 
         if (ds.Tables[0].Rows[0]["Error"].ToString() != "0")
@@ -838,7 +838,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
     public DataSet MuestraInfoFraccionProducto(string ClaveProducto, string Pais)
     {
         oData.DataBase = BasedeDatos;
-        oData.Sentencia = "exec sp_FHL_muestraInfoFraccionProducto @ClaveProducto='" + ClaveProducto.Replace("'", "''") + "', @Pais ='" + Pais.Replace("'", "''") + "'";
+        oData.Sentencia = "exec sp_FHL_muestraInfoFraccionProducto @ClaveProducto='" + ClaveProducto + "', @Pais ='" + Pais + "'";
 
         oData.GetData(ref ds);
 
@@ -859,7 +859,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
 
             if (ds.Tables[0].Rows.Count > 0)
             {
-                oData.Sentencia = "exec FH_GESTION..Sp_ADS_ActualizaEstatusA @Id_Incidencia ='" + id_incidencia.Replace("'", "''") + "',@Id_Proceso=" + id_Proceso + ",@Id_IncidenciaDetalle =-1,@Id_Persona=" + id_Persona + ",@Fecha='"+Fecha.Replace("'", "''")+"',@Condicion='T'";
+                oData.Sentencia = "exec FH_GESTION..Sp_ADS_ActualizaEstatusA @Id_Incidencia ='" + id_incidencia + "',@Id_Proceso=" + id_Proceso + ",@Id_IncidenciaDetalle =-1,@Id_Persona=" + id_Persona + ",@Fecha='"+Fecha+"',@Condicion='T'";
                 oData.GetData(ref ds);
 
                 resultado = int.Parse(ds.Tables[0].Rows[0][0].ToString()) == 0;
@@ -937,7 +937,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
         ArchivoDestino = @"c:\tmp\rpt_Productos_" + string.Format("{0:yyyyMMdd_HHmmss}", DateTime.Now) + ".xls";
 
         oData.DataBase = BasedeDatos;
-        oData.Sentencia = "exec sp_FHL_ComparaProductosPeru @SalesOrder='" + Orden.Replace("'", "''") + "'";
+        oData.Sentencia = "exec sp_FHL_ComparaProductosPeru @SalesOrder='" + Orden + "'";
         oData.GetData(ref ds);
 
         // Create a new FlexCelReport object
@@ -991,7 +991,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
         ArchivoDestino = @"c:\tmp\" + Orden + "_" + string.Format("{0:yyyyMMdd_HHmmss}", DateTime.Now) + ".xls";
         
         oData.DataBase = BasedeDatos;
-        oData.Sentencia = "exec sp_FHL_GeneraArchivoPeru @SalesOrder='" + Orden.Trim().Replace("'", "''") + "'";
+        oData.Sentencia = "exec sp_FHL_GeneraArchivoPeru @SalesOrder='" + Orden.Trim() + "'";
         oData.GetData(ref ds);
 
         // Create a new FlexCelReport object
@@ -1044,7 +1044,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
         ArchivoDestino = @"c:\tmp\" + Orden + "_" + string.Format("{0:yyyyMMdd_HHmmss}", DateTime.Now) + ".xls";
 
         oData.DataBase = BasedeDatos;
-        oData.Sentencia = "exec sp_FHL_GeneraArchivoBolivia '" + Orden.Trim().Replace("'", "''") + "'";
+        oData.Sentencia = "exec sp_FHL_GeneraArchivoBolivia '" + Orden.Trim() + "'";
         oData.GetData(ref ds);
 
         // Create a new FlexCelReport object
@@ -1101,7 +1101,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
         ArchivoDestino = @"c:\tmp\" + Orden + "_" + string.Format("{0:yyyyMMdd_HHmmss}", DateTime.Now) + ".xls";
 
         oData.DataBase = BasedeDatos;
-        oData.Sentencia = "exec sp_FHL_GeneraArchivoEcuador @SalesOrder='" + Orden.Trim().Replace("'", "''") + "'";
+        oData.Sentencia = "exec sp_FHL_GeneraArchivoEcuador @SalesOrder='" + Orden.Trim() + "'";
         oData.GetData(ref ds);
 
         // Create a new FlexCelReport object
@@ -1181,7 +1181,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
         
 
         oData.DataBase = BasedeDatos;
-        oData.Sentencia = "sp_ActualizaFechasProcesos '" + fini.Replace("'", "''") + "','" + horaini.Replace("'", "''") + "','" + ffin.Replace("'", "''") + "','" + horafin.Replace("'", "''") + "','" + incidencia.Replace("'", "''") + "','" + proceso.Replace("'", "''") +  "'";
+        oData.Sentencia = "sp_ActualizaFechasProcesos '" + fini + "','" + horaini + "','" + ffin + "','" + horafin + "','" + incidencia + "','" + proceso +  "'";
         oData.GetData(ref ds);
 
         return ds;
@@ -1207,7 +1207,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
         bool resultado = false;
         System.Globalization.CultureInfo cultureInfo = System.Globalization.CultureInfo.InvariantCulture;
         oData.DataBase = "FH_CALRANEX";
-        oData.Sentencia = "exec sp_FHL_SeguimientoServicios @RMA='" + Guia.Replace("'", "''") + "',@ID_Carrier =2,@tra_Mensaje ='" + Proceso.Replace("'", "''") + "',@tra_FechaMensaje ='"+string.Format("{0:yyyyMMdd HH:mm}",DateTime.Parse(Fecha,cultureInfo))+"',@tra_Lugar='"+Lugar.Replace("'", "''")+"'";
+        oData.Sentencia = "exec sp_FHL_SeguimientoServicios @RMA='" + Guia + "',@ID_Carrier =2,@tra_Mensaje ='" + Proceso + "',@tra_FechaMensaje ='"+string.Format("{0:yyyyMMdd HH:mm}",DateTime.Parse(Fecha,cultureInfo))+"',@tra_Lugar='"+Lugar+"'";
         oData.GetData(ref ds);
 
         resultado = int.Parse(ds.Tables[0].Rows[0][0].ToString()) == 0;
@@ -1219,7 +1219,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
     public DataSet ConsultaSTracking(string RMA)
     {
         oData.DataBase = "FH_CALRANEX";
-        oData.Sentencia = "exec sp_FHL_SeguimientoConsultaRMA @RMA='" + RMA.Replace("'", "''") + "'";
+        oData.Sentencia = "exec sp_FHL_SeguimientoConsultaRMA @RMA='" + RMA + "'";
         oData.GetData(ref ds);
 
         return ds;
@@ -1230,7 +1230,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
         string guia = "";
 
         oData.DataBase = "FH_CALRANEX";
-        oData.Sentencia = "sp_FHL_ConsultaGuia @Ticket='" + RMA.Replace("'", "''") + "'";
+        oData.Sentencia = "sp_FHL_ConsultaGuia @Ticket='" + RMA + "'";
         oData.GetData(ref ds);
 
         if (ds.Tables.Count > 0)
@@ -1253,7 +1253,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
 
         oData.DataBase = "FH_CALRANEX";
 
-        oData.Sentencia = "exec sp_FHL_GuardarFletePesoAduana @id_Incidencia='" + idIncidencia.Replace("'", "''") + "' , @flete ='"+flete.Replace("'", "''")+"', @peso ='"+peso.Replace("'", "''")+"'";
+        oData.Sentencia = "exec sp_FHL_GuardarFletePesoAduana @id_Incidencia='" + idIncidencia + "' , @flete ='"+flete+"', @peso ='"+peso+"'";
         oData.GetData(ref ds);
 
         resultado = ds.Tables[0].Rows[0]["Error"].ToString() == "0";
@@ -1273,7 +1273,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
         bool registrecorded = false;
 
         oData.DataBase = BasedeDatos;
-        oData.Sentencia = "exec sp_FHL_GeneraArchivoBolivia '" + Orden.Trim().Replace("'", "''") + "'";
+        oData.Sentencia = "exec sp_FHL_GeneraArchivoBolivia '" + Orden.Trim() + "'";
         oData.GetData(ref ds);
 
         // Create a new FlexCelReport object
@@ -1323,7 +1323,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
     public DataSet ConsultaTicket()
     {
         oData.DataBase = BasedeDatos;
-        oData.Sentencia = "exec sp_FHL_ConsultaTicket '"+ID_Incidencia.Trim().Replace("'", "''")+"'";
+        oData.Sentencia = "exec sp_FHL_ConsultaTicket '"+ID_Incidencia.Trim()+"'";
         oData.GetData(ref ds);
 
         return ds;
@@ -1332,7 +1332,7 @@ public class clsFHL_Prc_Seguimiento : clsFHL_ClaseBase
     public DataSet ConsultaTicketMaleta()
     {
         oData.DataBase = BasedeDatos;
-        oData.Sentencia = "exec sp_FHL_SegumientoMobilTicketMaleta '"+ID_Incidencia.Trim().Replace("'", "''")+"' ,'"+ Maleta.Trim().Replace("'", "''") +"'";
+        oData.Sentencia = "exec sp_FHL_SegumientoMobilTicketMaleta '"+ID_Incidencia.Trim()+"' ,'"+ Maleta.Trim() +"'";
         oData.GetData(ref ds);
 
         return ds;
