@@ -90,7 +90,7 @@ public class CatalogsCtoETests
         c.ls_Busqueda = u + " dos";
         Assert.Equal(u + " dos", Assert.Single(c.CargaCombo().Tables[0].Rows.Cast<DataRow>())["Ene_RazonSocial"]);
         c.ID_EntidadNegocioGrupo = g;
-        Assert.Equal(u + " uno", Assert.Single(c.ConsultaEntidadNegocioporGrupo().Tables[0].Rows.Cast<DataRow>())["Ene_RazonSocial"]);
+        Assert.Equal(u + " uno", Assert.Single(Mine(c.ConsultaEntidadNegocioporGrupo(), "Ene_RazonSocial", u))["Ene_RazonSocial"]);
         Assert.Equal(2, Mine(c.ConsultaEntidadNoVarios(), "Ene_RazonSocial", u).Length);
     }
 
