@@ -11,22 +11,6 @@ ALTER TABLE B2B_3B18CAB
   ADD COLUMN IF NOT EXISTS C3b18_FechaRegistro DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP;
 ALTER TABLE MELVIFEN_IncidenciaDetalle ADD COLUMN IF NOT EXISTS Ide_FechaInicio DATETIME NULL;
 
--- A date as the follow-up screens send it: 'dd/MM/yyyy[ HH:mm[:ss]]', 'yyyyMMdd[ HH:mm[:ss]]' or 'yyyy-MM-dd[ HH:mm[:ss]]'.
-DROP FUNCTION IF EXISTS fn_seg_fecha;
-DELIMITER //
-CREATE FUNCTION fn_seg_fecha(s VARCHAR(40)) RETURNS DATETIME DETERMINISTIC
-BEGIN
-  SET s = TRIM(s);
-  IF s IS NULL OR s = '' THEN RETURN NULL; END IF;
-  IF s LIKE '__/__/____%' THEN
-    RETURN COALESCE(STR_TO_DATE(s, '%d/%m/%Y %H:%i:%s'), STR_TO_DATE(s, '%d/%m/%Y %H:%i'), STR_TO_DATE(s, '%d/%m/%Y'));
-  ELSEIF s LIKE '____-__-__%' THEN
-    RETURN COALESCE(STR_TO_DATE(s, '%Y-%m-%d %H:%i:%s'), STR_TO_DATE(s, '%Y-%m-%d %H:%i'), STR_TO_DATE(s, '%Y-%m-%d'));
-  END IF;
-  RETURN COALESCE(STR_TO_DATE(s, '%Y%m%d %H:%i:%s'), STR_TO_DATE(s, '%Y%m%d %H:%i'), STR_TO_DATE(s, '%Y%m%d'));
-END //
-DELIMITER ;
-
 -- ---------------------------------------------------------------- 3B18 capture (#29)
 
 -- exec sp_Actualizab2b3b18Cab @id_incidencia, @id_proceso, @Aerolinea, @MAWB, @HAWB, @DUI, @Recibidopor, @Rollback=True|False:
@@ -64,8 +48,8 @@ BEGIN
   SELECT c.ID_B2B_3B18_Cab, c.ID_Incidencia, c.C3B18_Aerolinea AS Aerolinea, c.C3b18_MAWB AS MAWB, c.C3b18_HAWB AS HAWB,
          c.C3b18_DUI AS DUI, c.C3b18_ReceivedBy AS ReceivedBy, c.C3b18_GUIAConfirmada AS Guia, c.C3b18_FechaRegistro AS FechaRegistro
   FROM B2B_3B18CAB c
-  WHERE (FechaInicio IS NULL OR c.C3b18_FechaRegistro >= fn_seg_fecha(FechaInicio))
-    AND (FechaTermino IS NULL OR c.C3b18_FechaRegistro <= fn_seg_fecha(FechaTermino))
+  WHERE (FechaInicio IS NULL OR c.C3b18_FechaRegistro >= fn_MELVIFEN_ImpFecha(FechaInicio))
+    AND (FechaTermino IS NULL OR c.C3b18_FechaRegistro <= fn_MELVIFEN_ImpFecha(FechaTermino))
     AND (IFNULL(ID_Incidencia, '') = '' OR c.ID_Incidencia = ID_Incidencia)
     AND (ID_Proceso IS NULL OR EXISTS (SELECT 1 FROM MELVIFEN_IncidenciaDetalle d WHERE d.ID_Incidencia = c.ID_Incidencia AND d.ID_Proceso = ID_Proceso))
   ORDER BY c.ID_B2B_3B18_Cab;
@@ -83,7 +67,7 @@ BEGIN
     SELECT 1 AS Error, CONCAT('El DUI ', TRIM(DUI), ' ya existe en el ticket.') AS ErrorDesc;
   ELSE
     INSERT INTO FHL_IncidenciaDUI (ID_Incidencia, Ide_DUI, Ide_FechaInicio, Ide_FechaTermino, Ide_FechaArrival)
-    VALUES (ID_Incidencia, TRIM(DUI), fn_seg_fecha(Ide_FechaInicio), fn_seg_fecha(Ide_FechaTermino), fn_seg_fecha(Ide_FechaArrival));
+    VALUES (ID_Incidencia, TRIM(DUI), fn_MELVIFEN_ImpFecha(Ide_FechaInicio), fn_MELVIFEN_ImpFecha(Ide_FechaTermino), fn_MELVIFEN_ImpFecha(Ide_FechaArrival));
     SELECT 0 AS Error, 'DUI agregado.' AS ErrorDesc;
   END IF;
 END //
@@ -97,8 +81,8 @@ DELIMITER //
 CREATE PROCEDURE sp_ActualizaFechasProcesos(IN fini VARCHAR(20), IN horaini VARCHAR(10), IN ffin VARCHAR(20), IN horafin VARCHAR(10),
   IN incidencia VARCHAR(30), IN proceso INT)
 BEGIN
-  DECLARE i DATETIME DEFAULT fn_seg_fecha(CONCAT(fini, ' ', IFNULL(horaini, '')));
-  DECLARE f DATETIME DEFAULT fn_seg_fecha(CONCAT(ffin, ' ', IFNULL(horafin, '')));
+  DECLARE i DATETIME DEFAULT fn_MELVIFEN_ImpFecha(CONCAT(fini, ' ', IFNULL(horaini, '')));
+  DECLARE f DATETIME DEFAULT fn_MELVIFEN_ImpFecha(CONCAT(ffin, ' ', IFNULL(horafin, '')));
   IF NOT EXISTS (SELECT 1 FROM MELVIFEN_IncidenciaDetalle d WHERE d.ID_Incidencia = incidencia AND d.ID_Proceso = proceso) THEN
     SELECT 1 AS Error, 'El ticket no tiene ese proceso.' AS Descripcion;
   ELSEIF i IS NULL OR f IS NULL OR f < i THEN
