@@ -34,16 +34,7 @@ public class ImportsIITests
     }
 
     /// <summary>A one-sheet workbook: the rows given from row <paramref name="desde"/> (null = empty cell).</summary>
-    static byte[] Hoja(int desde, params object[][] filas)
-    {
-        var xls = new XlsFile(true);
-        for (int r = 0; r < filas.Length; r++)
-            for (int c = 0; c < filas[r].Length; c++)
-                if (filas[r][c] != null) xls.SetCellValue(desde + r, c + 1, filas[r][c]);
-        var ms = new MemoryStream();
-        xls.Save(ms);
-        return ms.ToArray();
-    }
+    static byte[] Hoja(int desde, params object[][] filas) => ImportsITests.SheetFrom(desde, filas);
 
     static object[] F(params object[] celdas) => celdas;
 

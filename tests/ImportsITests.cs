@@ -79,7 +79,7 @@ public class ImportsITests
     static byte[] Sheet(params object[][] rows) => SheetFrom(2, rows);
 
     /// <summary>A one-sheet workbook with the given rows from row <paramref name="first"/>, as bytes.</summary>
-    static byte[] SheetFrom(int first, params object[][] rows)
+    internal static byte[] SheetFrom(int first, params object[][] rows)
     {
         var xls = new XlsFile(true);
         for (int r = 0; r < rows.Length; r++)

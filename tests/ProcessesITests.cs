@@ -77,19 +77,9 @@ public class ProcessesITests : IDisposable
         // the "receipt posted" notice went to the account's receipt mailing list (warehouse 1 is in ID_AlmacenNotificacionEntrada)
         string mail = null;
         for (int i = 0; i < 50 && mail == null; i++, System.Threading.Thread.Sleep(100))
-            mail = Directory.Exists(MailDir()) ? Directory.GetFiles(MailDir(), "*.eml").Select(File.ReadAllText).FirstOrDefault(m => m.Contains("Ticket " + oe.ID_Incidencia + " Orden de Entrada")) : null;
+            mail = Directory.Exists(TestDb.RunDir("mail", "WMS_MAIL_DIR")) ? Directory.GetFiles(TestDb.RunDir("mail", "WMS_MAIL_DIR"), "*.eml").Select(File.ReadAllText).FirstOrDefault(m => m.Contains("Ticket " + oe.ID_Incidencia + " Orden de Entrada")) : null;
         Assert.NotNull(mail);
         Assert.Contains(TestDb.Query(Db, "SELECT Pag_Valor FROM FHL_GestionParametro WHERE Pag_Parametro = 'ID_CorreosNotificacionEntrada'").Rows[0][0].ToString(), mail);
-    }
-
-    /// <summary>The SMTP stand-in's folder (stubs/Smtp, started by run.sh): WMS_MAIL_DIR, else .run/mail of this checkout.</summary>
-    static string MailDir()
-    {
-        string dir = Environment.GetEnvironmentVariable("WMS_MAIL_DIR");
-        if (dir != null) return dir;
-        var d = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-        while (d != null && !File.Exists(Path.Combine(d.FullName, "run.sh"))) d = d.Parent;
-        return Path.Combine(d.FullName, ".run", "mail");
     }
 
     static clsFHL_Prc_OrdenSalida Salida(string referencia)

@@ -207,16 +207,6 @@ public class ReportPageTests
         Assert.Empty(b.Grid("grdSeguimiento"));
     }
 
-    /// <summary>The SMTP stand-in's folder (stubs/Smtp, started by run.sh): WMS_MAIL_DIR, else .run/mail of this checkout.</summary>
-    static string MailDir()
-    {
-        string dir = Environment.GetEnvironmentVariable("WMS_MAIL_DIR");
-        if (dir != null) return dir;
-        var d = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-        while (d != null && !File.Exists(Path.Combine(d.FullName, "run.sh"))) d = d.Parent;
-        return Path.Combine(d.FullName, ".run", "mail");
-    }
-
     [Fact]
     public void A_report_is_mailed_with_its_workbook_to_the_reports_recipients()
     {
@@ -230,7 +220,7 @@ public class ReportPageTests
 
         string mail = null;
         for (int i = 0; i < 50 && mail == null; i++, System.Threading.Thread.Sleep(100))
-            mail = Directory.Exists(MailDir()) ? Directory.GetFiles(MailDir(), "*.eml").Select(File.ReadAllText).FirstOrDefault(m => m.Contains("Reporte " + k)) : null;
+            mail = Directory.Exists(TestDb.RunDir("mail", "WMS_MAIL_DIR")) ? Directory.GetFiles(TestDb.RunDir("mail", "WMS_MAIL_DIR"), "*.eml").Select(File.ReadAllText).FirstOrDefault(m => m.Contains("Reporte " + k)) : null;
         Assert.NotNull(mail);
         Assert.Contains(k.ToLower() + "@localhost", mail);
         Assert.Contains(k.ToLower() + ".b@localhost", mail);

@@ -92,15 +92,9 @@ public class ReportsTests2
         string db = "FH_RENVEVEL", clave = TestDb.Unique("STS"), archivo = clave + ".xls";
         TestDb.Query(db, "INSERT INTO FHL_Producto (Prd_ClaveProducto, Prd_Descripcion) VALUES (@p0, 'sts'), (@p1, 'sts')", clave + "A", clave + "B");
         TestDb.Query(db, "INSERT INTO FHL_Inventario (ID_Producto, Inv_Cantidad) SELECT ID_Producto, 7 FROM FHL_Producto WHERE Prd_ClaveProducto = @p0", clave + "A");
-        var hoja = new FlexCel.XlsAdapter.XlsFile(true);
-        object[][] filas = { new object[] { "Clave Producto", "Almacen", "Cantidad" }, new object[] { clave + "A", null, 10 }, new object[] { clave + "B", null, 4 } };
-        for (int r = 0; r < filas.Length; r++)
-            for (int c = 0; c < 3; c++)
-                if (filas[r][c] != null) hoja.SetCellValue(r + 1, c + 1, filas[r][c]);
-        var xls = new MemoryStream();
-        hoja.Save(xls);
+        byte[] xls = ImportsITests.SheetFrom(1, new object[] { "Clave Producto", "Almacen", "Cantidad" }, new object[] { clave + "A", null, 10 }, new object[] { clave + "B", null, 4 });
 
-        var fu = ImportsITests.Post(archivo, xls.ToArray(), "fuFile");
+        var fu = ImportsITests.Post(archivo, xls, "fuFile");
         var peticion = new PaginaExcel();
         var estado = new System.Web.SessionState.HttpSessionStateContainer("sts", new System.Web.SessionState.SessionStateItemCollection(),
             new System.Web.HttpStaticObjectsCollection(), 20, true, System.Web.HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false);

@@ -134,16 +134,6 @@ public class TalraNoEditorTests
         Assert.Contains("modDetalleMasivoConsultaInventario", b.Body);
     }
 
-    /// <summary>The e-mail service stand-in's folder: WMS_EMAIL_DIR, or .run/email of the checkout the tests run from.</summary>
-    static string EmailDir()
-    {
-        string d = Environment.GetEnvironmentVariable("WMS_EMAIL_DIR");
-        if (!string.IsNullOrEmpty(d)) return d;
-        var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-        while (dir != null && !File.Exists(Path.Combine(dir.FullName, "run.sh"))) dir = dir.Parent;
-        return Path.Combine(dir.FullName, ".run", "email");
-    }
-
     [Fact]
     public void Sending_to_production_changes_the_status_and_mails_the_picking_list_inside_and_to_the_client()
     {
@@ -156,7 +146,7 @@ public class TalraNoEditorTests
         Assert.Equal("2", TestDb.Query(Db, "SELECT ID_Estatus FROM FHL_OrdenSalida WHERE ID_Incidencia = @p0", ticket).Rows[0][0].ToString());
         Assert.EndsWith("_" + ticket + "_ACUSE.jpg", TestDb.Query(Db, "SELECT Osa_QrCode FROM FHL_OrdenSalida WHERE ID_Incidencia = @p0", ticket).Rows[0][0].ToString());
 
-        var mails = Directory.GetDirectories(EmailDir()).Select(d => new { d, text = File.ReadAllText(Path.Combine(d, "message.txt")) })
+        var mails = Directory.GetDirectories(TestDb.RunDir("email", "WMS_EMAIL_DIR")).Select(d => new { d, text = File.ReadAllText(Path.Combine(d, "message.txt")) })
                              .Where(m => m.text.Contains(ticket)).ToList();
         Assert.Equal(2, mails.Count);
         Assert.Contains(mails, m => m.text.Contains("To: produccion@talrano.example"));

@@ -23,6 +23,16 @@ static class TestDb
     }
 
     public static string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
+
+    /// <summary>A stand-in's folder (run.sh starts them in .run/ of this checkout), or the one the variable names.</summary>
+    public static string RunDir(string name, string variable)
+    {
+        string dir = Environment.GetEnvironmentVariable(variable);
+        if (!string.IsNullOrEmpty(dir)) return dir;
+        var d = new System.IO.DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+        while (d != null && !System.IO.File.Exists(System.IO.Path.Combine(d.FullName, "run.sh"))) d = d.Parent;
+        return System.IO.Path.Combine(d.FullName, ".run", name);
+    }
 }
 
 /// <summary>
