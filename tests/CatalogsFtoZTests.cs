@@ -3,7 +3,6 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Web;
-using System.Web.SessionState;
 using Xunit;
 
 /// <summary>Catalogs F..Z (clsMELVIFEN_Cat_Fabricante ... _ViaComunicacion), each called as a page would call it.</summary>
@@ -12,14 +11,7 @@ public class CatalogsFtoZTests
     internal const string Db = "FH_RENVEVEL";
 
     /// <summary>The web request a page runs in, with Session["sBase"] = the account database, as the sign-in leaves it.</summary>
-    internal static void Session(string db = Db)
-    {
-        var ctx = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
-        SessionStateUtility.AddHttpSessionStateToContext(ctx, new HttpSessionStateContainer("t", new SessionStateItemCollection(),
-            new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseUri, SessionStateMode.InProc, false));
-        HttpContext.Current = ctx;
-        ctx.Session["sBase"] = db;
-    }
+    internal static void Session(string db = Db) => TestDb.Session(db);
 
     /// <summary>The values of a column of the first table whose text starts with the test's key.</summary>
     internal static string[] Col(DataSet ds, string col, string key, int table = 0) =>

@@ -24,14 +24,7 @@ public class ImportsIITests
     }
 
     /// <summary>The logged-in user's session as the pages leave it: Id_Persona and the account database sBase.</summary>
-    static void Sesion(string db)
-    {
-        var sesion = new System.Web.SessionState.HttpSessionStateContainer("imp2", new System.Web.SessionState.SessionStateItemCollection(),
-            new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false);
-        System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, sesion);
-        HttpContext.Current.Session["Id_Persona"] = Persona.ToString();
-        HttpContext.Current.Session["sBase"] = db;
-    }
+    static void Sesion(string db) => TestDb.Session(db, HttpContext.Current)["Id_Persona"] = Persona.ToString();
 
     /// <summary>A one-sheet workbook: the rows given from row <paramref name="desde"/> (null = empty cell).</summary>
     static byte[] Hoja(int desde, params object[][] filas) => ImportsITests.SheetFrom(desde, filas);

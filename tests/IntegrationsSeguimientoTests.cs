@@ -3,7 +3,6 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Web;
-using System.Web.SessionState;
 using System.Web.UI.WebControls;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
@@ -154,11 +153,7 @@ public class IntegrationsSeguimientoTests
         Assert.Contains("no existe", s.Error_Seguimiento);
 
         // the screen's save (user from the session)
-        var ctx = new HttpContext(new HttpRequest("", "http://127.0.0.1/wms/", ""), new HttpResponse(new StringWriter()));
-        SessionStateUtility.AddHttpSessionStateToContext(ctx, new HttpSessionStateContainer("t", new SessionStateItemCollection(),
-            new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
-        ctx.Session["ID_Persona"] = 7;
-        HttpContext.Current = ctx;
+        TestDb.Session(Db)["ID_Persona"] = 7;
         try { Assert.True(s.GuardaFraccionProducto(clave, "8544.42", "8544.42.00", "Cable", "Cable USB Peru", 1, 0, 0, "", 0, 1, "obs", int.Parse(dep), "PER", "2026-12-05"), s.Error); }
         finally { HttpContext.Current = null; }
         Assert.Equal("8544.42.00", s.MuestraInfoFraccionProducto(clave, "PER").Tables[0].Rows[0]["Fraccion_Peru"]);

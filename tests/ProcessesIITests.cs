@@ -3,7 +3,6 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Web;
-using System.Web.SessionState;
 using Xunit;
 
 /// <summary>Processes II (issue 15): each job through its own class, on data made here, against the stand-in.</summary>
@@ -117,15 +116,7 @@ public class ProcessesIITests
     }
 
     /// <summary>The web session the classes read (sBase, ID_Persona), as a page would hold it.</summary>
-    static void Session(string sBase, int idPersona)
-    {
-        var ctx = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
-        SessionStateUtility.AddHttpSessionStateToContext(ctx, new HttpSessionStateContainer("t", new SessionStateItemCollection(),
-            new HttpStaticObjectsCollection(), 10, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
-        ctx.Session["sBase"] = sBase;
-        ctx.Session["ID_Persona"] = idPersona;
-        HttpContext.Current = ctx;
-    }
+    static void Session(string sBase, int idPersona) => TestDb.Session(sBase)["ID_Persona"] = idPersona;
 
     [Fact]
     public void Inventario_opens_a_count_scans_saves_the_order_and_closes()

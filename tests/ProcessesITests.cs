@@ -3,7 +3,6 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Web;
-using System.Web.SessionState;
 using Xunit;
 
 /// <summary>Process classes (issue 14): receipts, outbound orders, production, manifests, ... through their public classes.</summary>
@@ -14,16 +13,7 @@ public class ProcessesITests : IDisposable
     const string Db = "FH_TALRANO";
 
     /// <summary>The pages run these classes with Session["sBase"] set to the account database: the same here.</summary>
-    internal static void Sesion(string db)
-    {
-        var ctx = new HttpContext(new HttpRequest("", "http://127.0.0.1/wms/", ""), new HttpResponse(new StringWriter()));
-        var items = new SessionStateItemCollection();
-        SessionStateUtility.AddHttpSessionStateToContext(ctx, new HttpSessionStateContainer("t", items,
-            new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
-        HttpContext.Current = ctx;
-        HttpContext.Current.Session["sBase"] = db;
-        HttpContext.Current.Session["ID_Persona"] = "1";
-    }
+    internal static void Sesion(string db) => TestDb.Session(db)["ID_Persona"] = "1";
 
     /// <summary>The pages fill every text property from their text boxes (""): the same here for what the test leaves unset.</summary>
     static T Vacios<T>(T o)

@@ -24,6 +24,19 @@ static class TestDb
 
     public static string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
 
+    /// <summary>The web session a page's classes read, as the sign-in leaves it (Session["sBase"] = the account database),
+    /// on the given request or a new one, which becomes HttpContext.Current.</summary>
+    public static System.Web.SessionState.HttpSessionState Session(string sBase, System.Web.HttpContext ctx = null)
+    {
+        ctx = ctx ?? new System.Web.HttpContext(new System.Web.HttpRequest("", "http://127.0.0.1/wms/", ""), new System.Web.HttpResponse(new System.IO.StringWriter()));
+        System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(ctx, new System.Web.SessionState.HttpSessionStateContainer("t",
+            new System.Web.SessionState.SessionStateItemCollection(), new System.Web.HttpStaticObjectsCollection(), 20, true,
+            System.Web.HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false));
+        System.Web.HttpContext.Current = ctx;
+        ctx.Session["sBase"] = sBase;
+        return ctx.Session;
+    }
+
     /// <summary>A stand-in's folder (run.sh starts them in .run/ of this checkout), or the one the variable names.</summary>
     public static string RunDir(string name, string variable)
     {
