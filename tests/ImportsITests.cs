@@ -156,28 +156,12 @@ public class ImportsITests
     public void RaltevioVariants_ImportTwoLines_RefuseBlankRequiredAndRepeatedFile(string metodo, int requerida, string mensaje)
     {
         var m = typeof(clsMELVIFEN_Imp_OrdenSalida).GetMethod(metodo);
-        Func<string, byte[], bool> importa = (name, content) => (bool)m.Invoke(new clsMELVIFEN_Imp_OrdenSalida(), Args(Post(name, content), Db));
-        Func<string, string, object[]> fila = (referencia, producto) =>
+        TresCasos(Db, fu => (bool)m.Invoke(new clsMELVIFEN_Imp_OrdenSalida(), Args(fu, Db)), (referencia, producto) =>
         {
             var r = Raltevio(referencia, producto, "3", "L1");
             r[7] = "5"; r[39] = "2"; r[40] = null; r[41] = null;
             return r;
-        };
-        string referencia = TestDb.Unique("R"), archivo = referencia + ".xls";
-        byte[] ok = Sheet(fila(referencia, Producto()), fila(referencia, Producto()));
-
-        Assert.True(importa(archivo, ok));
-        Assert.Equal("Se generaron las Salidas", Log(archivo, 1, 50));
-        Assert.Equal(2, Lineas(Db, referencia));
-        Assert.False(importa(archivo, ok));
-        Assert.Equal("Anteriormente ya fue procesado este archivo", Log(archivo, 1, 50));
-
-        string falta = TestDb.Unique("R");
-        var mala = fila(falta, Producto());
-        mala[requerida - 1] = null;
-        importa(falta + ".xls", Sheet(mala));
-        Assert.Equal(mensaje, Log(falta + ".xls", 2, 50));
-        Assert.Equal(0, Lineas(Db, falta));
+        }, 50, "Se generaron las Salidas", requerida, mensaje);
     }
 
     /// <summary>A row with the given 1-based columns filled.</summary>
@@ -189,31 +173,10 @@ public class ImportsITests
     }
 
     [Fact]
-    public void Sky_ImportsTwoLines_RefusesBlankProductAndRepeatedFile()
-    {
-        Func<string, object[]> fila = referencia => Fila(40, 1, "PA1", 3, referencia, 6, "1", 10, "10", 11, "11", 26, "20/12/2026",
-            30, Producto(), 33, "4", 34, "1", 36, "L1");
-        Func<string, byte[], bool> importa = (name, content) =>
-        {
-            var fu = Post(name, content);
-            return new clsMELVIFEN_Imp_OrdenSalida().OrdenSKYstandar("", Persona, fu, fu.Page, Db, 0, "127.0.0.1");
-        };
-        string referencia = TestDb.Unique("R"), archivo = referencia + ".xls";
-        byte[] ok = Sheet(fila(referencia), fila(referencia));
-
-        Assert.True(importa(archivo, ok));
-        Assert.Equal("Se generaron las Salidas", Log(archivo, 1, 50));
-        Assert.Equal(2, Lineas(Db, referencia));
-        Assert.False(importa(archivo, ok));
-        Assert.Equal("Anteriormente ya fue procesado este archivo", Log(archivo, 1, 50));
-
-        string falta = TestDb.Unique("R");
-        var mala = fila(falta);
-        mala[29] = null;
-        importa(falta + ".xls", Sheet(mala));
-        Assert.Equal("Es necesaria la Clave de Producto columna (30)", Log(falta + ".xls", 2, 50));
-        Assert.Equal(0, Lineas(Db, falta));
-    }
+    public void Sky_ImportsTwoLines_RefusesBlankProductAndRepeatedFile() =>
+        TresCasos(Db, fu => new clsMELVIFEN_Imp_OrdenSalida().OrdenSKYstandar("", Persona, fu, fu.Page, Db, 0, "127.0.0.1"),
+            (referencia, producto) => Fila(40, 1, "PA1", 3, referencia, 6, "1", 10, "10", 11, "11", 26, "20/12/2026", 30, producto, 33, "4", 34, "1", 36, "L1"),
+            50, "Se generaron las Salidas", 30, "Es necesaria la Clave de Producto columna (30)");
 
     /// <summary>ADUANA/AEPTO checks no column itself: the row procedure refuses a row without a product key.</summary>
     [Fact]
@@ -318,33 +281,11 @@ public class ImportsITests
 
     /// <summary>LorsaVo: A1 names the layout; one line a delivery, the invoice (3) makes the order.</summary>
     [Fact]
-    public void LorsaVo_ImportsTwoLines_RefusesBlankCpAndRepeatedFile()
-    {
-        const string Lorsavo = "FH_LORSAVO";
-        var encabezado = Fila(19, 1, "Tipo Servicio Distribución");
-        Func<string, object[]> fila = factura => Fila(19, 1, "TSD", 2, "S1", 3, factura, 4, "ORD1", 5, "C100", 6, "Cliente SA",
-            7, "Monterrey", 8, "Calle 1", 10, "Centro", 11, "64000", 15, "3", 16, "20/12/2026");
-        Func<string, byte[], bool> importa = (name, content) =>
-        {
-            var fu = Post(name, content);
-            return new clsMELVIFEN_Imp_OrdenSalida().OrdenDeSalidaLorsaVo("", Persona, fu, fu.Page, Lorsavo, 0, "", "127.0.0.1");
-        };
-        string factura = TestDb.Unique("F"), archivo = factura + ".xls";
-        byte[] ok = SheetFrom(1, encabezado, fila(factura), fila(factura));
-
-        Assert.True(importa(archivo, ok));
-        Assert.Equal("Se Genero Orden", Log(archivo, 1, 24));
-        Assert.Equal(2, Lineas(Lorsavo, factura));
-        Assert.False(importa(archivo, ok));
-        Assert.Equal("Anteriormente ya fue procesado este archivo", Log(archivo, 1, 24));
-
-        string falta = TestDb.Unique("F");
-        var mala = fila(falta);
-        mala[10] = null;
-        importa(falta + ".xls", SheetFrom(1, encabezado, mala));
-        Assert.Equal("Es necesario el cp", Log(falta + ".xls", 2, 24));
-        Assert.Equal(0, Lineas(Lorsavo, falta));
-    }
+    public void LorsaVo_ImportsTwoLines_RefusesBlankCpAndRepeatedFile() =>
+        TresCasos("FH_LORSAVO", fu => new clsMELVIFEN_Imp_OrdenSalida().OrdenDeSalidaLorsaVo("", Persona, fu, fu.Page, "FH_LORSAVO", 0, "", "127.0.0.1"),
+            (factura, producto) => Fila(19, 1, "TSD", 2, "S1", 3, factura, 4, "ORD1", 5, "C100", 6, "Cliente SA", 7, "Monterrey", 8, "Calle 1",
+                10, "Centro", 11, "64000", 15, "3", 16, "20/12/2026"),
+            24, "Se Genero Orden", 11, "Es necesario el cp", encabezado: Fila(19, 1, "Tipo Servicio Distribución"));
 
     /// <summary>OrdenSalida: the order number (19) makes the order, item number (20) and quantity (22) its lines.</summary>
     [Fact]
