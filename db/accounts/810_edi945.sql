@@ -172,3 +172,13 @@ INSERT INTO FHL_GestionParametro (Pag_Parametro, Pag_Valor, Pag_Descripcion)
 INSERT INTO FHL_GestionParametro (Pag_Parametro, Pag_Valor, Pag_Descripcion)
   SELECT 'ID_Edi_945_ExtensionArchivo', 'txt', 'Extensión de los archivos Edi 945' FROM DUAL
    WHERE NOT EXISTS (SELECT 1 FROM FHL_GestionParametro WHERE Pag_Parametro = 'ID_Edi_945_ExtensionArchivo');
+
+-- EXECUTE Sp_MELVIFEN_CierraTicket @ID_Incidencia (after a committed 945): the ticket is closed, its open processes
+-- end now (as Sp_MELVIFEN_ADS_ActualizaEstatusA with 'T'). Error 1 when it has none open (the writer ignores it).
+DROP PROCEDURE IF EXISTS Sp_MELVIFEN_CierraTicket;
+DELIMITER //
+CREATE PROCEDURE Sp_MELVIFEN_CierraTicket(IN ID_Incidencia VARCHAR(30))
+BEGIN
+  CALL Sp_MELVIFEN_ADS_ActualizaEstatusA(ID_Incidencia, NULL, NULL, NULL, NULL, 'T');
+END //
+DELIMITER ;
