@@ -544,3 +544,30 @@ BEGIN
   FROM FHL_OrdenSalida o JOIN FHL_OrdenSalidaDetalle d ON d.ID_Incidencia = o.ID_Incidencia WHERE o.Osa_Referencia = Orden;
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------- ticket search (#28)
+
+-- exec sp_FHL_BuscaIncidencia '<Orden>': the ticket whose number (or order number) that is.
+DROP PROCEDURE IF EXISTS sp_FHL_BuscaIncidencia;
+DELIMITER //
+CREATE PROCEDURE sp_FHL_BuscaIncidencia(IN Orden VARCHAR(100))
+BEGIN
+  SELECT o.ID_Incidencia, o.Osa_Orden, o.Osa_Referencia, o.ID_Estatus, o.Osa_FechaRegistro
+  FROM FHL_OrdenSalida o WHERE o.ID_Incidencia = TRIM(Orden) OR o.Osa_Orden = TRIM(Orden);
+END //
+DELIMITER ;
+
+-- exec sp_FHL_BuscaIncidencia_PRODUCTO '<producto>','<pais>': the tickets that carry that product (its key), with the
+-- product's classification for that country.
+DROP PROCEDURE IF EXISTS sp_FHL_BuscaIncidencia_PRODUCTO;
+DELIMITER //
+CREATE PROCEDURE sp_FHL_BuscaIncidencia_PRODUCTO(IN producto VARCHAR(50), IN pais VARCHAR(10))
+BEGIN
+  SELECT o.ID_Incidencia, o.Osa_Orden, o.Osa_Referencia, p.Prd_ClaveProducto, p.Prd_Descripcion, d.Osd_Cantidad, f.Pfr_Fraccion
+  FROM FHL_OrdenSalida o
+  JOIN FHL_OrdenSalidaDetalle d ON d.ID_OrdenSalida = o.ID_OrdenSalida
+  JOIN FHL_Producto p ON p.ID_Producto = d.ID_Producto
+  LEFT JOIN FHL_ProductoFraccion f ON f.Pfr_ClaveProducto = p.Prd_ClaveProducto AND f.Pfr_Pais = pais
+  WHERE p.Prd_ClaveProducto = TRIM(producto) ORDER BY o.ID_Incidencia;
+END //
+DELIMITER ;
