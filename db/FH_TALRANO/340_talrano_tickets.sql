@@ -350,3 +350,16 @@ BEGIN
   ORDER BY x.ID_OrdenSalidaDetalle;
 END //
 DELIMITER ;
+
+-- EXEC p_GFH_OrdenSalidaMobil_ConsultaInfoBulto @Id_Incidencia (TotalesPorTicket): the ticket's totals, one row:
+-- its pieces (the lines' quantities) and its packages (Osa_Bultos).
+DROP PROCEDURE IF EXISTS p_GFH_OrdenSalidaMobil_ConsultaInfoBulto;
+DELIMITER //
+CREATE PROCEDURE p_GFH_OrdenSalidaMobil_ConsultaInfoBulto(IN Id_Incidencia VARCHAR(30))
+BEGIN
+  SELECT o.ID_Incidencia, COUNT(d.ID_OrdenSalidaDetalle) AS Partidas, CAST(IFNULL(SUM(d.Osd_Cantidad), 0) AS SIGNED) AS Piezas,
+         IFNULL(o.Osa_Bultos, 0) AS Bultos
+  FROM FHL_OrdenSalida o LEFT JOIN FHL_OrdenSalidaDetalle d ON d.ID_OrdenSalida = o.ID_OrdenSalida
+  WHERE o.ID_Incidencia = TRIM(Id_Incidencia) GROUP BY o.ID_OrdenSalida;
+END //
+DELIMITER ;
