@@ -19,3 +19,12 @@ INSERT IGNORE INTO FHL_GestionParametro (Pag_Parametro, Pag_Valor, Pag_Descripci
   ('ID_Editar_OS_Entidad_Origen',          '1', 'Permite editar la entidad origen de la orden de salida (1 = si)'),
   ('ID_Edi_945_RutaArchivo',               'c:\\tmp\\Edi945', 'Carpeta de los archivos EDI 945'),
   ('ID_Edi_945_ExtensionArchivo',          'txt', 'Extension de los archivos EDI 945');
+
+-- MELVIFEN_GestionParametro is FHL_GestionParametro under the program's other prefix (clsMELVIFEN_Ax_Factura reads
+-- melvifen_gestionParametro): a view of the one table, so a parameter set under either name is read under both.
+--   clsMELVIFEN_Ax_Factura.CopiarDocumentos_Enservidor: UbicacionDocumentosFacturacionProveedores (folder of the
+--     suppliers' invoices, one sub-folder a supplier).
+DROP TABLE IF EXISTS MELVIFEN_GestionParametro;           -- a table of that name from an earlier load (a view stays)
+CREATE OR REPLACE VIEW MELVIFEN_GestionParametro AS SELECT p.* FROM FHL_GestionParametro p;
+INSERT IGNORE INTO FHL_GestionParametro (Pag_Parametro, Pag_Valor, Pag_Descripcion) VALUES
+  ('UbicacionDocumentosFacturacionProveedores', 'c:\\tmp\\FacturacionProveedores', 'Carpeta de los documentos de facturacion de proveedores');
