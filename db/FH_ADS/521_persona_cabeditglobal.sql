@@ -1,0 +1,1 @@
+../accounts/521_persona_cabeditglobal.sql

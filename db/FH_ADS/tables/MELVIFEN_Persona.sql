@@ -1,0 +1,1 @@
+../../accounts/tables/MELVIFEN_Persona.sql
