@@ -8,12 +8,12 @@ public class CatalogsFtoZTestsOtroServidor
     const string Db = CatalogsFtoZTests.Db;
 
     /// <summary>An organisation whose row, in the session's database, puts its data in FH_TALRANO on this machine's
-    /// stand-in: the code only goes to a server whose name holds ".4.4", and SqlClient takes 127.0.0.1\X.4.4,1433 as
-    /// 127.0.0.1 port 1433 (the instance name is ignored when a port is given).</summary>
-    static int OtraEmpresa()
+    /// stand-in: the code only goes to a server whose name holds ".4.4" (or ".4.5", where it opens database MELVIFEN), and
+    /// SqlClient takes 127.0.0.1\X.4.4,1433 as 127.0.0.1 port 1433 (the instance name is ignored when a port is given).</summary>
+    internal static int OtraEmpresa(string servidor = "127.0.0.1\\X.4.4,1433")
     {
         int ent = new Random().Next(100000, 900000);
-        TestDb.Query(Db, "INSERT INTO MELVIFEN_PersonaEntidad (ID_PersonaEntidad, Pem_BaseDatos, Pem_Servidor) VALUES (@p0, 'FH_TALRANO', @p1)", ent, "127.0.0.1\\X.4.4,1433");
+        TestDb.Query(Db, "INSERT INTO MELVIFEN_PersonaEntidad (ID_PersonaEntidad, Pem_BaseDatos, Pem_Servidor) VALUES (@p0, 'FH_TALRANO', @p1)", ent, servidor);
         CatalogsFtoZTests.Session();
         return ent;
     }
