@@ -79,7 +79,7 @@ public class CatalogsFtoZTestsProducto
         string k = TestDb.Unique("Prn");
         TestDb.Query(Db, "INSERT INTO MELVIFEN_ProductoNegocio (Prn_Descripcion, ID_Estatus) VALUES (@p0, 1), (@p1, 1), (@p2, 2)", k + "a", k + "b", k + "c");
         var pn = new Wms_Classes.clsMELVIFEN_Cat_ProductoNegocio { BaseDeDatos = Db };
-        Assert.Equal(new[] { k + "a", k + "b" }, CatalogsFtoZTests.Col(pn.Consulta(), "Prn_Descripcion", k));
+        Assert.Equal(new[] { k + "a", k + "b" }, CatalogsFtoZTests.Col(pn.Consulta(), "Pdn_Nombre", k));
     }
 
     [Fact]

@@ -176,12 +176,12 @@ proc: BEGIN
 END //
 DELIMITER ;
 
--- ProductoNegocio.Consulta: EXEC sp_MELVIFEN_ProductoNegocio_Consulta : the active lines of business.
+-- ProductoNegocio.Consulta: EXEC sp_MELVIFEN_ProductoNegocio_Consulta : the active lines of business (the combo binds Pdn_Nombre).
 DROP PROCEDURE IF EXISTS sp_MELVIFEN_ProductoNegocio_Consulta;
 DELIMITER //
 CREATE PROCEDURE sp_MELVIFEN_ProductoNegocio_Consulta()
 BEGIN
-  SELECT ID_ProductoNegocio, Prn_Descripcion FROM MELVIFEN_ProductoNegocio WHERE ID_Estatus = 1 ORDER BY Prn_Descripcion;
+  SELECT ID_ProductoNegocio, Prn_Descripcion AS Pdn_Nombre FROM MELVIFEN_ProductoNegocio WHERE ID_Estatus = 1 ORDER BY Prn_Descripcion;
 END //
 DELIMITER ;
 
