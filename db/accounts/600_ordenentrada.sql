@@ -260,7 +260,8 @@ END //
 DELIMITER ;
 
 -- ConsultaOrdenEntradaDetalle: 'ID_Incidencia', 'ClaveProducto', ''|'Detalle', lang, 'Oed_Tarima', ID_OrdenEntradaDetalle, MostrarSoloCantidadRecibida;
--- the mail sends only the first three. ClaveProducto '0'/'' = all products.
+-- the mail sends only the first three. ClaveProducto '0'/'' = all products. ConsultaAgrupamiento sends five, the fifth
+-- being the lot (Oed_Lote), not the pallet: a call that stops there (ID_OrdenEntradaDetalle not sent) filters by lot.
 DROP PROCEDURE IF EXISTS Sp_FHL_OrdenEntradaDetConsulta;
 DELIMITER //
 CREATE PROCEDURE Sp_FHL_OrdenEntradaDetConsulta(IN ID_Incidencia VARCHAR(30), IN ClaveProducto VARCHAR(100), IN Tipo VARCHAR(20),
@@ -276,7 +277,7 @@ BEGIN
   LEFT JOIN FHL_Producto p ON p.ID_Producto = d.ID_Producto
   WHERE d.ID_Incidencia = ID_Incidencia
     AND (IFNULL(TRIM(ClaveProducto), '') IN ('', '0') OR p.Prd_ClaveProducto = TRIM(ClaveProducto) OR CAST(d.ID_Producto AS CHAR) = TRIM(ClaveProducto))
-    AND (IFNULL(TRIM(Oed_Tarima), '') = '' OR d.Oed_Tarima = TRIM(Oed_Tarima))
+    AND (IFNULL(TRIM(Oed_Tarima), '') = '' OR IF(ID_OrdenEntradaDetalle IS NULL, d.Oed_Lote, d.Oed_Tarima) = TRIM(Oed_Tarima))
     AND (IFNULL(ID_OrdenEntradaDetalle, 0) = 0 OR d.ID_OrdenEntradaDetalle = ID_OrdenEntradaDetalle)
     AND (IFNULL(MostrarSoloCantidadRecibida, 'False') IN ('False', '0') OR d.Oed_CantidadRecibida > 0)
   ORDER BY d.ID_OrdenEntradaDetalle;
