@@ -129,7 +129,7 @@ END //
 DELIMITER ;
 
 -- ---------------------------------------------------------------- clsFHL_Cat_Proceso
--- @lang 'en-US' gives the English name in Prc_Nombre.
+-- @lang 'en-US' gives the English name in Prc_Nombre. @ID_Incidencia: only the processes of that ticket (MELVIFEN_IncidenciaDetalle).
 DROP PROCEDURE IF EXISTS sp_FHL_ProcesoCabConsulta;
 DELIMITER //
 CREATE PROCEDURE sp_FHL_ProcesoCabConsulta(IN ID_Proceso INT, IN Prc_Nombre VARCHAR(150), IN ID_Estatus INT, IN ID_ProcedimientoTipo INT,
@@ -142,16 +142,19 @@ BEGIN
     AND (ID_Estatus IS NULL OR c.ID_Estatus = ID_Estatus)
     AND (ID_ProcedimientoTipo IS NULL OR c.ID_ProcedimientoTipo = ID_ProcedimientoTipo)
     AND (IFNULL(Prc_Nombre, '') = '' OR c.Prc_Nombre LIKE CONCAT('%', Prc_Nombre, '%'))
+    AND (IFNULL(ID_Incidencia, '') = '' OR c.ID_Proceso IN (SELECT d.ID_Proceso FROM MELVIFEN_IncidenciaDetalle d WHERE d.ID_Incidencia = TRIM(ID_Incidencia)))
   ORDER BY c.Prc_Nombre;
 END //
 DELIMITER ;
 
--- Active processes (no per-ticket process log exists here).
+-- Active processes; with @ID_Incidencia the ticket's open ones (MELVIFEN_IncidenciaDetalle).
 DROP PROCEDURE IF EXISTS sp_FHL_ConsultaProcesosAbiertos;
 DELIMITER //
 CREATE PROCEDURE sp_FHL_ConsultaProcesosAbiertos(IN ID_Incidencia VARCHAR(50), IN ID_PersonaUsuario INT)
 BEGIN
-  SELECT c.ID_Proceso, c.Prc_Nombre FROM FH_ADS.FHL_Proceso c WHERE c.ID_Estatus = 1 ORDER BY c.Prc_Nombre;
+  SELECT c.ID_Proceso, c.Prc_Nombre FROM FH_ADS.FHL_Proceso c WHERE c.ID_Estatus = 1
+    AND (IFNULL(ID_Incidencia, '') = '' OR c.ID_Proceso IN (SELECT d.ID_Proceso FROM MELVIFEN_IncidenciaDetalle d WHERE d.ID_Incidencia = TRIM(ID_Incidencia) AND d.ID_Estatus = 1))
+  ORDER BY c.Prc_Nombre;
 END //
 DELIMITER ;
 
