@@ -83,7 +83,7 @@ END //
 DELIMITER ;
 
 -- ---------------------------------------------------------------- clsFH_Cat_TipoInconformidad
--- Save: Tables[0] Error (>0 = refused) / Descripcion / ID_TipoInconformidad. 0 = new, -1 (unset) = refused.
+-- Save: Tables[0] Error (>0 = refused) / Descripcion / ID_TipoInconformidad. 0 or less (the class's default -1) = new.
 DROP PROCEDURE IF EXISTS sp_MELVIFEN_inconformidadTipo;
 DELIMITER //
 CREATE PROCEDURE sp_MELVIFEN_inconformidadTipo(IN ID_TipoInconformidad INT, IN ID_PersonaUsuario INT,
@@ -96,7 +96,7 @@ p: BEGIN
   IF EXISTS (SELECT 1 FROM FHL_InconformidadTipo t WHERE t.tiIn_Descripcion = TRIM(tiIn_Descripcion) AND t.ID_TipoInconformidad <> vId) THEN
     SELECT 1 AS Error, 'Ya existe un tipo de inconformidad con esa descripcion.' AS Descripcion, vId AS ID_TipoInconformidad; LEAVE p;
   END IF;
-  IF vId = 0 THEN
+  IF vId <= 0 THEN
     INSERT INTO FHL_InconformidadTipo (tiIn_Descripcion, ID_Estatus, ID_PersonaUsuario)
     VALUES (TRIM(tiIn_Descripcion), IF(IFNULL(ID_Estatus, 0) > 0, ID_Estatus, 1), ID_PersonaUsuario);
     SET vId = LAST_INSERT_ID();
@@ -124,7 +124,7 @@ DELIMITER ;
 
 -- ---------------------------------------------------------------- clsFHL_Cat_Inconformidad
 -- Save: a refusal is raised as an error (the class reads the exception's message into ErrorInconformidad);
--- a new one (ID 0) gives back ID_Inconformidad.
+-- a new one (ID 0 or less, the class's default -1) gives back ID_Inconformidad.
 DROP PROCEDURE IF EXISTS sp_FHL_inconformidadCabEdit;
 DELIMITER //
 CREATE PROCEDURE sp_FHL_inconformidadCabEdit(IN ID_Inconformidad INT, IN ID_TipoInconformidad INT, IN ID_CategoriaInconformidad INT,
@@ -137,7 +137,7 @@ BEGIN
   IF EXISTS (SELECT 1 FROM FHL_Inconformidad i WHERE i.inco_Descripcion = TRIM(inco_Descripcion) AND i.ID_Inconformidad <> vId) THEN
     SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'Ya existe una inconformidad con esa descripcion.';
   END IF;
-  IF vId = 0 THEN
+  IF vId <= 0 THEN
     INSERT INTO FHL_Inconformidad (ID_TipoInconformidad, ID_CategoriaInconformidad, ID_ProductoFamilia, ID_PersonaUsuario, ID_Estatus, inco_Descripcion)
     VALUES (NULLIF(ID_TipoInconformidad, -1), NULLIF(ID_CategoriaInconformidad, -1), ID_ProductoFamilia, ID_PersonaUsuario,
             IF(IFNULL(id_Estatus, 0) > 0, id_Estatus, 1), TRIM(inco_Descripcion));
