@@ -9,12 +9,14 @@ public class IntegrationsTestsEdi
 {
     const string Db = "FH_TALRANO";
 
-    /// <summary>An outbound order (ticket) with two lines.</summary>
+    /// <summary>An outbound order (ticket) with two lines, addressed to Av. Juarez 100, Guadalajara, JA 44100, MEX.</summary>
     internal static string Orden(string po)
     {
         string t = TestDb.Unique("OS");
-        TestDb.Query(Db, "INSERT INTO FHL_OrdenSalida (ID_Incidencia, Osa_Orden, Osa_Referencia, Osa_FechaEmbarque, Osa_Guia, Osa_Peso, Osa_Bultos, Osa_ContactoEntrega, Osa_Area) " +
-            "VALUES (@p0, @p1, @p2, '2026-04-06 10:00', 'GUIA-77', 125.5, 4, 'Tienda Centro', 'Av. Juarez 100')", t, "ORD-" + t, po);
+        TestDb.Query(Db, "INSERT INTO MELVIFEN_EntidadNegocioDireccion (ID_EntidadNegocio, End_Calle, End_Numero, End_Ciudad, End_Estado, End_CP, ID_Pais) " +
+            "VALUES (1, 'Av. Juarez', '100', 'GUADALAJARA', 'JA', '44100', 'MEX'); " +
+            "INSERT INTO FHL_OrdenSalida (ID_Incidencia, Osa_Orden, Osa_Referencia, Osa_FechaEmbarque, Osa_Guia, Osa_Peso, Osa_Bultos, Osa_ContactoEntrega, ID_EntidadNegocioDireccionDestino) " +
+            "VALUES (@p0, @p1, @p2, '2026-04-06 10:00', 'GUIA-77', 125.5, 4, 'Tienda Centro', LAST_INSERT_ID())", t, "ORD-" + t, po);
         TestDb.Query(Db, "INSERT INTO FHL_OrdenSalidaDetalle (ID_OrdenSalida, ID_Incidencia, ID_Producto, Osd_Cantidad, Osd_Lote) " +
             "SELECT ID_OrdenSalida, ID_Incidencia, 5001, 10, 'L-1' FROM FHL_OrdenSalida WHERE ID_Incidencia = @p0 UNION ALL " +
             "SELECT ID_OrdenSalida, ID_Incidencia, 5002, 3, 'L-2' FROM FHL_OrdenSalida WHERE ID_Incidencia = @p0", t);

@@ -30,10 +30,13 @@ BEGIN
     FROM FHL_OrdenSalidaDetalle d JOIN FHL_OrdenSalida o ON o.ID_OrdenSalida = d.ID_OrdenSalida WHERE d.ID_OrdenSalida = vId ORDER BY d.ID_OrdenSalidaDetalle;
   SELECT '11' AS G6201, IFNULL(o.Osa_FechaEmbarque, o.Osa_FechaRegistro) AS G6202, '' AS G6203, '' AS G6204
     FROM FHL_OrdenSalida o WHERE o.ID_OrdenSalida = vId;
+  -- the ship-to (N3/N4) is the order's destination address
   SELECT 'ST' AS N101, IFNULL(NULLIF(o.Osa_ContactoEntrega, ''), 'DESTINO') AS N102, '92' AS N103,
-         CONCAT('DIR', IFNULL(o.ID_EntidadNegocioDireccionDestino, 0)) AS N104, IFNULL(NULLIF(o.Osa_Area, ''), 'SIN DIRECCION') AS N301,
-         'MONTERREY' AS N401, 'NL' AS N402, '64000' AS N403, 'MX' AS N404
-    FROM FHL_OrdenSalida o WHERE o.ID_OrdenSalida = vId;
+         CONCAT('DIR', IFNULL(o.ID_EntidadNegocioDireccionDestino, 0)) AS N104,
+         IFNULL(NULLIF(TRIM(CONCAT(IFNULL(a.End_Calle, ''), ' ', IFNULL(a.End_Numero, ''))), ''), 'SIN DIRECCION') AS N301,
+         IFNULL(a.End_Ciudad, '') AS N401, IFNULL(a.End_Estado, '') AS N402, IFNULL(a.End_CP, '') AS N403, IFNULL(a.ID_Pais, '') AS N404
+    FROM FHL_OrdenSalida o LEFT JOIN MELVIFEN_EntidadNegocioDireccion a ON a.ID_EntidadNegocioDireccion = o.ID_EntidadNegocioDireccionDestino
+   WHERE o.ID_OrdenSalida = vId;
   SELECT '0' AS ISA01, '' AS ISA02, '00' AS ISA03, '' AS ISA04, 'ZZ' AS ISA05, 'MELVIFEN' AS ISA06, 'ZZ' AS ISA07, 'BPOBML' AS ISA08,
          NOW() AS ISA09, NOW() AS ISA10, 'U' AS ISA11, '00401' AS ISA12, vSig AS ISA13, '0' AS ISA14, 'P' AS ISA15, '>' AS ISA16,
          'SW' AS GS01, 'MELVIFEN' AS GS02, 'BPOBML' AS GS03, NOW() AS GS04, NOW() AS GS05, vSig AS GS06, 'X' AS GS07, '004010' AS GS08,
