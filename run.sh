@@ -98,8 +98,9 @@ start_sqlserver() {
   dotnet build stubs/SqlServer/SqlServer.csproj -c Release -nologo >"$RUN/sqlserver-build.log" 2>&1 \
     || { tail -n 30 "$RUN/sqlserver-build.log"; die "stubs/SqlServer does not build"; }
   log "starting the SQL Server stand-in on $HOST:$TDS_PORT"
-  setsid nohup dotnet stubs/SqlServer/bin/Release/net10.0/SqlServer.dll --port $TDS_PORT \
-    --mysql-host $HOST --mysql-port $DB_PORT </dev/null >"$RUN/sqlserver.log" 2>&1 &
+  # working directory .run/, as the web server's: Database Mail reads the files the web app names (c:\tmp\...) there
+  (cd "$RUN" && exec setsid nohup dotnet "$ROOT/stubs/SqlServer/bin/Release/net10.0/SqlServer.dll" --port $TDS_PORT \
+    --mysql-host $HOST --mysql-port $DB_PORT </dev/null >"$RUN/sqlserver.log" 2>&1) &
   echo $! > "$RUN/sqlserver.pid"
   wait_port $TDS_PORT "SQL Server stand-in" sqlserver
 }

@@ -86,7 +86,9 @@ BEGIN
 END //
 DELIMITER ;
 
--- EnviaCorreo: queues the receipt's generated file @Ruta to be mailed. Std.
+-- EnviaCorreo: mails the receipt's generated file @Ruta to the receipt notices' recipients (ID_CorreosNotificacionEntrada,
+-- ','-separated as MailMessage takes them; Database Mail takes ';') through Database Mail (msdb.sp_send_dbmail; the
+-- SQL Server stand-in sends the queued mail). Std.
 DROP PROCEDURE IF EXISTS sp_FHL_EnviaArchivoEntrada;
 DELIMITER //
 CREATE PROCEDURE sp_FHL_EnviaArchivoEntrada(IN Ruta VARCHAR(500), IN ID_Incidencia VARCHAR(30))
@@ -94,6 +96,9 @@ BEGIN
   IF IFNULL(Ruta, '') = '' OR NOT EXISTS (SELECT 1 FROM FHL_OrdenEntrada o WHERE o.ID_Incidencia = ID_Incidencia) THEN
     SELECT 1 AS Error, 'Faltan el archivo o la orden de entrada.' AS ErrorDesc;
   ELSE
+    CALL msdb.sp_send_dbmail(NULL, (SELECT REPLACE(g.Pag_Valor, ',', ';') FROM FHL_GestionParametro g WHERE g.Pag_Parametro = 'ID_CorreosNotificacionEntrada'),
+      NULL, NULL, CONCAT('Orden de Entrada Ticket ', ID_Incidencia), CONCAT('Se anexa el archivo de la orden de entrada del ticket ', ID_Incidencia, '.'),
+      'TEXT', Ruta);
     INSERT INTO FHL_OrdenEntradaArchivo (ID_Incidencia, Oea_Ruta) VALUES (ID_Incidencia, Ruta);
     SELECT 0 AS Error, 'Archivo enviado.' AS ErrorDesc;
   END IF;

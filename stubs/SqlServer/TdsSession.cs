@@ -28,6 +28,7 @@ sealed class TdsSession(TcpClient client, Options opt, int id)
     MySqlConnection db;
     uint tdsVersion;
     string loginDb = "", currentDb = "", login = "";
+    string mailConnection;           // this login's MariaDB connection string, for Database Mail (DatabaseMail.cs)
 
     readonly BlockingCollection<Msg> queue = new();
     readonly object gate = new();
@@ -136,7 +137,7 @@ sealed class TdsSession(TcpClient client, Options opt, int id)
         else { csb.Server = opt.MysqlHost; csb.Port = (uint)opt.MysqlPort; }
         try
         {
-            db = new MySqlConnection(csb.ConnectionString);
+            db = new MySqlConnection(mailConnection = csb.ConnectionString);
             db.Open();
             // T-SQL strings know no backslash escapes
             new MySqlCommand("SET SESSION sql_mode = CONCAT(@@SESSION.sql_mode, ',NO_BACKSLASH_ESCAPES')", db).ExecuteNonQuery();
@@ -179,6 +180,7 @@ sealed class TdsSession(TcpClient client, Options opt, int id)
                 bool attn;
                 lock (gate) { busy = false; attn = attention; attention = false; }
                 if (m.Type != Attention || attn) w.EndResponse(attn);
+                if (m.Type != Attention) DatabaseMail.Wake(mailConnection);   // mail that the request queued goes out
             }
         }
         catch (ClientGoneException) { }

@@ -1,4 +1,4 @@
--- Receipt files queued to be mailed (clsFHL_prc_OrdenEntrada.EnviaCorreo -> sp_FHL_EnviaArchivoEntrada).
+-- Receipt files mailed (clsFHL_prc_OrdenEntrada.EnviaCorreo -> sp_FHL_EnviaArchivoEntrada, which queues the mail in msdb).
 CREATE TABLE IF NOT EXISTS FHL_OrdenEntradaArchivo (
   ID_OrdenEntradaArchivo INT AUTO_INCREMENT PRIMARY KEY,
   ID_Incidencia          VARCHAR(30) NOT NULL,
