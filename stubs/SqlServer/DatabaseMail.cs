@@ -39,7 +39,14 @@ static class DatabaseMail
             lock (wake) cs = connection;
             try
             {
-                if (db == null || cs != open) { db?.Dispose(); db = null; db = new MySqlConnection(cs); db.Open(); open = cs; }
+                if (db == null || cs != open)
+                {
+                    db?.Dispose();
+                    // the session's string sends backslashes as they are (its sessions set NO_BACKSLASH_ESCAPES); this one does not
+                    db = new MySqlConnection(new MySqlConnectionStringBuilder(cs) { NoBackslashEscapes = false }.ConnectionString);
+                    db.Open();
+                    open = cs;
+                }
                 SendQueued(db);
             }
             catch (Exception e)
