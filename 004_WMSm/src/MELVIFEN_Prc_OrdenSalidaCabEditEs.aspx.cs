@@ -942,10 +942,10 @@ namespace WMS_m
                     intID_Producto = 0;
                     intOsd_Cantidad = 0;
                 }
-                // The order is reloaded for display before the commit. The reload creates its own
-                // objects and does not borrow the open transaction.
-                cargaOrdenSalida();
+                // The order is reloaded for display after the commit: the reload creates its own
+                // objects and does not borrow the transaction, so it sees the lines once committed.
                 oOSA_Masiva.Commit();
+                cargaOrdenSalida();
             }
             else
             {

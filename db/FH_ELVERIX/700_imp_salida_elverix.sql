@@ -47,7 +47,7 @@ BEGIN
 END //
 DELIMITER ;
 
--- One FHL_OrdenSalida (ticket OS<id>) for each order row of the file; its lines are the detail rows of the same Pedido,
+-- One FHL_OrdenSalida (ticket <ID_PersonaEntidad>-<id>) for each order row of the file; its lines are the detail rows of the same Pedido,
 -- the product being the detail's Referencia2 (column G). A detail line whose product or order is unknown gets the
 -- reason in ImpSalD_Consumo and nothing is generated. Named @Archivo/@ID_Usuario (or positional like the shared one).
 DROP PROCEDURE IF EXISTS sp_MELVIFEN_GeneraImpSalida;
@@ -87,7 +87,7 @@ BEGIN
         fn_MELVIFEN_ImpFecha(s.ImpSal_FechaCompromiso), NULLIF(s.ImpSal_Cantidad, '') + 0,
         CONCAT_WS(' / ', NULLIF(s.ImpSal_Destino, ''), NULLIF(s.ImpSal_InformacionAdicional, ''))
       FROM MELVIFEN_ImportacionSal s WHERE s.ID_ImportacionSal = vSal;
-      SET vId = LAST_INSERT_ID(), vTicket = CONCAT('OS', vId), vOrdenes = vOrdenes + 1;
+      SET vId = LAST_INSERT_ID(), vTicket = fn_FHL_TicketSalida(NULL, vId), vOrdenes = vOrdenes + 1;
       UPDATE FHL_OrdenSalida o SET o.ID_Incidencia = vTicket WHERE o.ID_OrdenSalida = vId;
       UPDATE MELVIFEN_ImportacionSal s SET s.ID_Incidencia = vTicket WHERE s.ID_ImportacionSal = vSal;
       UPDATE MELVIFEN_ImportacionSalDet d SET d.ID_Incidencia = vTicket, d.ID_ImportacionSal = vSal

@@ -142,7 +142,7 @@ BEGIN
       IF vTicket IS NULL THEN
         INSERT INTO FHL_OrdenSalida (ID_Incidencia) VALUES (CONCAT('TMP', UUID_SHORT()));
         SET vId = LAST_INSERT_ID();
-        SET vTicket = CONCAT('TK', LPAD(vId, 8, '0'));
+        SET vTicket = fn_FHL_TicketSalida(ID_PersonaEntidad, vId);
         UPDATE FHL_OrdenSalida o SET o.ID_Incidencia = vTicket, o.ID_Estatus = 1 WHERE o.ID_OrdenSalida = vId;
         INSERT IGNORE INTO FH_DISTRIBUCION.MELVIFEN_Incidencia (ID_Incidencia, ID_PersonaEntidad) VALUES (vTicket, ID_PersonaEntidad);
       END IF;

@@ -115,7 +115,7 @@ END //
 DELIMITER ;
 
 -- Creates the outbound order (FHL_OrdenSalida + FHL_OrdenSalidaDetalle) from the order that
--- sp_MELVIFEN_Wst_02 stored; its ticket ID_Incidencia is 'WS' + the ID_Json_Entrante. Every
+-- sp_MELVIFEN_Wst_02 stored; its ticket ID_Incidencia is <ID_PersonaEntidad>-<the order's id>. Every
 -- product key must be a known product (FHL_Producto.Prd_ClaveProducto), else nothing is written.
 DROP PROCEDURE IF EXISTS sp_MELVIFEN_Wst02_Genera_OrdenSalida;
 DELIMITER //
@@ -145,19 +145,19 @@ BEGIN
   ELSEIF vFalta IS NOT NULL THEN
     SELECT 1 AS Error, CONCAT('El producto ', vFalta, ' no existe.') AS ErrorDesc;
   ELSE
-    SET vTicket = CONCAT('WS', LPAD(vId, 8, '0'));
     START TRANSACTION;
     INSERT INTO FHL_OrdenSalida
       (ID_Incidencia, ID_Almacen, ID_EntidadNegocioClienteOrigen, ID_EntidadNegocioDireccionOrigen,
        ID_EntidadNegocioClienteDestino, ID_EntidadNegocioDireccionDestino, ID_Estatus,
        Osa_Referencia, Osa_FechaEmbarque, Osa_FechaCompromisoInicio, Osa_FechaCompromisoTermino,
        Osa_Observaciones)
-    SELECT vTicket, c.ID_Almacen, c.ID_EntidadNegocioClienteOrigen, c.ID_EntidadNegocioDireccionOrigen,
+    SELECT CONCAT('TMP', UUID_SHORT()), c.ID_Almacen, c.ID_EntidadNegocioClienteOrigen, c.ID_EntidadNegocioDireccionOrigen,
            c.ID_EntidadNegocioClienteDestino, c.ID_EntidadNegocioDireccionDestino, 1,
            c.Osa_Referencia, c.Osa_FechaEmbarque, c.Osa_FechaCompromisoInicio, c.Osa_FechaCompromisoTermino,
            c.Osa_Observaciones
     FROM MELVIFEN_Wst02_OrdenSalida c WHERE c.ID_Json_Entrante = vId;
-    SET vOrden = LAST_INSERT_ID();
+    SET vOrden = LAST_INSERT_ID(), vTicket = fn_FHL_TicketSalida(NULL, vOrden);
+    UPDATE FHL_OrdenSalida o SET o.ID_Incidencia = vTicket WHERE o.ID_OrdenSalida = vOrden;
     INSERT INTO FHL_OrdenSalidaDetalle (ID_OrdenSalida, ID_Incidencia, ID_Producto, Osd_Cantidad, Osd_Lote)
     SELECT vOrden, vTicket, (SELECT MIN(p.ID_Producto) FROM FHL_Producto p WHERE p.Prd_ClaveProducto = d.Prd_ClaveProducto),
            d.Osd_Cantidad, d.Osd_Lote

@@ -26,8 +26,19 @@ INSERT IGNORE INTO MELVIFEN_Estatus (ID_Estatus, Est_Nombre, ID_EstatusTipo, Est
 INSERT IGNORE INTO MELVIFEN_Cedis (ID_Cedis, Cedis_Descripcion, Cedis_Default) VALUES (1, 'CEDIS CENTRAL', 1);
 INSERT IGNORE INTO MELVIFEN_Transportista (ID_Transportista, Tra_Descripcion) VALUES (1, 'TRANSPORTE PROPIO');
 
+-- The outbound tickets' number, the form the tracking pages complete a short number to (Session sEntidad + "-"):
+-- <ID_PersonaEntidad>-<consecutive>, the consecutive being the order's ID_OrdenSalida. Every procedure that
+-- makes an outbound order numbers it so; without an entity, the account's own (FH_ADS, the first whose
+-- database this is; 0 when none).
+DROP FUNCTION IF EXISTS fn_FHL_TicketSalida;
+DELIMITER //
+CREATE FUNCTION fn_FHL_TicketSalida(Entidad VARCHAR(20), Consecutivo INT) RETURNS VARCHAR(30) READS SQL DATA
+  RETURN CONCAT(IFNULL(NULLIF(NULLIF(TRIM(Entidad), ''), '0'),
+    IFNULL((SELECT MIN(pe.ID_PersonaEntidad) FROM FH_ADS.MELVIFEN_PersonaEntidad pe WHERE pe.Pem_BaseDatos = DATABASE()), 0)), '-', Consecutivo) //
+DELIMITER ;
+
 -- GuardaOrdenSalida: every argument arrives as text (bools as 'True'/'False', dates 'yyyyMMdd[ HH:mm]').
--- An empty @ID_Incidencia makes a new order ("yymm-<id>"); otherwise that order is updated.
+-- An empty @ID_Incidencia makes a new order ("<ID_PersonaEntidad>-<id>"); otherwise that order is updated.
 -- Last result: Error, ErrorDes (and ErrorDesc), id_incidencia, the commitment dates, billing values.
 DROP PROCEDURE IF EXISTS sp_MELVIFEN_OrdenSalidaCab_Mobil;
 DELIMITER //
@@ -143,7 +154,7 @@ proc: BEGIN
   END IF;
   IF vInc IS NULL THEN
     INSERT INTO FHL_OrdenSalida (ID_Incidencia) VALUES (UUID());
-    SET vInc = CONCAT(DATE_FORMAT(NOW(), '%y%m'), '-', LAST_INSERT_ID());
+    SET vInc = fn_FHL_TicketSalida(ID_PersonaEntidad, LAST_INSERT_ID());
     UPDATE FHL_OrdenSalida o SET o.ID_Incidencia = vInc, o.ID_Estatus = 1 WHERE o.ID_OrdenSalida = LAST_INSERT_ID();
   END IF;
   UPDATE FHL_OrdenSalida o SET
@@ -242,13 +253,34 @@ BEGIN
 END //
 DELIMITER ;
 
--- Estimated service time for priority 1 (the delivery address decides nothing here): 2 hours.
+-- Estimated service time (priority 1) to a delivery address, in minutes: the estimated time
+-- (Cod_TiempoEstimado) the postal-code catalog gives the address's postal code; FH_Sur's, that time
+-- with the code's distance variation (Cod_VariacionPorcentajeDistancia, %) added. An address whose
+-- postal code has no time takes 2 hours; no address, none (NULL).
+DROP FUNCTION IF EXISTS fn_MELVIFEN_MinutosServicio;
+DELIMITER //
+CREATE FUNCTION fn_MELVIFEN_MinutosServicio(Direccion INT, FH_Sur INT) RETURNS INT READS SQL DATA
+  RETURN (SELECT IFNULL(ROUND(MAX(c.Cod_TiempoEstimado * IF(FH_Sur = 1, 100 + IFNULL(c.Cod_VariacionPorcentajeDistancia, 0), 100) / 100)), 120)
+          FROM MELVIFEN_EntidadNegocioDireccion d LEFT JOIN MELVIFEN_CodigoPostal c ON c.Cod_CodigoPostal = d.End_CP AND c.Cod_TiempoEstimado > 0
+          WHERE d.ID_EntidadNegocioDireccion = Direccion
+          GROUP BY d.ID_EntidadNegocioDireccion) //
+DELIMITER ;
+
+-- Minutes as the editor shows them: "2 hrs. 30 min." (a part that is zero left out).
+DROP FUNCTION IF EXISTS fn_MELVIFEN_TextoServicio;
+DELIMITER //
+CREATE FUNCTION fn_MELVIFEN_TextoServicio(Minutos INT) RETURNS VARCHAR(30) DETERMINISTIC
+  RETURN IFNULL(CONCAT_WS(' ', IF(Minutos DIV 60 > 0, CONCAT(Minutos DIV 60, ' hrs.'), NULL), IF(Minutos MOD 60 > 0, CONCAT(Minutos MOD 60, ' min.'), NULL)), '') //
+DELIMITER ;
+
 DROP PROCEDURE IF EXISTS sp_MELVIFEN_OrdenSalida_Mobil_TiempoEstimadoServicio;
 DELIMITER //
 CREATE PROCEDURE sp_MELVIFEN_OrdenSalida_Mobil_TiempoEstimadoServicio(IN ID_Incidencia VARCHAR(30), IN ID_EntidadNegocioDireccion INT)
 BEGIN
-  SELECT 2 AS HorasServicio, 0 AS MinutosServicio, '2 hrs.' AS Osa_TiempoEstimadoServicio,
-         2 AS HorasServicioFH_Sur, 0 AS MinutosServicioFH_Sur, '2 hrs.' AS TiempoEstimadoServicioFH_Sur;
+  DECLARE vMin INT DEFAULT IFNULL(fn_MELVIFEN_MinutosServicio(ID_EntidadNegocioDireccion, 0), 0);
+  DECLARE vSur INT DEFAULT IFNULL(fn_MELVIFEN_MinutosServicio(ID_EntidadNegocioDireccion, 1), 0);
+  SELECT vMin DIV 60 AS HorasServicio, vMin MOD 60 AS MinutosServicio, fn_MELVIFEN_TextoServicio(vMin) AS Osa_TiempoEstimadoServicio,
+         vSur DIV 60 AS HorasServicioFH_Sur, vSur MOD 60 AS MinutosServicioFH_Sur, fn_MELVIFEN_TextoServicio(vSur) AS TiempoEstimadoServicioFH_Sur;
 END //
 DELIMITER ;
 

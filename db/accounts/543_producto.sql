@@ -99,15 +99,23 @@ END //
 DELIMITER ;
 
 -- Products for an order (Tables[0]: combo/grid columns) and the kit rows (Tables[1]: the products of the family asked for).
+-- Available: the account's stock (FHL_Inventario) less what sent orders hold, as sp_MELVIFEN_OrdenSalida_Mobil_ValidaDisponible
+-- counts it, as text (12, 2.5: the page method's field is a string); the service times are the delivery address's
+-- (as sp_MELVIFEN_OrdenSalida_Mobil_TiempoEstimadoServicio gives them), none without an address.
 DROP PROCEDURE IF EXISTS sp_FHL_Producto_Disponible;
 DELIMITER //
 CREATE PROCEDURE sp_FHL_Producto_Disponible(IN Prd_ClaveProducto VARCHAR(50), IN ID_ProductoFamiliaConsultaDetalle INT, IN ID_PersonaUsuario INT,
   IN ID_ProcedimientoDistribucion INT, IN ID_EntidadNegocio INT, IN ID_EntidadNegocioDireccion INT)
 BEGIN
+  DECLARE vMin INT DEFAULT IFNULL(fn_MELVIFEN_MinutosServicio(ID_EntidadNegocioDireccion, 0), 0);
+  DECLARE vSur INT DEFAULT IFNULL(fn_MELVIFEN_MinutosServicio(ID_EntidadNegocioDireccion, 1), 0);
   SELECT x.ID_Producto, x.Prd_ClaveProducto, x.Prd_Descripcion, CONCAT(x.Prd_ClaveProducto, ' - ', IFNULL(x.Prd_Descripcion, '')) AS Concatenacion,
-         CAST(0 AS DECIMAL(18,4)) AS Oed_CantidadDisponible, '' AS TiempoEstimado, CAST(NULL AS SIGNED) AS ID_ProductoKit,
-         x.ID_ProductoFamilia AS ID_ProductoKitFamilia, 0 AS MinutosServicio, 0 AS HorasServicio, '' AS TiempoEstimadoServicio,
-         0 AS MinutosServicioFH_Sur, 0 AS HorasServicioFH_Sur, '' AS TiempoEstimadoServicioFH_Sur
+         CONCAT(GREATEST(IFNULL((SELECT SUM(i.Inv_Cantidad) FROM FHL_Inventario i WHERE i.ID_Producto = x.ID_Producto), 0)
+           - IFNULL((SELECT SUM(d.Osd_Cantidad) FROM FHL_OrdenSalidaDetalle d JOIN FHL_OrdenSalida o ON o.ID_Incidencia = d.ID_Incidencia
+                     WHERE d.ID_Producto = x.ID_Producto AND o.Osa_FechaEnvioOperacion IS NOT NULL), 0), 0) + 0e0) AS Oed_CantidadDisponible,
+         '' AS TiempoEstimado, CAST(NULL AS SIGNED) AS ID_ProductoKit,
+         x.ID_ProductoFamilia AS ID_ProductoKitFamilia, vMin MOD 60 AS MinutosServicio, vMin DIV 60 AS HorasServicio, fn_MELVIFEN_TextoServicio(vMin) AS TiempoEstimadoServicio,
+         vSur MOD 60 AS MinutosServicioFH_Sur, vSur DIV 60 AS HorasServicioFH_Sur, fn_MELVIFEN_TextoServicio(vSur) AS TiempoEstimadoServicioFH_Sur
   FROM FHL_Producto x
   WHERE x.ID_Estatus = 1
     AND (Prd_ClaveProducto IS NULL OR x.Prd_ClaveProducto LIKE CONCAT('%', Prd_ClaveProducto, '%'))

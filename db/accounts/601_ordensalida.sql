@@ -3,7 +3,7 @@
 -- Header ID_Estatus 1 = captured, 2 = posted, 3 = cancelled; Osa_Bloqueada 1 = locked.
 
 -- GuardaOrdenSalida: every parameter the page may send (values as text). New order when @ID_Incidencia is ''
--- (ticket OS<id>); a posted, cancelled or locked order is refused. Reads the last table: Error, ErrorDes,
+-- (ticket <ID_PersonaEntidad>-<id>); a posted, cancelled or locked order is refused. Reads the last table: Error, ErrorDes,
 -- id_incidencia, Osa_FechaCompromisoInicio, Osa_FechaCompromisoTermino, MontoFacturarDist, AplicaValidacionFacturacionDist.
 DROP PROCEDURE IF EXISTS sp_fhl_OrdenSalidaCab;
 DELIMITER //
@@ -128,7 +128,7 @@ BEGIN
       INSERT INTO FHL_OrdenSalida (ID_Incidencia) VALUES (IFNULL(vTicket, CONCAT('TMP', UUID_SHORT())));
       SET vId = LAST_INSERT_ID();
       IF vTicket IS NULL THEN
-        SET vTicket = CONCAT('OS', LPAD(vId, 8, '0'));
+        SET vTicket = fn_FHL_TicketSalida(ID_PersonaEntidad, vId);
         UPDATE FHL_OrdenSalida o SET o.ID_Incidencia = vTicket WHERE o.ID_OrdenSalida = vId;
       END IF;
     END IF;

@@ -218,7 +218,7 @@ BEGIN
   ELSE
     START TRANSACTION;
     INSERT INTO FHL_OrdenSalida (ID_Incidencia, ID_PersonaUsuario, Osa_Referencia) VALUES (CONCAT('TMP', UUID_SHORT()), ID_PersonaUsuario, vTicket);
-    SET vOs = LAST_INSERT_ID(), vEnvio = CONCAT('OS', LPAD(vOs, 8, '0'));
+    SET vOs = LAST_INSERT_ID(), vEnvio = fn_FHL_TicketSalida(NULL, vOs);
     UPDATE FHL_OrdenSalida s SET s.ID_Incidencia = vEnvio WHERE s.ID_OrdenSalida = vOs;
     INSERT INTO FHL_OrdenSalidaDetalle (ID_OrdenSalida, ID_Incidencia, ID_Producto, ID_PersonaUsuario, Osd_Cantidad)
     SELECT vOs, vEnvio, d.ID_Producto, ID_PersonaUsuario, SUM(d.Opd_Cantidad) FROM FHL_OrdenProduccionDetalle d

@@ -86,7 +86,7 @@ BEGIN
   ELSE
     INSERT INTO FHL_OrdenSalida (ID_Incidencia, ID_EntidadNegocioClienteDestino, ID_PersonaUsuario, Osa_Referencia)
     VALUES (CONCAT('TMP', UUID_SHORT()), ID_EntidadNegocioCliente, id_PersonaUsuario, 'Uniformes');
-    SET vOs = LAST_INSERT_ID(), vTicket = CONCAT('OS', LPAD(vOs, 8, '0'));
+    SET vOs = LAST_INSERT_ID(), vTicket = fn_FHL_TicketSalida(NULL, vOs);
     UPDATE FHL_OrdenSalida o SET o.ID_Incidencia = vTicket WHERE o.ID_OrdenSalida = vOs;
     INSERT INTO FHL_OrdenSalidaDetalle (ID_OrdenSalida, ID_Incidencia, ID_Producto, ID_PersonaUsuario, Osd_Cantidad)
     VALUES (vOs, vTicket, id_producto, id_PersonaUsuario, Cantidad);

@@ -103,7 +103,7 @@ BEGIN
 END //
 DELIMITER ;
 
--- Turns the staged rows of one file into outbound orders: one FHL_OrdenSalida (ticket OS<id>) for each Referencia,
+-- Turns the staged rows of one file into outbound orders: one FHL_OrdenSalida (ticket <ID_PersonaEntidad>-<id>) for each Referencia,
 -- one FHL_OrdenSalidaDetalle for each row (product by Prd_ClaveProducto), and sets each row's ID_Incidencia.
 -- A row whose product is unknown gets the reason in ImpSal_Consumo (and imp_Consumo of its
 -- MELVIFEN_ImportacionCab row) and nothing is generated (the callers then read
@@ -147,7 +147,7 @@ BEGIN
         fn_MELVIFEN_ImpFecha(s.ImpSal_FechaCompromisoInicio), fn_MELVIFEN_ImpFecha(s.ImpSal_FechaCompromisoTermino),
         s.ImpSal_Guia, s.ImpSal_Observaciones, s.ImpSal_Referencia, s.ImpSal_Tarima, s.ImpSal_Contacto, s.ID_IncidenciaOrdenEmbarque
       FROM MELVIFEN_ImportacionSal s WHERE s.ID_ImportacionSal = vMin;
-      SET vId = LAST_INSERT_ID(), vTicket = CONCAT('OS', vId), vOrdenes = vOrdenes + 1;
+      SET vId = LAST_INSERT_ID(), vTicket = fn_FHL_TicketSalida(NULL, vId), vOrdenes = vOrdenes + 1;
       UPDATE FHL_OrdenSalida o SET o.ID_Incidencia = vTicket WHERE o.ID_OrdenSalida = vId;
       UPDATE MELVIFEN_ImportacionSal s SET s.ID_Incidencia = vTicket
       WHERE (s.ImpSal_Archivo = vArchivo OR s.ImpSal_ArchivoExcel = vArchivo) AND s.ID_Incidencia IS NULL

@@ -33,7 +33,7 @@ BEGIN
 END //
 DELIMITER ;
 
--- One outbound order (ticket OS<id>, Osa_Referencia = Pedido) for each Pedido of the file, one line for each of its
+-- One outbound order (ticket <ID_PersonaEntidad>-<id>, Osa_Referencia = Pedido) for each Pedido of the file, one line for each of its
 -- staged rows (one delivery, no product: ID_Producto 0, quantity TotalCajas or 1); each row's ImpFtp_StatusConsumo
 -- gets the ticket, which the import writes on the line. Returns one row a generated order (none: empty result).
 DROP PROCEDURE IF EXISTS sp_MELVIFEN_GeneraImpFTP;
@@ -60,7 +60,7 @@ BEGIN
       fn_MELVIFEN_ImpFecha(f.ImpFtp_FechaEntrega), CONCAT_WS(', ', NULLIF(f.ImpFtp_Direccion, ''), NULLIF(f.ImpFtp_Colonia, ''),
       NULLIF(f.ImpFtp_Ciudad, ''), NULLIF(f.ImpFtp_Estado, ''), NULLIF(f.ImpFtp_CP, ''))
     FROM MELVIFEN_ImportacionFtp f WHERE f.ID_ImportacionFtp = vMin;
-    SET vId = LAST_INSERT_ID(), vTicket = CONCAT('OS', vId);
+    SET vId = LAST_INSERT_ID(), vTicket = fn_FHL_TicketSalida(NULL, vId);
     UPDATE FHL_OrdenSalida o SET o.ID_Incidencia = vTicket WHERE o.ID_OrdenSalida = vId;
     UPDATE MELVIFEN_ImportacionFtp f SET f.ID_Incidencia = vTicket, f.ImpFtp_StatusConsumo = CONCAT('Salida generada ', vTicket)
     WHERE f.ImpFtp_Archivo = Archivo AND f.ID_Incidencia IS NULL AND f.ImpFtp_Pedido = vPedido;
