@@ -143,7 +143,7 @@ public class ImportsIITests
                                  F("T1", referencia, "D1", "Tienda", 46000, "C2", Producto(elv), "E2", "7", "OC1"));
 
         Assert.True(importa(archivo, ok), Volcado("c:\\tmp\\log_" + archivo));
-        Assert.StartsWith("Salida SOC", Celda("c:\\tmp\\log_" + archivo, 9, 13));
+        Assert.StartsWith("Salida 3-", Celda("c:\\tmp\\log_" + archivo, 9, 13));
         Assert.Equal(2, Cuenta(elv, "SELECT COUNT(*) FROM FHL_OrdenSalidaDetalle d JOIN FHL_OrdenSalida o ON o.ID_OrdenSalida = d.ID_OrdenSalida AND o.ID_Incidencia = d.ID_Incidencia WHERE o.Osa_Referencia = @p0", referencia));
 
         Assert.False(importa(archivo, ok));

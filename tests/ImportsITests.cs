@@ -195,7 +195,7 @@ public class ImportsITests
         Assert.True(importa(archivo, ok));
         Assert.Equal("Se generaron las Salidas", Log(archivo, 1, 50));
         Assert.Equal(2, Lineas(Db, referencia));
-        Assert.StartsWith("OS", Log(archivo, 2, 50));
+        Assert.StartsWith("1-", Log(archivo, 2, 50));
         Assert.False(importa(archivo, ok));
         Assert.Equal("Anteriormente ya fue procesado este archivo", Log(archivo, 1, 50));
 
@@ -219,7 +219,7 @@ public class ImportsITests
 
         Assert.True(importa(archivo, ok));
         Assert.Equal("Se generaron las Salidas", Log(archivo, 1, 16));
-        Assert.StartsWith("Salida generada OS", Log(archivo, 3, 16));
+        Assert.StartsWith("Salida generada 1-", Log(archivo, 3, 16));
         Assert.Equal(2, Lineas(Db, pedido));
         Assert.False(importa(archivo, ok));
         Assert.Equal("Anteriormente ya fue procesado este archivo", Log(archivo, 1, 16));
@@ -526,7 +526,7 @@ public class ImportsITests
 
         Assert.True(importa(archivo, ok));
         Assert.Equal("Se generaron las salidas", Log(archivo, 1, 41, carpeta));
-        Assert.StartsWith("Salida OS", Log(archivo, 2, 41, carpeta));
+        Assert.StartsWith("Salida 0-", Log(archivo, 2, 41, carpeta));
         Assert.Equal(2, Lineas(Prirorix, referencia));
         Assert.False(importa(archivo, ok));
         Assert.Equal("Anteriormente ya fue procesado este archivo", Log(archivo, 1, 41, carpeta));

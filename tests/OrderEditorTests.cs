@@ -279,4 +279,57 @@ public class OrderEditorTests
         Assert.Contains("\"End_Calle\":\"Calle " + s.K + "\"", entrega);
         Assert.Equal("{\"d\":\"\"}", s.B.PageMethod("MaletaPendieteRecoleccion_DataList", "{}"));
     }
+
+    [Fact]
+    public void Picker_and_page_method_show_the_stock_available()
+    {
+        var s = NewScene();
+        TestDb.Query(Db, "INSERT INTO FHL_Inventario (ID_Almacen, ID_Producto, Inv_Cantidad) VALUES (1, @p0, 12)", s.ProdA);
+        s.B.Post(Cph + "imgBuscaProducto", Cph + "txtBuscaProducto", s.K);
+        Assert.Equal(new[] { "12", "0" }, s.B.Rows("grdDetalleMasivo").Select(r => r[5]));   // Oed_CantidadDisponible
+        string disp = s.B.PageMethod("Producto_Disponible_WS", "{\"strBusqueda\":\"" + s.K + "A\",\"tempID_ProcedimientoDistribucion\":16}");
+        Assert.Contains("\"Oed_CantidadDisponible\":\"12\"", disp);
+    }
+
+    [Fact]
+    public void Each_delivery_address_gives_its_own_service_time()
+    {
+        var s = NewScene();
+        string cpA = TestDb.Unique("C"), cpB = TestDb.Unique("C");
+        TestDb.Query(Db, "INSERT INTO MELVIFEN_CodigoPostal (Cod_CodigoPostal, Cod_Colonia, Cod_TiempoEstimado, Cod_VariacionPorcentajeDistancia) VALUES (@p0, 'Centro', 45, NULL), (@p1, 'Sur', 150, 20)", cpA, cpB);
+        TestDb.Query(Db, "UPDATE MELVIFEN_EntidadNegocioDireccion SET End_CP = @p0 WHERE ID_EntidadNegocioDireccion = @p1", cpA, s.Direccion);
+        TestDb.Query(Db, "INSERT INTO MELVIFEN_EntidadNegocioDireccion (ID_EntidadNegocio, End_Calle, End_CP) VALUES (@p0, 'Otra calle', @p1)", s.Cliente, cpB);
+        string otra = One("SELECT MAX(ID_EntidadNegocioDireccion) FROM MELVIFEN_EntidadNegocioDireccion WHERE ID_EntidadNegocio = @p0", s.Cliente);
+        s.B.Post(Cph + "imgBuscaDestino", Cph + "txtBuscaDestino", "Cliente " + s.K);   // priority 1 (Normal) computes the time
+        // per address: the picker's service times (normal|FH_Sur) and the saved commitment date's minutes from now
+        Func<string, string> tiempos = dir =>
+        {
+            s.B.Post("x", "__EVENTTARGET", Cph + "ddl_ID_EntidadNegocioDireccionDestino", Cph + "ddl_ID_EntidadNegocioDireccionDestino", dir);
+            s.B.Post(Cph + "imgGuardar", Cph + "txtOsa_Referencia", "Ref " + s.K);
+            s.B.Post(Cph + "imgBuscaProducto", Cph + "txtBuscaProducto", s.K);
+            var r = s.B.Rows("grdDetalleMasivo")[0];
+            return r[11] + "|" + r[14] + "|" + One("SELECT ROUND(TIMESTAMPDIFF(SECOND, NOW(), Osa_FechaCompromisoInicio) / 300) * 5 FROM FHL_OrdenSalida WHERE ID_PersonaUsuario = @p0", s.User);
+        };
+        Assert.Equal("2 hrs. 30 min.|3 hrs.|150", tiempos(otra));
+        Assert.Equal("45 min.|45 min.|45", tiempos(s.Direccion));
+    }
+
+    [Fact]
+    public void Bulk_add_lists_both_lines_in_the_grid_at_once()
+    {
+        var s = NewScene();
+        NewOrderWithTwoProducts(s, "16");
+        Assert.Equal(new[] { s.K + "A", s.K + "B" }, s.B.Rows("grdOrdenSalidaDetalle").Select(r => r[2]));
+    }
+
+    [Fact]
+    public void Order_made_in_the_editor_is_tracked_by_its_short_number()
+    {
+        var s = NewScene();
+        string ticket = NewOrderWithTwoProducts(s, "16");
+        Assert.Equal("1-" + One("SELECT ID_OrdenSalida FROM FHL_OrdenSalida WHERE ID_Incidencia = @p0", ticket), ticket);
+        s.B.Get("MELVIFEN_PrcSeguimientoGuias.aspx").Post(Cph + "btnBuscar", Cph + "txtID_Incidencia", ticket.Split('-')[1]);
+        Assert.Equal("", s.B.Message);
+        Assert.Contains("value=\"Ref " + s.K + "\"", s.B.Body);
+    }
 }

@@ -92,7 +92,7 @@ public class ProcessesITests : IDisposable
 
         string r = TestDb.Unique("OS");
         var os = Salida(r);
-        Assert.StartsWith("OS", os.ID_Incidencia);
+        Assert.StartsWith("2-", os.ID_Incidencia);
         var lineas = new long[2];
         for (int i = 0; i < 2; i++)
         {

@@ -161,4 +161,15 @@ public class TalraNoEditorTests
         b.Post("imgEnviarOrdenSalida");
         Assert.Equal("El ticket ya fue enviado a produccion.", b.Alert);
     }
+
+    [Fact]
+    public void Ticket_is_tracked_by_its_short_number()
+    {
+        var b = NewTicketEditor(out string store, out int[] prd);
+        string referencia = TestDb.Unique("REF"), ticket = CreateTicket(b, store, referencia);
+        Assert.StartsWith("2-", ticket);   // <ID_PersonaEntidad>-<consecutive>
+        b.Get("MELVIFEN_PrcSeguimientoGuias.aspx").Post("btnBuscar", "txtID_Incidencia", ticket.Substring(2));
+        Assert.Contains("value=\"" + referencia + "\"", b.Body);
+        Assert.Contains("value=\"" + ticket + "\"", b.Body);
+    }
 }

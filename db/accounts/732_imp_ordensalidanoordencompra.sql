@@ -1,6 +1,6 @@
 -- "Outbound order without purchase order" import (clsFHL_Imp_OrdenSalidaNoOrdenCompra, FH_ELVERIX): a file name is
 -- taken once; each line is staged with its line number (a line whose SKU is no product, or without pieces, is
--- refused); sp_FHL_ActualizaOrdenCompraASalida makes one outbound order (FHL_OrdenSalida, ID_Incidencia 'SOC<n>') per
+-- refused); sp_FHL_ActualizaOrdenCompraASalida makes one outbound order (FHL_OrdenSalida, ticket <ID_PersonaEntidad>-<id>) per
 -- ticket of the file with one line (FHL_OrdenSalidaDetalle) per staged line, and answers one table: Error/ErrorDesc
 -- with each line's number and result.
 
@@ -57,6 +57,13 @@ BEGIN
   SELECT i.ID_Incidencia, ID_PersonaUsuario + 0, MAX(i.ImpOrdSalNoOrdCo_OrdenCompra), MAX(i.ImpOrdSalNoOrdCo_Referencia),
          MAX(i.ImpOrdSalNoOrdCo_FechaEntrega), MAX(CONCAT(IFNULL(i.ImpOrdSalNoOrdCo_ClaveDestino, ''), ' ', IFNULL(i.ImpOrdSalNoOrdCo_Destino, '')))
     FROM FHL_ImpOrdSalNoOrdCo i WHERE i.ImpOrdSalNoOrdCo_ArchivoExcel = vArchivo GROUP BY i.ID_Incidencia;
+  -- the grouping's 'SOC<n>' becomes the outbound ticket's number
+  DROP TEMPORARY TABLE IF EXISTS tmpSoc;
+  CREATE TEMPORARY TABLE tmpSoc AS SELECT o.ID_Incidencia AS Grupo, fn_FHL_TicketSalida(NULL, o.ID_OrdenSalida) AS Ticket FROM FHL_OrdenSalida o
+    WHERE o.ID_Incidencia IN (SELECT i.ID_Incidencia FROM FHL_ImpOrdSalNoOrdCo i WHERE i.ImpOrdSalNoOrdCo_ArchivoExcel = vArchivo);
+  UPDATE FHL_OrdenSalida o JOIN tmpSoc t ON t.Grupo = o.ID_Incidencia SET o.ID_Incidencia = t.Ticket;
+  UPDATE FHL_ImpOrdSalNoOrdCo i JOIN tmpSoc t ON t.Grupo = i.ID_Incidencia SET i.ID_Incidencia = t.Ticket WHERE i.ImpOrdSalNoOrdCo_ArchivoExcel = vArchivo;
+  DROP TEMPORARY TABLE tmpSoc;
   INSERT INTO FHL_OrdenSalidaDetalle (ID_OrdenSalida, ID_Incidencia, ID_Producto, ID_PersonaUsuario, Osd_Cantidad)
   SELECT o.ID_OrdenSalida, i.ID_Incidencia,
          (SELECT MIN(p.ID_Producto) FROM FHL_Producto p WHERE p.Prd_ClaveProducto = i.ImpOrdSalNoOrdCo_SkuEstilo),
