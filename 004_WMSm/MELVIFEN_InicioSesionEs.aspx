@@ -19,7 +19,7 @@
             <input type="password" id="txtPassword" runat="server" autocomplete="current-password" />
             <div id="divRol" runat="server">
                 <label>Rol</label>
-                <asp:DropDownList ID="ddl_ID_Roll" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddl_ID_Roll_SelectedIndexChanged" />
+                <asp:DropDownList ID="ddl_ID_Roll" runat="server" AutoPostBack="true" DataTextField="Rol_Nombre" DataValueField="ID_Roll" OnSelectedIndexChanged="ddl_ID_Roll_SelectedIndexChanged" />
             </div>
             <asp:ImageButton ID="imgEntrar" runat="server" AlternateText="Entrar" ToolTip="Entrar" CssClass="boton" OnClick="imgEntrar_Click" />
         </div>

@@ -79,6 +79,12 @@ namespace WMS_m
                             Session.Add("AliasCuenta", loDatosCuenta.Tables[0].Rows[0]["Pem_Alias"].ToString().Trim());
                             Session["sBase"] = loDatosCuenta.Tables[0].Rows[0]["Pem_RazonSocial"].ToString().Trim();
                             Session["sEntidad"] = loDatosCuenta.Tables[0].Rows[0]["ID_PersonaEntidad"].ToString().Trim();
+
+                            clsMELVIFEN_Cat_Roll loRoll = new clsMELVIFEN_Cat_Roll();
+                            loRoll.BasedeDatos = BasedeDatos.Trim();
+                            loRoll.ID_PersonaEntidad = int.Parse(Session["sEntidad"].ToString());
+                            ddl_ID_Roll.DataSource = loRoll.CargaRollGlobal();
+                            ddl_ID_Roll.DataBind();
                         }
                         else
                         {
@@ -269,7 +275,11 @@ namespace WMS_m
 
         protected void ddl_ID_Roll_SelectedIndexChanged(object sender, EventArgs e)
         {
-            CargaRoll(Session["sBase"].ToString().Trim());
+            // Sin sesion todavia, elegir el rol inicia la sesion con el usuario capturado y ese rol
+            if (Session["ID_Persona"].ToString().Trim().Length == 0)
+                imgEntrar_Click(sender, null);
+            else
+                CargaRoll(Session["sBase"].ToString().Trim());
         }
     }
 }

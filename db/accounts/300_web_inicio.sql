@@ -183,12 +183,16 @@ BEGIN
 END //
 DELIMITER ;
 
--- Seed: a role and a user for the account: user demo, password demo.
-INSERT IGNORE INTO MELVIFEN_Roll (ID_Roll, Rol_Nombre, Rol_Nombre_EN_US) VALUES (1, 'Administrador', 'Administrator');
+-- Seed: the account's roles 1 and 5 (the sign-in's role list, sp_MELVIFEN_RollConsultaGlobal, lists the
+-- roles of the account's first ID_PersonaEntidad) and a user holding both: user demo, password demo.
+INSERT IGNORE INTO MELVIFEN_Roll (ID_Roll, Rol_Nombre, Rol_Nombre_EN_US) VALUES (1, 'Administrador', 'Administrator'), (5, 'Supervisor', 'Supervisor');
+UPDATE MELVIFEN_Roll SET ID_PersonaEntidad = (SELECT MIN(pe.ID_PersonaEntidad) FROM FH_ADS.MELVIFEN_PersonaEntidad pe WHERE pe.Pem_BaseDatos = DATABASE())
+WHERE ID_Roll IN (1, 5);
 INSERT INTO MELVIFEN_Persona (Per_Nombre, Per_Alias, Per_Contrasena, ID_Permiso, ID_Roll)
 SELECT 'Usuario demo', 'demo', 'demo', 1, 1 FROM DUAL
 WHERE NOT EXISTS (SELECT 1 FROM MELVIFEN_Persona p WHERE p.Per_Alias = 'demo');
 INSERT IGNORE INTO MELVIFEN_PersonaRoll (ID_Persona, ID_PersonaEntidad, ID_Roll)
-SELECT p.ID_Persona, pe.ID_PersonaEntidad, 1
+SELECT p.ID_Persona, pe.ID_PersonaEntidad, r.ID_Roll
 FROM MELVIFEN_Persona p JOIN FH_ADS.MELVIFEN_PersonaEntidad pe ON pe.Pem_BaseDatos = DATABASE()
+JOIN MELVIFEN_Roll r ON r.ID_Roll IN (1, 5)
 WHERE p.Per_Alias = 'demo';
