@@ -142,6 +142,10 @@ start_web() {
   mkdir -p "$RUN/www" "$RUN/nginx-tmp"
   ln -sfn "$ROOT/004_WMSm" "$RUN/www/wms"
   ln -sfn "$ROOT/002_part" "$RUN/www/ws"
+  # jQuery and Bootstrap: Debian's libjs-jquery and libjs-bootstrap4, served by the app as lib/ (git-ignored);
+  # copied, not linked: Mono serves a linked file with the length of the link
+  mkdir -p 004_WMSm/lib
+  cp -rL /usr/share/javascript/jquery /usr/share/javascript/bootstrap4 004_WMSm/lib/
   if port_open $FCGI_PORT; then
     log "fastcgi-mono-server4 already answers on $HOST:$FCGI_PORT"
   else

@@ -5,7 +5,10 @@
     <meta charset="utf-8" />
     <meta name="viewport" content="width=device-width, initial-scale=1" />
     <title>WMS - Iniciar sesión</title>
+    <link href="lib/bootstrap4/css/bootstrap.min.css" rel="stylesheet" />
     <link href="css/wms.css" rel="stylesheet" />
+    <script src="lib/jquery/jquery.min.js"></script>
+    <script src="lib/bootstrap4/js/bootstrap.min.js"></script>
     <script src="js/wms.js"></script>
 </head>
 <body>

@@ -82,7 +82,7 @@
         <asp:ImageButton ID="imgDetalleDeProductoKit" runat="server" AlternateText="Detalle De Producto Kit" ToolTip="Detalle De Producto Kit" CssClass="boton" OnClick="imgDetalleDeProductoKit_Click" />
         <asp:ImageButton ID="imgProductoElimina" runat="server" AlternateText="Producto Elimina" ToolTip="Producto Elimina" CssClass="boton" OnClick="imgProductoElimina_Click" />
     </div>
-    <div id="modDetalleMasivo" class="modal">
+    <div id="modDetalleMasivo" class="modal" tabindex="-1"><div class="modal-dialog modal-lg"><div class="modal-content modal-body">
         <span class="campo"><label>Filtro</label> <input type="text" id="txtFiltro" runat="server" /></span>
         <input type="hidden" id="txtID_Producto_Seleccionado" runat="server" />
         <asp:DataGrid ID="grdDetalleMasivo" runat="server">
@@ -97,18 +97,18 @@
         </div>
         <asp:ImageButton ID="imgGuardaDetalleMasivo" runat="server" AlternateText="Guarda Detalle Masivo" ToolTip="Guarda Detalle Masivo" CssClass="boton" OnClick="imgGuardaDetalleMasivo_Click" />
         <button type="button" data-dismiss="modal" class="boton">Cerrar</button>
-    </div>
-    <div id="modDisponibleValidaCeroPor" class="modal">
+    </div></div></div>
+    <div id="modDisponibleValidaCeroPor" class="modal" tabindex="-1"><div class="modal-dialog modal-lg"><div class="modal-content modal-body">
         <p>No hay disponible para ningún producto de la orden.</p>
         <button type="button" data-dismiss="modal" class="boton">Cerrar</button>
-    </div>
-    <div id="modDisponibleValida" class="modal">
+    </div></div></div>
+    <div id="modDisponibleValida" class="modal" tabindex="-1"><div class="modal-dialog modal-lg"><div class="modal-content modal-body">
         <p>Productos sin disponible suficiente:</p>
         <asp:DataGrid ID="grdDisponibleValida" runat="server" />
         <asp:ImageButton ID="imgEnviarConDisponibleParcial" runat="server" AlternateText="Enviar Con Disponible Parcial" ToolTip="Enviar Con Disponible Parcial" CssClass="boton" OnClick="imgEnviarConDisponibleParcial_Click" />
         <button type="button" data-dismiss="modal" class="boton">Cerrar</button>
-    </div>
-    <div id="modFavorito" class="modal">
+    </div></div></div>
+    <div id="modFavorito" class="modal" tabindex="-1"><div class="modal-dialog modal-lg"><div class="modal-content modal-body">
         <asp:DataGrid ID="grdFavorito" runat="server">
             <Columns>
                 <asp:TemplateColumn HeaderText="Favorito">
@@ -121,7 +121,7 @@
         </asp:DataGrid>
         <asp:ImageButton ID="imgGuardaFavorito" runat="server" AlternateText="Guarda Favorito" ToolTip="Guarda Favorito" CssClass="boton" OnClick="imgGuardaFavorito_Click" />
         <button type="button" data-dismiss="modal" class="boton">Cerrar</button>
-    </div>
+    </div></div></div>
     <script>
         /* Called by the page's registered scripts. */
         function validaDatosReferenciaBoton() { }

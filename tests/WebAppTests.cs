@@ -103,6 +103,26 @@ public class WebAppTests
     }
 
     [Fact]
+    public void SignIn_takes_the_picked_role_and_the_pages_load_jquery_and_bootstrap_served_by_the_app()
+    {
+        string alias = TestDb.Unique("web");
+        int user = NewUser("FH_RENVEVEL", alias, "clave6");
+        TestDb.Query("FH_RENVEVEL", "INSERT IGNORE INTO MELVIFEN_PersonaRoll (ID_Persona, ID_PersonaEntidad, ID_Roll) SELECT ID_Persona, ID_PersonaEntidad, 5 FROM MELVIFEN_PersonaRoll WHERE ID_Persona = @p0", user);
+
+        var b = new Browser().Get("MELVIFEN_InicioSesionEs.aspx?Per=FH_RENVEVEL");
+        Assert.Matches("<option[^>]*value=\"5\">Supervisor</option>", b.Body);
+        b.Post("imgEntrar", "txtAlias", alias, "txtPassword", "clave6", "ddl_ID_Roll", "5");
+        Assert.Contains("/wms/" + Home + "?Usuario=" + alias, b.Location);
+        string home = b.Get(b.Location).Body;
+        Assert.Contains("(Supervisor)", home);
+        foreach (var js in new[] { "lib/jquery/jquery.min.js", "lib/bootstrap4/js/bootstrap.min.js" })
+        {
+            Assert.Contains("<script src=\"" + js + "\">", home);
+            Assert.Equal(HttpStatusCode.OK, b.Get(js).Status);
+        }
+    }
+
+    [Fact]
     public void Master_sends_an_unsigned_visitor_to_sign_in_signs_in_from_a_deep_link_and_signs_out()
     {
         string alias = TestDb.Unique("web");
