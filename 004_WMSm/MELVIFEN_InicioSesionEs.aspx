@@ -5,7 +5,10 @@
     <meta charset="utf-8" />
     <meta name="viewport" content="width=device-width, initial-scale=1" />
     <title>WMS - Iniciar sesión</title>
+    <link href="lib/bootstrap4/css/bootstrap.min.css" rel="stylesheet" />
     <link href="css/wms.css" rel="stylesheet" />
+    <script src="lib/jquery/jquery.min.js"></script>
+    <script src="lib/bootstrap4/js/bootstrap.min.js"></script>
     <script src="js/wms.js"></script>
 </head>
 <body>
@@ -19,7 +22,7 @@
             <input type="password" id="txtPassword" runat="server" autocomplete="current-password" />
             <div id="divRol" runat="server">
                 <label>Rol</label>
-                <asp:DropDownList ID="ddl_ID_Roll" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddl_ID_Roll_SelectedIndexChanged" />
+                <asp:DropDownList ID="ddl_ID_Roll" runat="server" AutoPostBack="true" DataTextField="Rol_Nombre" DataValueField="ID_Roll" OnSelectedIndexChanged="ddl_ID_Roll_SelectedIndexChanged" />
             </div>
             <asp:ImageButton ID="imgEntrar" runat="server" AlternateText="Entrar" ToolTip="Entrar" CssClass="boton" OnClick="imgEntrar_Click" />
         </div>
