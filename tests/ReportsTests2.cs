@@ -13,7 +13,7 @@ using Xunit;
 [Collection("web session")]
 public class ReportsTests2
 {
-    static readonly string Root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../.."));
+    internal static readonly string Root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../.."));
     static readonly string Layouts = Root + "/004_WMSm/informes/Layouts";
 
     static string[] Request(Wms_Classes.clsFHL_Informes rpt, string sBase = "FH_RENVEVEL")

@@ -84,6 +84,31 @@ public class WebServiceTests
         Assert.Equal(0, TestDb.Query(Db, "SELECT ID_OrdenSalida FROM FHL_OrdenSalida WHERE Osa_Referencia = @p0", referencia).Rows.Count);
     }
 
+    /// <summary>The name the web service gave the JSON file of the order of a reference (FHL_Wst_Entrante).</summary>
+    static string JsonArchivo(string referencia) => (string)TestDb.Query(Db, "SELECT Wst_Json_ArchivoNombre FROM FHL_Wst_Entrante WHERE Wst_Json LIKE @p0", "%" + referencia + "%").Rows[0][0];
+
+    [Fact]
+    public void Wst_02_writes_its_steps_to_the_daily_log_beside_its_assembly()
+    {
+        string referencia = TestDb.Unique("REF");
+        Call("FHL_Wst_02", "UUID", NewUuid(), "JsonWst_02", Order(referencia, "P-0001", "P-0002"));
+        var hoy = System.DateTime.Today;
+        string log = System.IO.File.ReadAllText(ReportsTests2.Root + "/002_part/bin/log_" + hoy.Year + "_" + hoy.Month + "_" + hoy.Day + ".txt");
+        Assert.Contains(" | GUARDA PROCESO Json_EscribeEnDisco ", log);
+        Assert.Contains(JsonArchivo(referencia), log);
+    }
+
+    [Fact]
+    public void Wst_02_keeps_the_json_file_of_each_of_two_orders_sent_in_the_same_second()
+    {
+        string uno = TestDb.Unique("REF"), dos = TestDb.Unique("REF"), uuid = NewUuid();
+        Call("FHL_Wst_02", "UUID", uuid, "JsonWst_02", Order(uno, "P-0001", "P-0002"));
+        Call("FHL_Wst_02", "UUID", uuid, "JsonWst_02", Order(dos, "P-0001", "P-0002"));
+        // off Windows the code's "<app>\JSON_Entrante\...\<name>" is one file name beside the application's folder
+        foreach (string referencia in new[] { uno, dos })
+            Assert.Contains(referencia, System.IO.File.ReadAllText(System.Linq.Enumerable.Single(System.IO.Directory.GetFiles(ReportsTests2.Root, "*" + JsonArchivo(referencia)))));
+    }
+
     [Fact]
     public void Wst_03_answers_the_status_of_the_order_of_a_reference()
     {

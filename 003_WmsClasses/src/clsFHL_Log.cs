@@ -12,7 +12,7 @@ public class clsFHL_Log
 	{
 		try
 		{
-			string directoryName = new Uri( Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase)).LocalPath; ;
+			string directoryName = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath);
 			if (!Directory.Exists(directoryName)) { Directory.CreateDirectory(directoryName); }
 
 			// Month and day are not zero-padded, so 5 March 2024 gives "log_2024_3_5.txt".

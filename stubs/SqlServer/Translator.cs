@@ -6,7 +6,7 @@
 //   proc 'v', 1   (first statement)           -> CALL proc('v', 1)
 //   SET ARITHABORT|NOCOUNT|DATEFORMAT ...     -> dropped
 //   DECLARE @x type [= v], ...                -> SET @x = v|NULL (MariaDB user variables)
-//   GETDATE() -> NOW(), ISNULL( -> IFNULL(, SELECT TOP n ... -> ... LIMIT n, WITH (NOLOCK) -> dropped,
+//   GETDATE() -> NOW(3) (milliseconds kept), ISNULL( -> IFNULL(, SELECT TOP n ... -> ... LIMIT n, WITH (NOLOCK) -> dropped,
 //   [name] -> `name`, db..obj / db.dbo.obj / dbo.obj -> db.obj / obj, N'...' -> '...'
 //   a + b where a or b is text (a string literal or a text function's call) -> CONCAT(a, b)
 using System;
@@ -311,7 +311,7 @@ static class Translator
                 continue;
             }
             bool call = n1 < t.Count && t[n1].IsPunct("(");
-            if (call && x.IsWord("GETDATE")) x = new Token(Tk.Word, "NOW");
+            if (call && x.IsWord("GETDATE")) { o.AddRange(new[] { new Token(Tk.Word, "NOW"), t[n1], new Token(Tk.Word, "3") }); i = n1; continue; }
             else if (call && x.IsWord("ISNULL")) x = new Token(Tk.Word, "IFNULL");
             // db..obj -> db.obj ; [db.]dbo.obj -> [db.]obj
             if (x.IsPunct(".") && o.Count > 0 && o[^1].IsPunct(".")) continue;
