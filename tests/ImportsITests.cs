@@ -537,8 +537,8 @@ public class ImportsITests
         Assert.Equal(0, Lineas(Prirorix, falta));
     }
 
-    /// <summary>SYNONIX (Wms.Classes): fixed-width kit lines, one component a line; the kit makes the order. The log is the
-    /// text file C:\tmp\log_&lt;file&gt; (the file's lines, then comments).</summary>
+    /// <summary>SYNONIX (Wms.Classes): fixed-width kit lines, one component a line; the kit makes the order, each line takes its
+    /// component's units. The log is the text file C:\tmp\log_&lt;file&gt; (the file's lines, then comments).</summary>
     [Fact]
     public void Synonix_ImportsTwoLines_RefusesBlankKitAndRepeatedFile()
     {
@@ -549,8 +549,8 @@ public class ImportsITests
             TestDb.Query(Synonix, "INSERT INTO FHL_Producto (Prd_ClaveProducto) VALUES (@p0)", clave);
             return clave;
         };
-        Func<string, string> linea = kit => Linea(160, 0, "20/12/2026", 10, kit, 19, "Kit escolar", 69, "REFKIT", 78, "     2", 84, "     1",
-            90, producto(), 99, "Cuaderno", 149, "01", 151, "  3", 154, "     1");
+        Func<string, string, string> linea = (kit, unidades) => Linea(160, 0, "20/12/2026", 10, kit, 19, "Kit escolar", 69, "REFKIT", 78, "     2", 84, "     1",
+            90, producto(), 99, "Cuaderno", 149, "01", 151, unidades, 154, "     1");
         Func<string, byte[], bool> importa = (name, content) =>
         {
             var fu = Post(name, content);
@@ -558,16 +558,17 @@ public class ImportsITests
         };
         Func<string, string> log = name => File.ReadAllText("C:\\tmp\\log_" + name);
         string kit = TestDb.Unique("K"), archivo = kit + ".txt";
-        byte[] ok = Texto(linea(kit), linea(kit));
+        byte[] ok = Texto(linea(kit, "  3"), linea(kit, "  5"));
 
         Assert.True(importa(archivo, ok));
         Assert.Contains("Se generaron las Salidas", log(archivo));
-        Assert.Equal(2, Lineas(Synonix, kit));
+        Assert.Equal(new[] { 3m, 5m }, TestDb.Query(Synonix, "SELECT d.Osd_Cantidad FROM FHL_OrdenSalidaDetalle d JOIN FHL_OrdenSalida o " +
+            "ON o.ID_OrdenSalida = d.ID_OrdenSalida WHERE o.Osa_Referencia = @p0 ORDER BY d.ID_OrdenSalidaDetalle", kit).Rows.Cast<System.Data.DataRow>().Select(r => (decimal)r[0]));
         Assert.False(importa(archivo, ok));
         Assert.Contains("Anteriormente ya fue procesado este archivo", log(archivo));
 
         string sinKit = TestDb.Unique("K") + ".txt";
-        importa(sinKit, Texto(linea("")));
+        importa(sinKit, Texto(linea("", "  3")));
         Assert.Contains("No se Procesaron los Datos", log(sinKit));
         Assert.Contains("No se Realizaron la salidas", log(sinKit));
         Assert.Equal(0, TestDb.Query(Synonix, "SELECT 1 FROM MELVIFEN_ImportacionSal WHERE ImpSal_Archivo = @p0", sinKit).Rows.Count);

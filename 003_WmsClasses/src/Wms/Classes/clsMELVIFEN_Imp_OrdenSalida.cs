@@ -410,8 +410,8 @@ namespace Wms.Classes
 
                             strTotalKit = Convert.ToInt32(strTotalKit).ToString();
                             strPeso_tarifa_Kit = Convert.ToInt32(strPeso_tarifa_Kit).ToString();
-                            strUnidadComponent = Convert.ToInt32(strTotalKit).ToString();
-                            strPeso_tarifa_componen = Convert.ToInt32(strTotalKit).ToString();
+                            strUnidadComponent = Convert.ToInt32(strUnidadComponent).ToString();
+                            strPeso_tarifa_componen = Convert.ToInt32(strPeso_tarifa_componen).ToString();
                             }
                             else
                             {
