@@ -345,13 +345,14 @@ public class ImportsIITests
         };
         var cab = F("Ticket", "OS", "TIPO DE SERVICIO", "CAC (SERÍA CON CLAVE)", "ESTATUS", "Incidencia por clave", "OPERADOR", "CONTACTO", "Fecha", "Notas");
         string ticket = TestDb.Unique("T"), archivo = ticket + ".xls";
-        byte[] ok = Hoja(1, cab, F(ticket, "OS1", "RECOLECCION", "CAC1", "RECOLECTADO", null, "7", "Ana"),
+        byte[] ok = Hoja(1, cab, F(ticket, "OS1", "RECOLECCION", "CAC1", "RECOLECTADO", null, "7", "Ana", null, "Frágil"),
                                  F(ticket, "OS2", "RECOLECCION", "CAC1", "NO RECOLECTADO", "5", "7", "Luis"));
 
         Assert.True(importa(archivo, ok), Volcado("c:\\tmp\\log_" + archivo));
         Assert.Equal("Se cargo el archivo.", Celda("c:\\tmp\\log_" + archivo, 1, 12));
         Assert.Equal("Datos Guardados", Celda("c:\\tmp\\log_" + archivo, 3, 12));
         Assert.Equal(21, Cuenta(Db, "SELECT SUM(ID_Incidencia) FROM MELVIFEN_OrdenServicioDetalle WHERE Osd_Ticket = @p0", ticket));
+        Assert.Equal("Frágil", TestDb.Query(Db, "SELECT Osd_Notas FROM MELVIFEN_OrdenServicioDetalle WHERE Osd_Ticket = @p0 AND Osd_OS = 'OS1'", ticket).Rows[0][0]);
 
         string mala = TestDb.Unique("T");
         Assert.False(importa(mala + ".xls", Hoja(1, cab, F(mala, null, "RECOLECCION", "CAC1", "RECOLECTADO", null, "7", "Ana"))));

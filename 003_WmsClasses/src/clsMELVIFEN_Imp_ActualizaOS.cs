@@ -238,6 +238,8 @@ public class clsMELVIFEN_Imp_ActualizaOS
                     {
                         Contacto = flxlEmpaque1.GetCellValue(iRen, 8).ToString();
                     }
+                    //Notas
+                    if (flxlEmpaque1.GetCellValue(iRen, 10) != null) { Notas = flxlEmpaque1.GetCellValue(iRen, 10).ToString(); }
 
                     
 
