@@ -137,8 +137,19 @@ start_ftp() {
   wait_port $FTP_PORT "FTP server" ftp
 }
 
+# --- the fixed Crystal layouts (conf/Web_FHL_Plantillas): the code opens C:\Web_FHL_Plantillas\<name>.rpt, off Windows
+#     a plain file of that name in the working folder: the web server's (.run/) and the tests' (their output folder)
+put_layouts() {
+  local d f
+  for d in "$RUN" tests/bin/Release/net48; do
+    mkdir -p "$d"
+    for f in conf/Web_FHL_Plantillas/*.rpt; do cp "$f" "$d/C:\\Web_FHL_Plantillas\\${f##*/}"; done
+  done
+}
+
 # --- fastcgi-mono-server4 + nginx ------------------------------------------------------------
 start_web() {
+  put_layouts
   mkdir -p "$RUN/www" "$RUN/nginx-tmp"
   ln -sfn "$ROOT/004_WMSm" "$RUN/www/wms"
   ln -sfn "$ROOT/002_part" "$RUN/www/ws"

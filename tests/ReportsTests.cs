@@ -74,10 +74,13 @@ public class ReportsTests
         Assert.Contains("Logon: server=127.0.0.1 database=FH_RENVEVEL user=wms", pdf);
     }
 
+    /// <summary>The web application's folder, whose informes\&lt;account&gt; hold the account layouts (a page passes Server.MapPath("")).
+    /// The fixed C:\Web_FHL_Plantillas\ layouts are put in the working folder by run.sh.</summary>
+    static readonly string App = ReportsTests2.Root + "/004_WMSm";
+
     [Fact]
     public void ImprimeOrdenDistribucion_writes_one_file_per_ticket_each_selecting_its_ticket()
     {
-        Rpt(@"C:\Web_FHL_Plantillas\FillOfLandingRenvevel.rpt");
         string a = TestDb.Unique("D"), b = TestDb.Unique("D");
         Assert.True(Impresion(a + "," + b).ImprimeOrdenDistribucion());
         foreach (string t in new[] { a, b })
@@ -91,7 +94,6 @@ public class ReportsTests
     [Fact]
     public void ImprimePackingList_prints_to_the_named_printer_and_exports_one_file_per_ticket()
     {
-        Rpt(@"C:\Web_FHL_Plantillas\PackingList.rpt");
         string t = TestDb.Unique("P"), printer = TestDb.Unique("Printer");
         var one = Impresion(t, t);
         one.TipoArchivo = ExportFormatType.NoFormat;
@@ -107,10 +109,9 @@ public class ReportsTests
     [Fact]
     public void ImprimeCartaPorte_logs_tables_on_to_the_account_and_sets_the_subreport_manifest()
     {
-        string map = Dir + TestDb.Unique("app"), m = TestDb.Unique("9");
-        Rpt(map + @"\Informes\FH_TALRANO\CartaPorteManifiesto.rpt", "subreport: ShipMentSummary");
+        string m = TestDb.Unique("9");
         var imp = Impresion(m, m);
-        Assert.True(imp.ImprimeCartaPorte("FH_TALRANO", map));
+        Assert.True(imp.ImprimeCartaPorte("FH_TALRANO", App));
         string pdf = Pdf(imp.NombreArchivo);
         Assert.StartsWith(Dir + "CartaPorteManifiesto_" + m + "_", imp.NombreArchivo);
         Assert.Contains("Table CartaPorteManifiesto: server=127.0.0.1 database=FH_TALRANO user=wms", pdf);
@@ -122,21 +123,26 @@ public class ReportsTests
     public void ImprimeManifiesto_loads_the_account_bill_of_lading_and_selects_the_manifest()
     {
         string m = TestDb.Unique("7");
-        Rpt(@"C:\Web_FHL_Plantillas\Master_BillOfLadingRenvevel.rpt");
         var imp = Impresion(m, m);
-        Assert.True(imp.ImprimeManifiesto("FH_RENVEVEL", Dir));
+        Assert.True(imp.ImprimeManifiesto("FH_RENVEVEL", App));
         string pdf = Pdf(imp.NombreArchivo);
         Assert.Contains(@"Report: C:\Web_FHL_Plantillas\Master_BillOfLadingRenvevel.rpt", pdf);
         Assert.Contains("Selection: {FHL_Manifiesto.ID_Manifiesto}=ToNumber('" + m + "')", pdf);
+        // the other accounts: their own bill of lading; FH_DISTRIBUCION (as FH_ZENSATEC): the manifest
+        foreach (string[] cuenta in new[] { new[] { "FH_TALRANO", "BillOfLadingGalrolor" }, new[] { "FH_DISTRIBUCION", "Manifiesto" } })
+        {
+            imp = Impresion(m, m);
+            Assert.True(imp.ImprimeManifiesto(cuenta[0], App));
+            Assert.Contains("Report: " + App + "/informes/" + cuenta[0] + "/" + cuenta[1] + ".rpt", Pdf(imp.NombreArchivo));
+        }
     }
 
     [Fact]
     public void ImprimeCertificadoAnalisisMaquila_exports_the_certificate_with_its_parameters()
     {
-        string map = Dir + TestDb.Unique("app"), m = TestDb.Unique("C");
-        Rpt(map + @"\Informes\FH_TALRANO\CertificadoAnalisis FENRADEX Maquila.rpt");
+        string m = TestDb.Unique("C");
         var imp = Impresion(m, m);
-        Assert.True(imp.ImprimeCertificadoAnalisisMaquila("FH_TALRANO", map));
+        Assert.True(imp.ImprimeCertificadoAnalisisMaquila("FH_TALRANO", App));
         Assert.Contains("Parameter @ID_Incidencia = " + m, Pdf(imp.NombreArchivo));
     }
 

@@ -3,7 +3,9 @@
 // in it declare its tables and subreports, else it has one table named after the file), records the
 // logons, parameters, formulas and record selection it is given, and ExportToDisk writes them to the
 // named file (a one-page PDF for PortableDocFormat, plain text otherwise). PrintToPrinter appends the
-// same text to "<PrinterName>.printed.txt" in the working folder.
+// same text to "<PrinterName>.printed.txt" in the working folder. Off Windows, a name that names no file is
+// looked for as Windows would find it, \ a separator and each part in any case (the code's "<app>\Informes\<account>\x.rpt"
+// is the app's informes/<account>/x.rpt).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -145,6 +147,7 @@ namespace CrystalDecisions.CrystalReports.Engine
 
         public void Load(string filename)
         {
+            if (!File.Exists(filename) && Path.DirectorySeparatorChar != '\\') filename = ComoEnWindows(filename);
             if (!File.Exists(filename)) throw new LoadSaveReportException("Load report failed: " + filename);
             fileName = filename;
             Name = Path.GetFileNameWithoutExtension(filename.Replace('\\', '/'));
@@ -157,6 +160,20 @@ namespace CrystalDecisions.CrystalReports.Engine
             }
             if (Database.Tables.Count == 0) Database.Tables.Add(new Table { Name = Name });
             ReportDefinition.Sections.Add(section);
+        }
+
+        static string ComoEnWindows(string filename)
+        {
+            string path = filename.StartsWith("/") ? "/" : "";
+            foreach (string part in filename.Split(new[] { '/', '\\' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string next = Path.Combine(path, part), dir = path.Length == 0 ? "." : path;
+                if (!File.Exists(next) && !Directory.Exists(next) && Directory.Exists(dir))
+                    foreach (string e in Directory.GetFileSystemEntries(dir))
+                        if (string.Equals(Path.GetFileName(e), part, StringComparison.OrdinalIgnoreCase)) next = e;
+                path = next;
+            }
+            return path;
         }
 
         internal ReportDocument Subreport(string name)
