@@ -23,6 +23,7 @@ public class clsMELVIFEN_Wst_43 : clsMELVIFEN_ClaseBase_Wst
         #region CONSTRUCTOR
                public clsMELVIFEN_Wst_43(string _BaseDeDatos) : base(_BaseDeDatos)
                 {
+            BasedeDatos = _BaseDeDatos;
             ID_Json_Tipo = 1;
             ID_Estatus = 1;
                     
@@ -46,7 +47,7 @@ public class clsMELVIFEN_Wst_43 : clsMELVIFEN_ClaseBase_Wst
                 StringBuilder jsonPart1 = new StringBuilder();
                 if (string.IsNullOrEmpty(dr["Prd_EAN"].ToString()))
                 {           
-                    break;
+                    continue;
                 }
                 else
                 {

@@ -235,7 +235,7 @@ DELIMITER ;
 
 -- The products of one ticket with their stock (Prd_EAN, Disponible = stock on hand, FHL_Inventario):
 -- tipo '0' = an inbound order's ticket (FHL_OrdenEntradaDetalle), else an outbound order's
--- (FHL_OrdenSalidaDetalle). Products without EAN are left out (the caller stops at an empty EAN).
+-- (FHL_OrdenSalidaDetalle). Products without EAN are left out.
 DROP PROCEDURE IF EXISTS sp_MELVIFEN_Wst_Consulta_Stock;
 DELIMITER //
 CREATE PROCEDURE sp_MELVIFEN_Wst_Consulta_Stock(IN tipo VARCHAR(10), IN incidencia VARCHAR(30))
