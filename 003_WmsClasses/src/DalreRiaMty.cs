@@ -136,13 +136,13 @@ public class clsFHL_Cat_PersonaEntidad : clsFHL_ClaseBase
 
         Parametros = Parametros + (ID_Estatus <= 0 ? "" : "@ID_Estatus = " + ID_Estatus.ToString().Trim() + ", ");
 
-        Parametros = Parametros + (Pem_RazonSocial.Trim() == "" ? "" : "@Pem_RazonSocial = '" + EscapaComillas(Pem_RazonSocial.ToString().Trim()) + "', ");
+        Parametros = Parametros + (Pem_RazonSocial == null || Pem_RazonSocial.Trim() == "" ? "" : "@Pem_RazonSocial = '" + EscapaComillas(Pem_RazonSocial.ToString().Trim()) + "', ");
 
-        Parametros = Parametros + (Pem_RFC.Trim() == "" ? "" : "@Pem_RFC = '" + EscapaComillas(Pem_RFC.ToString().Trim()) + "', ");
+        Parametros = Parametros + (Pem_RFC == null || Pem_RFC.Trim() == "" ? "" : "@Pem_RFC = '" + EscapaComillas(Pem_RFC.ToString().Trim()) + "', ");
 
-        Parametros = Parametros + (Pem_Direccion.Trim() == "" ? "" : "@Pem_Direccion = '" + EscapaComillas(Pem_Direccion.ToString().Trim()) + "', ");
+        Parametros = Parametros + (Pem_Direccion == null || Pem_Direccion.Trim() == "" ? "" : "@Pem_Direccion = '" + EscapaComillas(Pem_Direccion.ToString().Trim()) + "', ");
 
-        Parametros = Parametros + (Pem_Alias.Trim() == "" ? "" : "@Pem_Alias = '" + EscapaComillas(Pem_Alias.ToString().Trim()) + "', ");
+        Parametros = Parametros + (Pem_Alias == null || Pem_Alias.Trim() == "" ? "" : "@Pem_Alias = '" + EscapaComillas(Pem_Alias.ToString().Trim()) + "', ");
 
         Parametros = Parametros + (ID_AxClienteContable == null || ID_AxClienteContable.Trim() == "" ? "" : "@ID_AxClienteContable = '" + EscapaComillas(ID_AxClienteContable.ToString().Trim()) + "', ");
 
@@ -300,7 +300,6 @@ public class clsFHL_Cat_PersonaEvento : clsFHL_ClaseBase
     public DataSet GuardaPersonaEvento()
     {
         BaseDeDatos = BasedeDatos;
-        BeginTransaction();
 
         Sentencia = "sp_FHL_PersonaEventoCabEdit " +
                     "@id_incidencia = '" + EscapaComillas(ID_Incidencia.ToString().Trim()) + "'" +
@@ -319,6 +318,8 @@ public class clsFHL_Cat_PersonaEvento : clsFHL_ClaseBase
                     ",@Id_Procedimiento = " + ID_Procedimiento.ToString().Trim() +
                     ",@Pev_periodo = '" + EscapaComillas(Pev_Periodo.ToString().Trim()) + "'" ;
 
+        BeginTransaction();
+
         try
         {
             ldsPersonaEvento = GeneraSet();
@@ -327,6 +328,7 @@ public class clsFHL_Cat_PersonaEvento : clsFHL_ClaseBase
         catch (Exception)
         {
             Rollback();
+            throw;
         }
         return ldsPersonaEvento;
     }
