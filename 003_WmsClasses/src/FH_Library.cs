@@ -322,7 +322,7 @@ public class clsFHL_Cat_Aduana
         loData.Sentencia += "@id_Aduana = -88888, ";
         
         loData.Sentencia += lStAdu_Nombre.Trim() == "" ? "" :   "@Descripcion = '" + lStAdu_Nombre.Trim().Replace("'", "''") + "', ";
-        loData.Sentencia += ClaveSeccion.Trim()  == "" ? ""  :  "@ClaveSeccion = '" + ClaveSeccion.Trim().Replace("'", "''")  + "', ";
+        loData.Sentencia += ClaveSeccion == null || ClaveSeccion.Trim()  == "" ? ""  :  "@ClaveSeccion = '" + ClaveSeccion.Trim().Replace("'", "''")  + "', ";
 
         loData.Sentencia = loData.Sentencia.Substring(0, loData.Sentencia.Length - 2);
 
@@ -464,7 +464,7 @@ public class clsFHL_Cat_Almacen
         loData.DataBase = BasedeDatos;
 
         loData.Sentencia = "sp_FHL_Almacen " + OptWeb.ToString() + "," + ID_Almacen.ToString() + "," + ID_AlmacenPadre.ToString();
-        loData.Sentencia += "," + ID_PersonaUsuario.ToString() + "," + ID_EntidadNegocio.ToString() + "," + ID_Estatus.ToString();
+        loData.Sentencia += "," + ID_PersonaUsuario.ToString() + ",'" + ID_EntidadNegocio.ToString().Trim().Replace("'", "''") + "'," + ID_Estatus.ToString();
         loData.Sentencia += ",'" + Alm_Descripcion.ToString().Trim().Replace("'", "''") + "','" + Alm_Clave.ToString().Replace("'", "''") + "'," + Alm_DiferenciaZonaHoraria.ToString();
 
         loData.GetData(ref ldsCatAlmacen);
