@@ -138,6 +138,7 @@ namespace FH_WMS
                         else
                         {
  
+                        ImpSal_Factura = ImpSal_ID_AlmacenLDD = ImpSal_Guia = ImpSal_Columna14 = ImpSal_Pais = ImpSal_Estado = ImpSal_DelegacionMunicipio = ImpSal_Colonia = ImpSal_CP = ImpSal_Calle = ImpSal_Numero = ImpSal_Telefono = ImpSal_Email = ImpSal_Contacto = ImpSal_Observaciones = ImpSal_PO = ImpSal_SalesOrder = ImpSal_Tarima = ImpSal_Lote = "";
                         if (xls.GetCellValue(i, 1 ) != null)
                         {
                             ImpSal_ProcedimientoAlmacen = xls.GetCellValue(i, 1).ToString();
@@ -429,6 +430,7 @@ namespace FH_WMS
                                 }
                                 transaccion.Rollback();
                                 cnx.Close();
+                                Proce = 1;
                                 xls.SetCellValue(1, ImpSal_LineaExcel, "No se Genero las Salidas");
                                 xls.Save("c:\\tmp\\log_" + fileName);
                                 Bitacora("Guardo Log: c:\\tmp\\log_" + fileName);
@@ -446,6 +448,7 @@ namespace FH_WMS
                         else
                         {
                             Bitacora("No se Genero orden de salida");
+                            Proce = 1;
                             xls.SetCellValue(1, ImpSal_LineaExcel, "No se generaron las salidas");
                             xls.Save("c:\\tmp\\log_" + fileName);
                             transaccion.Rollback();
@@ -474,7 +477,7 @@ namespace FH_WMS
                     return false;
                 }
             }
-            return true;
+            return fuLEnt.HasFile && Proce == 0;
         }
 
 
