@@ -367,6 +367,20 @@ public class ProcessesITests : IDisposable
     }
 
     [Fact]
+    public void Quality_return_grid_shows_the_return_whose_id_was_set_before_each_call()
+    {
+        var q = new clsMELVIFEN_Prc_Calidad { DataBase = Db, ID_PersonaUsuario = 1, Opt_Clave = TestDb.Unique("T") };
+        Assert.True(q.DevolucionInconformidadEnLineaGuarda(), q.MensajeDeRespuesta);
+        int a = Convert.ToInt32(q.Resultado.Tables[0].Rows[0]["ID_Calidad_DevolucionInconformidadEnLinea"]);
+        Assert.True(q.DevolucionInconformidadEnLineaGuarda(), q.MensajeDeRespuesta);
+        int b = Convert.ToInt32(q.Resultado.Tables[0].Rows[0]["ID_Calidad_DevolucionInconformidadEnLinea"]);
+        q.ID_Calidad_DevolucionInconformidadEnLinea = a;
+        q.DevolucionInconformidadEnLineaConsultaGrid();
+        q.ID_Calidad_DevolucionInconformidadEnLinea = b;
+        Assert.Equal(b, Convert.ToInt32(q.DevolucionInconformidadEnLineaConsultaGrid().Tables[0].Rows[0]["ID_Calidad_DevolucionInconformidadEnLinea"]));
+    }
+
+    [Fact]
     public void Dock_orders_are_saved_loaded_listed_an_outbound_ticket_detached_and_receiving_orders_without_receipt_found()
     {
         Sesion(Db);

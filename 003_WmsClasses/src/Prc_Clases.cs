@@ -21,6 +21,7 @@ using System.Data.SqlClient;
 public class clsMELVIFEN_Prc_Calidad
 {
     private DataAccess oData = new DataAccess();
+    private string sentenciaGenerada;
 
     /// <summary>Inicializa Clase</summary>
     public clsMELVIFEN_Prc_Calidad()
@@ -64,9 +65,13 @@ public class clsMELVIFEN_Prc_Calidad
         // A Sentencia that is only whitespace is ignored here because of Trim.
         // RegistroDefectosConsultaGrid does not trim, so there a whitespace-only statement would
         // be run.
-        if (Sentencia != null && Sentencia.Trim().Length > 0)
+        if (Sentencia != null && Sentencia.Trim().Length > 0 && Sentencia != sentenciaGenerada)
         {
             oData.Sentencia = Sentencia;
+        }
+        else
+        {
+            sentenciaGenerada = oData.Sentencia;
         }
         Sentencia = oData.Sentencia;
 
@@ -173,10 +178,14 @@ public class clsMELVIFEN_Prc_Calidad
             "@ID_Calidad_RegistroDefectos = " + (ID_Calidad_RegistroDefectos <= 0 ? "NULL" : ID_Calidad_RegistroDefectos.ToString()) +
             (ID_Calidad_RegistroDefectosTipo <= 0 ? "" : ",@ID_Calidad_RegistroDefectosTipo = " + ID_Calidad_RegistroDefectosTipo.ToString());
         // Unlike DevolucionInconformidadEnLineaConsultaGrid, there is no Trim here, so any
-        // non-empty Sentencia is used as the statement.
-        if (Sentencia != null && Sentencia.Length > 0)
+        // non-empty Sentencia set by the caller is used as the statement.
+        if (Sentencia != null && Sentencia.Length > 0 && Sentencia != sentenciaGenerada)
         {
             oData.Sentencia = Sentencia;
+        }
+        else
+        {
+            sentenciaGenerada = oData.Sentencia;
         }
         // Writes back the statement that actually ran, so the caller can reuse or inspect it.
         Sentencia = oData.Sentencia;
