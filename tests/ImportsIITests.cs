@@ -308,6 +308,16 @@ public class ImportsIITests
     }
 
     [Fact]
+    public void OrdenProduccion_ReportsALaterRowWithoutColumnA()
+    {
+        string referencia = TestDb.Unique("OP"), archivo = referencia + ".xls";
+        Func<string, object[]> fila = procedimiento => F(procedimiento, referencia, "01/12/2026", "05/12/2026", null, "obs", Producto(Db), "L1", "100", null, "4", "31/12/2027");
+        new clsMELVIFEN_Imp_OrdenProduccion().OrdenProducionBelnenor(Sube("fuLEnt", archivo, Hoja(1, F("Procedimiento"), fila("1"), fila(null))), Persona.ToString(), Db, "127.0.0.1");
+        Assert.Equal("Es necesario especificar procedimiento columna (A)", Celda("c:\\tmp\\log_" + archivo, 3, 14));
+        Assert.Equal(0, Cuenta(Db, "SELECT COUNT(*) FROM FHL_OrdenProduccion WHERE Opr_Referencia = @p0", referencia));
+    }
+
+    [Fact]
     public void OrdenReubicacion_MakesOneReceiptOfTwoSerials_RefusesMissingSerialAndRepeatedFile()
     {
         Func<string, byte[], bool> importa = (archivo, contenido) =>

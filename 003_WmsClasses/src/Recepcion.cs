@@ -20,6 +20,16 @@ public class clsMELVIFEN_Imp_OrdenProduccion
     {
     }
 
+    //Indica si la fila no tiene datos en las columnas A a L
+    private static bool FilaVacia(FlexCel.XlsAdapter.XlsFile xls, int fila)
+    {
+        for (int col = 1; col <= 12; col++)
+        {
+            if (xls.GetCellValue(fila, col) != null) return false;
+        }
+        return true;
+    }
+
     //Escapa comillas para valores que van entre comillas en la sentencia
     private static string SqlCadena(string valor)
     {
@@ -112,7 +122,7 @@ public class clsMELVIFEN_Imp_OrdenProduccion
                 {
                     errorencontrado = 0;
                     //SE VALIDAN DATOS APARTIR DE FILA 2
-                    if (xls.GetCellValue(n, 1) == null && xls.GetCellValue(n, 1) == null && n>2)
+                    if (FilaVacia(xls, n) && n>2)
                     {
                         if (fincicio == 10)
                         {
@@ -440,6 +450,11 @@ public class clsMELVIFEN_Imp_OrdenProduccion
                 return false;
             }
         }
+        else
+        {
+            sqlTran.Rollback();
+            tran.Close();
+        }
         return true;
     }
 
@@ -640,6 +655,7 @@ public class clsMELVIFEN_Imp_OrdenReubicacion
                     }
                     else
                     {
+                        fincicio = 0;
                         colexcel = 3;
                         if ((xls.GetCellValue(lineacant, colexcel)) != null)
                         {
@@ -829,6 +845,11 @@ public class clsMELVIFEN_Imp_OrdenReubicacion
                 xls.Save(@"c:\tmp\log_" + nombrefile);
                 return false;
             }
+        }
+        else
+        {
+            sqlTran.Rollback();
+            tran.Close();
         }
         return true;
     }
