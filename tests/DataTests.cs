@@ -26,6 +26,16 @@ public class DataTests
     }
 
     [Fact]
+    public void BeginTransaction_starts_again_on_the_same_object_after_a_commit()
+    {
+        var tx = new clsFHL_ClaseBase("FH_RENVEVEL");
+        Assert.True(tx.BeginTransaction());
+        Assert.True(tx.Commit());
+        Assert.True(tx.BeginTransaction());
+        Assert.True(tx.Rollback());
+    }
+
+    [Fact]
     public void BeginTransaction_then_Rollback_leaves_no_row_and_a_failing_statement_raises_SqlException()
     {
         var tx = new clsFHL_ClaseBase("FH_RENVEVEL");

@@ -118,6 +118,11 @@ public class clsFHL_ClaseBase : clsFHL_Bitacora_Base
 				this.oTran.Dispose();
 				this.oTran = null;
 
+				this.oConexion.Close();
+				this.oConexion.Dispose();
+				this.oConexion = null;
+				this.transaccionIniciada = false;
+
 				Respuesta = true;
 			}
 			catch (Exception xep)
@@ -539,7 +544,7 @@ public class clsFHL_ClaseBase : clsFHL_Bitacora_Base
 	}
 	protected void ParamAdd(string paramName, float value, bool requerido, bool permiteMenorIgualCero)
 	{
-		if (value > 0 || value <= 0 && permiteMenorIgualCero) this.ParamAddValue(paramName, value.ToString());
+		if (value > 0 || value <= 0 && permiteMenorIgualCero) this.ParamAddValue(paramName, value.ToString(CultureInfo.InvariantCulture));
 		else this.ParamAddNullValue(paramName);
 	}
 	protected void ParamAdd(string paramName, double value)
@@ -552,7 +557,7 @@ public class clsFHL_ClaseBase : clsFHL_Bitacora_Base
 	}
 	protected void ParamAdd(string paramName, double value, bool requerido, bool permiteMenorIgualCero)
 	{
-		if (value > 0 || value <= 0 && permiteMenorIgualCero) this.ParamAddValue(paramName, value.ToString());
+		if (value > 0 || value <= 0 && permiteMenorIgualCero) this.ParamAddValue(paramName, value.ToString(CultureInfo.InvariantCulture));
 		else this.ParamAddNullValue(paramName);
 	}
 	protected void ParamAdd(string paramName, int value)
