@@ -221,15 +221,14 @@ namespace Wms_Classes
             catch (System.Exception ex)
             {
                 ErrorAx = ex.Message;
+                // On failure the record is released here so that the COM reference is dropped;
+                // on success it is returned to the caller.
+                if ((venTableBuffer != null) && Marshal.IsComObject(venTableBuffer))
+                    Marshal.ReleaseComObject(venTableBuffer);
                 venTableBuffer = null;
             }
             finally
             {
-                // The record is released in finally so that the COM reference is dropped whether
-                // or not the call succeeded.
-                if ((venTableBuffer != null) && Marshal.IsComObject(venTableBuffer))
-                    Marshal.ReleaseComObject(venTableBuffer);
-                venTableBuffer = null;
                 DisposeAXConection(ref axConn);
             }
             return venTableBuffer;
@@ -984,9 +983,7 @@ namespace Wms_Classes
             {
                 if (axConn != null)
                 {
-                    // The method name string is passed to AX exactly as written, including its
-                    // spacing.
-                    sResp = (string)axConn.CallStaticClassMethod("DMS2AX", "DeleteCompGtosLines ", RecID, noValue, noValue, noValue, noValue, noValue);
+                    sResp = (string)axConn.CallStaticClassMethod("DMS2AX", "DeleteCompGtosLines", RecID, noValue, noValue, noValue, noValue, noValue);
                 }
             }
             catch (System.Exception ex)
@@ -1809,6 +1806,7 @@ namespace Wms_Classes
             {
                 company = empresa.Trim();
                 userName = "web";
+                usarServidorPruebas = conPruebas;
 
                 if (conPruebas) passwd = "<AX_TEST_PASSWORD>";
                 else passwd = "<AX_PROD_PASSWORD>";
