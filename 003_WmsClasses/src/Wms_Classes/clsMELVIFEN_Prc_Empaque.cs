@@ -122,7 +122,7 @@ namespace Wms_Classes
             loData.DataBase = BasedeDatos;
             // Extends the action-3 layout with detail id, product, quantity and processed flag.
             // Package number and box type are blanked.
-            loData.Sentencia = "sp_MELVIFEN_Empaque 9,'" + id_incidencia.Trim().Replace("'", "''") + "'," + ID_PersonaUsuario.ToString() + ",'',0," + ID_Estatus.ToString() + "," + id_OrdenSalidaDetalleEmpaque.ToString() + ",0," + id_OrdenSalidaDetalleEmpaqueDetalle.ToString() + "," + id_producto.ToString() + ",'" + cantidad.ToString() + "'," + id_procesado.ToString() + " ";
+            loData.Sentencia = "sp_MELVIFEN_Empaque 9,'" + id_incidencia.Trim().Replace("'", "''") + "'," + ID_PersonaUsuario.ToString() + ",'',0," + ID_Estatus.ToString() + "," + id_OrdenSalidaDetalleEmpaque.ToString() + ",0," + id_OrdenSalidaDetalleEmpaqueDetalle.ToString() + "," + id_producto.ToString() + ",'" + cantidad.ToString(System.Globalization.CultureInfo.InvariantCulture) + "'," + id_procesado.ToString() + " ";
             loData.GetData(ref lds_Empaque);
             return lds_Empaque;
         }
