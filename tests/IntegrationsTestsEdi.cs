@@ -114,4 +114,15 @@ public class IntegrationsTestsEdi
         var c = new Wms_Classes.clsMELVIFEN_Prc_Facturacion { DataBase = Db, Referencia = "", FechaInicio = DateTime.Today.AddDays(-1), FechaTermino = DateTime.Today.AddDays(1) };
         Assert.True(c.GeneraCalculo(), c.MensajeDeResultado);
     }
+
+    [Fact]
+    public void Facturacion_GuardaLaReferenciaTalCualTrasGenerarElCalculo()
+    {
+        string pv = TestDb.Unique("PV");
+        var f = new Wms_Classes.clsMELVIFEN_Prc_Facturacion { DataBase = Db, ConsecutivoPV = pv, NoInventario = "INV-1", ID_Departamento = 3, ID_Moneda = "USD", Referencia = "REF-1", ID_RecID = 5001,
+            FechaInicio = DateTime.Today.AddDays(-1), FechaTermino = DateTime.Today.AddDays(1) };
+        f.GeneraCalculo();
+        Assert.True(f.GuardaPedidoVenta(), f.MensajeDeResultado);
+        Assert.Equal("REF-1", TestDb.Query(Db, "SELECT Pvc_Referencia FROM MELVIFEN_PedidoVentaCab WHERE Pvc_ConsecutivoPV = @p0", pv).Rows[0][0]);
+    }
 }

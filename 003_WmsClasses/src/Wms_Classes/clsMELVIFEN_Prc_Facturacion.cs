@@ -93,10 +93,10 @@ namespace Wms_Classes
 
         public bool GeneraCalculo()
         {
-            // Overwrites Referencia with SQL text: "null" for blank, or the quoted and escaped
-            // value. A second call quotes it again, for example abc becomes 'abc' and then
-            // '''abc'''. A null Referencia throws here.
-            if (Referencia.Trim().Length == 0) Referencia = "null"; else Referencia = "'" + Referencia.Replace("'", "''") + "'";
+            // Builds SQL text from Referencia without changing the property: "null" for blank, or
+            // the quoted and escaped value. A null Referencia throws here.
+            string referenciaSql;
+            if (Referencia.Trim().Length == 0) referenciaSql = "null"; else referenciaSql = "'" + Referencia.Replace("'", "''") + "'";
 
 
             Sentencia = "EXEC sp_MELVIFEN_FacturacionEnvioCuentas @ID_Reporte = 1," +
@@ -104,7 +104,7 @@ namespace Wms_Classes
                 "@ID_PersonaRegistra = " + this.ID_PersonaUsuario.ToString() +
                 ",@FechaInicio = " + (this.FechaInicio == DateTime.MinValue ? "NULL" : "'" + this.FechaInicio.ToString("yyyyMMdd HH:mm:ss") + "'") +
                 ",@FechaTermino = " + (this.FechaTermino == DateTime.MinValue ? "NULL" : "'" + this.FechaTermino.ToString("yyyyMMdd HH:mm:ss") + "'") +
-                ",@ID_Estatus = NULL,@Referencia = " + Referencia.Trim();
+                ",@ID_Estatus = NULL,@Referencia = " + referenciaSql.Trim();
 
 
             return this.ExecConResultadoStd();
