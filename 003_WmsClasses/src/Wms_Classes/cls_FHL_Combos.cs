@@ -297,7 +297,7 @@ namespace Wms_Classes
             ddl.ClearSelection();
             if (System.Web.HttpContext.Current.Session["sBase"].ToString().Trim() != "FH_TELBEDOR")
             {
-                if (System.Web.HttpContext.Current.Session["sBase"].ToString().Trim() == "FH_ELVERIX")
+                if (System.Web.HttpContext.Current.Session["sBase"].ToString().Trim() == "FH_ELVERIX" || System.Web.HttpContext.Current.Session["sBase"].ToString().Trim() == "FH_PRIRORIX")
                 {
                     if (System.Web.HttpContext.Current.Session["sBase"].ToString().Trim() == "FH_PRIRORIX")
                         obj.ls_Busqueda = "prirorix Scientific Almacen";
@@ -470,11 +470,11 @@ namespace Wms_Classes
             clsMELVIFEN_Cat_Cliente obj = new clsMELVIFEN_Cat_Cliente();
             obj.BasedeDatos = System.Web.HttpContext.Current.Session["sBase"].ToString();
             obj.ls_Busqueda = strBuscado;
+            obj.ID_PersonaUsuario = int.Parse(System.Web.HttpContext.Current.Session["ID_persona"].ToString());
 
             var ds = obj.CargaCombo();
             ddl.DataValueField = "ID_EntidadNegocio";
             ddl.DataTextField = "Ene_RazonSocial";
-            obj.ID_PersonaUsuario = int.Parse(System.Web.HttpContext.Current.Session["ID_persona"].ToString());
             ddl.DataSource = ds;
             ddl.DataBind();
         }
