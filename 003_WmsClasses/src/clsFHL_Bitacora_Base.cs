@@ -7,6 +7,8 @@ public class clsFHL_Bitacora_Base
     public static string BaseDeDatosBitacora { get; set; }
     public static string bitacoraPath { get; set; }
     public static TipoProceso? TipoProcesoActual { get; set; }
+    [ThreadStatic]
+    private static bool reintentandoEscritura;
     public enum TipoProceso
     {
         WMS_Movil,
@@ -56,7 +58,18 @@ public class clsFHL_Bitacora_Base
         }
         catch (IOException) //si hay un error de sobreescritura, llamo nuevamente esta funcion.
         {
-            Escribe(sMensaje);
+            if (!reintentandoEscritura)
+            {
+                reintentandoEscritura = true;
+                try
+                {
+                    Escribe(sMensaje);
+                }
+                finally
+                {
+                    reintentandoEscritura = false;
+                }
+            }
         }
     }
     private static void esperaBitacoraSinBloqueo()
