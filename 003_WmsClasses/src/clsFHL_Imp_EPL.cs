@@ -98,6 +98,7 @@ public class clsFHL_Imp_EPL:clsFHL_ClaseBase
 
                         case "40":
                             
+                            line = line.PadRight(183);
                             ImpEpl_PO_LINE  = obtenerCadena(line , 2 , 5);
                             ImpEpl_SKU = obtenerCadena(line , 7 , 10);
                             ImpEpl_BOOKING = obtenerCadena(line , 177 , 6);
