@@ -152,6 +152,13 @@ public class ImportsIITests
         string mala = TestDb.Unique("SOC") + ".xls";
         Assert.False(importa(mala, Hoja(8, cab, F("T1", referencia, "D1", "Tienda", "mañana", "C1", Producto(elv), "E1", "5", "OC1"))));
         Assert.Equal("Se esperaba un valor de tipo fecha en la columna Fecha Entrega(5).", Celda("c:\\tmp\\log_" + mala, 9, 13));
+
+        // A server whose culture puts the month first reads the delivery date's serial number as well.
+        string us = TestDb.Unique("R");
+        var fuUs = Sube("fuFile", us + ".xls", Hoja(8, cab, F("T1", us, "D1", "Tienda", 46000, "C1", Producto(elv), "E1", "5", "OC1")));
+        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+        try { Assert.True(new clsFHL_Imp_OrdenSalidaNoOrdenCompra().OrdenSalidaNoOrdenCompra("", Persona, fuUs, fuUs.Page, elv, "127.0.0.1"), Volcado("c:\\tmp\\log_" + us + ".xls")); }
+        finally { System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("es-MX"); }
     }
 
     /// <summary>A row of <paramref name="columnas"/> cells with the given 1-based columns filled.</summary>

@@ -95,10 +95,18 @@ public class clsFHL_Imp_OrdenSalidaNoOrdenCompra : clsFHL_ClaseBase
                 xls.Save(carpetaGuardaArchivo + "log_" + fileName.Trim());
                 return false;
             }
-            fuFile.SaveAs(rutaGuardaArchivo);
+            try
+            {
+                fuFile.SaveAs(rutaGuardaArchivo);
 
-            xls = new XlsFile(true);
-            xls.Open(rutaGuardaArchivo);
+                xls = new XlsFile(true);
+                xls.Open(rutaGuardaArchivo);
+            }
+            catch
+            {
+                Rollback();
+                throw;
+            }
 
             string errorValidaColumnas;
             lineaCabecera = 8;
@@ -143,7 +151,7 @@ public class clsFHL_Imp_OrdenSalidaNoOrdenCompra : clsFHL_ClaseBase
             if (!blPoder)
             {
                 Rollback();
-                xls.Save(@"c:\tmp\log_" + fileName.Trim());
+                xls.Save(carpetaGuardaArchivo + "log_" + fileName.Trim());
                 return false;
             }
 
@@ -153,7 +161,7 @@ public class clsFHL_Imp_OrdenSalidaNoOrdenCompra : clsFHL_ClaseBase
                 Rollback();
                 escribeErroresPorLinea("ImpOrdSalNoOrdCo_LineaExcel", "ImpOrdSalNoOrdCo_Consumo", xls);
                 xls.SetCellValue(1, columnaEcribirError, MensajeDeResultado);
-                xls.Save(@"c:\tmp\log_" + fileName.Trim());
+                xls.Save(carpetaGuardaArchivo + "log_" + fileName.Trim());
                 return false;
             }
             else
@@ -161,7 +169,7 @@ public class clsFHL_Imp_OrdenSalidaNoOrdenCompra : clsFHL_ClaseBase
                 Commit();
                 escribeErroresPorLinea("ImpOrdSalNoOrdCo_LineaExcel", "ImpOrdSalNoOrdCo_Consumo", xls);
                 xls.SetCellValue(1, columnaEcribirError, MensajeDeResultado);
-                xls.Save(@"c:\tmp\log_" + fileName.Trim());
+                xls.Save(carpetaGuardaArchivo + "log_" + fileName.Trim());
                 return true;
             }
         }
@@ -206,7 +214,7 @@ public class clsFHL_Imp_OrdenSalidaNoOrdenCompra : clsFHL_ClaseBase
                 {
                     strErrorDesc = "Se esperaba " + definicionColumnas[j].strColExcel.Trim() + " como nombre de la columna " + j.ToString() + ".";
                     archivoXls.SetCellValue(1, columnaEcribirError, strErrorDesc);
-                    archivoXls.Save(@"c:\tmp\log_" + fileName.Trim());
+                    archivoXls.Save(carpetaGuardaArchivo + "log_" + fileName.Trim());
                     return false;
                 }
             }
@@ -283,7 +291,7 @@ public class clsFHL_Imp_OrdenSalidaNoOrdenCompra : clsFHL_ClaseBase
                         case tipoDeDatos.tDateTime:
                             try
                             {
-                                campoValorSql = "'" + DateTime.Parse("30/12/1899").AddDays(double.Parse(archivoXls.GetCellValue(noDeLinea, j).ToString().Trim())).ToString("yyyyMMdd HH:mm:ss") + "'";
+                                campoValorSql = "'" + new DateTime(1899, 12, 30).AddDays(double.Parse(archivoXls.GetCellValue(noDeLinea, j).ToString().Trim())).ToString("yyyyMMdd HH:mm:ss") + "'";
                             }
                             catch (Exception ex)
                             {
@@ -326,7 +334,7 @@ public class clsFHL_Imp_OrdenSalidaNoOrdenCompra : clsFHL_ClaseBase
                 else
                 {
                     archivoXls.SetCellValue(noDeLinea, columnaEcribirError, strError + " en la columna " + definicionColumnas[j].strColExcel + "(" + j.ToString() + ").");
-                    archivoXls.Save(@"c:\tmp\log_" + fileName.Trim());
+                    archivoXls.Save(carpetaGuardaArchivo + "log_" + fileName.Trim());
                     return "";
                 }
             }
