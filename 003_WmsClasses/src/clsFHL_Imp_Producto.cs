@@ -60,6 +60,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsFHL_ClaseBase
     {
         this.BaseDeDatos = System.Web.HttpContext.Current.Session["sBase"].ToString();
         this.BeginTransaction();
+        bool bTransaccionAbierta = true;
         flxlPartidas = new FlexCel.XlsAdapter.XlsFile(true);
         try
         {
@@ -86,6 +87,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsFHL_ClaseBase
                                 {
                                     flxlPartidas.SetCellValue(1, ErrorCelda, "Se registraron los Productos");
                                     this.Commit();
+                                    bTransaccionAbierta = false;
                                     flxlPartidas.Save("c:\\tmp\\log_" + NombreArchivoCargado());
                                     return true;
                                 }
@@ -103,11 +105,13 @@ public partial class clsMELVIFEN_Imp_Producto : clsFHL_ClaseBase
                                     }
                                     flxlPartidas.SetCellValue(1, ErrorCelda != 0 ? ErrorCelda : 20, this.MensajeDeResultado);
                                     this.Rollback();
+                                    bTransaccionAbierta = false;
                                 }
                             }
                             else
                             {
                                 this.Rollback();
+                                bTransaccionAbierta = false;
                             }
                             flxlPartidas.Save("c:\\tmp\\log_" + NombreArchivoCargado());
                             return false;
@@ -127,6 +131,11 @@ public partial class clsMELVIFEN_Imp_Producto : clsFHL_ClaseBase
         catch (Exception ec)
         {
             CancelaImportacion(flxlPartidas, ec.Message, ErrorCelda != 0 ? ErrorCelda : 20);
+        }
+        finally
+        {
+            if (bTransaccionAbierta)
+                this.Rollback();
         }
         return false;
     }
