@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.Globalization;
 using ICSharpCode.SharpZipLib.Zip;
 using System.Net.Mail;
 
@@ -48,7 +49,7 @@ public class clsFHL_Prc_ManifiestoCuenta
         // The arguments are positional and must keep the procedure's parameter order.
         // Id_Incidencia, ManGas_Documento and ManGas_FechaGasto must not be null, or building the
         // string throws NullReferenceException. Text values have single quotes doubled. Numbers
-        // are written with the current culture's ToString. ManGas_FechaAutorizacion is never sent.
+        // are written with ToString; amounts use the invariant culture. ManGas_FechaAutorizacion is never sent.
         loData.Sentencia = "sp_FHL_GuardaManifiestoGastos "
             + Id_ManifiestoGasto.ToString() + ",'" 
             + Id_Incidencia.ToString().Trim().Replace("'", "''") + "',"
@@ -56,8 +57,8 @@ public class clsFHL_Prc_ManifiestoCuenta
             + Id_PersonaAutoriza.ToString() + ","
             + id_CuentaContable.ToString() + ",'"
             + ManGas_Documento.Trim().Replace("'", "''") + "'," 
-            + ManGas_Importe.ToString() + "," 
-            + ManGas_ImporteConIva.ToString() + "," 
+            + ManGas_Importe.ToString(CultureInfo.InvariantCulture) + "," 
+            + ManGas_ImporteConIva.ToString(CultureInfo.InvariantCulture) + "," 
             + ManGas_Iva.ToString() + ",'"
             + ManGas_FechaGasto.ToString().Replace("'", "''") + "'"; 
         // GetData fills ldsCatCuenta by reference; the DataSet is never cleared between calls.
