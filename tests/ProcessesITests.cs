@@ -451,6 +451,18 @@ public class ProcessesITests : IDisposable
     }
 
     [Fact]
+    public void Vehicle_service_order_without_notes_keeps_the_cents_of_an_amount_in_the_millions()
+    {
+        int vehiculo = Producto();
+        var sv = new clsFHL_Prc_OrdenServicioVehicular { BasedeDatos = Db, ID_Vehiculo = vehiculo, ID_Procedimiento = 1, ID_PersonaUsuariuo = 1,
+            Osv_FechaInicio = new DateTime(2026, 1, 5), Osv_HoraFechaInicio = "08:00", Osv_FechaEstimadaTerminoVehiculo = new DateTime(2026, 1, 6),
+            Osv_FechaEstimadaTerminoOperador = new DateTime(2026, 1, 6), Osv_Importe = "1234567.89" };
+        Assert.Equal("0", sv.GuardarServicioVehicular().Tables[0].Rows[0]["Error"].ToString());
+        var carga = new clsFHL_Prc_OrdenServicioVehicular { BasedeDatos = Db, ID_Vehiculo = vehiculo, FechaInicio = "", FechaTermino = "" }.CargaOrdenServicioVehicular().Tables[0];
+        Assert.Equal(1234567.89m, carga.Rows[0]["Osv_Importe"]);
+    }
+
+    [Fact]
     public void Organisation_is_saved_found_listed_for_its_user_configured_and_resolves_its_database_and_employee_events_close_once()
     {
         string rfc = TestDb.Unique("R");

@@ -161,10 +161,10 @@ public class clsFHL_Prc_OrdenServicioVehicular : clsFHL_ClaseBase
     public DataSet GuardarServicioVehicular()
     {
 
-        float lFloat;
+        decimal lFloat;
 
-        Osv_Importe = float.TryParse(Osv_Importe, out lFloat) ? lFloat.ToString("0.00") : "NULL";
-        Osv_ImporteIVA = float.TryParse(Osv_ImporteIVA, out lFloat) ? lFloat.ToString("0.00") : "NULL";   
+        Osv_Importe = decimal.TryParse(Osv_Importe, out lFloat) ? lFloat.ToString("0.00") : "NULL";
+        Osv_ImporteIVA = decimal.TryParse(Osv_ImporteIVA, out lFloat) ? lFloat.ToString("0.00") : "NULL";   
 
         Sentencia = "EXEC sp_FHL_OrdenServicioVehicularCabEdit @ID_OrdenServicioVehicular = " + ((ID_OrdenServicioVehicular <= 0) ? "NULL" : ID_OrdenServicioVehicular.ToString().Trim()) +
                     ",@ID_Incidencia = " + ((ID_Incidencia != null && ID_Incidencia.Trim().Length > 0) ? "'" + EscapaSql(ID_Incidencia.ToString().Trim()) + "'" : "NULL") +
@@ -194,10 +194,10 @@ public class clsFHL_Prc_OrdenServicioVehicular : clsFHL_ClaseBase
                     ",@Osv_Importe = " + ((Osv_Importe != null) ? Osv_Importe : "0.00") +
                     ",@Osv_ImporteIVA = " + ((Osv_ImporteIVA != null) ? Osv_ImporteIVA : "0.00") +
                     ",@Osv_Kilometraje = " + Osv_Kilometraje.ToString().Trim() +                    
-                    ",@Inc_Notas = '" + EscapaSql(Inc_Notas.ToString().Trim())+"'" +
+                    ",@Inc_Notas = '" + EscapaSql((Inc_Notas ?? "").Trim())+"'" +
                     ",@ID_PersonaEntidad = "+ID_PersonaEntidad.ToString().Trim()+
                     ",@ID_NivelCombustible = "+ID_NivelCombustible.ToString().Trim()+
-                    ",@Osv_TrabajoARealizar = '"+EscapaSql(Osv_TrabajoARealizar.ToString().Trim())+"'"+
+                    ",@Osv_TrabajoARealizar = '"+EscapaSql((Osv_TrabajoARealizar ?? "").Trim())+"'"+
                     ",@Osv_PreAprobar = " + (Osv_PreAprobar ? "1" : "0") +
                     ",@ID_MotivoOrdServVehicular = "+(ID_MotivoOrdServVehicular>0? ID_MotivoOrdServVehicular.ToString() : "NULL");
 
