@@ -117,6 +117,7 @@ public class clsMELVIFEN_B2B_3B3_V12 : clsFHL_ClaseBase
         }
         catch
         {
+            throw;
         }
     }
 
