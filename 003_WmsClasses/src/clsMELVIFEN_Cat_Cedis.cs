@@ -106,8 +106,8 @@ public class clsMELVIFEN_Cat_Cedis
 
     public System.Data.DataSet generaResultado(string sqlQry)
     {
-        // Opens its own connection from StringConnection. On success the connection is not closed
-        // here; only the failure path closes it.
+        // Opens its own connection from StringConnection. The connection is closed before
+        // returning, on success and on failure.
         System.Data.SqlClient.SqlConnection sqlConn = new System.Data.SqlClient.SqlConnection(this.StringConnection);
 
         sqlConn.Open();
@@ -123,6 +123,7 @@ public class clsMELVIFEN_Cat_Cedis
             sqlConn.Close();
             ds = new System.Data.DataSet();
         }
+        sqlConn.Close();
         return ds;
     }
 }
