@@ -145,6 +145,10 @@ public class clsMELVIFEN_Cat_EntidadNegocio : clsFHL_ClaseBase
         {
             Conexion.Close(); ds = new DataSet(); return ds;
         }
+        finally
+        {
+            Conexion.Close();
+        }
 
         return ds;
     }
