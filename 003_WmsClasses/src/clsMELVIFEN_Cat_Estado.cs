@@ -257,7 +257,7 @@ public class clsMELVIFEN_Cat_Estado: clsFHL_ClaseBase
     /// <summary>
     /// Opens its own SqlConnection from StringConnection and runs the query on it. Any exception is
     /// swallowed and returns an empty DataSet, so callers cannot tell a failure from no rows. The
-    /// connection is closed only on the error path.
+    /// connection is released once the query finishes, whether or not it fails.
     /// </summary>
     public DataSet generaResultado(string sqlQry)
     {
@@ -277,6 +277,10 @@ public class clsMELVIFEN_Cat_Estado: clsFHL_ClaseBase
         {
             lisqlConnect.Close();
             dsDataSet = new DataSet();
+        }
+        finally
+        {
+            lisqlConnect.Dispose();
         }
 
         return dsDataSet;
