@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Globalization;
 
 /// <summary>
 /// Wraps sp_MELVIFEN_ProductoEntidadNegocio; each instance keeps one DataAccess and one DataSet
@@ -166,8 +167,8 @@ public class clsMELVIFEN_Cat_ProductoEntidadNegocio
                                       " ,@ID_Estatus   = " + ID_Estatus.ToString().Trim() +
                                       " ,@ID_ProductoPresentacion  = " + ID_ProductoPresentacion.ToString().Trim() +
                                       " ,@PrEnt_CantidadPorPresentacion  = " + PrEnt_CantidadPorPresentacion.ToString().Trim() +
-                                      " ,@PrEnt_CantidadPorCaja   = " + PrEnt_CantidadPorCaja.ToString().Trim() +
-                                      " ,@PrEnt_CantidadPorPallet  = " + PrEnt_CantidadPorPallet.ToString().Trim() +
+                                      " ,@PrEnt_CantidadPorCaja   = " + PrEnt_CantidadPorCaja.ToString(CultureInfo.InvariantCulture).Trim() +
+                                      " ,@PrEnt_CantidadPorPallet  = " + PrEnt_CantidadPorPallet.ToString(CultureInfo.InvariantCulture).Trim() +
                                       " ,@PrEnt_CantidadCajaPorPallet  = " + PrEnt_CantidadCajaPorPallet.ToString().Trim() +
                                       " ,@PrEnt_CantidadFacturacion   = " + PrEnt_CantidadFacturacion.ToString().Trim() +
                                       " ,@PrEnt_PalletID  = " + PrEnt_PalletID.ToString().Trim() +
@@ -190,8 +191,8 @@ public class clsMELVIFEN_Cat_ProductoEntidadNegocio
                                           " ,@ID_Estatus   = " + ID_Estatus.ToString().Trim() +
                                           " ,@ID_ProductoPresentacion  = " + ID_ProductoPresentacion.ToString().Trim() +
                                           " ,@PrEnt_CantidadPorPresentacion  = " + PrEnt_CantidadPorPresentacion.ToString().Trim() +
-                                          " ,@PrEnt_CantidadPorCaja   = " + PrEnt_CantidadPorCaja.ToString().Trim() +
-                                          " ,@PrEnt_CantidadPorPallet  = " + PrEnt_CantidadPorPallet.ToString().Trim() +
+                                          " ,@PrEnt_CantidadPorCaja   = " + PrEnt_CantidadPorCaja.ToString(CultureInfo.InvariantCulture).Trim() +
+                                          " ,@PrEnt_CantidadPorPallet  = " + PrEnt_CantidadPorPallet.ToString(CultureInfo.InvariantCulture).Trim() +
                                           " ,@PrEnt_CantidadCajaPorPallet  = " + PrEnt_CantidadCajaPorPallet.ToString().Trim() +
                                           " ,@PrEnt_CantidadFacturacion   = " + PrEnt_CantidadFacturacion.ToString().Trim() +
                                           " ,@PrEnt_PalletID  = " + PrEnt_PalletID.ToString().Trim() +
