@@ -39,10 +39,10 @@ public class clsMELVIFEN_Cat_ProductoKit : clsFHL_ClaseBase
     {
 
         // Positional order is kit, component, quantity, user, search type; the float quantity is
-        // written as text using the current culture.
+        // written as text using the invariant culture.
         Sentencia = "sp_MELVIFEN_ProductoKit " + ID_ProductoKit.ToString().Trim() + "," +
                                             ID_ProductoComponente.ToString().Trim() + "," +
-                                            Prk_Cantidad.ToString().Trim() + "," +
+                                            Prk_Cantidad.ToString(System.Globalization.CultureInfo.InvariantCulture).Trim() + "," +
                                             ID_PersonaUsuario.ToString().Trim() + "," +
                                             TipoBusqueda.ToString().Trim();
         return GeneraSet();
