@@ -83,9 +83,12 @@ public class clsMELVIFEN_Cat_Tarifa
     /// </summary>
     private bool generaResultado(string sqlQry)
     {
-        // The return value is ignored: when no entity row is found, StringConnection keeps its
-        // earlier value or stays null.
-        setConnectionData();
+        // When no entity row is found, the query is not run and dsError is filled.
+        if (!setConnectionData())
+        {
+            generaDataSetError(1, "No se encontró la entidad " + ID_PersonaEntidad.ToString());
+            return false;
+        }
         IDbConnection cnn = new SqlConnection(StringConnection);
         cnn.Open();
         oData.Sentencia = sqlQry;
