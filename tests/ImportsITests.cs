@@ -164,6 +164,16 @@ public class ImportsITests
         }, 50, "Se generaron las Salidas", requerida, mensaje);
     }
 
+    /// <summary>An empty header cell is reported as the header expected there.</summary>
+    [Fact]
+    public void IxrovelClp_EmptyHeaderCell_Reported()
+    {
+        string archivo = TestDb.Unique("C") + ".xls";
+        var fu = Post(archivo, SheetFrom(1, new object[] { "Clp Nbr", null, "SHIPPER" }));
+        Assert.False(new Wms.Classes.clsMELVIFEN_Imp_OrdenSalida { ID_PersonaUsuario = 1 }.OrdenSalida_FH_IXROVEL_CLP(fu));
+        Assert.Equal("Se esperaba Bkg# como nombre de la columna 2.", Log(archivo, 1, 17));
+    }
+
     /// <summary>A row with the given 1-based columns filled.</summary>
     static object[] Fila(int columnas, params object[] colValor)
     {

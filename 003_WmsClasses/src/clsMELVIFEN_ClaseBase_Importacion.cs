@@ -80,7 +80,7 @@ public class clsMELVIFEN_ClaseBase_Importacion : clsFHL_ClaseBase
                 // Match is a case-insensitive "contains", so a header "Total Cliente" passes for
                 // an expected "CLIENTE"; only the first mismatch is reported.
                 if (
-                        (archivoXls.GetCellValue(1, intContador).ToString().Trim().Length == 0) 
+                        (getFlexString(archivoXls, 1, intContador).Length == 0) 
                         || 
                         !(
                                 archivoXls.GetCellValue(1, intContador).ToString().Trim().ToUpper().Contains(
@@ -120,7 +120,7 @@ public class clsMELVIFEN_ClaseBase_Importacion : clsFHL_ClaseBase
             if (definicionColumnas[intContador].strColExcel != "")
             {
                 if (
-                        (archivoXls.GetCellValue(filaCabeceras, intContador).ToString().Trim().Length == 0)
+                        (getFlexString(archivoXls, filaCabeceras, intContador).Length == 0)
                         ||
                         !(
                                 archivoXls.GetCellValue(filaCabeceras, intContador).ToString().Trim().ToUpper().Contains(
@@ -177,8 +177,8 @@ public class clsMELVIFEN_ClaseBase_Importacion : clsFHL_ClaseBase
                 else
                 {
                     string strRetornoPreSql = "";
-                    // The custom date format branch only fills strRetornoPreSql, which this method
-                    // never passes to ParamAdd; only its error path has an effect here.
+                    // The custom date format branch fills strRetornoPreSql and passes the parsed
+                    // date to ParamAdd.
                     if (definicionColumnas[intContador].strFormatoFechaOpcional.Length > 0)
                     {
                         //Pertenece a un formato de fecha personalizado
@@ -188,6 +188,9 @@ public class clsMELVIFEN_ClaseBase_Importacion : clsFHL_ClaseBase
                                                                     , definicionColumnas[intContador].strFormatoFechaOpcional
                                                                     , System.Globalization.CultureInfo.CurrentCulture)
                                                                     .ToString("yyyyMMdd HH:mm:ss") + "'";
+                            ParamAdd(definicionColumnas[intContador].strParametroSql, DateTime.ParseExact(archivoXls.GetCellValue(noDeLinea, intContador).ToString().Trim()
+                                                                    , definicionColumnas[intContador].strFormatoFechaOpcional
+                                                                    , System.Globalization.CultureInfo.CurrentCulture));
                         }
                         catch 
                         {
@@ -201,9 +204,9 @@ public class clsMELVIFEN_ClaseBase_Importacion : clsFHL_ClaseBase
                             case tipoDeDatos.tInt:
                                 try
                                 {
-                                    // Integers are parsed as long, then passed as float, so values
-                                    // beyond about 16,777,216 lose precision.
-                                    ParamAdd(definicionColumnas[intContador].strParametroSql, (float)long.Parse(archivoXls.GetCellValue(noDeLinea, intContador).ToString().Trim()));
+                                    // Integers are parsed as long, then passed as double, whose text
+                                    // keeps 15 significant digits.
+                                    ParamAdd(definicionColumnas[intContador].strParametroSql, (double)long.Parse(archivoXls.GetCellValue(noDeLinea, intContador).ToString().Trim()));
                                 }
                                 catch
                                 {
@@ -235,10 +238,9 @@ public class clsMELVIFEN_ClaseBase_Importacion : clsFHL_ClaseBase
                                 {
                                     // The cell is read as an Excel serial day count from
                                     // 30/12/1899, e.g. 45000.5 gives noon on that day plus 45000
-                                    // days. Parsing "30/12/1899" depends on a day-first current
-                                    // culture.
+                                    // days.
                                     ParamAdd(definicionColumnas[intContador].strParametroSql,
-                                        DateTime.Parse("30/12/1899").AddDays(double.Parse(archivoXls.GetCellValue(noDeLinea, intContador).ToString().Trim())));
+                                        new DateTime(1899, 12, 30).AddDays(double.Parse(archivoXls.GetCellValue(noDeLinea, intContador).ToString().Trim())));
                                 }
                                 catch
                                 {
@@ -338,8 +340,8 @@ public class clsMELVIFEN_ClaseBase_Importacion : clsFHL_ClaseBase
                             case tipoDeDatos.tInt:
                                 try
                                 {
-                                    // Numbers are rendered with ToString() in the current culture,
-                                    // so a comma decimal separator would change the SQL text.
+                                    // Decimal numbers are rendered with the invariant culture,
+                                    // so the SQL text always uses a point separator.
                                     strRetornoPreSql = long.Parse(archivoXls.GetCellValue(noDeLinea, intContador).ToString().Trim()).ToString();
                                 }
                                 catch (Exception)
@@ -350,7 +352,7 @@ public class clsMELVIFEN_ClaseBase_Importacion : clsFHL_ClaseBase
                             case tipoDeDatos.tFloat:
                                 try
                                 {
-                                    strRetornoPreSql = float.Parse(archivoXls.GetCellValue(noDeLinea, intContador).ToString().Trim()).ToString();
+                                    strRetornoPreSql = float.Parse(archivoXls.GetCellValue(noDeLinea, intContador).ToString().Trim()).ToString(System.Globalization.CultureInfo.InvariantCulture);
                                 }
                                 catch (Exception)
                                 {
@@ -360,7 +362,7 @@ public class clsMELVIFEN_ClaseBase_Importacion : clsFHL_ClaseBase
                             case tipoDeDatos.fDouble:
                                 try
                                 {
-                                    strRetornoPreSql = double.Parse(archivoXls.GetCellValue(noDeLinea, intContador).ToString().Trim()).ToString();
+                                    strRetornoPreSql = double.Parse(archivoXls.GetCellValue(noDeLinea, intContador).ToString().Trim()).ToString(System.Globalization.CultureInfo.InvariantCulture);
                                 }
                                 catch(Exception)
                                 {
@@ -370,7 +372,7 @@ public class clsMELVIFEN_ClaseBase_Importacion : clsFHL_ClaseBase
                             case tipoDeDatos.tDateTime:
                                 try
                                 {
-                                    strRetornoPreSql = "'" + DateTime.Parse("30/12/1899").AddDays(double.Parse(archivoXls.GetCellValue(noDeLinea, intContador).ToString().Trim()))
+                                    strRetornoPreSql = "'" + new DateTime(1899, 12, 30).AddDays(double.Parse(archivoXls.GetCellValue(noDeLinea, intContador).ToString().Trim()))
                                                                         .ToString("yyyyMMdd HH:mm:ss") + "'";
                                 }
                                 catch (Exception)
