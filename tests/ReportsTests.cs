@@ -301,4 +301,16 @@ public class ReportsTests
         Assert.Equal("docs/f1.pdf", porTicket.Rows[0]["Ruta"]);
         Assert.Equal(doc, porTicket.Rows[0]["Doc"].ToString().Split('|')[2]);
     }
+
+    [Fact]
+    public void Docufy_takes_the_client_number_as_a_whole_keyword_field()
+    {
+        string doc = TestDb.Unique("FAC");
+        TestDb.Query("Docufy", "INSERT INTO DOCUMENTS (keywords, title, doctype, format, VirtualPath, path, Creation_date) VALUES " +
+            "(@p0, @p2, 'Factura', 'pdf', './docs/', 'f2.pdf', '2024-05-01'), (@p1, @p2, 'Factura', 'pdf', './docs/', 'f3.pdf', '2024-05-02')",
+            "|18512|" + doc + "|T2|", "1851|" + doc + "|T3|", "Dictamen Factura " + doc);
+        var rows = new clsMELVIFEN_Docufy { Documento = doc }.BuscaDocumentos().Tables[0].Rows;
+        Assert.Single(rows);   // client 18512's document is not client 1851's
+        Assert.Equal("docs/f3.pdf", rows[0]["Ruta"]);
+    }
 }

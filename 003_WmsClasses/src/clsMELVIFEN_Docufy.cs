@@ -56,9 +56,9 @@ public class clsMELVIFEN_Docufy
         // restrict by Documento.
         loData.Sentencia += " where (charindex('|" + TextoSql(Documento) + "|',keywords)>=0) and ((title LIKE '%" + TextoSql(Documento) + "%') or (Keywords LIKE '%" + TextoSql(Documento) + "%') )" + 
             "and ((rtrim(title) like '%" + TextoSql(Doctype.Trim()) + "%') or('"+TextoSql(Doctype.Trim())+"'=''))";
-        // The second charindex has no delimiters, so "1851" also matches keywords holding "18512"
-        // or any longer number containing it.
-        loData.Sentencia += " and (charindex('|" + TextoSql(ClienteDocufy.Trim()) + "|',keywords)>0 or charindex('" + TextoSql(ClienteDocufy.Trim()) + "',keywords)>0)";
+        // The client number must match a whole '|'-delimited field of keywords, including the
+        // first or last field.
+        loData.Sentencia += " and (charindex('|" + TextoSql(ClienteDocufy.Trim()) + "|','|'+rtrim(keywords)+'|')>0)";
         // An unset date (DateTime.MinValue) is replaced by 2013-01-01, and the property keeps that
         // value for later calls on the same instance.
         if (FechaCreacion == DateTime.MinValue)
