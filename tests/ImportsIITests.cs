@@ -370,6 +370,7 @@ public class ImportsIITests
         Assert.Equal("Datos Guardados", Celda("c:\\tmp\\log_" + archivo, 3, 12));
         Assert.Equal(21, Cuenta(Db, "SELECT SUM(ID_Incidencia) FROM MELVIFEN_OrdenServicioDetalle WHERE Osd_Ticket = @p0", ticket));
         Assert.Equal("Frágil", TestDb.Query(Db, "SELECT Osd_Notas FROM MELVIFEN_OrdenServicioDetalle WHERE Osd_Ticket = @p0 AND Osd_OS = 'OS1'", ticket).Rows[0][0]);
+        Assert.Equal("", TestDb.Query(Db, "SELECT Osd_Notas FROM MELVIFEN_OrdenServicioDetalle WHERE Osd_Ticket = @p0 AND Osd_OS = 'OS2'", ticket).Rows[0][0]);
 
         string mala = TestDb.Unique("T");
         Assert.False(importa(mala + ".xls", Hoja(1, cab, F(mala, null, "RECOLECCION", "CAC1", "RECOLECTADO", null, "7", "Ana"))));

@@ -66,11 +66,11 @@ public class clsMELVIFEN_Imp_ActualizaOS
         {
             string Archivo = System.IO.Path.GetFileName(fuLEnt.FileName);
             savePath += Archivo;
-            fuLEnt.SaveAs(savePath);
 
             XlsFile flxlEmpaque1 = new XlsFile(true);
             try
             {
+                fuLEnt.SaveAs(savePath);
                 //Abrimos el archivo subido
                 flxlEmpaque1.Open("c:\\tmp\\" + Archivo);
 
@@ -134,6 +134,7 @@ public class clsMELVIFEN_Imp_ActualizaOS
                 for (int iRen = 2; iRen <= flxlEmpaque1.RowCount; iRen++)
                 {
                     iinci = 0;
+                    TipoOS = ""; Incidencia = ""; Contacto = ""; Notas = "";
                     if (flxlEmpaque1.GetCellValue(iRen, 1) == null) 
                     {
                         break;
@@ -323,6 +324,11 @@ public class clsMELVIFEN_Imp_ActualizaOS
         
        
        
+        if (!fuLEnt.HasFile)
+        {
+            trn.Rollback();
+            conn.Close();
+        }
         return true;
     }
 
