@@ -139,6 +139,8 @@ public class clsMELVIFEN_Imp_Facturacion
 
         cnnLocal.Open();
         IDbTransaction trnLocal = cnnLocal.BeginTransaction();
+        try
+        {
         
         bool bFixBug = false;
 
@@ -261,8 +263,18 @@ public class clsMELVIFEN_Imp_Facturacion
         }
         else
         {
+            trnLocal.Rollback();
+            cnnLocal.Close();
             this.generaDataSetError(1, "No hay ningún archivo para procesar.");
             return false;
+        }
+        }
+        catch
+        {
+            if (trnLocal.Connection != null)
+                trnLocal.Rollback();
+            cnnLocal.Close();
+            throw;
         }
     }
 
@@ -310,7 +322,7 @@ public class clsMELVIFEN_Imp_Facturacion
                             case tipoDeDatos.tFloat:
                                 try
                                 {
-                                    strValorFinal = float.Parse(archivoXls.GetCellValue(noDeLinea, iColumna).ToString().Trim()).ToString();
+                                    strValorFinal = decimal.Parse(archivoXls.GetCellValue(noDeLinea, iColumna).ToString().Trim(), System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands).ToString(System.Globalization.CultureInfo.InvariantCulture);
 
                                 }
                                 catch (Exception exValueError)
@@ -332,7 +344,7 @@ public class clsMELVIFEN_Imp_Facturacion
                             case tipoDeDatos.tDateTime:
                                 try
                                 {
-                                    strValorFinal = "'" + DateTime.Parse("30/12/1899").AddDays(double.Parse(archivoXls.GetCellValue(noDeLinea, iColumna).ToString().Trim())).ToString("yyyyMMdd HH:mm:ss") + "'";
+                                    strValorFinal = "'" + new DateTime(1899, 12, 30).AddDays(double.Parse(archivoXls.GetCellValue(noDeLinea, iColumna).ToString().Trim())).ToString("yyyyMMdd HH:mm:ss") + "'";
                                 }
                                 catch (Exception exValueError)
                                 {
