@@ -585,6 +585,10 @@ public class ImportsIITests
         Assert.Equal("/ No encontro el pedido", Celda("c:\\tmp\\log_" + mala, 2, 21));
         Assert.Equal("No se cargo el archivo.", Celda("c:\\tmp\\log_" + mala, 1, 21));
         Assert.Equal(0, Cuenta(Db, "SELECT COUNT(*) FROM MELVIFEN_ImportacionManifiesto WHERE Imm_Archivo = @p0", mala));
+
+        string sinAuxiliar = TestDb.Unique("MAN") + ".xls"; var f6 = fila(pedido()); f6[5] = null;
+        importa(sinAuxiliar, Hoja(1, F("Operador"), f6));
+        Assert.Equal("/ Archivo con campo nulo (columna 6)", Celda("c:\\tmp\\log_" + sinAuxiliar, 2, 21));
     }
 
     [Fact]

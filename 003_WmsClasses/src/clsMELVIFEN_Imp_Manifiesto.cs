@@ -218,7 +218,7 @@ public class clsMELVIFEN_Imp_Manifiesto
                     }
                     else
                     {
-                        xls.SetCellValue(i, 21,xls.GetCellValue(i, 21).ToString().Trim() + "/ Archivo con campo nulo (columna 6)");
+                        xls.SetCellValue(i, 21,Convert.ToString(xls.GetCellValue(i, 21)).Trim() + "/ Archivo con campo nulo (columna 6)");
                         ban = 1;
                         llegaque = 1;
                     }
@@ -342,8 +342,8 @@ public class clsMELVIFEN_Imp_Manifiesto
                            // Consecutive rows with the same operator, name and columns 3–4 count
                            // as one crew. Mode '2' sends empty crew fields and the operator,
                            // assistant and vehicle IDs returned for the earlier row. opeant,
-                           // nomopeant and pedant are updated for every row, including rows
-                           // skipped for missing cells.
+                           // nomopeant and pedant are updated only for rows sent to the
+                           // procedure.
                            if (opeant.Trim() == operador.Trim() && nomopeant.Trim() == nombreoperador.Trim() && pedant == apellido1ope.Trim() + " " + apellido2ope.Trim())
                            {
                             
@@ -455,9 +455,12 @@ public class clsMELVIFEN_Imp_Manifiesto
                             }
                         
                      }                                       
-                     opeant = operador.Trim();
-                     nomopeant = nombreoperador.Trim();
-                     pedant = apellido1ope.Trim() + " " + apellido2ope.Trim();
+                     if (llegaque == 0)
+                     {
+                         opeant = operador.Trim();
+                         nomopeant = nombreoperador.Trim();
+                         pedant = apellido1ope.Trim() + " " + apellido2ope.Trim();
+                     }
                 }
 
                 //------------ PEDIDOS QUE NO SE ENCONTRARON EN LA BD----------------
