@@ -598,4 +598,23 @@ public class ImportsITests
         Assert.Equal(0, Lineas(Db, referencia));
         Assert.Equal(0, TestDb.Query(Db, "SELECT 1 FROM MELVIFEN_ImportacionSal WHERE ImpSal_Archivo = @p0", archivo).Rows.Count);
     }
+
+    /// <summary>DPP: a line that leaves phone and notes blank stores them blank, not the line before's; a refused file
+    /// returns false.</summary>
+    [Fact]
+    public void RaltevioDpp_BlankOptionalColumnsStayBlank_RefusedFileReturnsFalse()
+    {
+        string referencia = TestDb.Unique("R"), archivo = referencia + ".xls";
+        var llena = Raltevio(referencia, Producto(), "5", "L1");
+        llena[21] = "5551234"; llena[27] = "Nota";
+        var fu = Post(archivo, Sheet(llena, Raltevio(referencia, Producto(), "7", "L2")));
+        Assert.True(new clsMELVIFEN_Imp_OrdenSalida().OrdenSalidaRALTEVIO_DPP("", Persona, fu, fu.Page, Db, "127.0.0.1"));
+        var linea3 = TestDb.Query(Db, "SELECT ImpSal_Telefono, ImpSal_Observaciones FROM MELVIFEN_ImportacionSal WHERE ImpSal_Archivo = @p0 AND ImpSal_LineaExcel = '3'", archivo).Rows[0];
+        Assert.Equal(DBNull.Value, linea3["ImpSal_Telefono"]);
+        Assert.Equal(DBNull.Value, linea3["ImpSal_Observaciones"]);
+
+        string sinLote = TestDb.Unique("R");
+        fu = Post(sinLote + ".xls", Sheet(Raltevio(sinLote, Producto(), "5", null)));
+        Assert.False(new clsMELVIFEN_Imp_OrdenSalida().OrdenSalidaRALTEVIO_DPP("", Persona, fu, fu.Page, Db, "127.0.0.1"));
+    }
 }

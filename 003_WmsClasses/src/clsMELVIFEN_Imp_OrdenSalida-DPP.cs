@@ -78,6 +78,8 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
         IDbConnection sqlDataConnection = new SqlConnection(str_cnx);
         sqlDataConnection.Open();
         IDbTransaction sqlDataTransaction = sqlDataConnection.BeginTransaction();
+        try
+        {
 
         //Acarreo de Archivo (a Fisico)
         if (fuLEnt.HasFile)
@@ -167,30 +169,39 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
 
                     if (DataFile.GetCellValue(row, 15) != null)
                     { IDPais = DataFile.GetCellValue(row, 15).ToString(); contLineVac = 0; }
+                    else { IDPais = ""; }
 
                     if (DataFile.GetCellValue(row, 16) != null)
                     { IDEstado = DataFile.GetCellValue(row, 16).ToString(); contLineVac = 0; }
+                    else { IDEstado = ""; }
 
                     if (DataFile.GetCellValue(row, 17) != null)
                     { IDDelegacion = DataFile.GetCellValue(row, 17).ToString(); contLineVac = 0; }
+                    else { IDDelegacion = ""; }
 
                     if (DataFile.GetCellValue(row, 18) != null)
                     { Colonia = DataFile.GetCellValue(row, 18).ToString(); contLineVac = 0; }
+                    else { Colonia = ""; }
 
                     if (DataFile.GetCellValue(row, 19) != null)
                     { CP = DataFile.GetCellValue(row, 19).ToString(); contLineVac = 0; }
+                    else { CP = ""; }
 
                     if (DataFile.GetCellValue(row, 20) != null)
                     { Calle = DataFile.GetCellValue(row, 20).ToString(); contLineVac = 0; }
+                    else { Calle = ""; }
 
                     if (DataFile.GetCellValue(row, 21) != null)
                     { Numero = DataFile.GetCellValue(row, 21).ToString(); contLineVac = 0; }
+                    else { Numero = ""; }
 
                     if (DataFile.GetCellValue(row, 22) != null)
                     { Telefono = DataFile.GetCellValue(row, 22).ToString(); contLineVac = 0; }
+                    else { Telefono = ""; }
 
                     if (DataFile.GetCellValue(row, 23) != null)
                     { Email = DataFile.GetCellValue(row, 23).ToString(); contLineVac = 0; }
+                    else { Email = ""; }
 
                     if (DataFile.GetCellValue(row, 24) != null)
                     { Contacto = DataFile.GetCellValue(row, 24).ToString(); contLineVac = 0; }
@@ -210,6 +221,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
                     
                    if (DataFile.GetCellValue(row, 28) != null)
                     { Observaciones = DataFile.GetCellValue(row, 28).ToString(); contLineVac = 0; }
+                    else { Observaciones = ""; }
 
                     if (DataFile.GetCellValue(row, 29) != null)
                     { ClaveVehiculo = DataFile.GetCellValue(row, 29).ToString(); contLineVac = 0; }
@@ -221,9 +233,11 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
 
                     if (DataFile.GetCellValue(row, 31) != null)
                     { PO = DataFile.GetCellValue(row, 31).ToString(); contLineVac = 0; }
+                    else { PO = ""; }
 
                     if (DataFile.GetCellValue(row, 32) != null)
                     { SalesOrder = DataFile.GetCellValue(row, 32).ToString(); contLineVac = 0; }
+                    else { SalesOrder = ""; }
 
                     if (DataFile.GetCellValue(row, 33) != null)
                     { CantSolicitada = DataFile.GetCellValue(row, 33).ToString(); contLineVac = 0; }
@@ -231,6 +245,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
 
                     if (DataFile.GetCellValue(row, 34) != null)
                     { Tarima = DataFile.GetCellValue(row, 34).ToString(); contLineVac = 0; }
+                    else { Tarima = ""; }
 
                    if (DataFile.GetCellValue(row, 35) != null)
                     { NumeroLote = DataFile.GetCellValue(row, 35).ToString(); contLineVac = 0; }
@@ -350,6 +365,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
                             sqlDataTransaction.Rollback();
                             sqlDataConnection.Close();
                             DataFile.SetCellValue(1, ErrorCol, "No se Genero las Salidas");
+                            ErrorEnArchivo = 1;
                             DataFile.Save("c:\\tmp\\log_"+fileName);
                         }
                         else
@@ -363,6 +379,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
                     else
                     {
                         DataFile.SetCellValue(1, ErrorCol, "No se generaron las salidas");
+                        ErrorEnArchivo = 1;
                         DataFile.Save("c:\\tmp\\log_" + fileName);
                         sqlDataTransaction.Rollback();
                         sqlDataConnection.Close();
@@ -389,6 +406,11 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
             }
 
         }
-        return true;
+        return ErrorEnArchivo == 0 && fuLEnt.HasFile;
+        }
+        finally
+        {
+            sqlDataConnection.Close();
+        }
     }
 }
