@@ -98,6 +98,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                 for (int intCont = 2; intCont <= flsArchivo.RowCount; intCont++)
                 {
                     exito = 0;
+                    Pais = CodigoPais = ID_Estado = ID_DelegacionMunicipio = Colonia = CP = Calle = Numero = Telefono = Email = Observaciones = PO = SALESORDER = Tarima = "";
                     if (flsArchivo.GetCellValue(intCont, 1) == null)
                     {
                         if (error == 10)
@@ -501,6 +502,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             cnnLocal.Close();
                             flsArchivo.SetCellValue(1, NumColRes, "No se Genero las Salidas");
                             flsArchivo.Save("c:\\tmp\\log_" + fileName);
+                            return false;
 
                         }
                         else
@@ -517,6 +519,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         flsArchivo.Save("c:\\tmp\\log_" + fileName);
                         TransaccionLocal.Rollback();
                         cnnLocal.Close();
+                        return false;
                     }
                 }
                 else
@@ -525,6 +528,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                     flsArchivo.SetCellValue(1, NumColRes, "No se Realizaron la salidas");
                     flsArchivo.Save("c:\\tmp\\log_" + fileName);
                     cnnLocal.Close();
+                    return false;
                 }
             }
             catch (Exception e)
