@@ -174,6 +174,31 @@ public class ImportsITests
         Assert.Equal("Se esperaba Bkg# como nombre de la columna 2.", Log(archivo, 1, 17));
     }
 
+    /// <summary>A row that leaves the phone (22) empty stages no phone, not the row before's; a refused sheet returns false.</summary>
+    [Theory]
+    [InlineData("OrdenSalidaRALTEVIO_VALMEVIO")]
+    [InlineData("OrdenSalidaRALTEVIO_JH")]
+    [InlineData("OrdenSalidaRALTEVIO_AGRO")]
+    [InlineData("OrdenSalidaRALTEVIO_EC")]
+    [InlineData("OrdenSalidaRALTEVIO_DRALELIX")]
+    [InlineData("OrdenSalidaFH_QUABEZA_MUESTRA")]
+    [InlineData("OrdenSalidaCalranexPreventa2014")]
+    public void RaltevioPieces_BlankPhoneStagedEmpty_RefusedSheetReturnsFalse(string metodo)
+    {
+        var m = typeof(clsMELVIFEN_Imp_OrdenSalida).GetMethod(metodo);
+        string referencia = TestDb.Unique("R"), archivo = referencia + ".xls";
+        Func<string, string, object[]> fila = (lote, telefono) =>
+        {
+            var r = Raltevio(referencia, Producto(), "5", lote);
+            r[21] = telefono; if (metodo.Contains("QUABEZA")) { r[7] = "5"; r[39] = "2"; }
+            return r;
+        };
+        Assert.True((bool)m.Invoke(new clsMELVIFEN_Imp_OrdenSalida(), Args(Post(archivo, Sheet(fila("L1", "8112345678"), fila("L2", null))), Db)));
+        Assert.Equal(new object[] { "8112345678", DBNull.Value }, TestDb.Query(Db, "SELECT ImpSal_Telefono FROM MELVIFEN_ImportacionSal " +
+            "WHERE ImpSal_Archivo = @p0 ORDER BY ImpSal_LineaExcel", archivo).Rows.Cast<System.Data.DataRow>().Select(r => r[0]));
+        Assert.False((bool)m.Invoke(new clsMELVIFEN_Imp_OrdenSalida(), Args(Post("X" + archivo, Sheet(fila(null, null))), Db)));
+    }
+
     /// <summary>A row with the given 1-based columns filled.</summary>
     static object[] Fila(int columnas, params object[] colValor)
     {

@@ -101,6 +101,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                 for (int row = 2; row <= xls.RowCount; ++row)
                 {
                     estado = 0;
+                    Entidadorigen = ID_Pais = ID_Estado = ID_DelegacionMunicipio = Colonia = CP = Calle = Numero = Telefono = Email = Observaciones = PO = SalesOrder = Tarima = "";
 
                         if (xls.GetCellValue(row, 1) == null)
                         {
@@ -601,7 +602,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
 
                 if (banderaError == 0)
                 {
-                    oData.Sentencia = "execute sp_MELVIFEN_GeneraImpSalida " + IDPersona.ToString() + ",'" + this.fileName.ToString().Trim().Replace("'", "''") +"'";
+                    oData.Sentencia = "execute sp_MELVIFEN_GeneraImpSalida " + (IDPersona.ToString().Trim().Length == 0 ? "NULL" : "'" + IDPersona.ToString().Trim().Replace("'", "''") + "'") + ",'" + this.fileName.ToString().Trim().Replace("'", "''") +"'";
                     dsResultado = oData.GetData(sqlConexion,trn);
                     if (dsResultado.Tables[0].Rows.Count > 0)
                     {
@@ -620,6 +621,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             sqlConexion.Close();
                             xls.SetCellValue(1, pos, "No se Genero las Salidas");
                             xls.Save("c:\\tmp\\log_" + this.fileName);
+                            return false;
                         }
                         else
                         {
@@ -635,6 +637,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         xls.Save("c:\\tmp\\log_" + this.fileName);
                         trn.Rollback();
                         sqlConexion.Close();
+                        return false;
                     }
                 }
                 else
@@ -643,6 +646,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                     xls.SetCellValue(1, pos, "No se Realizaron la salidas");
                     xls.Save("c:\\tmp\\log_" + this.fileName);
                     sqlConexion.Close();
+                    return false;
                 }
             }
             catch (Exception ex)
@@ -656,6 +660,12 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                 return false;
             }
 
+        }
+        else
+        {
+            trn.Rollback();
+            sqlConexion.Close();
+            return false;
         }
         return true;
     }
