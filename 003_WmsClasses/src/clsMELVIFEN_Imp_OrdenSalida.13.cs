@@ -190,15 +190,15 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             xls.SetCellValue(row, out_valido, "Es necesaria la Clave de Direccion de Entrega");
                             downl = 1; errorDatosEnc = 1;
                         }
-                        if (xls.GetCellValue(row, 15) != null) vPais = xls.GetCellValue(row, 15).ToString();
-                        if (xls.GetCellValue(row, 16) != null) vEstado = xls.GetCellValue(row, 16).ToString();
-                        if (xls.GetCellValue(row, 17) != null) vDelegacionMunicipio = xls.GetCellValue(row, 17).ToString();
-                        if (xls.GetCellValue(row, 18) != null) vColonia = xls.GetCellValue(row, 18).ToString();
-                        if (xls.GetCellValue(row, 19) != null) vCP = xls.GetCellValue(row, 19).ToString();
-                        if (xls.GetCellValue(row, 20) != null) vCalle = xls.GetCellValue(row, 20).ToString();
-                        if (xls.GetCellValue(row, 21) != null) vNumero = xls.GetCellValue(row, 21).ToString();
-                        if (xls.GetCellValue(row, 22) != null) vTelefono = xls.GetCellValue(row, 22).ToString();
-                        if (xls.GetCellValue(row, 23) != null) vEmail = xls.GetCellValue(row, 23).ToString();
+                        vPais = xls.GetCellValue(row, 15) != null ? xls.GetCellValue(row, 15).ToString() : "";
+                        vEstado = xls.GetCellValue(row, 16) != null ? xls.GetCellValue(row, 16).ToString() : "";
+                        vDelegacionMunicipio = xls.GetCellValue(row, 17) != null ? xls.GetCellValue(row, 17).ToString() : "";
+                        vColonia = xls.GetCellValue(row, 18) != null ? xls.GetCellValue(row, 18).ToString() : "";
+                        vCP = xls.GetCellValue(row, 19) != null ? xls.GetCellValue(row, 19).ToString() : "";
+                        vCalle = xls.GetCellValue(row, 20) != null ? xls.GetCellValue(row, 20).ToString() : "";
+                        vNumero = xls.GetCellValue(row, 21) != null ? xls.GetCellValue(row, 21).ToString() : "";
+                        vTelefono = xls.GetCellValue(row, 22) != null ? xls.GetCellValue(row, 22).ToString() : "";
+                        vEmail = xls.GetCellValue(row, 23) != null ? xls.GetCellValue(row, 23).ToString() : "";
                         vContacto = xls.GetCellValue(row, 24) != null ? xls.GetCellValue(row, 24).ToString() : "";
                         vFechaEmbarque = xls.GetCellValue(row, 25) != null ? xls.GetCellValue(row, 25).ToString() : "";
                         if (xls.GetCellValue(row, 26) != null)
@@ -223,7 +223,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             xls.SetCellValue(row, out_valido, "Es necesaria  la Fecha Compromiso termino");
                             downl = 1; errorDatosEnc = 1;
                         }
-                        if (xls.GetCellValue(row, 28) != null) vObservaciones = xls.GetCellValue(row, 28).ToString();
+                        vObservaciones = xls.GetCellValue(row, 28) != null ? xls.GetCellValue(row, 28).ToString() : "";
                         vVehiculo = xls.GetCellValue(row, 29) != null ? xls.GetCellValue(row, 29).ToString() : "";
                         if (xls.GetCellValue(row, 30) != null)
                         {
@@ -234,8 +234,8 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             xls.SetCellValue(row, out_valido, "Es necesaria la Clave de Producto");
                             downl = 1; errorDatosEnc = 1;
                         }
-                        if (xls.GetCellValue(row, 31) != null) vCampo1 = xls.GetCellValue(row, 31).ToString();
-                        if (xls.GetCellValue(row, 32) != null) vCampo2 = xls.GetCellValue(row, 32).ToString();
+                        vCampo1 = xls.GetCellValue(row, 31) != null ? xls.GetCellValue(row, 31).ToString() : "";
+                        vCampo2 = xls.GetCellValue(row, 32) != null ? xls.GetCellValue(row, 32).ToString() : "";
                         if (xls.GetCellValue(row, 33) != null)
                         {
                             vCantidad = xls.GetCellValue(row, 33).ToString();
@@ -245,7 +245,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             xls.SetCellValue(row, out_valido, "Es necesaria la Cantidad Solicitada");
                             downl = 1; errorDatosEnc = 1;
                         }
-                        if (xls.GetCellValue(row, 34) != null) vCampo4 = xls.GetCellValue(row, 34).ToString();
+                        vCampo4 = xls.GetCellValue(row, 34) != null ? xls.GetCellValue(row, 34).ToString() : "";
                         if (xls.GetCellValue(row, 35) != null)
                         {
                             vLote = xls.GetCellValue(row, 35).ToString();
@@ -381,7 +381,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             conexion.Close();
                             xls.SetCellValue(1, out_valido, "No se Genero las Salidas");
                             xls.Save("c:\\tmp\\log_" + fileName);
-
+                            return false;
                         }
                         else
                         {
@@ -399,6 +399,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         xls.Save("c:\\tmp\\log_" + fileName);
                         transaccion.Rollback();
                         conexion.Close();
+                        return false;
                     }
                 }
                 else
@@ -409,6 +410,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                     xls.SetCellValue(1, out_valido, "No se Realizaron la salidas");
                     xls.Save("c:\\tmp\\log_" + fileName);
                     conexion.Close();
+                    return false;
                 }
             }
             catch (Exception ex)
@@ -421,11 +423,15 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                 conexion.Close();
                 xls.Save("c:\\tmp\\log_" + fileName);
 
-                // Only an exception or an already-processed file returns false. Validation
-                // failures and rolled-back generations return true, so the caller must read the
-                // log to know whether shipments were created.
+                // Only a committed import returns true; the log tells why the others failed.
                 return false;
             }
+        }
+        else
+        {
+            transaccion.Rollback();
+            conexion.Close();
+            return false;
         }
         return true;
     }
