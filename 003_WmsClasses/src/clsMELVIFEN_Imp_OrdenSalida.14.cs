@@ -67,6 +67,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida: clsMELVIFEN_ClaseBase_Importac
                         {
                            
                             Error = 0;
+                            ID_Pais = ""; ID_Estado = ""; ID_DelegacionMunicipio = ""; impsal_colonia = ""; impsal_cp = ""; impsal_calle = ""; impsal_numero = ""; impsal_telefono = ""; impsal_email = ""; impsal_observaviones = ""; ImpSal_PO = ""; ImpSal_SalesOrder = ""; ImpSal_Tarima = "";
 
                             //obligatorios
                             if (Archivo.GetCellValue(xRow, 1) == null)
@@ -475,7 +476,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida: clsMELVIFEN_ClaseBase_Importac
                         }
                         if (Error_Generar == 0)
                         {
-                            oData.Sentencia = "execute sp_MELVIFEN_GeneraImpSalida " + IDPersona.ToString() + ",'" + fileName.ToString().Trim().Replace("'", "''") + "'";
+                            oData.Sentencia = "execute sp_MELVIFEN_GeneraImpSalida '" + IDPersona.ToString().Replace("'", "''") + "','" + fileName.ToString().Trim().Replace("'", "''") + "'";
                             dstRes = oData.GetData(Conn, dbTran);
 
                             if (dstRes.Tables[0].Rows.Count > 0)
@@ -493,6 +494,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida: clsMELVIFEN_ClaseBase_Importac
                                     Conn.Close();
                                     Archivo.SetCellValue(1, posicion_final, "No se Genero las Salidas");
                                     Archivo.Save(strRut1 = @"c:\tmp\log_" + fileName);
+                                    return false;
 
                                 }
                                 else
@@ -509,6 +511,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida: clsMELVIFEN_ClaseBase_Importac
                                 Archivo.Save(strRut1 = @"c:\tmp\log_" + fileName);
                                 dbTran.Rollback();
                                 Conn.Close();
+                                return false;
                             }
                         }
                         else
@@ -517,6 +520,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida: clsMELVIFEN_ClaseBase_Importac
                             Archivo.SetCellValue(1, posicion_final, "No se Realizaron la salidas");
                             Archivo.Save(strRut1 = @"c:\tmp\log_" + fileName);
                             Conn.Close();
+                            return false;
                         }
                     
                    
@@ -531,6 +535,12 @@ public partial class clsMELVIFEN_Imp_OrdenSalida: clsMELVIFEN_ClaseBase_Importac
                     return false;
                 }
             }
+        }
+        else
+        {
+            dbTran.Rollback();
+            Conn.Close();
+            return false;
         }
         return true;
     }
