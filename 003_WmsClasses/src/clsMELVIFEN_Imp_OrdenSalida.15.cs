@@ -147,6 +147,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                     else
                                     {
                                         errorlinea = 0;
+                                        strPais = strEstado = strDelegacionMunicipio = strColonia = strCP = strCalle = strNumero = strTelefono = strEmail = strObservaciones = strPO = strSO = strContenedor = "";
 
                                         if (xls.GetCellValue(line, 1) == null)
                                         {
@@ -619,6 +620,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                             cnn.Close();
                                             xls.SetCellValue(1, intLineaError, "No se Genero las Salidas");
                                             xls.Save("c:\\tmp\\log_" + fileName);
+                                            return false;
                                         }
                                         else
                                         {
@@ -636,6 +638,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                         xls.Save("c:\\tmp\\log_" + fileName);
                                         transaction.Rollback();
                                         cnn.Close();
+                                        return false;
                                     }
                                 }
                                 else
@@ -644,6 +647,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                     xls.SetCellValue(1, intLineaError, "No se Realizaron la salidas");
                                     xls.Save("c:\\tmp\\log_" + fileName);
                                     cnn.Close();
+                                    return false;
                                 }
                               
                             }
@@ -663,6 +667,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
 	{
                             transaction.Rollback();
                             cnn.Close();
+                            return false;
 	}
     return true;
 }
