@@ -220,51 +220,71 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             var_Columna14 = xls.GetCellValue(Fila, 14).ToString();
                             EnterosVacios = 0;
                         }
+                        else
+                            var_Columna14 = "";
                         if (xls.GetCellValue(Fila, 15) != null)
                         {
                             var_Pais = xls.GetCellValue(Fila, 15).ToString();
                             EnterosVacios = 0;
                         }
+                        else
+                            var_Pais = "";
                         if (xls.GetCellValue(Fila, 16) != null)
                         {
                             var_Estado = xls.GetCellValue(Fila, 16).ToString();
                             EnterosVacios = 0;
                         }
+                        else
+                            var_Estado = "";
                         if (xls.GetCellValue(Fila, 17) != null)
                         {
                             var_Municipio = xls.GetCellValue(Fila, 17).ToString();
                             EnterosVacios = 0;
                         }
+                        else
+                            var_Municipio = "";
                         if (xls.GetCellValue(Fila, 18) != null)
                         {
                             var_Colonia = xls.GetCellValue(Fila, 18).ToString();
                             EnterosVacios = 0;
                         }
+                        else
+                            var_Colonia = "";
                         if (xls.GetCellValue(Fila, 19) != null)
                         {
                             var_CP = xls.GetCellValue(Fila, 19).ToString();
                             EnterosVacios = 0;
                         }
+                        else
+                            var_CP = "";
                         if (xls.GetCellValue(Fila, 20) != null)
                         {
                             var_Calle = xls.GetCellValue(Fila, 20).ToString();
                             EnterosVacios = 0;
                         }
+                        else
+                            var_Calle = "";
                         if (xls.GetCellValue(Fila, 21) != null)
                         {
                             var_Numero = xls.GetCellValue(Fila, 21).ToString();
                             EnterosVacios = 0;
                         }
+                        else
+                            var_Numero = "";
                         if (xls.GetCellValue(Fila, 22) != null)
                         {
                             var_Telefono = xls.GetCellValue(Fila, 22).ToString();
                             EnterosVacios = 0;
                         }
+                        else
+                            var_Telefono = "";
                         if (xls.GetCellValue(Fila, 23) != null)
                         {
                             var_Email = xls.GetCellValue(Fila, 23).ToString();
                             EnterosVacios = 0;
                         }
+                        else
+                            var_Email = "";
                         if (xls.GetCellValue(Fila, 24) != null)
                         {
                             var_Contacto = xls.GetCellValue(Fila, 24).ToString();
@@ -307,6 +327,8 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             var_Observaciones = xls.GetCellValue(Fila, 28).ToString();
                             EnterosVacios = 0;
                         }
+                        else
+                            var_Observaciones = "";
                         if (xls.GetCellValue(Fila, 29) != null)
                         {
                             var_VehiculoClave = xls.GetCellValue(Fila, 29).ToString();
@@ -330,11 +352,15 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             var_PO = xls.GetCellValue(Fila, 31).ToString();
                             EnterosVacios = 0;
                         }
+                        else
+                            var_PO = "";
                         if (xls.GetCellValue(Fila, 32) != null)
                         {
                             var_SalesOrder = xls.GetCellValue(Fila, 32).ToString();
                             EnterosVacios = 0;
                         }
+                        else
+                            var_SalesOrder = "";
                         if (xls.GetCellValue(Fila, 33) != null)
                         {
                             var_Cantidad = xls.GetCellValue(Fila, 33).ToString();
@@ -351,6 +377,8 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             var_Tarima = xls.GetCellValue(Fila, 34).ToString();
                             EnterosVacios = 0;
                         }
+                        else
+                            var_Tarima = "";
                         if (xls.GetCellValue(Fila, 35) != null)
                         {
                             var_Lote = xls.GetCellValue(Fila, 35).ToString();
@@ -491,6 +519,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             myConexion.Close();
                             xls.SetCellValue(1, MyColSalidaConsumo, "No se Genero las Salidas");
                             xls.Save("c:\\tmp\\log_" + fileName);
+                            return false;
                         }
                         else
                         {
@@ -506,6 +535,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         xls.Save("c:\\tmp\\log_" + fileName);
                         myTrans.Rollback();
                         myConexion.Close();
+                        return false;
                     }
                 }
                 else
@@ -514,6 +544,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                     xls.SetCellValue(1, MyColSalidaConsumo, "No se Realizaron la salidas");
                     xls.Save("c:\\tmp\\log_" + fileName);
                     myConexion.Close();
+                    return false;
                 }
             }
             catch (Exception err)
@@ -530,6 +561,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         {
             myTrans.Rollback();
             myConexion.Close();
+            return false;
         }
         return true;
     }
