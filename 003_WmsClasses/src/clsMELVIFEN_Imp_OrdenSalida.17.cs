@@ -117,6 +117,8 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                 {
 
                     registro_encontrado = 0;
+                    ID_Pais = ""; ID_Estado = ""; ID_DelegacionMunicipio = ""; ImpSal_Colonia = ""; ImpSal_CP = ""; ImpSal_Calle = ""; ImpSal_Numero = ""; ImpSal_Telefono = ""; ImpSal_Email = "";
+                    ImpSal_Observaciones = ""; ImpSal_PO = ""; ImpSal_SalesOrder = ""; ImpSal_Tarima = "";
 
                     if (xls.GetCellValue(intContadorExcelInicio, 1) != null)
                     {
@@ -580,6 +582,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             MiConexion.Close();
                             xls.SetCellValue(1, lineaExcel, "No se Genero las Salidas");
                             xls.Save("c:\\tmp\\log_" + fileName);		
+                            return false;
 
                             
                         }
@@ -597,6 +600,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         xls.Save("c:\\tmp\\log_" + fileName);		
                         MiTrans.Rollback();
                         MiConexion.Close();
+                        return false;
                     }
                 }
                 else
@@ -605,6 +609,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                     xls.SetCellValue(1, lineaExcel, "No se Realizaron la salidas");
                     xls.Save("c:\\tmp\\log_" + fileName);		
                     MiConexion.Close();
+                    return false;
                 }
 
             }
@@ -622,6 +627,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         {
             MiTrans.Rollback();
             MiConexion.Close();
+            return false;
         }
 
         return true;
