@@ -107,6 +107,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                 for (int i = 2; i <= Book.RowCount; i++)
                 {
                     Error = 0;
+                    Region = ""; Pais = ""; Estado = ""; Delegacion = ""; Colonia = ""; CP = ""; Calle = ""; Numero = ""; Telefono = ""; Email = ""; Observaciones = ""; PO = ""; SalesOrder = ""; Tarima = "";
                     if (Book.GetCellValue(i, 1) == null)
                     {
                         if (vecesborrado == 10)
@@ -598,6 +599,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             transaction.Rollback();
                             dbConnection.Close();
 
+                            RenError = 1;
                             Book.SetCellValue(1, Col_Mensaje, "No se Genero las Salidas");
 
                             Book.Save("c:\\tmp\\log_" + fileName);
@@ -612,6 +614,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                     }
                     else
                     {
+                        RenError = 1;
                         Book.SetCellValue(1, Col_Mensaje, "No se generaron las salidas");
                         Book.Save("c:\\tmp\\log_" + fileName);
                         transaction.Rollback();
@@ -642,7 +645,13 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
 
         }
 
-        return true;
+        if (!fuLEnt.HasFile)
+        {
+            transaction.Rollback();
+            dbConnection.Close();
+            return false;
+        }
+        return RenError == 0;
 
     }
     #endregion
