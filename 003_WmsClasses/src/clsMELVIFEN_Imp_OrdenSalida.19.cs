@@ -31,6 +31,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         string idEntidadDestinMov = "";
         string ClaveDireccEntreg = "";
         string idDireccEntregMov = "";
+        string idDireccOrigenMov = "";
         string ClaveDireccTranspor = "";
         string idDireccTransporMov = "";
         string descripEntregTransp = "";
@@ -109,6 +110,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                 while (i <= Excel1.RowCount)
                 {
                     validaCampos = 0;
+                    cveBovedExt = almacenCampo = OperadorTranspor = ClaveDireccEntreg = idDireccTransporMov = descripEntregTransp = ClaveDireccTranspor = Compromiso = ValorFlete = NombreSolicitante = ApMatSolicitante = ValorCarga = ValorDescarga = ValorOtro = LoteOrigen = LoteDestino = Importe = ClaveMoneda = ReferenciaExtra = ReferenciaExtra2 = ValorSeguro = precontadoPutaway = "";
 
 
                     ///Clave Servicio Almacen
@@ -242,7 +244,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         ///Dirección de Entrega 
                         if (Excel1.GetCellValue(i, 12) != null)
                         {
-                            idDireccEntregMov = Excel1.GetCellValue(i, 12).ToString();
+                            idDireccOrigenMov = Excel1.GetCellValue(i, 12).ToString();
                             rowsExcel = 0;
                         }
                         else
@@ -477,13 +479,13 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         ///Importacion de Datos
                         if (validaCampos == 0)
                         {
-                            oData.Sentencia = " execute sp_MELVIFEN_ImpSal " + IDPersona.ToString() + ",'" + EscapaSql(cveServiAlmacen.Trim()) + "','" +
+                            oData.Sentencia = " execute sp_MELVIFEN_ImpSal '" + EscapaSql(IDPersona.ToString()) + "','" + EscapaSql(cveServiAlmacen.Trim()) + "','" +
                             EscapaSql(cveServiDistribuc.Trim()) + "','" +
                             EscapaSql(claveAlmacenOri.Trim()) + "','" +
                             EscapaSql(claveAlmacenDes.Trim()) + "','" +
                             EscapaSql(clienteTranspor.Trim()) + "','" +
                             EscapaSql(ID_EntidadorigenMov.Trim()) + "','" +
-                            EscapaSql(idDireccEntregMov.Trim()) + "','" +
+                            EscapaSql(idDireccOrigenMov.Trim()) + "','" +
                             EscapaSql(idEntidadDestinMov.Trim()) + "','" +
                             EscapaSql(idDireccEntregMov.Trim()) + "','" +
                             EscapaSql(idDireccTransporMov.Trim()) + "','" +
@@ -551,8 +553,8 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
 
                 if (validaResultado == 0)
                 {
-                    oData.Sentencia = "execute sp_MELVIFEN_GeneraImpSalida " +
-                                      IDPersona.ToString() + ",'" +
+                    oData.Sentencia = "execute sp_MELVIFEN_GeneraImpSalida '" +
+                                      EscapaSql(IDPersona.ToString()) + "','" +
                                       EscapaSql(fileName.ToString().Trim()) + "'";
 
                     ds = oData.GetData(conn, Trans);
@@ -573,6 +575,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             conn.Close();
                             Excel1.SetCellValue(1, ColLogExcel, "No se Genero las Salidas");
                             Excel1.Save(@"c:\tmp\log_" + fileName);
+                            return false;
                         }
                         else
                         {
@@ -590,6 +593,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         Excel1.Save(@"c:\tmp\log_" + fileName);
                         Trans.Rollback();
                         conn.Close();
+                        return false;
                     }
                 }
                 else
@@ -598,6 +602,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                     Excel1.SetCellValue(1, ColLogExcel, "No se Realizaron la salidas");
                     Excel1.Save(@"c:\tmp\log_" + fileName);
                     conn.Close();
+                    return false;
                 }
 
             }
@@ -615,6 +620,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         {
             Trans.Rollback();
             conn.Close();
+            return false;
         }
         return true;
     }
