@@ -418,6 +418,14 @@ public class ImportsITests
             41, "Se Genero Entrada", 5, "Es necesario el No.Box", msg: 21, encabezado: Fila(18, 1, "Escaneo"));
 
     [Fact]
+    public void Dalrotro_RefusedFile_ReturnsFalse()
+    {
+        var fu = Post(TestDb.Unique("R") + ".xls", SheetFrom(1, Fila(18, 1, "Escaneo"),
+            Fila(18, 1, "S1", 2, "EAN1", 13, "6", 14, "1", 16, "Cliente SA", 17, "Calle 1", 18, "Monterrey")));
+        Assert.False(new clsMELVIFEN_Imp_OrdenSalida().OrdenDeSalidaDalrotro("", Persona, fu, fu.Page, Db, 0, "1", "127.0.0.1"));
+    }
+
+    [Fact]
     public void HaggarStandar_ImportsTwoLines_RefusesBlankContactoAndRepeatedFile() =>
         TresCasos("FH_HAGGAR", fu => new clsMELVIFEN_Imp_OrdenSalida().OrdenHAGGARstandar("", Persona, fu, fu.Page, "FH_HAGGAR", 0, "", "127.0.0.1", ""),
             (referencia, producto) => Fila(39, 1, "PA1", 3, referencia, 6, "1", 10, "10", 11, "11", 12, "12", 13, "13", 24, "Juan",

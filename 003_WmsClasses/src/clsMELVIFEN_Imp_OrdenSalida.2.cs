@@ -52,6 +52,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
         string lbs = "";
         string ciudad = "";
         int cont = 0;
+        Boolean procesado = false;
         DataSet DatosArchivo = new DataSet();
         //declaramos variables para validaciones
         string i_ruta = "c:\\tmp\\";
@@ -134,6 +135,10 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
                         if (Archivo.GetCellValue(iFilas, 3) != null)
                         {
                             ItemCode = Archivo.GetCellValue(iFilas, 3).ToString();
+                        }
+                        else
+                        {
+                            ItemCode = "";
                         }
                         if (Archivo.GetCellValue(iFilas, 4) != null)
                         {
@@ -239,6 +244,10 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
                         {
                             price = Archivo.GetCellValue(iFilas, 15).ToString();
                         }
+                        else
+                        {
+                            price = "";
+                        }
                         if (Archivo.GetCellValue(iFilas, 16) != null)
                         {
                             razonSocial = Archivo.GetCellValue(iFilas, 16).ToString();
@@ -334,6 +343,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
                             } else {
                                 Archivo.SetCellValue(1, 41, "Se Genero Entrada");
                                 trans.Commit();
+                                procesado = true;
                                 conx.Close();
                                 Archivo.Save("c:\\tmp\\log_" + fileName);
                             }
@@ -390,7 +400,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
             trans.Rollback();
             conx.Close();
         }
-        return true;
+        return procesado;
     }
 
     public Boolean OrdenSalidaBrivotix(string Server_MapPath, string IDPersona, AsyncFileUpload fuLEnt, Page oPagina, string Entidad, int id_entidad, string almacen, string servidorpro, string fechaCorte)
@@ -501,6 +511,10 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
                             so = Archivo.GetCellValue(iFilas, 3).ToString();
                             row_vacias = 0;
                         }
+                        else
+                        {
+                            so = "";
+                        }
                         if (Archivo.GetCellValue(iFilas, 4) != null)
                         {
                             material = Archivo.GetCellValue(iFilas, 4).ToString();
@@ -532,10 +546,18 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
                             matQty = Archivo.GetCellValue(iFilas, 6).ToString();
                             row_vacias = 0;
                         }
+                        else
+                        {
+                            matQty = "";
+                        }
                         if (Archivo.GetCellValue(iFilas, 7) != null)
                         {
                             plant = Archivo.GetCellValue(iFilas, 7).ToString();
                             row_vacias = 0;
+                        }
+                        else
+                        {
+                            plant = "";
                         }
                         if (Archivo.GetCellValue(iFilas, 8) != null)
                         {
@@ -555,10 +577,18 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
                             brand = Archivo.GetCellValue(iFilas, 9).ToString();
                             row_vacias = 0;
                         }
+                        else
+                        {
+                            brand = "";
+                        }
                         if (Archivo.GetCellValue(iFilas, 10) != null)
                         {
                             ADDR_PONUM_COMMENT = Archivo.GetCellValue(iFilas, 10).ToString();
                             row_vacias = 0;
+                        }
+                        else
+                        {
+                            ADDR_PONUM_COMMENT = "";
                         }
                         if (Archivo.GetCellValue(iFilas, 11) != null)
                         {
@@ -578,15 +608,27 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
                             cust = Archivo.GetCellValue(iFilas, 12).ToString();
                             row_vacias = 0;
                         }
+                        else
+                        {
+                            cust = "";
+                        }
                         if (Archivo.GetCellValue(iFilas, 13) != null)
                         {
                             SHP_DIRADDR = Archivo.GetCellValue(iFilas, 13).ToString();
                             row_vacias = 0;
                         }
+                        else
+                        {
+                            SHP_DIRADDR = "";
+                        }
                         if (Archivo.GetCellValue(iFilas, 14) != null)
                         {
                             SHP_STREET2 = Archivo.GetCellValue(iFilas, 14).ToString();
                             row_vacias = 0;
+                        }
+                        else
+                        {
+                            SHP_STREET2 = "";
                         }
                         if (Archivo.GetCellValue(iFilas, 15) != null)
                         {
@@ -605,6 +647,10 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
                         {
                             SHP_ADDR = Archivo.GetCellValue(iFilas, 16).ToString();
                             row_vacias = 0;
+                        }
+                        else
+                        {
+                            SHP_ADDR = "";
                         }
                         if (Archivo.GetCellValue(iFilas, 17) != null)
                         {
@@ -773,6 +819,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
                             conx.Close();
                             Archivo.SetCellValue(1, 17, "No se Genero las Salidas");
                             Archivo.Save("c:\\tmp\\log_" + fileName);
+                            return false;
                         } else
                         {
                             Archivo.SetCellValue(1, 17, "Se generaron las Salidas");
@@ -786,12 +833,14 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
                         Archivo.Save("c:\\tmp\\log_" + fileName);
                         trans.Rollback();
                         conx.Close();
+                        return false;
                     }
                 } else {
                     trans.Rollback();
                     Archivo.SetCellValue(1, 17, "No se Realizaron la salidas");
                     Archivo.Save("c:\\tmp\\log_" + fileName);
                     conx.Close();
+                    return false;
                 }
             }
             catch (Exception ex)
