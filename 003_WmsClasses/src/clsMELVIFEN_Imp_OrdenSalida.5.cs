@@ -428,6 +428,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                            IDConexion.Close();
                             xlsOriginal.SetCellValue(1, ContadorGeneral, "No se Genero las Salidas");
                             xlsOriginal.Save(@"c:\tmp\log_" + fileName.ToString());
+                            return false;
                         }
                         else
                         {
@@ -443,6 +444,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         xlsOriginal.Save(@"c:\tmp\log_" + fileName.ToString());
                         IDTran.Rollback();
                         IDConexion.Close();
+                        return false;
                     }
                 }
                 else
@@ -451,6 +453,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                     xlsOriginal.SetCellValue(1, ContadorGeneral, "No se Realizaron la salidas");
                     xlsOriginal.Save(@"c:\tmp\log_" + fileName.ToString());
                     IDConexion.Close();
+                    return false;
                 }
             }
             catch (Exception ex)
