@@ -279,6 +279,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             cnx.Close();
                             xls.SetCellValue(1, iRow, "No se Genero las Salidas");
                             xls.Save("c:\\tmp\\log_" + fileName);
+                            return false;
                         }
                         else
                         {
@@ -294,6 +295,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         xls.Save("c:\\tmp\\log_" + fileName);
                         tran.Rollback();
                         cnx.Close();
+                        return false;
                     }
                 }
                 else
@@ -302,6 +304,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                     xls.SetCellValue(1, iRow, "No se Realizaron la salidas");
                     xls.Save("c:\\tmp\\log_" + fileName);
                     cnx.Close();
+                    return false;
                 }
 
             }
