@@ -241,6 +241,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             {
                                 embrq = "";
                                 xls.SetCellValue(dtRow, iniFecha_emb, "La fecha de embarque no es valida");
+                                Resultado = 1;
                                 Error = 1;
                             }
 
@@ -331,6 +332,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             xls.ActiveSheet = indice;
 
                             Blankt = 0;
+                            Error = 0;
 
                             if (xls.GetCellValue(2, 2) != null)
                             {
@@ -581,6 +583,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             }
                             else
                             {
+                                Resultado = 1;
                                 otra.Rollback();
                                 ocnn.Close();
                                 xls.ActiveSheet = 1;
@@ -618,6 +621,6 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                     ocnn.Close();
                 }
 
-                return true;
+                return Resultado == 0;
     }
 }
