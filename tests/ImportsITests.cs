@@ -149,6 +149,32 @@ public class ImportsITests
         Assert.Equal(0, Lineas(Db, sinLote));
     }
 
+    /// <summary>A line that leaves optional cells empty stages them empty, not the line before's (the layout: 9 waybill,
+    /// 19 postal code, 20 street, 21 number, 28 observations, 31 PO, 34 pallet); a refused file returns false.</summary>
+    [Theory]
+    [InlineData("OrdenSalidaRALTEVIO_PIP")]
+    [InlineData("OrdenSalidaRALTEVIO_BL")]
+    [InlineData("OrdenSalidaRALTEVIO_DPT")]
+    [InlineData("OrdenSalidaRALTEVIO_DTT")]
+    public void RaltevioStandard_EmptyOptionalCellsStayEmpty_RefusedFileReturnsFalse(string metodo)
+    {
+        var m = typeof(clsMELVIFEN_Imp_OrdenSalida).GetMethod(metodo);
+        Func<string, byte[], bool> importa = (name, content) =>
+            (bool)m.Invoke(new clsMELVIFEN_Imp_OrdenSalida(), Args(Post(name, content), Db));
+        string referencia = TestDb.Unique("R"), archivo = referencia + ".xls";
+        var llena = Raltevio(referencia, Producto(), "5", "L1");
+        llena[8] = "G1"; llena[18] = "64000"; llena[19] = "Calle 1"; llena[20] = "12"; llena[27] = "Obs"; llena[30] = "PO1"; llena[33] = "T1";
+
+        Assert.True(importa(archivo, Sheet(llena, Raltevio(referencia, Producto(), "7", "L2"))));
+        var filas = TestDb.Query(Db, "SELECT ImpSal_Guia, ImpSal_CP, ImpSal_Calle, ImpSal_Numero, ImpSal_Observaciones, ImpSal_PO, ImpSal_Tarima " +
+            "FROM MELVIFEN_ImportacionSal WHERE ImpSal_Archivo = @p0 ORDER BY ImpSal_LineaExcel", archivo).Rows;
+        Assert.Equal(new object[] { "G1", "64000", "Calle 1", "12", "Obs", "PO1", "T1" }, filas[0].ItemArray);
+        Assert.All(filas[1].ItemArray, v => Assert.Equal(DBNull.Value, v));
+
+        string sinLote = TestDb.Unique("R");
+        Assert.False(importa(sinLote + ".xls", Sheet(Raltevio(sinLote, Producto(), "5", null))));
+    }
+
     /// <summary>The 40/39-column variants: QUABEZA also needs the carrier (8) and the shipping mode (40); Calranex reads 1-39.</summary>
     [Theory]
     [InlineData("OrdenSalidaFH_QUABEZA_MUESTRA", 40, "Especifique el modo envio operación")]
@@ -625,7 +651,7 @@ public class ImportsITests
         string referencia = TestDb.Unique("R"), archivo = referencia + ".xls", desconocido = TestDb.Unique("X");
         var fu = Post(archivo, Sheet(Raltevio(referencia, Producto(), "5", "L1"), Raltevio(referencia, desconocido, "7", "L2")));
 
-        Assert.True(new clsMELVIFEN_Imp_OrdenSalida().OrdenSalidaRALTEVIO_PIP("", Persona, fu, fu.Page, Db, "127.0.0.1"));
+        Assert.False(new clsMELVIFEN_Imp_OrdenSalida().OrdenSalidaRALTEVIO_PIP("", Persona, fu, fu.Page, Db, "127.0.0.1"));
         Assert.Equal("No se Genero las Salidas", Log(archivo, 1, 50));
         Assert.Equal("No existe la clave de producto " + desconocido, Log(archivo, 3, 50));
         Assert.Equal(0, Lineas(Db, referencia));

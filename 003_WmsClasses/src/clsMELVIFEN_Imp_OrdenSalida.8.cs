@@ -217,6 +217,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                     lo_Columna14 = xls.GetCellValue(i, 14).ToString();
                                     lv_contador = 0;
                                 }
+                                else { lo_Columna14 = ""; }
 
                                 //15. ID_Pais
                                 if (xls.GetCellValue(i, 15) != null)
@@ -224,6 +225,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                     ID_Pais = xls.GetCellValue(i, 15).ToString();
                                     lv_contador = 0;
                                 }
+                                else { ID_Pais = ""; }
 
                                 //16. ID_Estado
                                 if (xls.GetCellValue(i, 16) != null)
@@ -231,6 +233,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                     ID_Estado = xls.GetCellValue(i, 16).ToString();
                                     lv_contador = 0;
                                 }
+                                else { ID_Estado = ""; }
 
                                 //17. ID_DelegacionMunicipio
                                 if (xls.GetCellValue(i, 17) != null)
@@ -238,6 +241,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                     ID_DelegacionMunicipio = xls.GetCellValue(i, 17).ToString();
                                     lv_contador = 0;
                                 }
+                                else { ID_DelegacionMunicipio = ""; }
 
                                 //18 ImpSal_Colonia
                                 if (xls.GetCellValue(i, 18) != null)
@@ -245,6 +249,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                     ImpSal_Colonia = xls.GetCellValue(i, 18).ToString();
                                     lv_contador = 0;
                                 }
+                                else { ImpSal_Colonia = ""; }
 
                                 //19 ImpSal_CP
                                 if (xls.GetCellValue(i, 19) != null)
@@ -252,6 +257,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                     ImpSal_CP = xls.GetCellValue(i, 19).ToString();
                                     lv_contador = 0;
                                 }
+                                else { ImpSal_CP = ""; }
 
                                 //20 ImpSal_Calle
                                 if (xls.GetCellValue(i, 20) != null)
@@ -259,6 +265,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                     ImpSal_Calle = xls.GetCellValue(i, 20).ToString();
                                     lv_contador = 0;
                                 }
+                                else { ImpSal_Calle = ""; }
 
                                 //21 ImpSal_Numero
                                 if (xls.GetCellValue(i, 21) != null)
@@ -266,6 +273,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                     ImpSal_Numero = xls.GetCellValue(i, 21).ToString();
                                     lv_contador = 0;
                                 }
+                                else { ImpSal_Numero = ""; }
 
                                 //22 ImpSal_Telefono
                                 if (xls.GetCellValue(i, 22) != null)
@@ -273,6 +281,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                     ImpSal_Telefono = xls.GetCellValue(i, 22).ToString();
                                     lv_contador = 0;
                                 }
+                                else { ImpSal_Telefono = ""; }
 
                                 //23 ImpSal_Email
                                 if (xls.GetCellValue(i, 23) != null)
@@ -280,6 +289,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                     ImpSal_Email = xls.GetCellValue(i, 23).ToString();
                                     lv_contador = 0;
                                 }
+                                else { ImpSal_Email = ""; }
 
                                 //24 ImpSal_Contacto
                                 if (xls.GetCellValue(i, 24) != null)
@@ -329,6 +339,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                     ImpSal_Observaciones = xls.GetCellValue(i, 28).ToString();
                                     lv_contador = 0;
                                 }
+                                else { ImpSal_Observaciones = ""; }
 
                                 //29 ID_Vehiculo
                                 if (xls.GetCellValue(i, 29) != null)
@@ -358,6 +369,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                     ImpSal_PO = xls.GetCellValue(i, 31).ToString();
                                     lv_contador = 0;
                                 }
+                                else { ImpSal_PO = ""; }
 
                                 //32 ImpSal_SalesOrder
                                 if (xls.GetCellValue(i, 32) != null)
@@ -365,6 +377,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                     ImpSal_SalesOrder = xls.GetCellValue(i, 32).ToString();
                                     lv_contador = 0;
                                 }
+                                else { ImpSal_SalesOrder = ""; }
 
                                 //33 ImpSal_Cantidad
                                 if (xls.GetCellValue(i, 33) != null)
@@ -383,6 +396,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                     ImpSal_Tarima = xls.GetCellValue(i, 34).ToString();
                                     lv_contador = 0;
                                 }
+                                else { ImpSal_Tarima = ""; }
 
                                 //35 ImpSal_Lote
                                 if (xls.GetCellValue(i, 35) != null)
@@ -538,6 +552,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                     }
                                     oTransaccion.Rollback();
                                     oConexion.Close();
+                                    lb_ErrorGral = 1;
                                     xls.SetCellValue(1, columna, "No se Genero las Salidas");
                                     xls.Save("c:\\tmp\\log_" + fileName);
                                 }
@@ -553,6 +568,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             else
                             {
                                 xls.SetCellValue(1, columna, "No se generaron las salidas");
+                                lb_ErrorGral = 1;
                                 xls.Save("c:\\tmp\\log_" + fileName);
                                 oTransaccion.Rollback();
                                 oConexion.Close();
@@ -577,6 +593,11 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                     }
                 }
             }
-            return true;
+            else
+            {
+                oTransaccion.Rollback();
+                oConexion.Close();
+            }
+            return lb_ErrorGral == 0;
 	}
 }
