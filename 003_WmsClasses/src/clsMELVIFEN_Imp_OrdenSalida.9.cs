@@ -198,30 +198,48 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
 
                     if (Result.GetCellValue(Row, 15) != null)
                     { sPais = Result.GetCellValue(Row, 15).ToString(); no_esta_vacio = 0; }
+                    else
+                    { sPais = ""; }
 
                     if (Result.GetCellValue(Row, 16) != null)
                     { sEstado = Result.GetCellValue(Row, 16).ToString(); no_esta_vacio = 0; }
+                    else
+                    { sEstado = ""; }
 
                     if (Result.GetCellValue(Row, 17) != null)
                     { sMunicipio = Result.GetCellValue(Row, 17).ToString(); no_esta_vacio = 0; }
+                    else
+                    { sMunicipio = ""; }
 
                     if (Result.GetCellValue(Row, 18) != null)
                     { sColonia = Result.GetCellValue(Row, 18).ToString(); no_esta_vacio = 0; }
+                    else
+                    { sColonia = ""; }
 
                     if (Result.GetCellValue(Row, 19) != null)
                     { sCalle = Result.GetCellValue(Row, 19).ToString(); no_esta_vacio = 0; }
+                    else
+                    { sCalle = ""; }
 
                     if (Result.GetCellValue(Row, 20) != null)
                     { sNumeroDir = Result.GetCellValue(Row, 20).ToString(); no_esta_vacio = 0; }
+                    else
+                    { sNumeroDir = ""; }
 
                     if (Result.GetCellValue(Row, 21) != null)
                     { sCP = Result.GetCellValue(Row, 21).ToString(); no_esta_vacio = 0; }
+                    else
+                    { sCP = ""; }
 
                     if (Result.GetCellValue(Row, 22) != null)
                     { sTelefono = Result.GetCellValue(Row, 22).ToString(); no_esta_vacio = 0; }
+                    else
+                    { sTelefono = ""; }
 
                     if (Result.GetCellValue(Row, 23) != null)
                     { sCorreo = Result.GetCellValue(Row, 23).ToString(); no_esta_vacio = 0; }
+                    else
+                    { sCorreo = ""; }
 
                     if (Result.GetCellValue(Row, 24) != null)
                     { sContacto = Result.GetCellValue(Row, 24).ToString(); no_esta_vacio = 0; }
@@ -246,6 +264,8 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
 
                     if (Result.GetCellValue(Row, 28) != null)
                     { sObservaciones = Result.GetCellValue(Row, 28).ToString(); no_esta_vacio = 0; }
+                    else
+                    { sObservaciones = ""; }
 
                     if (Result.GetCellValue(Row, 29) != null)
                     { sClaveVehiculo = Result.GetCellValue(Row, 29).ToString(); no_esta_vacio = 0; }
@@ -259,9 +279,13 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
 
                     if (Result.GetCellValue(Row, 31) != null)
                     { sPO = Result.GetCellValue(Row, 31).ToString(); no_esta_vacio = 0; }
+                    else
+                    { sPO = ""; }
 
                     if (Result.GetCellValue(Row, 32) != null)
                     { sSalesOrder = Result.GetCellValue(Row, 32).ToString(); no_esta_vacio = 0; }
+                    else
+                    { sSalesOrder = ""; }
 
                     if (Result.GetCellValue(Row, 33) != null)
                     { sCantidadSolicitada = Result.GetCellValue(Row, 33).ToString(); no_esta_vacio = 0; }
@@ -270,6 +294,8 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
 
                     if (Result.GetCellValue(Row, 34) != null)
                     { sTarima = Result.GetCellValue(Row, 34).ToString(); no_esta_vacio = 0; }
+                    else
+                    { sTarima = ""; }
 
                     if (Result.GetCellValue(Row, 35) != null)
                     { sLote = Result.GetCellValue(Row, 35).ToString(); no_esta_vacio = 0; }
@@ -394,6 +420,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             oConection.Close();
                             Result.SetCellValue(1, 50, "No se Genero las Salidas");
                             Result.Save("c:\\tmp\\log_" + fileName);
+                            return false;
 
                         }
                         else
@@ -411,6 +438,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         Result.Save("c:\\tmp\\log_" + fileName);
                         oTransaction.Rollback();
                         oConection.Close();
+                        return false;
                     }
 
                 }
@@ -420,6 +448,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                     Result.SetCellValue(1, 50, "No se Realizaron la salidas");
                     Result.Save("c:\\tmp\\log_" + fileName);
                     oConection.Close();
+                    return false;
                 }
 
 
