@@ -676,4 +676,40 @@ public class ImportsITests
         fu = Post(sinLote + ".xls", Sheet(Raltevio(sinLote, Producto(), "5", null)));
         Assert.False(new clsMELVIFEN_Imp_OrdenSalida().OrdenSalidaRALTEVIO_DPP("", Persona, fu, fu.Page, Db, "127.0.0.1"));
     }
+
+    /// <summary>OrdenSalida: a blank price is no error; an unknown product generates nothing and commits nothing.</summary>
+    [Fact]
+    public void OrdenSalida_BlankPriceImports_UnknownProductRolledBack()
+    {
+        const string Cliente = "FH_ORDENSALIDA";
+        Func<string, string, bool> importa = (orden, producto) =>
+        {
+            var fu = Post(orden + ".xls", Sheet(Fila(27, 1, "CS1", 5, "C100", 18, "STD", 19, orden, 20, producto, 22, "2", 27, "PED1")));
+            return new clsMELVIFEN_Imp_OrdenSalida().OrdenSalida("", Persona, fu, fu.Page, Cliente, 0, "", "127.0.0.1");
+        };
+        string orden = TestDb.Unique("O"), clave = TestDb.Unique("P");
+        TestDb.Query(Cliente, "INSERT INTO FHL_Producto (Prd_ClaveProducto) VALUES (@p0)", clave);
+        importa(orden, clave);
+        Assert.Equal("Se generaron las Salidas", Log(orden + ".xls", 1, 17));
+        Assert.Equal(1, Lineas(Cliente, orden));
+
+        string desconocido = TestDb.Unique("O");
+        importa(desconocido, TestDb.Unique("X"));
+        Assert.Equal("No se generaron las salidas", Log(desconocido + ".xls", 1, 17));
+        Assert.Equal(0, TestDb.Query(Cliente, "SELECT 1 FROM MELVIFEN_ImportacionSal WHERE ImpSal_Archivo = @p0", desconocido + ".xls").Rows.Count);
+    }
+
+    /// <summary>LorsaVo: only eleven blank rows in a row end the sheet, not eleven scattered ones.</summary>
+    [Fact]
+    public void LorsaVo_ScatteredBlankRows_AllLinesImported()
+    {
+        string factura = TestDb.Unique("F"), archivo = factura + ".xls";
+        var filas = new[] { Fila(19, 1, "Tipo Servicio Distribución") }.Concat(Enumerable.Range(0, 12).SelectMany(k => new[] {
+            Fila(19, 1, "TSD", 3, factura, 4, "ORD1", 5, "C100", 6, "Cliente SA", 7, "Monterrey", 8, "Calle 1", 10, "Centro", 11, "64000", 15, "1"),
+            new object[19] })).ToArray();
+        var fu = Post(archivo, SheetFrom(1, filas));
+        new clsMELVIFEN_Imp_OrdenSalida().OrdenDeSalidaLorsaVo("", Persona, fu, fu.Page, "FH_LORSAVO", 0, "", "127.0.0.1");
+        Assert.Equal("Se Genero Orden", Log(archivo, 1, 24));
+        Assert.Equal(12, Lineas("FH_LORSAVO", factura));
+    }
 }

@@ -66,8 +66,8 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         // Set to 1 by any failing row and never reset, so one bad row blocks commit for the whole
         // file.
         int error = 0;
-        // Counts rows whose column 1 is empty. Here it is never reset, so the loop stops at the
-        // 11th blank row anywhere in the sheet, not only 11 in a row.
+        // Counts rows whose column 1 is empty. A non-blank row sets it back to 0, so the loop
+        // stops at the 11th blank row in a row.
         int exyte = 0;
 
 
@@ -83,26 +83,34 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
 
         if (fuLEnt.HasFile)
         {
-            // Keeps only the file name and drops any client directory. The name is both the import
-            // key in the database and the base of the log file name.
-            fileName = Path.GetFileName(fuLEnt.FileName);
-            sLocalPath = sLocalPath + fileName;
-            fuLEnt.SaveAs(sLocalPath);
             FlexCel.XlsAdapter.XlsFile xls = new FlexCel.XlsAdapter.XlsFile(true);
-            // A file name already recorded is rejected, so the same sheet cannot be imported
-            // twice.
-            oData.Sentencia = "select * from MELVIFEN_ImportacionSal where ImpSal_Archivo='" + SqlTexto(fileName.ToString().Trim()) + "'";
-            DataSet ds = oData.GetData(conn, trans);
-            if (ds.Tables[0].Rows.Count > 0)
+            try
             {
-                // The uploaded file is reopened only to write the message. The result is saved
-                // under a log_ prefix and the upload itself is left unchanged.
-                xls.Open(@"c:\tmp\" + fileName);
-                xls.SetCellValue(1, 24, @"Anteriormente ya fue procesado este archivo");
-                xls.Save(@"c:\tmp\log_" + fileName);
-                trans.Rollback();
+                // Keeps only the file name and drops any client directory. The name is both the import
+                // key in the database and the base of the log file name.
+                fileName = Path.GetFileName(fuLEnt.FileName);
+                sLocalPath = sLocalPath + fileName;
+                fuLEnt.SaveAs(sLocalPath);
+                // A file name already recorded is rejected, so the same sheet cannot be imported
+                // twice.
+                oData.Sentencia = "select * from MELVIFEN_ImportacionSal where ImpSal_Archivo='" + SqlTexto(fileName.ToString().Trim()) + "'";
+                DataSet ds = oData.GetData(conn, trans);
+                if (ds.Tables[0].Rows.Count > 0)
+                {
+                    // The uploaded file is reopened only to write the message. The result is saved
+                    // under a log_ prefix and the upload itself is left unchanged.
+                    xls.Open(@"c:\tmp\" + fileName);
+                    xls.SetCellValue(1, 24, @"Anteriormente ya fue procesado este archivo");
+                    xls.Save(@"c:\tmp\log_" + fileName);
+                    trans.Rollback();
+                    conn.Close();
+                    return false;
+                }
+            }
+            catch
+            {
                 conn.Close();
-                return false;
+                throw;
             }
             try
             {
@@ -136,6 +144,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                     else
                     {
                         //Hacer lo que debe hacerse con los datos
+                        exyte = 0;
 
                         if (xls.GetCellValue(i, 1) != null)
                         {
@@ -145,6 +154,10 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         if (xls.GetCellValue(i, 2) != null)
                         {
                             codserv = xls.GetCellValue(i, 2).ToString();
+                        }
+                        else
+                        {
+                            codserv = "";
                         }
 
                         if (xls.GetCellValue(i, 3) != null)
@@ -443,6 +456,11 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                 return false;
             }
         }
+        else
+        {
+            trans.Rollback();
+            conn.Close();
+        }
         return true;
     }
 
@@ -499,21 +517,29 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
 
         if (fuLEnt.HasFile)
         {
-            fileName = Path.GetFileName(fuLEnt.FileName);
-            sLocalPath = sLocalPath + fileName;
-            fuLEnt.SaveAs(sLocalPath);
             FlexCel.XlsAdapter.XlsFile xls = new FlexCel.XlsAdapter.XlsFile(true);
-            // The duplicate check here uses the header table, keyed by the same file name.
-            oData.Sentencia = "select * from melvifen_importacioncab where imp_archivo='" + SqlTexto(fileName.ToString().Trim()) + "'";
-            DataSet ds = oData.GetData(conn, trans);
-            if (ds.Tables[0].Rows.Count > 0)
+            try
             {
-                xls.Open(@"c:\tmp\" + fileName);
-                xls.SetCellValue(1, 41, @"Anteriormente ya fue procesado este archivo");
-                xls.Save(@"c:\tmp\log_" + fileName);
-                trans.Rollback();
+                fileName = Path.GetFileName(fuLEnt.FileName);
+                sLocalPath = sLocalPath + fileName;
+                fuLEnt.SaveAs(sLocalPath);
+                // The duplicate check here uses the header table, keyed by the same file name.
+                oData.Sentencia = "select * from melvifen_importacioncab where imp_archivo='" + SqlTexto(fileName.ToString().Trim()) + "'";
+                DataSet ds = oData.GetData(conn, trans);
+                if (ds.Tables[0].Rows.Count > 0)
+                {
+                    xls.Open(@"c:\tmp\" + fileName);
+                    xls.SetCellValue(1, 41, @"Anteriormente ya fue procesado este archivo");
+                    xls.Save(@"c:\tmp\log_" + fileName);
+                    trans.Rollback();
+                    conn.Close();
+                    return false;
+                }
+            }
+            catch
+            {
                 conn.Close();
-                return false;
+                throw;
             }
             try
             {
@@ -555,17 +581,29 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             tipo_servicio = xls.GetCellValue(i, 2).ToString();
                             exyte = 0;
                         }
+                        else
+                        {
+                            tipo_servicio = "";
+                        }
 
                         if (xls.GetCellValue(i, 3) != null)
                         {
                             factura = xls.GetCellValue(i, 3).ToString();
                             exyte = 0;
                         }
+                        else
+                        {
+                            factura = "";
+                        }
 
                         if (xls.GetCellValue(i, 4) != null)
                         {
                             nOrden = xls.GetCellValue(i, 4).ToString();
                             exyte = 0;
+                        }
+                        else
+                        {
+                            nOrden = "";
                         }
 
                         if (xls.GetCellValue(i, 5) != null)
@@ -585,11 +623,19 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             customer_name = xls.GetCellValue(i, 6).ToString();
                             exyte = 0;
                         }
+                        else
+                        {
+                            customer_name = "";
+                        }
 
                         if (xls.GetCellValue(i, 7) != null)
                         {
                             city = xls.GetCellValue(i, 7).ToString();
                             exyte = 0;
+                        }
+                        else
+                        {
+                            city = "";
                         }
 
                         if (xls.GetCellValue(i, 8) != null)
@@ -597,11 +643,19 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             street = xls.GetCellValue(i, 8).ToString();
                             exyte = 0;
                         }
+                        else
+                        {
+                            street = "";
+                        }
 
                         if (xls.GetCellValue(i, 9) != null)
                         {
                             streett = xls.GetCellValue(i, 9).ToString();
                             exyte = 0;
+                        }
+                        else
+                        {
+                            streett = "";
                         }
 
                         if (xls.GetCellValue(i, 10) != null)
@@ -609,40 +663,72 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             district = xls.GetCellValue(i, 10).ToString();
                             exyte = 0;
                         }
+                        else
+                        {
+                            district = "";
+                        }
                         if (xls.GetCellValue(i, 11) != null)
                         {
                             zipcode = xls.GetCellValue(i, 11).ToString();
                             exyte = 0;
+                        }
+                        else
+                        {
+                            zipcode = "";
                         }
                         if (xls.GetCellValue(i, 12) != null)
                         {
                             address_id = xls.GetCellValue(i, 12).ToString();
                             exyte = 0;
                         }
+                        else
+                        {
+                            address_id = "";
+                        }
                         if (xls.GetCellValue(i, 13) != null)
                         {
                             address_name = xls.GetCellValue(i, 13).ToString();
                             exyte = 0;
+                        }
+                        else
+                        {
+                            address_name = "";
                         }
                         if (xls.GetCellValue(i, 14) != null)
                         {
                             contact = xls.GetCellValue(i, 14).ToString();
                             exyte = 0;
                         }
+                        else
+                        {
+                            contact = "";
+                        }
                         if (xls.GetCellValue(i, 15) != null)
                         {
                             phone = xls.GetCellValue(i, 15).ToString();
                             exyte = 0;
+                        }
+                        else
+                        {
+                            phone = "";
                         }
                         if (xls.GetCellValue(i, 16) != null)
                         {
                             email = xls.GetCellValue(i, 16).ToString();
                             exyte = 0;
                         }
+                        else
+                        {
+                            email = "";
+                        }
                         if (xls.GetCellValue(i, 17) != null)
                         {
                             fecha_entrega = xls.GetCellValue(i, 17).ToString();
                             exyte = 0;
+                        }
+                        else
+                        {
+                            fecha_entrega = "";
                         }
                         if (xls.GetCellValue(i, 18) != null)
                         {
@@ -685,6 +771,10 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             item_id = xls.GetCellValue(i, 21).ToString();
                             exyte = 0;
                         }
+                        else
+                        {
+                            item_id = "";
+                        }
                         if (xls.GetCellValue(i, 22) != null)
                         {
                             quantity = xls.GetCellValue(i, 22).ToString();
@@ -702,21 +792,37 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             prod_price = xls.GetCellValue(i, 23).ToString();
                             exyte = 0;
                         }
+                        else
+                        {
+                            prod_price = "";
+                        }
                         if (xls.GetCellValue(i, 24) != null)
                         {
                             item = xls.GetCellValue(i, 24).ToString();
                             exyte = 0;
+                        }
+                        else
+                        {
+                            item = "";
                         }
                         if (xls.GetCellValue(i, 25) != null)
                         {
                             condiciones = xls.GetCellValue(i, 25).ToString();
                             exyte = 0;
                         }
+                        else
+                        {
+                            condiciones = "";
+                        }
                         if (xls.GetCellValue(i, 26) != null)
                         {
                             observacion = xls.GetCellValue(i, 26).ToString();
                             exyte = 0;
 
+                        }
+                        else
+                        {
+                            observacion = "";
                         }
                         if (xls.GetCellValue(i, 27) != null)
                         {
@@ -735,13 +841,13 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         if (inc == 0)
                         {
                             // The statement is built in pieces. Text goes through SqlTexto and
-                            // quantity and price through SqlNumero, so a non-numeric quantity or
-                            // price throws and the whole file rolls back in the catch.
+                            // quantity and price through SqlNumero (a blank price goes as NULL), so a
+                            // non-numeric quantity or price throws and the whole file rolls back in the catch.
                             oData.Sentencia = " execute sp_MELVIFEN_ImpSal " + SqlNumero(IDPersona) + ",'" + SqlTexto(cod_serv.Trim()) + "','" + SqlTexto(tipo_servicio.Trim()) + "','" + SqlTexto(factura.Trim()) + "','" + SqlTexto(nOrden) + "','";
                             oData.Sentencia += SqlTexto(customer.Trim()) + "','" + SqlTexto(customer_name.Trim()) + "','" + SqlTexto(city.Trim()) + "','" + SqlTexto(street.Trim()) + "','" + SqlTexto(streett.Trim()) + "','";
                             oData.Sentencia += SqlTexto(district.Trim()) + "','" + SqlTexto(zipcode.Trim()) + "','" + SqlTexto(address_id.Trim()) + "','" + SqlTexto(address_name) + "','" + SqlTexto(contact.Trim()) + "','";
                             oData.Sentencia += SqlTexto(phone.Trim()) + "','" + SqlTexto(email.Trim()) + "','" + SqlTexto(fecha_entrega.Trim()) + "','" + SqlTexto(order_type) + "','" + SqlTexto(order_number) + "','";
-                            oData.Sentencia += SqlTexto(item_number.Trim()) + "','" + SqlTexto(item_id.Trim()) + "'," + SqlNumero(quantity) + "," + SqlNumero(prod_price) + ",'" + SqlTexto(item.Trim()) + "','";
+                            oData.Sentencia += SqlTexto(item_number.Trim()) + "','" + SqlTexto(item_id.Trim()) + "'," + SqlNumero(quantity) + "," + (prod_price.Trim() == "" ? "NULL" : SqlNumero(prod_price)) + ",'" + SqlTexto(item.Trim()) + "','";
                             oData.Sentencia += SqlTexto(condiciones.Trim()) + "','" + SqlTexto(observacion.Trim()) + "','" + SqlTexto(order_subtype.Trim()) + "'," + i.ToString() + ",'" + SqlTexto(fileName.ToString().Trim()) + "'";
 
 
@@ -773,9 +879,9 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                 {
                     oData.Sentencia = "execute sp_MELVIFEN_GeneraImpSalida " + SqlNumero(IDPersona) + ",'" + SqlTexto(fileName.ToString().Trim()) + "'";
                     dsOrdenes = oData.GetData(conn, trans);
-                    // Here any returned row from the generation procedure counts as success, and
-                    // no error column is inspected before commit.
-                    if (dsOrdenes.Tables[0].Rows.Count > 0)
+                    // Success needs a returned row and an error status of "0" in the last result
+                    // set, as in the method above.
+                    if (dsOrdenes.Tables[0].Rows.Count > 0 && dsOrdenes.Tables[dsOrdenes.Tables.Count - 1].Rows[0]["error"].ToString() == "0")
                     {
                         xls.SetCellValue(1, 17, @"Se generaron las Salidas");
                         xls.Save(@"c:\tmp\log_" + fileName);
@@ -813,6 +919,11 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
 
                 return false;
             }
+        }
+        else
+        {
+            trans.Rollback();
+            conn.Close();
         }
         return true;
     }
