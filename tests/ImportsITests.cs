@@ -712,4 +712,15 @@ public class ImportsITests
         Assert.Equal("Se Genero Orden", Log(archivo, 1, 24));
         Assert.Equal(12, Lineas("FH_LORSAVO", factura));
     }
+
+    /// <summary>ADUANA/AEPTO: a file whose generation is refused (unknown product) is rolled back and returns false.</summary>
+    [Fact]
+    public void AduanaAepto_UnknownProduct_ReturnsFalse()
+    {
+        string referencia = TestDb.Unique("R"), archivo = referencia + ".xls";
+        var fu = Post(archivo, Sheet(Fila(40, 1, "PA1", 3, referencia, 6, "1", 10, "10", 11, "11", 12, "12", 13, "13",
+            26, "20/12/2026", 27, "21/12/2026", 31, TestDb.Unique("X"), 34, "6", 36, "L1")));
+        Assert.False(new clsMELVIFEN_Imp_OrdenSalida().OrdenADUANA_AEPTOstandar("", Persona, fu, fu.Page, Db, 0, "127.0.0.1"));
+        Assert.Equal("No se Genero las Salidas", Log(archivo, 1, 50));
+    }
 }

@@ -78,10 +78,12 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
        BaseDeDatos = Entidad.Trim(); 
        BeginTransaction();
                if (fuLEnt.HasFile){
+                XlsFile Archivo = new XlsFile(true);
+                try
+                {
                 fileName = System.IO.Path.GetFileName(fuLEnt.FileName);
                 path = path + fileName;
                 fuLEnt.SaveAs(path);
-                XlsFile Archivo = new XlsFile(true);
                 Sentencia = "SELECT top 1 * FROM melvifen_importacionSal WHERE ImpSal_Archivo = '" + EscapaComillasSql(fileName.ToString().Trim()) + "'";
                 System.Data.DataSet oData = GeneraSet();
                 if(oData.Tables[0].Rows.Count > 0)
@@ -91,6 +93,12 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
                 Archivo.Save("c:\\tmp\\log_"+fileName);
                 Rollback();
                 return false;
+                }
+                }
+                catch
+                {
+                Rollback();
+                throw;
                 }
                          try
                          {
@@ -107,6 +115,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
                                      else
                                      {
 
+                                        FinTarimasCeroCeroC = 0;
                                         Procedimiento_Alm =  getFlexString(Archivo,i,1);
                                         Procedimiento_Dis =  getFlexString(Archivo,i,2);
                                         Referencia =         getFlexString(Archivo,i,3);
@@ -221,6 +230,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
                                     Rollback();
                                     Archivo.SetCellValue(1,colorError,"No se Genero las Salidas");
                                     Archivo.Save("c:\\tmp\\log_"+fileName);
+                                    return false;
                                 }//if no hay consumos
                                 else
                                 {
@@ -243,6 +253,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
                                 Archivo.SetCellValue(1,colorError,"No se generaron las salidas");
                                 Archivo.Save("c:\\tmp\\log_"+fileName);
                                 Rollback();
+                                return false;
                             }
                         }
                         else
@@ -250,6 +261,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
                             Rollback();
                             Archivo.SetCellValue(1,colorError,"No se Realizaron la salidas");
                             Archivo.Save("c:\\tmp\\log_"+fileName);
+                            return false;
                         }
                     }catch(Exception ers){
                     Archivo.SetCellValue(1,colorError,ers.ToString());
@@ -259,6 +271,10 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
                     return false;
                     }
         }//if
+        else
+        {
+            Rollback();
+        }
         return true;
     }//function   
     /// <summary>
@@ -306,10 +322,12 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
         cnx.Open();
         IDbTransaction MiTransaccion = cnx.BeginTransaction();
         if (fuLEnt.HasFile){
+                XlsFile Archivo = new XlsFile(true);
+                try
+                {
                 fileName = System.IO.Path.GetFileName(fuLEnt.FileName);
                 path = path + fileName;
                 fuLEnt.SaveAs(path);
-                XlsFile Archivo = new XlsFile(true);
                 //verificar que no se repita el archivo
                 oData.Sentencia = "select top 1 * from melvifen_importacionFtp where ImpFtp_Archivo='" + EscapaComillasSql(fileName.ToString().Trim()) + "'";
                 DataSet oDataArchivo = this.oData.GetData(cnx, MiTransaccion);
@@ -320,6 +338,12 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
                 Archivo.Save("c:\\tmp\\log_"+fileName);
                 MiTransaccion.Rollback(); cnx.Close();
                 return false;
+                }
+                }
+                catch
+                {
+                cnx.Close();
+                throw;
                 }
                 try
                 {
@@ -406,6 +430,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
                             Archivo.Save("c:\\tmp\\log_"+fileName);
                             MiTransaccion.Rollback();
                             cnx.Close();
+                            return false;
                          }
                     }else
                     {
@@ -413,6 +438,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
                         Archivo.SetCellValue(1,colorError,"No se Realizaron la salidas");
                         Archivo.Save("c:\\tmp\\log_"+fileName);
                         cnx.Close();
+                        return false;
                     }
                 }catch(Exception ers){
                         Archivo.SetCellValue(1,colorError,ers.ToString());
