@@ -25,9 +25,8 @@ public partial class clsMELVIFEN_Imp_Producto : clsFHL_ClaseBase
     /// Imports one product sheet in a single transaction. It saves the upload, refuses a file name
     /// that was already staged, checks the header, and stages each data row with mode 0. If every
     /// row succeeded, it confirms the batch with mode 1. Status notes go to column 40 and the sheet
-    /// is written back as log_ plus the file name. It returns false only for a repeated file, a
-    /// wrong header or an exception. A batch that was rolled back still returns true, so the caller
-    /// must read the log to know the outcome.
+    /// is written back as log_ plus the file name. It returns false for a repeated file, a wrong
+    /// header, an exception or a batch that was rolled back; the log tells why.
     /// </summary>
     public bool importaProductoFH_ZALTAREX_OUTSHINE(string Server_MapPath, string IDPersona, AsyncFileUpload fuLEnt
                                                 , Page oPagina, string Entidad, int id_entidad, string almacen
@@ -94,6 +93,8 @@ public partial class clsMELVIFEN_Imp_Producto : clsFHL_ClaseBase
         // staged for this file.
         IDbTransaction oTran = oConnection.BeginTransaction();
 
+        try
+        {
         if (fuLEnt.HasFile)
         {
             string fileName = Path.GetFileName(fuLEnt.FileName);
@@ -530,6 +531,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsFHL_ClaseBase
                 // failed row keeps the whole file from being confirmed.
                 if (lboolError == 0)
                 {
+                    lboolError = 1;
                     // Mode 1 takes only the file name and user and acts on all rows staged under
                     // that pair in this transaction.
                     oData.Sentencia = "execute sp_MELVIFEN_ImportacionProducto 1,'" + EscapaComillasSql(fileName.ToString().Trim()) + "','" + EscapaComillasSql(IDPersona) + "'";
@@ -564,6 +566,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsFHL_ClaseBase
                                 // consumption messages and error "0".
                                 Excel.SetCellValue(1, 40, "Se generaron los productos");
                                 oTran.Commit(); oConnection.Close();
+                                lboolError = 0;
                                 Excel.Save("c:\\tmp\\log_" + fileName);
                             }
                         }
@@ -623,9 +626,19 @@ public partial class clsMELVIFEN_Imp_Producto : clsFHL_ClaseBase
                 return false;
             }
         }
-        // This is also reached when the batch was rolled back after row or confirm errors. Only
-        // the log sheet tells success from failure.
-        return true;
+        else
+        {
+            oTran.Rollback(); oConnection.Close();
+        }
+        }
+        catch
+        {
+            try { if (oConnection.State == ConnectionState.Open) oTran.Rollback(); }
+            finally { oConnection.Close(); }
+            throw;
+        }
+        // A batch rolled back after row or confirm errors returns false; the log sheet tells why.
+        return lboolError == 0;
     }
 
     #endregion
