@@ -427,6 +427,7 @@ public class ImportsIITests
         string mala = TestDb.Unique("PM") + ".xls";
         importa(mala, Hoja(1, F("Clave Producto"), Fila(36, 3, "Sin clave")));
         Assert.Equal("Es necesario la Clave del producto (columna 1)", Celda("c:\\tmp\\log_" + mala, 2, 40));
+        Assert.False(importa(TestDb.Unique("PM") + ".xls", Hoja(1, F("Clave Producto"), Fila(36, 3, "Sin clave"))));
     }
 
     [Fact]

@@ -197,13 +197,15 @@ public partial class clsMELVIFEN_Imp_Producto : clsFHL_ClaseBase
         str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
 
         // The connection and transaction are opened before the file is checked, and every early
-        // return rolls them back and closes them. When there is no uploaded file the method
-        // returns true without a rollback or close, leaving the connection open.
+        // return rolls them back and closes them. When there is no uploaded file they are also
+        // rolled back and closed, and the method returns true.
         System.Data.IDbConnection odbConn = new SqlConnection(str_cnx);
         odbConn.Open();
         System.Data.IDbTransaction odbTran = odbConn.BeginTransaction();
 
 
+        try
+        {
         if (fuLEnt.HasFile)
         {   
             //guardo el archivo físico en una ruta temporal que ya esta establecido en la variable savepath
@@ -628,6 +630,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsFHL_ClaseBase
                 // failure goes straight to the branch that saves the log and rolls back.
                 if (error == 0)
                 {
+                    error = 1;
                     oData.Sentencia = "execute sp_MELVIFEN_ImportacionProducto 1,'" + TextoSql(fileName.ToString().Trim()) + "','" + TextoSql(IDPersona) + "'";
                     ds124 = oData.GetData(odbConn, odbTran);
                     if (ds124.Tables[0].Rows.Count > 0)
@@ -662,6 +665,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsFHL_ClaseBase
                                 // row calls and the finalizing call succeeded and no row has a
                                 // consumption message.
                                 odbTran.Commit(); 
+                                error = 0;
                                 odbConn.Close();
                                 Xls.Save(@"c:\tmp\log_" + fileName);
                             }
@@ -730,9 +734,21 @@ public partial class clsMELVIFEN_Imp_Producto : clsFHL_ClaseBase
                 return false;
             }
         }
-        // true only means that no early return and no exception happened. A file whose rows failed
-        // and were rolled back also returns true, so the result has to be read from the log
+        else
+        {
+            odbTran.Rollback();
+            odbConn.Close();
+        }
+        }
+        catch
+        {
+            try { if (odbConn.State == ConnectionState.Open) odbTran.Rollback(); }
+            finally { odbConn.Close(); }
+            throw;
+        }
+        // true means the file was committed, or no file was uploaded. A file whose rows failed
+        // and were rolled back returns false; the details have to be read from the log
         // workbook.
-        return true; 
+        return error == 0; 
     }
 }
