@@ -97,10 +97,18 @@ public class clsMELVIFEN_Imp_ProductoKit : clsMELVIFEN_ClaseBase_Importacion
             }
 
             //Guardo el archivo
-            fuFile.SaveAs(rutaGuardaArchivo);
+            try
+            {
+                fuFile.SaveAs(rutaGuardaArchivo);
 
-            Excel1 = new FlexCel.XlsAdapter.XlsFile(true);
-            Excel1.Open(rutaGuardaArchivo);
+                Excel1 = new FlexCel.XlsAdapter.XlsFile(true);
+                Excel1.Open(rutaGuardaArchivo);
+            }
+            catch
+            {
+                this.Rollback();
+                throw;
+            }
 
             //Se valida el encabezado.
             string strMensaje;
