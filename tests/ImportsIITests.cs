@@ -101,6 +101,10 @@ public class ImportsIITests
         string mala = TestDb.Unique("PP") + ".xls";
         Assert.False(importa(mala, Hoja(6, cab, F("X1", "d", "e", "1", "M", "R", "10"))));
         Assert.Equal("Se esperaba un valor de tipo entero en la columna Clave Producto WMS(1).", Celda("c:\\tmp\\log_" + mala, 7, 9));
+
+        string c = Producto(elv);
+        Assert.True(importa(c + ".xls", Hoja(6, cab, F(IdProducto(elv, c).ToString(), "d", "e", "3", "M", "R", "123456.78"))));
+        Assert.Equal(123456.78m, Convert.ToDecimal(TestDb.Query(elv, "SELECT Prd_Precio FROM FHL_Producto WHERE Prd_ClaveProducto = @p0", c).Rows[0][0]));
     }
 
     [Fact]

@@ -92,6 +92,8 @@ public class clsMELVIFEN_Imp_ProductoPrecio : clsFHL_ClaseBase
                 return false;
             }
 
+            try
+            {
             fuFile.SaveAs(rutaGuardaArchivo);
             //Abrir el archivo
             flxlPartidas = new FlexCel.XlsAdapter.XlsFile(true);
@@ -130,10 +132,16 @@ public class clsMELVIFEN_Imp_ProductoPrecio : clsFHL_ClaseBase
                     blnResultado = false;
                 }
             }
+            }
+            catch
+            {
+                base.Rollback();
+                throw;
+            }
 
             if (!blnResultado)
             {
-                base.Rollback(); flxlPartidas.Save(@"c:\tmp\log_" + nombreArchivoEnDisco());
+                base.Rollback(); flxlPartidas.Save(carpetaGuardaArchivo + "log_" + nombreArchivoEnDisco());
                 return false;
             }
 
@@ -144,7 +152,7 @@ public class clsMELVIFEN_Imp_ProductoPrecio : clsFHL_ClaseBase
                 base.Rollback();
                 escribeErroresPorLinea("Ipp_LineaExcel", "Ipp_Consumo", flxlPartidas);
                 flxlPartidas.SetCellValue(1, columnaEcribirError, MensajeDeResultado);
-                flxlPartidas.Save(@"c:\tmp\log_" + nombreArchivoEnDisco());
+                flxlPartidas.Save(carpetaGuardaArchivo + "log_" + nombreArchivoEnDisco());
                 return false;
             }
 
@@ -152,7 +160,7 @@ public class clsMELVIFEN_Imp_ProductoPrecio : clsFHL_ClaseBase
             base.Commit();
             escribeErroresPorLinea("Ipp_LineaExcel", "Ipp_Consumo", flxlPartidas);
             flxlPartidas.SetCellValue(1, columnaEcribirError, MensajeDeResultado);
-            flxlPartidas.Save(@"c:\tmp\log_" + nombreArchivoEnDisco());
+            flxlPartidas.Save(carpetaGuardaArchivo + "log_" + nombreArchivoEnDisco());
             return true;
         }
         else
@@ -193,7 +201,7 @@ public class clsMELVIFEN_Imp_ProductoPrecio : clsFHL_ClaseBase
             {
                 strErrorDesc = "Se esperaba " + definicionColumnas[pos].strColExcel.Trim() + " como nombre de la columna " + pos.ToString() + ".";
                 archivoXls.SetCellValue(1, columnaEcribirError, strErrorDesc);
-                archivoXls.Save(@"c:\tmp\log_" + nombreArchivoEnDisco()); return false;
+                archivoXls.Save(carpetaGuardaArchivo + "log_" + nombreArchivoEnDisco()); return false;
             }
         }
         return true;
@@ -244,7 +252,7 @@ public class clsMELVIFEN_Imp_ProductoPrecio : clsFHL_ClaseBase
                         case tipoDeDatos.tFloat:
                             try
                             {
-                                strParametro = float.Parse(archivoXls.GetCellValue(noDeLinea, pos).ToString().Trim()).ToString();
+                                strParametro = decimal.Parse(archivoXls.GetCellValue(noDeLinea, pos).ToString().Trim(), System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands).ToString(System.Globalization.CultureInfo.InvariantCulture);
                             }
                             catch (Exception) //No es un numero
                             {
@@ -295,7 +303,7 @@ public class clsMELVIFEN_Imp_ProductoPrecio : clsFHL_ClaseBase
                     }
                 }
                 if (strParametro.Length > 0) { strResultado += definicionColumnas[pos].strParametroSql + " = " + strParametro + ", "; }
-                else { archivoXls.SetCellValue(noDeLinea, columnaEcribirError, strError + " en la columna " + definicionColumnas[pos].strColExcel + "(" + pos.ToString() + ")."); archivoXls.Save(@"c:\tmp\log_" + nombreArchivoEnDisco()); return ""; }
+                else { archivoXls.SetCellValue(noDeLinea, columnaEcribirError, strError + " en la columna " + definicionColumnas[pos].strColExcel + "(" + pos.ToString() + ")."); archivoXls.Save(carpetaGuardaArchivo + "log_" + nombreArchivoEnDisco()); return ""; }
             }
         }
         return strResultado.Substring(0, strResultado.Length - 2);
