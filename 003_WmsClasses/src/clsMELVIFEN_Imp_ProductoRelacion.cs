@@ -54,10 +54,14 @@ public class clsMELVIFEN_Imp_ProductoRelacion : clsFHL_ClaseBase
         if (fuFile.HasFile == true)
         {
             BeginTransaction();
+            bool bTransaccionAbierta = true;
+            try
+            {
             Sentencia = "EXEC sp_MELVIFEN_ImpProductoRelacion_ArchivoProcesado @Ipr_ArchivoExcel = " + ((fileName == null || fileName.Trim().Length == 0) ? "NULL" : ("'" + fileName.Trim().Replace("'", "''") + "'"));
 
             if (!ExecConResultadoStd())
             {
+                bTransaccionAbierta = false;
                 Rollback();
                 fuFile.SaveAs(carpetaGuardaArchivo + "log_" + fileName.Trim());
                 flxlPartidas.Open(carpetaGuardaArchivo + "log_" + fileName.Trim());
@@ -73,6 +77,7 @@ public class clsMELVIFEN_Imp_ProductoRelacion : clsFHL_ClaseBase
 
                 if (!validaColumnas(flxlPartidas, columnasExcel, out strErrorEnColumna))
                 {
+                    bTransaccionAbierta = false;
                     Rollback();
                     generaResultado(1, strErrorEnColumna);
                     return false;
@@ -114,8 +119,9 @@ public class clsMELVIFEN_Imp_ProductoRelacion : clsFHL_ClaseBase
                     
                     if (bRegresa == false)
                     {
+                        bTransaccionAbierta = false;
                         Rollback();
-                        flxlPartidas.Save(@"c:\tmp\" + "log_" + fileName.Trim());
+                        flxlPartidas.Save(carpetaGuardaArchivo + "log_" + fileName.Trim());
                         return false;
                     } else
                     {
@@ -126,22 +132,33 @@ public class clsMELVIFEN_Imp_ProductoRelacion : clsFHL_ClaseBase
                             ;
                         if (!ExecConResultadoStd())
                         {
+                            bTransaccionAbierta = false;
                             Rollback();
                             escribeErroresPorLinea("Ipr_LineaExcel", "Ipr_Consumo", flxlPartidas);
                             flxlPartidas.SetCellValue(1, columnaEcribirError, MensajeDeResultado);
-                            flxlPartidas.Save(@"c:\tmp\" + "log_" + fileName.Trim());
+                            flxlPartidas.Save(carpetaGuardaArchivo + "log_" + fileName.Trim());
                             return false;
                         } else
                         {
+                            bTransaccionAbierta = false;
                             Commit();
                             escribeErroresPorLinea("Ipr_LineaExcel", "Ipr_Consumo", flxlPartidas);
                             flxlPartidas.SetCellValue(1, columnaEcribirError, MensajeDeResultado);
-                            flxlPartidas.Save(@"c:\tmp\" + "log_" + fileName.Trim());
+                            flxlPartidas.Save(carpetaGuardaArchivo + "log_" + fileName.Trim());
                             return true;
                         }
                         
                     }
                 }
+            }
+            }
+            catch
+            {
+                if (bTransaccionAbierta)
+                {
+                    Rollback();
+                }
+                throw;
             }
         }
         else
@@ -187,7 +204,7 @@ public class clsMELVIFEN_Imp_ProductoRelacion : clsFHL_ClaseBase
                 {
                     strErrorDesc = @"Se esperaba " + definicionColumnas[iColumna].strColExcel.Trim() + @" como nombre de la columna " + iColumna.ToString() + ".";
                     archivoXls.SetCellValue(1, columnaEcribirError, strErrorDesc);
-                    archivoXls.Save(@"c:\tmp\" + "log_" + fileName.Trim());
+                    archivoXls.Save(carpetaGuardaArchivo + "log_" + fileName.Trim());
                     return false;
                 }
             }
@@ -271,7 +288,7 @@ public class clsMELVIFEN_Imp_ProductoRelacion : clsFHL_ClaseBase
                     else
                     {
                         archivoXls.SetCellValue(noDeLinea, columnaEcribirError, strErrorDesc + " en la columna " + definicionColumnas[iColumna].strColExcel + "(" + iColumna.ToString() + @").");
-                        archivoXls.Save(@"c:\tmp\" + "log_" + fileName.Trim());
+                        archivoXls.Save(carpetaGuardaArchivo + "log_" + fileName.Trim());
                         return "";
                     }
                 }
