@@ -201,6 +201,11 @@ public class ImportsIITests
         string mala = TestDb.Unique("VC") + ".xls";
         Assert.False(importa(mala, Hoja(15, cab, Fila(45, 1, "1", 16, TestDb.Unique("V"), 17, "ayer"))));
         Assert.Equal("Se esperaba un valor de tipo fecha en la columna Fecha Transacción(17).", Celda("c:\\tmp\\log_" + mala, 16, 47));
+
+        string otra = TestDb.Unique("VC") + ".xls";
+        var fuOtra = Sube("fuFile", otra, Hoja(15, cab, Fila(45, 1, "1", 16, TestDb.Unique("V"), 17, "ayer")));
+        Assert.False(new clsMELVIFEN_Imp_ValeCombustible { carpetaGuardaArchivo = "c:\\vales\\" }.ValeCombustible("", Persona, fuOtra, fuOtra.Page, dis, "127.0.0.1"));
+        Assert.Equal("Se esperaba un valor de tipo fecha en la columna Fecha Transacción(17).", Celda("c:\\vales\\log_" + otra, 16, 47));
     }
 
     /// <summary>An EPL order-line record ("40"): PO line [2,5], SKU [7,10], plant [50,6], pieces [56,9], ship-to [173,4], booking [177,6].</summary>

@@ -233,7 +233,7 @@ public class clsMELVIFEN_Imp_ValeCombustible : clsFHL_ClaseBase
             if (!bCorrecto)
             {
                 Rollback();
-                flxlPartidas.Save("c:\\tmp\\log_" + fileName.Trim());
+                flxlPartidas.Save(carpetaGuardaArchivo + "log_" + fileName.Trim());
                 return false;
             }
             #endregion
@@ -248,7 +248,7 @@ public class clsMELVIFEN_Imp_ValeCombustible : clsFHL_ClaseBase
                 Rollback();
                 escribeErroresPorLinea("Ivc_LineaExcel", "Ivc_MensajeDeResultado", flxlPartidas);
                 flxlPartidas.SetCellValue(1, columnaEcribirError, MensajeDeResultado);
-                flxlPartidas.Save("c:\\tmp\\log_" + fileName.Trim());
+                flxlPartidas.Save(carpetaGuardaArchivo + "log_" + fileName.Trim());
                 return false;
             }
             #endregion
@@ -257,7 +257,7 @@ public class clsMELVIFEN_Imp_ValeCombustible : clsFHL_ClaseBase
                 Commit();
                 escribeErroresPorLinea("Ivc_LineaExcel", "Ivc_MensajeDeResultado", flxlPartidas);
                 flxlPartidas.SetCellValue(1, columnaEcribirError, MensajeDeResultado);
-                flxlPartidas.Save("c:\\tmp\\log_" + fileName.Trim());
+                flxlPartidas.Save(carpetaGuardaArchivo + "log_" + fileName.Trim());
                 return true;
             #endregion
             
@@ -334,7 +334,7 @@ public class clsMELVIFEN_Imp_ValeCombustible : clsFHL_ClaseBase
                     // The failure is written into row 1 and saved to the log copy before
                     // returning, so the caller only has to roll back.
                     archivoXls.SetCellValue(1, columnaEcribirError, strErrorDesc);
-                    archivoXls.Save("c:\\tmp\\log_" + fileName.Trim());
+                    archivoXls.Save(carpetaGuardaArchivo + "log_" + fileName.Trim());
                     return false;
                 }
             }
@@ -416,7 +416,7 @@ public class clsMELVIFEN_Imp_ValeCombustible : clsFHL_ClaseBase
                                 {
                                     // Parsing uses the current culture, so the decimal separator
                                     // the server culture expects must match the cell text.
-                                    tporet = float.Parse(archivoXls.GetCellValue(noDeLinea, iCol).ToString().Trim()).ToString();
+                                    tporet = decimal.Parse(archivoXls.GetCellValue(noDeLinea, iCol).ToString().Trim(), System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands).ToString(System.Globalization.CultureInfo.InvariantCulture);
                                 }
                                 catch (Exception ex)
                                 {
@@ -439,9 +439,8 @@ public class clsMELVIFEN_Imp_ValeCombustible : clsFHL_ClaseBase
                                     string strComilla = "'";
                                     // The cell is treated as an Excel date serial counted from
                                     // 30/12/1899. For example, 1 gives '18991231 00:00:00', and
-                                    // 0.5 gives noon on 30/12/1899. The base date itself is parsed
-                                    // with the current culture in day/month order.
-                                    ddt = DateTime.Parse("30/12/1899");
+                                    // 0.5 gives noon on 30/12/1899.
+                                    ddt = new DateTime(1899, 12, 30);
                                     ddt = ddt.AddDays(double.Parse(archivoXls.GetCellValue(noDeLinea, iCol).ToString().Trim()));
                                     tporet =  strComilla + ddt.ToString("yyyyMMdd HH:mm:ss") + strComilla;
                                 }
@@ -493,7 +492,7 @@ public class clsMELVIFEN_Imp_ValeCombustible : clsFHL_ClaseBase
                     else
                     {
                         archivoXls.SetCellValue(noDeLinea, columnaEcribirError, mensajeError + " en la columna " + definicionColumnas[iCol].strColExcel + "(" + iCol.ToString() + ").");
-                        archivoXls.Save("c:\\tmp\\log_" + fileName.Trim());
+                        archivoXls.Save(carpetaGuardaArchivo + "log_" + fileName.Trim());
                         return "";
                     }
                 }
