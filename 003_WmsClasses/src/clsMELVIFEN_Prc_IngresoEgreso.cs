@@ -143,7 +143,7 @@ public class clsMELVIFEN_Prc_IngresoEgreso: clsFHL_ClaseBase
                                                 ",@Ieg_AxNoInventario = " + (Ieg_AxNoInventario <= 0 ? "NULL" : Ieg_AxNoInventario.ToString()) +
                                                 ",@Ieg_AxNoLinea = " + (Ieg_AxNoLinea <= 0 ? "NULL" : Ieg_AxNoLinea.ToString()) +
                                                 ",@Ieg_AxSigAsiento = " + (Ieg_AxSigAsiento <= 0 ? "NULL" : Ieg_AxSigAsiento.ToString()) +
-                                                ",@Ieg_AxRecID = " + (Ieg_AxRecID <= 0 ? "NULL" : Ieg_AxRecID.ToString()) +
+                                                ",@Ieg_AxRecID = " + (Ieg_AxRecID <= 0 ? "NULL" : ((long)Ieg_AxRecID).ToString()) +
                                                 ",@Ieg_FechaEnvioAxapta = " + (Ieg_FechaEnvioAxapta == null || Ieg_FechaEnvioAxapta.Trim().Length <= 0 ? "NULL" : "'" + SqlTexto(Ieg_FechaEnvioAxapta) + "'") +
                                                 (FechaInicio == DateTime.MinValue ? "" : ",@FechaInicio = '" + FechaInicio.ToString("yyyyMMdd HH:mm:ss") + "'") +
                                                 (FechaTermino == DateTime.MinValue ? "" : ",@FechaTermino = '" + FechaTermino.ToString("yyyyMMdd HH:mm:ss") + "'") +
