@@ -211,7 +211,7 @@ public class clsMELVIFEN_Prc_OrdenReubicacion
     }
 
     /// <summary>
-    /// Returns the trimmed text unquoted when it reads as a number under invariant rules (sign, "."
+    /// Returns the number unquoted, rewritten in invariant form, when the trimmed text reads as a number under invariant rules (sign, "."
     /// decimal, "," grouping), e.g. "12.5". Anything else, including "", becomes the SQL keyword
     /// null. A null value throws.
     /// </summary>
@@ -221,7 +221,7 @@ public class clsMELVIFEN_Prc_OrdenReubicacion
         decimal _Numero;
         if (decimal.TryParse(_Texto, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out _Numero))
         {
-            return _Texto;
+            return _Numero.ToString(System.Globalization.CultureInfo.InvariantCulture);
         }
         return "null";
     }
