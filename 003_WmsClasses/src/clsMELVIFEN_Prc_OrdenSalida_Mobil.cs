@@ -336,6 +336,7 @@ using System.Web;
 
                         // Any Error value other than "0" marks the save as failed. EstatusBitacora
                         // set here is replaced below by the same row's "error" column.
+                        Error = Result.Tables[TotalTables].Rows[0]["Error"].ToString().Trim();
                         if (Result.Tables[TotalTables].Rows[0]["Error"].ToString().Trim() != "0")
                         {
                             Error = Result.Tables[TotalTables].Rows[0]["Error"].ToString().Trim();
@@ -346,8 +347,7 @@ using System.Web;
 
                         // The incidence id, the commitment dates and the billing values are read
                         // back only for a new order (ID_OrdenSalida is 0). For an existing order,
-                        // Error is assigned only in the block above, so a success result depends
-                        // on Error already holding "0" from an earlier call.
+                        // the success result depends on the Error value read above.
                         if (ID_OrdenSalida == 0)
                         {
                             Error = Result.Tables[TotalTables].Rows[0]["Error"].ToString().Trim();
@@ -503,6 +503,11 @@ using System.Web;
                                             bExito = false;
 
                                         }
+                                    }
+                                    else
+                                    {
+                                        Rollback();
+                                        bExito = false;
                                     }
                                 }
                                 else
