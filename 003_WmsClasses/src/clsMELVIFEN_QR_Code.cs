@@ -110,6 +110,7 @@ public class clsMELVIFEN_QR_Code
             target.Save(RutaSalidaQR, ImageFormat.Jpeg);
 
             Resultado = true;
+            generaResultado(0, "Código QR generado correctamente.");
         }
         catch (Exception ex)
         {
