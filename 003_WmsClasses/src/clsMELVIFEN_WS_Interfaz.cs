@@ -140,16 +140,16 @@ public class clsMELVIFEN_WS_Interfaz : clsFHL_ClaseBase
             // body.
             XmlDocument soapEnvelopeXml = CreateSoapEnvelope(ArchivoXML);
             HttpWebRequest webRequest = CreateWebRequest(_url, _action);
-            InsertSoapEnvelopeIntoWebRequest(soapEnvelopeXml, webRequest);
 
-            // These header and content-type lines run after the body has been written and override
+            // These header and content-type lines run before the body is written and add to
             // what CreateWebRequest set.
             webRequest.Method = "POST";
 
             webRequest.Headers.Add("defaultConnectTimeout", "35000");
             webRequest.Headers.Add("defaultReadTimeout", "35000");
-            webRequest.ContentType = "application/x-www-form-urlencoded";
+            webRequest.ContentType = "text/xml;charset=\"utf-8\"";
             webRequest.Headers.Add("Authorization", auth);
+            InsertSoapEnvelopeIntoWebRequest(soapEnvelopeXml, webRequest);
 
             // Waits for the begin/end call to finish, so this call blocks like a synchronous
             // request.
