@@ -333,8 +333,7 @@ public class clsMELVIFEN_Wst_ClaseBase : clsFHL_ClaseBase
     /// <returns></returns>
     public bool validaCampoBool(string valor, string nombreCampo, bool esRequerido)
     {
-        // When not required, a blank value still reaches TryParse and fails there, so blank is
-        // rejected either way; only the message differs.
+        // When not required, a blank value passes; only text that does not parse fails.
         if ((valor == null || valor.Trim() == "") && esRequerido)
         {
             generaMensajeDeError("El valor del campo " + nombreCampo + " es requerido.");
@@ -344,7 +343,7 @@ public class clsMELVIFEN_Wst_ClaseBase : clsFHL_ClaseBase
         {
             bool t;
             // Accepts "true" or "false" in any case, with surrounding spaces; "1" and "0" fail.
-            if (!bool.TryParse(valor, out t))
+            if (valor != null && valor.Trim() != "" && !bool.TryParse(valor, out t))
             {
                 generaMensajeDeError("El valor (" + valor + ") del campo " + nombreCampo + " no es correcto.");
                 return false;
@@ -362,7 +361,7 @@ public class clsMELVIFEN_Wst_ClaseBase : clsFHL_ClaseBase
     /// <returns></returns>
     public bool validaCampoDateTime(string valor, string nombreCampo, bool esRequerido)
     {
-        // As with the boolean check, a blank optional value still fails in TryParse. The date is
+        // As with the boolean check, a blank optional value passes. The date is
         // parsed in the current culture.
         if ((valor == null || valor.Trim() == "") && esRequerido)
         {
@@ -372,7 +371,7 @@ public class clsMELVIFEN_Wst_ClaseBase : clsFHL_ClaseBase
         else
         {
             DateTime t;
-            if (!DateTime.TryParse(valor, out t))
+            if (valor != null && valor.Trim() != "" && !DateTime.TryParse(valor, out t))
             {
                 generaMensajeDeError("El valor (" + valor + ") del campo " + nombreCampo + " no es correcto.");
                 return false;
