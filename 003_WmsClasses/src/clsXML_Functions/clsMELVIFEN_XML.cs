@@ -225,10 +225,11 @@ namespace clsXML_Functions
 
         private bool XSD_Valida_XML()
         {
+            System.Xml.XmlReader xmlReader = null;
             try
             {
                 // XSD_XmlReaderSettings is assigned by XSD_Load and is null until it has run.
-                System.Xml.XmlReader xmlReader = System.Xml.XmlReader.Create(XML_Ruta, XSD_XmlReaderSettings);
+                xmlReader = System.Xml.XmlReader.Create(XML_Ruta, XSD_XmlReaderSettings);
                 System.Xml.XmlDocument xmlDocument = new System.Xml.XmlDocument();
                 xmlDocument.Load(xmlReader);
                 System.Xml.Schema.ValidationEventHandler validationEventHandler = new System.Xml.Schema.ValidationEventHandler(ValidationEventHandlerMethod);
@@ -242,7 +243,7 @@ namespace clsXML_Functions
                         XSD_Valida_XML_Resultado_Mensaje);
                 }
                 // The file name and text are captured only when validation passes. On the failure
-                // path the reader stays open and holds the file.
+                // path the reader is closed in the finally block.
                 XML_ArchivoNombre = System.IO.Path.GetFileName(XML_Ruta.Replace('\\', System.IO.Path.DirectorySeparatorChar));
                 strXML = XML_ToString();
                 xmlReader.Close();
@@ -253,6 +254,13 @@ namespace clsXML_Functions
             catch(Exception e)
             {
                 return generaResultado(1, "El XML no supero el proceso de validación. " + e.Message);
+            }
+            finally
+            {
+                if (xmlReader != null)
+                {
+                    xmlReader.Close();
+                }
             }
         }
 
@@ -568,13 +576,12 @@ namespace clsXML_Functions
             MELVIFEN_Wst_03_Resp.MELVIFEN_Wst_03_Header.RespuestaFecha = ServerGetDate();
         }
         /// <summary>
-        /// Serializes through a fixed file on disk, so concurrent calls overwrite each other's
-        /// output.
+        /// Serializes through a per-call temporary file on disk, which is removed after reading.
         /// </summary>
         public string MELVIFEN_Wst_03_Resp_ToString()
         {
             //Definir ruta temporar r del archivo para luego leerlo.
-            string path = "c:\\tmp\\WST_03.xml";
+            string path = "c:\\tmp\\WST_03_" + Guid.NewGuid().ToString("N") + ".xml";
 
             //Convertir MELVIFEN_Wst_03_Resp a xml
             XmlSerializer xmlSerializer = new XmlSerializer(typeof(MELVIFEN_Wst_03));
@@ -592,7 +599,9 @@ namespace clsXML_Functions
             writer.Close();
 
             //Leer archivo.
+            string rutaTemporal = path;
             path = System.IO.File.ReadAllText(path);
+            System.IO.File.Delete(rutaTemporal);
 
             /*Quitar estas líneas que sobran....
                 <MELVIFEN_Wst_03Wst_03_Detail>
