@@ -227,4 +227,15 @@ public class ReportPageTests
         Assert.Contains("ADS Envio de Reporte " + k + " FH_RENVEVEL", mail);
         Assert.Contains(k + ".xls", mail);   // the workbook attached under Archivo's name
     }
+
+    [Fact]
+    public void Ticket_tracking_does_not_show_a_full_ticket_number_of_another_entity()
+    {
+        string k = TestDb.Unique("G");
+        TestDb.Query("FH_TALRANO", "INSERT INTO FHL_OrdenSalida (ID_Incidencia, Osa_Referencia, ID_Estatus) VALUES (@p0, @p1, 1)", "2921-" + k, "IDENT" + k);
+        var b = SignIn("FH_TALRANO", out _).Get("MELVIFEN_PrcSeguimientoGuias.aspx");
+        b.Post(Cph + "txtID_Incidencia", "2921-" + k, Cph + "btnBuscar.x", "4", Cph + "btnBuscar.y", "4");
+        Assert.Contains("No se encontro informacion del ticket proporcionado", b.Body);
+        Assert.Equal("", b.Input("txtIdentificador"));
+    }
 }

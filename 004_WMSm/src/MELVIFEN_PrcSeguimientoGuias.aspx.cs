@@ -38,8 +38,8 @@ namespace WMS_m
             clsFHL_Prc_Seguimiento oSeg = new clsFHL_Prc_Seguimiento();
             oSeg.BasedeDatos = Session["sBase"].ToString();
 
-            //si el usuario puso - en la referencia, dejamos su captura original
-            if (txtID_Incidencia.Value.Trim().IndexOf("-") > -1)
+            //si el usuario puso su ID de cuenta y - en la referencia, dejamos su captura original
+            if (txtID_Incidencia.Value.Trim().StartsWith(Session["sEntidad"].ToString() + "-", StringComparison.Ordinal))
             {
                 lsIDIncidencia = txtID_Incidencia.Value;
             }
