@@ -78,12 +78,12 @@ public class MELVIFEN_Prc_GeneraExcel : System.Web.UI.Page
                         try
                         {
                             xlr.SetValue("variable" + NoTabla.ToString() + "_" + j.ToString(), ds.Tables[i].Columns[j].ColumnName);
-                            xlr.SetValue("variable" + i.ToString() + "_Dato" + j.ToString(), "<#" + lsAdmonNom + i.ToString() + "." + ds.Tables[i].Columns[j].ColumnName + ">");
+                            xlr.SetValue("variable" + NoTabla.ToString() + "_Dato" + j.ToString(), "<#" + lsAdmonNom + NoTabla.ToString() + "." + ds.Tables[i].Columns[j].ColumnName + ">");
                         }
                         catch (Exception)
                         {
                             xlr.SetValue("variable" + NoTabla.ToString() + "_" + j.ToString(), "");
-                            xlr.SetValue("variable" + i.ToString() + "_Dato" + j.ToString(), "");
+                            xlr.SetValue("variable" + NoTabla.ToString() + "_Dato" + j.ToString(), "");
                         }
 
                     }
@@ -350,12 +350,12 @@ public class MELVIFEN_Prc_GeneraExcel : System.Web.UI.Page
                         try
                         {
                             xlr.SetValue("variable" + NoTabla.ToString() + "_" + j.ToString(), ds.Tables[i].Columns[j].ColumnName);
-                            xlr.SetValue("variable" + i.ToString() + "_Dato" + j.ToString(), "<#" + lsAdmonNom + i.ToString() + "." + ds.Tables[i].Columns[j].ColumnName + ">");
+                            xlr.SetValue("variable" + NoTabla.ToString() + "_Dato" + j.ToString(), "<#" + lsAdmonNom + NoTabla.ToString() + "." + ds.Tables[i].Columns[j].ColumnName + ">");
                         }
                         catch (Exception)
                         {
                             xlr.SetValue("variable" + NoTabla.ToString() + "_" + j.ToString(), "");
-                            xlr.SetValue("variable" + i.ToString() + "_Dato" + j.ToString(), "");
+                            xlr.SetValue("variable" + NoTabla.ToString() + "_Dato" + j.ToString(), "");
                         }
 
                     }
