@@ -172,4 +172,14 @@ public class TalraNoEditorTests
         Assert.Contains("value=\"" + referencia + "\"", b.Body);
         Assert.Contains("value=\"" + ticket + "\"", b.Body);
     }
+
+    [Fact]
+    public void Bulk_save_reports_a_refused_line_although_a_later_one_is_saved()
+    {
+        var b = NewTicketEditor(out string store, out int[] prd);
+        string ticket = CreateTicket(b, store, TestDb.Unique("REF"));
+        b.Post("imgGuardaDetalleMasivo", "txtID_Producto_Seleccionado", prd[0] + ",0,F-1|" + prd[1] + ",2,F-2|");
+        Assert.Equal("La cantidad debe ser mayor a cero.", b.Alert);
+        Assert.Single(TestDb.Query(Db, "SELECT 1 FROM FHL_OrdenSalidaDetalle WHERE ID_Incidencia = @p0", ticket).Rows);
+    }
 }

@@ -434,7 +434,7 @@ namespace WMS_m
                                 lsmensaje = ds.Tables[0].Rows[0]["ErrorDesc"].ToString().Trim();
                                 lsError = ds.Tables[0].Rows[0]["Error"].ToString().Trim();
                             }
-                            else
+                            else if (lsError == "0")
                             {
                                 lsmensaje = ds.Tables[0].Rows[0]["ErrorDesc"].ToString().Trim();
                                 lsError = ds.Tables[0].Rows[0]["Error"].ToString().Trim();
