@@ -332,4 +332,13 @@ public class OrderEditorTests
         Assert.Equal("", s.B.Message);
         Assert.Contains("value=\"Ref " + s.K + "\"", s.B.Body);
     }
+
+    [Fact]
+    public void Lines_page_without_an_order_sends_the_user_to_the_header_page()
+    {
+        var s = NewScene();
+        s.B.Get("MELVIFEN_Prc_OrdenSalidaDetEditEs.aspx");
+        Assert.Equal(HttpStatusCode.Found, s.B.Status);
+        Assert.Contains(Editor, s.B.Body);
+    }
 }

@@ -17,9 +17,9 @@ namespace WMS_m
         {
             if (Session["ID_Incidencia"] == null || Session["ID_Incidencia"].ToString().Trim() == "")
             {
-                // With no order in session the page falls back to this fixed order id, so the
-                // check below always passes.
-                Session["ID_Incidencia"] = "2905-33971";
+                // With no order in session the page sends the user back to the order header page.
+                Response.Redirect("MELVIFEN_Prc_OrdenSalidaCabEditEs.aspx");
+                return;
             }
             if (Session["ID_Incidencia"] != null && Session["ID_Incidencia"].ToString().Trim() != "")
             {
