@@ -24,6 +24,7 @@ public class clsMELVIFEN_Wst_44 : clsMELVIFEN_ClaseBase_Wst
         #region CONSTRUCTOR
         public clsMELVIFEN_Wst_44(string _BaseDeDatos) : base(_BaseDeDatos)
                 {
+            BasedeDatos = _BaseDeDatos;
             ID_Json_Tipo = 1;
             ID_Estatus = 1;
 
@@ -43,14 +44,12 @@ public class clsMELVIFEN_Wst_44 : clsMELVIFEN_ClaseBase_Wst
             string ss = "";
             string ss1 = "";
 
-            // Rows are read in the procedure's order; the first row with an empty EAN ends the
-            // loop, so any rows after it are never sent.
             foreach (DataRow dr in CargaProductoStock().Tables[0].Rows)
             {
                 StringBuilder jsonPart1 = new StringBuilder();
                 if (string.IsNullOrEmpty(dr["Prd_EAN"].ToString()))
                 {
-                    break;
+                    continue;
                 }
                 else
                 {
