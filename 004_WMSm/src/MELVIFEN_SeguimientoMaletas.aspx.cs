@@ -47,10 +47,10 @@ namespace WMS_m
                 clsFHL_Prc_Seguimiento oSeguimiento = new clsFHL_Prc_Seguimiento();
 
                 oSeguimiento.BasedeDatos = Session["sBase"].ToString();
-                // An id without a dash gets the session entity as a prefix. For example, "33971"
-                // with sEntidad "2905" becomes "2905-33971", and that full value is written back
-                // to the textbox.
-                if (txtID_Incidencia.Value.Trim().IndexOf("-") > -1)
+                // An id that does not start with the session entity and a dash gets that prefix.
+                // For example, "33971" with sEntidad "2905" becomes "2905-33971", and that full
+                // value is written back to the textbox.
+                if (txtID_Incidencia.Value.Trim().StartsWith(Session["sEntidad"].ToString() + "-", StringComparison.Ordinal))
                 {
                     sID_Incidencia = txtID_Incidencia.Value;
                 }
