@@ -422,7 +422,7 @@ namespace Wms.Classes
                              
                             
                             linea++;
-                            oData.Sentencia = "Execute sp_MELVIFEN_ImpSal @id_personaUsuario = " + IDPersona.ToString() + ", @ImpSal_LineaExcel = " + linea.ToString() + ", @ImpSal_ArchivoExcel = '" + EscapaSql(fileName.Trim()) + "', @ImpSal_FechaPedido = '" + EscapaSql(strFecha.Trim()) + "'" +
+                            oData.Sentencia = "Execute sp_MELVIFEN_ImpSal @id_personaUsuario = '" + EscapaSql(IDPersona.ToString()) + "', @ImpSal_LineaExcel = " + linea.ToString() + ", @ImpSal_ArchivoExcel = '" + EscapaSql(fileName.Trim()) + "', @ImpSal_FechaPedido = '" + EscapaSql(strFecha.Trim()) + "'" +
                             ", @ImpSal_IdKit = '" + EscapaSql(strIdKit.Trim()) + "', @ImpSal_DescripcionKit = '" + EscapaSql(strDescripKit.Trim()) + "', @ImpSal_ReferenciaKit = '" + EscapaSql(strReferenciaK.Trim()) + "', @ImpSal_TotalKits = '" + strTotalKit.Trim() + "', @ImpSal_PesoTarifaKit = '" + strPeso_tarifa_Kit.Trim() + "'" +
                             ", @ImpSal_ReferenciaComponente = '" + EscapaSql(strComponente) + "', @ImpSal_DescripcionComponente = '" + EscapaSql(strDescripcion) + "', @ImpSal_CodigoModalidad = '" + EscapaSql(strCod_ModalidadC) + "', @ImpSal_UnidadesComponente = '" + strUnidadComponent + "', @ImpSal_PesoTarifaComponente = '" + strPeso_tarifa_componen + "'";
 
@@ -449,7 +449,7 @@ namespace Wms.Classes
 
                         if (blnError == 0)
                         {
-                            oData.Sentencia = "execute sp_MELVIFEN_GeneraImpSalida " + IDPersona.ToString() + ",'" + EscapaSql(fileName.ToString().Trim()) + "'";
+                            oData.Sentencia = "execute sp_MELVIFEN_GeneraImpSalida '" + EscapaSql(IDPersona.ToString()) + "','" + EscapaSql(fileName.ToString().Trim()) + "'";
                             ds = oData.GetData(oConection, oTrans);
 
                             if (ds.Tables[0].Rows.Count > 0)
