@@ -97,6 +97,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                 while (fila <= xlsArchivo.RowCount)
                 {
                     iError_Validacion = 0;
+                    Pais = Estado = Municipio = Colonia = CP = Calle = Numero = Telefono = Email = Observaciones = PO = OrdenVenta = Tarima = "";
                     if (xlsArchivo.GetCellValue(fila, 1) == null)
                     {
                         if (LineasinCompletar == 10)
@@ -545,6 +546,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             con.Close();
                             xlsArchivo.SetCellValue(1, NumeroColumna, "No se Genero las Salidas");
                             xlsArchivo.Save(@"c:\tmp\" + "log_" + fileName);
+                            return false;
                         }
                         else
                         {
@@ -560,6 +562,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         xlsArchivo.Save(@"c:\tmp\" + "log_" + fileName);
                         transaction.Rollback();
                         con.Close();
+                        return false;
                     }
                 }
                 else
@@ -568,6 +571,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                     xlsArchivo.SetCellValue(1, NumeroColumna, "No se Realizaron la salidas");
                     xlsArchivo.Save(@"c:\tmp\" + "log_" + fileName);
                     con.Close();
+                    return false;
                 }
             }
             catch (Exception ex)
