@@ -103,6 +103,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                 for (int i = 2; i <= xlsxPrueba.RowCount; i++)
                 {
                     intErrores = 0;
+                    ImpSal_Contacto = ImpSal_FechaCompromisoini = ImpSal_FechaCompromisofin = ImpSal_Telefono = ImpSal_LineEmpaque = ImpSal_LineGrupo = ImpSal_LinePrefijo = ImpSal_LineSubfijo = ImpSal_LineClave = ImpSal_LineDesc = ImpSal_LineCantEmpaque = ImpSal_Cajas = ImpSal_Tarimas = ImpSal_Lote = ImpSal_Consumo = "";
                     if (xlsxPrueba.GetCellValue(i, 1) == null)
                     {
                         if (no == 10)
@@ -467,6 +468,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             Conn.Close();
                             xlsxPrueba.SetCellValue(1, LineaTemp, "No se Genero las Salidas");
                             xlsxPrueba.Save("c:\\tmp\\log_" + fileName);
+                            return false;
                         }
                         else
                         {
@@ -485,6 +487,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         xlsxPrueba.Save("c:\\tmp\\log_" + fileName);
                         myTrans.Rollback();
                         Conn.Close();
+                        return false;
                     }
                 }
                 else
@@ -493,6 +496,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                     xlsxPrueba.SetCellValue(1, LineaTemp, "No se Realizaron la salidas");
                     xlsxPrueba.Save("c:\\tmp\\log_" + fileName);
                     Conn.Close();
+                    return false;
                 }
             }
             catch (Exception ex) 
