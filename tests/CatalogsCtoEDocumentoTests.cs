@@ -3,7 +3,7 @@ using System.Data;
 using System.Linq;
 using Xunit;
 
-/// <summary>Catalogs I (issue 11): departments, documents, packaging and companies, against FH_RENVEVEL.</summary>
+/// <summary>Departments, documents, packaging and companies, against FH_RENVEVEL.</summary>
 public class CatalogsCtoEDocumentoTests
 {
     const string Db = CatalogsCtoETests.Db;

@@ -3,7 +3,7 @@ using System.Data;
 using System.Linq;
 using Xunit;
 
-/// <summary>Catalogs I (issue 11): business entities, their addresses, address areas, groups and types.</summary>
+/// <summary>Business entities, their addresses, address areas, groups and types.</summary>
 public class CatalogsCtoEEntidadTests
 {
     const string Db = CatalogsCtoETests.Db;

@@ -3,7 +3,7 @@ using System.Data;
 using System.Linq;
 using Xunit;
 
-/// <summary>Catalogs I (issue 11): production stations, states, marital status, statuses, exams, accounting entities.</summary>
+/// <summary>Production stations, states, marital status, statuses, exams, accounting entities.</summary>
 public class CatalogsCtoEEstadoTests
 {
     const string Db = CatalogsCtoETests.Db;

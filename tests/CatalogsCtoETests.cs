@@ -3,7 +3,7 @@ using System.Data;
 using System.Linq;
 using Xunit;
 
-/// <summary>Catalogs I (issue 11): clsMELVIFEN_Cat_CapacitacionLicencia ... _CuentaContable, against FH_RENVEVEL.</summary>
+/// <summary>clsMELVIFEN_Cat_CapacitacionLicencia ... _CuentaContable, against FH_RENVEVEL.</summary>
 public class CatalogsCtoETests
 {
     internal const string Db = "FH_RENVEVEL";

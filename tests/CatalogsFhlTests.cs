@@ -8,7 +8,7 @@ using System.Web;
 using System.Web.SessionState;
 using Xunit;
 
-/// <summary>Catalogs III (issue 13): the clsFHL_Cat_* / clsFH_Cat_* / cls_*_Cat_* classes, called as a program calls them.</summary>
+/// <summary>The clsFHL_Cat_* / clsFH_Cat_* / cls_*_Cat_* classes, called as a program calls them.</summary>
 public class CatalogsFhlTests
 {
     const string Db = "FH_RENVEVEL";

@@ -3,7 +3,7 @@ using System.Data;
 using Xunit;
 using static CatalogsFhlTests;
 
-/// <summary>Catalogs III (issue 13): the classes of FH_Library.cs.</summary>
+/// <summary>The classes of FH_Library.cs.</summary>
 public class CatalogsFhlLibraryTests
 {
     const string Db = "FH_RENVEVEL";

@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-/// <summary>Issue 23: the db objects the code calls that db/ lacked, each through the class that calls it, on data made here.</summary>
+/// <summary>The db objects the code calls that db/ lacked, each through the class that calls it, on data made here.</summary>
 public class DbMissingTests
 {
     static readonly Random Rnd = new Random();

@@ -1,4 +1,4 @@
-// Issue 23: what the code calls and db/ lacked: the suppliers' invoice folder parameter (melvifen_gestionParametro),
+// What the code calls and db/ lacked: the suppliers' invoice folder parameter (melvifen_gestionParametro),
 // FH_ADS's person save with the AX-vendor fields, and the database MELVIFEN of a ".4.5" server.
 using System;
 using System.Data;

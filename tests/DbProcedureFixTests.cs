@@ -6,7 +6,7 @@ using System.Web.UI.WebControls;
 using Wms_Classes;
 using Xunit;
 
-/// <summary>Issue 24: procedures that answer from what their callers send, each through the caller's class.</summary>
+/// <summary>Procedures that answer from what their callers send, each through the caller's class.</summary>
 public class DbProcedureFixTests : IDisposable
 {
     public void Dispose() => HttpContext.Current = null;

@@ -8,7 +8,7 @@ using AjaxControlToolkit;
 using FlexCel.XlsAdapter;
 using Xunit;
 
-/// <summary>Imports II (issue 10): each job through its import class, with a file posted to the request the way a
+/// <summary>Each job through its import class, with a file posted to the request the way a
 /// page's AsyncFileUpload receives it.</summary>
 public class ImportsIITests
 {

@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-/// <summary>B2B jobs of issue 17 (3B3, catalogs, 3B18) through their classes, on data made here.</summary>
+/// <summary>B2B jobs (3B3, catalogs, 3B18) through their classes, on data made here.</summary>
 public class IntegrationsIITests
 {
     const string Db = "FH_TALRANO";

@@ -8,7 +8,7 @@ using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using Xunit;
 
-/// <summary>clsFHL_Prc_Seguimiento's follow-up jobs (issue 17, S7 #29–#36), called as a screen would call them, on data made here.</summary>
+/// <summary>clsFHL_Prc_Seguimiento's follow-up jobs, called as a screen would call them, on data made here.</summary>
 public class IntegrationsSeguimientoTests
 {
     const string Db = "FH_TALRANO", Calranex = "FH_CALRANEX";

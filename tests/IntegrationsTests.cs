@@ -5,7 +5,7 @@ using AxaptaCOMConnector;
 using Wms_Classes;
 using Xunit;
 
-/// <summary>Dynamics AX jobs (issue 17) through their classes, against the AX connector stand-in.</summary>
+/// <summary>Dynamics AX jobs through their classes, against the AX connector stand-in.</summary>
 public class IntegrationsTests
 {
     /// <summary>The calls the stand-in received for Clase.Metodo carrying the given first argument.</summary>

@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-/// <summary>EDI X12 945 of an outbound order (issue 17) through clsMELVIFEN_EDI_Writer.</summary>
+/// <summary>EDI X12 945 of an outbound order through clsMELVIFEN_EDI_Writer.</summary>
 public class IntegrationsTestsEdi
 {
     const string Db = "FH_TALRANO";

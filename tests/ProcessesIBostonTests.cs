@@ -7,7 +7,7 @@ using System.Web;
 using Xunit;
 
 /// <summary>
-/// FH_BOSTON's posting interface (issue 14, jobs 3 and 10): a posted receipt or outbound order sends its message to the
+/// FH_BOSTON's posting interface: a posted receipt or outbound order sends its message to the
 /// partner gateway stand-in (stubs/PartnerGateway, PARTNER_URL, default http://127.0.0.1:8096), which accepts it (340)
 /// or refuses an order without its reference (341): the posting then stays undone.
 /// </summary>

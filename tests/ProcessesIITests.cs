@@ -5,7 +5,7 @@ using System.Linq;
 using System.Web;
 using Xunit;
 
-/// <summary>Processes II (issue 15): each job through its own class, on data made here, against the stand-in.</summary>
+/// <summary>Each job through its own class, on data made here, against the stand-in.</summary>
 public class ProcessesIITests
 {
     const string Db = "FH_RENVEVEL";

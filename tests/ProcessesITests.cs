@@ -5,7 +5,7 @@ using System.Linq;
 using System.Web;
 using Xunit;
 
-/// <summary>Process classes (issue 14): receipts, outbound orders, production, manifests, ... through their public classes.</summary>
+/// <summary>Process classes: receipts, outbound orders, production, manifests, ... through their public classes.</summary>
 public class ProcessesITests : IDisposable
 {
     public void Dispose() => HttpContext.Current = null;   // no session left behind for the next test

@@ -5,7 +5,7 @@ using CrystalDecisions.Shared;
 using Xunit;
 
 /// <summary>
-/// Report and file-output jobs of the class library (issue 16): Crystal printing/export through the
+/// Report and file-output jobs of the class library: Crystal printing/export through the
 /// Crystal stand-in (stubs/CrystalDecisions), QR images, text/EDI/zip/ZPL files, Docufy search.
 /// </summary>
 public class ReportsTests

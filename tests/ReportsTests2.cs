@@ -7,7 +7,7 @@ using Xunit;
 
 /// <summary>
 /// The report catalogue (clsFHL_Informes / clsMELVIFEN_InformeProduccion .Informes), SystemToSystem's request run as the
-/// Excel page runs it, the fixed-layout sheets (InformesExcel) and the invoice (InformesExcelFacturacion) (issue 16).
+/// Excel page runs it, the fixed-layout sheets (InformesExcel) and the invoice (InformesExcelFacturacion).
 /// </summary>
 // The fixed layouts read the whole stock: run alone, after the tests that change it in parallel.
 [Collection("web session")]

@@ -1,4 +1,4 @@
--- Vendors kept in WMS by company (issue 17).
+-- Vendors kept in WMS by company.
 DROP PROCEDURE IF EXISTS sp_Ax_Proveedores;
 DELIMITER //
 CREATE PROCEDURE sp_Ax_Proveedores(IN Tipo INT, IN Prov_ID_Empresa INT)

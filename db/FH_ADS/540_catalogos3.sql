@@ -1,4 +1,4 @@
--- Catalogs III (issue 13): the FH_ADS procedures the catalog classes call as FH_ADS..sp_* (global catalogs).
+-- The FH_ADS procedures the catalog classes call as FH_ADS..sp_* (global catalogs).
 
 -- clsFHL_Cat_Giro.CargaComboGiro: fh_ads..sp_FHL_ConsultaCatGiro Tipo, ID_Giro, Gir_Nombre, ID_PersonaUsuario
 DROP PROCEDURE IF EXISTS sp_FHL_ConsultaCatGiro;

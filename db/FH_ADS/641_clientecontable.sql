@@ -1,4 +1,4 @@
--- Processes II (issue 15), FH_ADS: the accounting client of a ticket (clsMELVIFEN_Incidencia.ClaveClienteContable):
+-- FH_ADS: the accounting client of a ticket (clsMELVIFEN_Incidencia.ClaveClienteContable):
 -- the ticket's organisation (FH_DISTRIBUCION.MELVIFEN_Incidencia) and that organisation's ID_AxClienteContable.
 DROP PROCEDURE IF EXISTS sp_MELVIFEN_IncidenciaObtieneClienteContable;
 DELIMITER //

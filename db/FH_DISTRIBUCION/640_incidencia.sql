@@ -1,4 +1,4 @@
--- Processes II (issue 15), FH_DISTRIBUCION (after 639_fecha.sql): the ticket lookup (clsMELVIFEN_Incidencia) and the vehicle-service reasons.
+-- FH_DISTRIBUCION (after 639_fecha.sql): the ticket lookup (clsMELVIFEN_Incidencia) and the vehicle-service reasons.
 
 -- EXEC sp_MELVIFEN_IncidenciaExistencia @ID_Incidencia = '...', @DevolverSet = 1 -> ID_PersonaEntidad, ID_Proceso, Pem_BaseDatos (no row: unknown ticket)
 DROP PROCEDURE IF EXISTS sp_MELVIFEN_IncidenciaExistencia;

@@ -1,4 +1,4 @@
--- Dynamics AX mirrors in FH_DISTRIBUCION (issue 17): expense concepts and operator-vendors.
+-- Dynamics AX mirrors in FH_DISTRIBUCION: expense concepts and operator-vendors.
 
 DROP PROCEDURE IF EXISTS sp_FHL_Contabilidad_Cat_Cuenta_Actualiza;
 DELIMITER //

@@ -1,4 +1,4 @@
--- FH_TALRANO sends its EDI 945 through clsMELVIFEN_EDI_Writer (issue 17), which calls this procedure for
+-- FH_TALRANO sends its EDI 945 through clsMELVIFEN_EDI_Writer, which calls this procedure for
 -- five tables. The other accounts keep db/accounts' sp_MELVIFEN_OrdenSalida_EDI_945 (segment text for
 -- clsMELVIFEN_GeneraTXT): MariaDB and SQL Server name procedures without regard to case, so the two
 -- callers' procedures are one name and an account can hold only one of them.

@@ -1,4 +1,4 @@
--- Reports and file output (issue 16): appointment (cita) files, BCD files, EDI 944/945 and their
+-- Reports and file output: appointment (cita) files, BCD files, EDI 944/945 and their
 -- registration, Docufy documents of a ticket.
 
 -- EXEC sp_MELVIFEN_OrdenSalida_Cita_Secciones_Consulta @Ocd_ClaveEntrega: the sections (E850_REF_REF02) of a delivery key.

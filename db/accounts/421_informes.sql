@@ -1,4 +1,4 @@
--- Report procedures of clsFHL_Informes (issue 16): SystemToSystem (through the Excel page), the
+-- Report procedures of clsFHL_Informes: SystemToSystem (through the Excel page), the
 -- fixed-layout sheets of InformesExcel and the invoice of InformesExcelFacturacion.
 
 -- Execute sp_FHL_ComparacionSystemToSystem @ImpSTS_Archivo: each line of an imported client stock file

@@ -1,4 +1,4 @@
--- Catalogs I (issue 11), C: clsMELVIFEN_Cat_CapacitacionLicencia, _CategoriaInconformidad, _Cedis,
+-- Catalogs C: clsMELVIFEN_Cat_CapacitacionLicencia, _CategoriaInconformidad, _Cedis,
 -- _CertificadoTipo, _Cliente, _CodigoPostal, _Combustible, _ConceptosContables, _CuentaContable.
 -- Conventions: an ID of NULL, 0 or less, or -88888 means "all"; a NULL or '' text means "any", otherwise
 -- a part of the column (LIKE). Saves answer one row Error (0 = ok) / ErrorDesc (+ the record's ID).

@@ -1,4 +1,4 @@
--- Catalogs I (issue 11), D to EntidadNegocio: clsMELVIFEN_Cat_Departamento, _Documento,
+-- Catalogs D to EntidadNegocio: clsMELVIFEN_Cat_Departamento, _Documento,
 -- _DocumentoComportamiento, _DocumentoTipo, _DocumentosPersonaFisica, _Empaque, _Empresa,
 -- _EntidadNegocio, _EntidadNegocioDireccion, _EntidadNegocioDireccionArea, _EntidadNegocioGrupo,
 -- _EntidadNegocioTipo. Conventions as in 500_catalogos_c.sql.

@@ -1,4 +1,4 @@
--- Catalogs I (issue 11), Es to Ex: clsMELVIFEN_Cat_EstacionProduccion, _EstacionProduccionPersona,
+-- Catalogs Es to Ex: clsMELVIFEN_Cat_EstacionProduccion, _EstacionProduccionPersona,
 -- _EstacionProduccionPosicion, _Estado, _EstadoCivil, _Estados, _Estatus, _EstatusTipo, _Examen and
 -- Wms_Classes.clsMELVIFEN_Cat_EntidadCuentaContable. Conventions as in 500_catalogos_c.sql.
 

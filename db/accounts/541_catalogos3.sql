@@ -1,4 +1,4 @@
--- Catalogs III (issue 13): procedures of the clsFHL_Cat_* / clsFH_Cat_* / cls_*_Cat_* classes in every account database.
+-- Procedures of the clsFHL_Cat_* / clsFH_Cat_* / cls_*_Cat_* classes in every account database.
 -- Conventions: parameters named and ordered as the classes send them; 0, -1, -88888, NULL or '' mean "any";
 -- saves give back one row Error (0 = ok) + ErrorDesc (+ the new id); the table columns are the classes' properties.
 

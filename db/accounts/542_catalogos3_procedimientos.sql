@@ -1,4 +1,4 @@
--- Catalogs III (issue 13): procedures, processes, product master and business permissions in every account database.
+-- Procedures, processes, product master and business permissions in every account database.
 -- Procedures, their steps, processes and permissions are global: they are saved in FH_ADS (the classes call
 -- FH_ADS..sp_* for the saves) and read here from FH_ADS; the views below give the account's own queries
 -- (e.g. clsFHL_prc_OrdenEntrada's JOIN FHL_Procedimiento) the same rows.

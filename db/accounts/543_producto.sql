@@ -1,4 +1,4 @@
--- clsFHL_Cat_Producto (issue 13): the product master. Named calls built by ParamAdd (ids <= 0 and blank texts -> NULL).
+-- clsFHL_Cat_Producto: the product master. Named calls built by ParamAdd (ids <= 0 and blank texts -> NULL).
 
 -- @OptWeb '0' (or NULL) = load (@ID_Producto, NULL = every product); '1' = save (no @ID_Producto = new).
 DROP PROCEDURE IF EXISTS sp_FHL_Producto;

@@ -1,4 +1,4 @@
--- FH_Library.cs classes (issue 13): clsFHL_CargaObjetos, clsFHL_CatEntidadNegocioDireccion, clsFHL_Cat_Aduana,
+-- FH_Library.cs classes: clsFHL_CargaObjetos, clsFHL_CatEntidadNegocioDireccion, clsFHL_Cat_Aduana,
 -- clsFHL_Cat_Almacen, clsFHL_Cat_Area, clsFHL_Cat_Capacitacion.
 
 -- Generic combos by @tipo (5 outbound tracking filter, 6 colours, 7 shipment tracking, 8 / 9 receipt tracking, ...).

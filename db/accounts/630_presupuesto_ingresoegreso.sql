@@ -1,4 +1,4 @@
--- Processes II (issue 15): a date helper; budget allocation (clsMELVIFEN_Prc_AsignacionPresupuesto);
+-- A date helper; budget allocation (clsMELVIFEN_Prc_AsignacionPresupuesto);
 -- income/expense of a ticket and the billing reports (clsMELVIFEN_Prc_IngresoEgreso, clsMELVIFEN_RegistroIngresoEgreso).
 
 -- 'yyyyMMdd', 'yyyyMMdd HH:mm[:ss[.fff]]' or 'dd/MM/yyyy[ HH:mm]' -> DATETIME; '' / NULL / year 1 ('00010101') -> NULL.

@@ -1,4 +1,4 @@
--- Processes II (issue 15): inventory count by scanning (clsMELVIFEN_Prc_Inventario).
+-- Inventory count by scanning (clsMELVIFEN_Prc_Inventario).
 -- A count is one MELVIFEN_InventarioConteo row (status 1 open, 2 closed) known by its reference and its ticket.
 
 -- Open a count (no @ID_Incidencia) or save the count order (@ID_Incidencia '' = new, else that count).

@@ -1,4 +1,4 @@
--- Processes II (issue 15): relocation orders (clsMELVIFEN_Prc_OrdenReubicacion) over the posted receipt lines
+-- Relocation orders (clsMELVIFEN_Prc_OrdenReubicacion) over the posted receipt lines
 -- (FHL_OrdenEntradaDetalle, the receipts' table: available = received - reserved - shipped).
 
 -- Headers: '' reference = any, dates '00010101 00:00' = open end, status '-1' = any.

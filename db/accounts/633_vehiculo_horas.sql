@@ -1,4 +1,4 @@
--- Processes II (issue 15): vehicle tracking, service periodicity, overtime.
+-- Vehicle tracking, service periodicity, overtime.
 
 -- sp_MELVIFEN_VehiculoSeguimiento @opcion, @id_vehiculo, @id_estatus, @id_persona, @Nota, @DescVehiculo, @id_IncidenciaManifiesto
 --  1 each vehicle with its last status (status 0 = any, description part), 2 record a status (Std), 3 the statuses

@@ -1,4 +1,4 @@
--- Processes II (issue 15): tickets (incidencias) — links, processes, detail, documents, customs data.
+-- Tickets (incidencias) — links, processes, detail, documents, customs data.
 
 -- sp_MELVIFEN_IncidenciaRelacion 0,'padre' (children) | 1,'padre','hijo','persona' (link) | 2,... (cancel the link)
 DROP PROCEDURE IF EXISTS sp_MELVIFEN_IncidenciaRelacion;

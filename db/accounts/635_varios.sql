@@ -1,4 +1,4 @@
--- Processes II (issue 15): accounting, screen objects, manifest crew, work orders, periods, permissions, persons,
+-- Accounting, screen objects, manifest crew, work orders, periods, permissions, persons,
 -- favourite products, product valuation, transaction monitor, fuel vouchers, zones.
 
 -- sp_MELVIFEN_Contabilidad_Movimiento op,'ini','fin',concepto,cuenta,estatus,usuario,cantidad,total,'fechaAplica',tipoRegistro

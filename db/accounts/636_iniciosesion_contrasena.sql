@@ -1,4 +1,4 @@
--- Processes II (issue 15): password change of clsMELVIFEN_Prc_InicioSesion (ActualizaContraseña / ActualizaContraseñaGlobal).
+-- Password change of clsMELVIFEN_Prc_InicioSesion (ActualizaContraseña / ActualizaContraseñaGlobal).
 -- The sign-in procedures and MELVIFEN_Persona (Per_Contrasena) are the web app's (300_web_inicio.sql).
 
 -- sp_MELVIFEN_InicioSesionUsuarioContraseña <ID_Persona>,'<nueva>': in this account's database.

@@ -1,4 +1,4 @@
--- Dynamics AX mirrors in the account databases (issue 17): purchase orders, customers.
+-- Dynamics AX mirrors in the account databases: purchase orders, customers.
 -- Dates arrive as the web's short dates (es-MX: dd/MM/yyyy) or 'yyyyMMdd'.
 
 DROP PROCEDURE IF EXISTS sp_MELVIFEN_Ax_ExportaOrdenCompra;

@@ -1,4 +1,4 @@
--- EDI X12 945 (issue 17): an outbound order's Warehouse Shipping Advice, loaded from the order,
+-- EDI X12 945: an outbound order's Warehouse Shipping Advice, loaded from the order,
 -- saved (header, addresses, dates, lines) and written to a file by clsMELVIFEN_EDI_Writer.
 
 DROP PROCEDURE IF EXISTS sp_MELVIFEN_Edi_945;

@@ -1,4 +1,4 @@
--- Packing of an outbound order (issue 17): sp_MELVIFEN_Empaque, positional, one action a call:
+-- Packing of an outbound order: sp_MELVIFEN_Empaque, positional, one action a call:
 -- 1 stores of the order, 2 statuses, 3 save a package, 4 the order's packages, 5 box types, 6 the order's products
 -- (ordered and packed), 7 processed flags, 8 a package's lines, 9 save a package line.
 DROP PROCEDURE IF EXISTS sp_MELVIFEN_Empaque;

@@ -1,4 +1,4 @@
--- Billing (issue 17): sales-order headers and the destinations report (Wms_Classes.clsMELVIFEN_Prc_Facturacion).
+-- Billing: sales-order headers and the destinations report (Wms_Classes.clsMELVIFEN_Prc_Facturacion).
 
 -- positional: ConsecutivoPV, NoInventario, ID_Departamento, ID_Moneda, Referencia, RecID
 DROP PROCEDURE IF EXISTS sp_MELVIFEN_PedidoVentaCab;

@@ -11,7 +11,7 @@ ALTER TABLE B2B_3B18CAB
   ADD COLUMN IF NOT EXISTS C3b18_FechaRegistro DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP;
 ALTER TABLE MELVIFEN_IncidenciaDetalle ADD COLUMN IF NOT EXISTS Ide_FechaInicio DATETIME NULL;
 
--- ---------------------------------------------------------------- 3B18 capture (#29)
+-- ---------------------------------------------------------------- 3B18 capture
 
 -- exec sp_Actualizab2b3b18Cab @id_incidencia, @id_proceso, @Aerolinea, @MAWB, @HAWB, @DUI, @Recibidopor, @Rollback=True|False:
 -- process 125 sets the airline, MAWB and HAWB; 127/130 the DUI; 128/131 who received it. Rollback clears them.
@@ -73,7 +73,7 @@ BEGIN
 END //
 DELIMITER ;
 
--- ---------------------------------------------------------------- process dates (#30)
+-- ---------------------------------------------------------------- process dates
 
 -- sp_ActualizaFechasProcesos 'fini','horaini','ffin','horafin','incidencia','proceso': a ticket's process start and end
 DROP PROCEDURE IF EXISTS sp_ActualizaFechasProcesos;
@@ -94,7 +94,7 @@ BEGIN
 END //
 DELIMITER ;
 
--- ---------------------------------------------------------------- delay causes (#32)
+-- ---------------------------------------------------------------- delay causes
 
 -- Exec sp_FHL_CausasRetrasoProcesos @ticket: the ticket's processes
 DROP PROCEDURE IF EXISTS sp_FHL_CausasRetrasoProcesos;
@@ -146,7 +146,7 @@ BEGIN
 END //
 DELIMITER ;
 
--- ---------------------------------------------------------------- regulatory catalogs (#33)
+-- ---------------------------------------------------------------- regulatory catalogs
 -- Each save: id 0 (or unknown) adds, an existing id renames, @Baja=1 retires (ID_Estatus 0). A description already
 -- active under another id is refused. The id saved comes back in the caller's column.
 
@@ -293,7 +293,7 @@ BEGIN
 END //
 DELIMITER ;
 
--- ---------------------------------------------------------------- tariff classification (#34)
+-- ---------------------------------------------------------------- tariff classification
 
 -- EXEC sp_FHL_GuardaFraccion (34 named values): a product's classification for a country, added or replaced
 DROP PROCEDURE IF EXISTS sp_FHL_GuardaFraccion;
@@ -467,7 +467,7 @@ BEGIN
 END //
 DELIMITER ;
 
--- ---------------------------------------------------------------- country files (#35): an outbound order (Osa_Referencia = sales order)
+-- ---------------------------------------------------------------- country files: an outbound order (Osa_Referencia = sales order)
 -- with its products and their classification for the country
 
 -- exec sp_FHL_ComparaProductosPeru @SalesOrder: the order's products with their own and Peru's fraction and description
@@ -545,7 +545,7 @@ BEGIN
 END //
 DELIMITER ;
 
--- ---------------------------------------------------------------- ticket search (#28)
+-- ---------------------------------------------------------------- ticket search
 
 -- exec sp_FHL_BuscaIncidencia '<Orden>': the ticket whose number (or order number) that is.
 DROP PROCEDURE IF EXISTS sp_FHL_BuscaIncidencia;
