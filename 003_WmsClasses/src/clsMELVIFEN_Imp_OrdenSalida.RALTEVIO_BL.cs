@@ -32,7 +32,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         String sOrigenCve = "";
         String sOrigenAlmacen = "";
         String sDestinoCve = "";
-        String sCveEntidadNegocioOrigen = "";
+        String sGuia = "";
         String sCveEntidadNegocioClienteOrigen = "";
         String sCveEntidadNegocioClienteDestino = "";
         String sCveEntidadNegocioDireccionDestino = "";
@@ -40,9 +40,9 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         String sEstado = "";
         String sMunicipio = "";
         String sColonia = "";
+        String sCP = "";
         String sCalle = "";
         String sNumeroDir = "";
-        String sCP = "";
         String sTelefono = "";
         String sCorreo = "";
         String sContacto = "";
@@ -166,10 +166,10 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                     }
 
                     if (Result.GetCellValue(Row, 9) != null)
-                    { sCveEntidadNegocioOrigen = Result.GetCellValue(Row, 9).ToString(); no_esta_vacio = 0; }
+                    { sGuia = Result.GetCellValue(Row, 9).ToString(); no_esta_vacio = 0; }
                     else
                     {
-                        sCveEntidadNegocioOrigen = "";
+                        sGuia = "";
                     }
             
                     if (Result.GetCellValue(Row, 10) != null)
@@ -217,19 +217,19 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                     { sColonia = ""; }
 
                     if (Result.GetCellValue(Row, 19) != null)
-                    { sCalle = Result.GetCellValue(Row, 19).ToString(); no_esta_vacio = 0; }
+                    { sCP = Result.GetCellValue(Row, 19).ToString(); no_esta_vacio = 0; }
+                    else
+                    { sCP = ""; }
+
+                    if (Result.GetCellValue(Row, 20) != null)
+                    { sCalle = Result.GetCellValue(Row, 20).ToString(); no_esta_vacio = 0; }
                     else
                     { sCalle = ""; }
 
-                    if (Result.GetCellValue(Row, 20) != null)
-                    { sNumeroDir = Result.GetCellValue(Row, 20).ToString(); no_esta_vacio = 0; }
+                    if (Result.GetCellValue(Row, 21) != null)
+                    { sNumeroDir = Result.GetCellValue(Row, 21).ToString(); no_esta_vacio = 0; }
                     else
                     { sNumeroDir = ""; }
-
-                    if (Result.GetCellValue(Row, 21) != null)
-                    { sCP = Result.GetCellValue(Row, 21).ToString(); no_esta_vacio = 0; }
-                    else
-                    { sCP = ""; }
 
                     if (Result.GetCellValue(Row, 22) != null)
                     { sTelefono = Result.GetCellValue(Row, 22).ToString(); no_esta_vacio = 0; }
@@ -353,11 +353,11 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                                                                             + ", @ID_DelegacionMunicipio = " + (sMunicipio.ToString().Trim().Length.Equals(0) ? "NULL" : "'" + EscaparSql(sMunicipio.ToString().Trim()) + "'") 
                                                                                             + ", @ImpSal_Referencia = " + (sRefCliente.ToString().Trim().Length.Equals(0) ? "NULL" : "'" + EscaparSql(sRefCliente.ToString().Trim()) + "'") 
                                                                                             + ", @ImpSal_Pedido = " + (sPedido.ToString().Trim().Length.Equals(0) ? "NULL" : "'" + EscaparSql(sPedido.ToString().Trim()) + "'") 
-                                                                                            + ", @ImpSal_Guia = " + (sCveEntidadNegocioOrigen.ToString().Trim().Length.Equals(0) ? "NULL" : "'" + EscaparSql(sCveEntidadNegocioOrigen.ToString().Trim()) + "'") 
+                                                                                            + ", @ImpSal_Guia = " + (sGuia.ToString().Trim().Length.Equals(0) ? "NULL" : "'" + EscaparSql(sGuia.ToString().Trim()) + "'") 
                                                                                             + ", @ImpSal_Colonia = " + (sColonia.ToString().Trim().Length.Equals(0) ? "NULL" : "'" + EscaparSql(sColonia.ToString().Trim()) + "'") 
-                                                                                            + ", @ImpSal_Calle = " + (sNumeroDir.ToString().Trim().Length.Equals(0) ? "NULL" : "'" + EscaparSql(sNumeroDir.ToString().Trim()) + "'") 
-                                                                                            + ", @ImpSal_Numero = " + (sCP.ToString().Trim().Length.Equals(0) ? "NULL" : "'" + EscaparSql(sCP.ToString().Trim()) + "'") 
-                                                                                            + ", @ImpSal_CP = " + (sCalle.ToString().Trim().Length.Equals(0) ? "NULL" : "'" + EscaparSql(sCalle.ToString().Trim()) + "'") 
+                                                                                            + ", @ImpSal_Calle = " + (sCalle.ToString().Trim().Length.Equals(0) ? "NULL" : "'" + EscaparSql(sCalle.ToString().Trim()) + "'") 
+                                                                                            + ", @ImpSal_Numero = " + (sNumeroDir.ToString().Trim().Length.Equals(0) ? "NULL" : "'" + EscaparSql(sNumeroDir.ToString().Trim()) + "'") 
+                                                                                            + ", @ImpSal_CP = " + (sCP.ToString().Trim().Length.Equals(0) ? "NULL" : "'" + EscaparSql(sCP.ToString().Trim()) + "'") 
                                                                                             + ", @ImpSal_Telefono = " + (sTelefono.ToString().Trim().Length.Equals(0) ? "NULL" : "'" + EscaparSql(sTelefono.ToString().Trim()) + "'") 
                                                                                             + ", @ImpSal_Email = " + (sCorreo.ToString().Trim().Length.Equals(0) ? "NULL" : "'" + EscaparSql(sCorreo.ToString().Trim()) + "'") 
                                                                                             + ", @ImpSal_Contacto = " + (sContacto.ToString().Trim().Length.Equals(0) ? "NULL" : "'" + EscaparSql(sContacto.ToString().Trim()) + "'") 
