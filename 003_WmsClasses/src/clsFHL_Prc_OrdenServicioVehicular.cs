@@ -161,10 +161,10 @@ public class clsFHL_Prc_OrdenServicioVehicular : clsFHL_ClaseBase
     public DataSet GuardarServicioVehicular()
     {
 
-        decimal lFloat;
+        decimal lImporte;
 
-        Osv_Importe = decimal.TryParse(Osv_Importe, out lFloat) ? lFloat.ToString("0.00") : "NULL";
-        Osv_ImporteIVA = decimal.TryParse(Osv_ImporteIVA, out lFloat) ? lFloat.ToString("0.00") : "NULL";   
+        Osv_Importe = decimal.TryParse(Osv_Importe, out lImporte) ? lImporte.ToString("0.00") : "NULL";
+        Osv_ImporteIVA = decimal.TryParse(Osv_ImporteIVA, out lImporte) ? lImporte.ToString("0.00") : "NULL";   
 
         Sentencia = "EXEC sp_FHL_OrdenServicioVehicularCabEdit @ID_OrdenServicioVehicular = " + ((ID_OrdenServicioVehicular <= 0) ? "NULL" : ID_OrdenServicioVehicular.ToString().Trim()) +
                     ",@ID_Incidencia = " + ((ID_Incidencia != null && ID_Incidencia.Trim().Length > 0) ? "'" + EscapaSql(ID_Incidencia.ToString().Trim()) + "'" : "NULL") +
