@@ -76,7 +76,7 @@ public class ReportsTests
 
     /// <summary>The web application's folder, whose informes\&lt;account&gt; hold the account layouts (a page passes Server.MapPath("")).
     /// The fixed C:\Web_FHL_Plantillas\ layouts are put in the working folder by run.sh.</summary>
-    static readonly string App = ReportsTests2.Root + "/004_WMSm";
+    static readonly string App = ReportsExcelTests.Root + "/004_WMSm";
 
     [Fact]
     public void ImprimeOrdenDistribucion_writes_one_file_per_ticket_each_selecting_its_ticket()

@@ -93,7 +93,7 @@ public class WebServiceTests
         string referencia = TestDb.Unique("REF");
         Call("FHL_Wst_02", "UUID", NewUuid(), "JsonWst_02", Order(referencia, "P-0001", "P-0002"));
         var hoy = System.DateTime.Today;
-        string log = System.IO.File.ReadAllText(ReportsTests2.Root + "/002_part/bin/log_" + hoy.Year + "_" + hoy.Month + "_" + hoy.Day + ".txt");
+        string log = System.IO.File.ReadAllText(ReportsExcelTests.Root + "/002_part/bin/log_" + hoy.Year + "_" + hoy.Month + "_" + hoy.Day + ".txt");
         Assert.Contains(" | GUARDA PROCESO Json_EscribeEnDisco ", log);
         Assert.Contains(JsonArchivo(referencia), log);
     }
@@ -106,7 +106,7 @@ public class WebServiceTests
         Call("FHL_Wst_02", "UUID", uuid, "JsonWst_02", Order(dos, "P-0001", "P-0002"));
         // off Windows the code's "<app>\JSON_Entrante\...\<name>" is one file name beside the application's folder
         foreach (string referencia in new[] { uno, dos })
-            Assert.Contains(referencia, System.IO.File.ReadAllText(System.Linq.Enumerable.Single(System.IO.Directory.GetFiles(ReportsTests2.Root, "*" + JsonArchivo(referencia)))));
+            Assert.Contains(referencia, System.IO.File.ReadAllText(System.Linq.Enumerable.Single(System.IO.Directory.GetFiles(ReportsExcelTests.Root, "*" + JsonArchivo(referencia)))));
     }
 
     [Fact]

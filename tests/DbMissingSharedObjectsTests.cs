@@ -6,7 +6,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-public class DbMissingTests2
+public class DbMissingSharedObjectsTests
 {
     [Fact]
     public void CopiarDocumentos_Enservidor_copies_the_invoice_into_the_parameters_folder()

@@ -11,7 +11,7 @@ using Xunit;
 /// </summary>
 // The fixed layouts read the whole stock: run alone, after the tests that change it in parallel.
 [Collection("web session")]
-public class ReportsTests2
+public class ReportsExcelTests
 {
     internal static readonly string Root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../.."));
     static readonly string Layouts = Root + "/004_WMSm/informes/Layouts";
