@@ -1,5 +1,5 @@
 // clsMELVIFEN_Cat_Moneda, _TipoServicioDistribucion and _VehiculoFamilia open their own connection to the organisation's
-// server with user id 'sa' and the code's passwords, which db/FH_ADS/000_logins.sql gives this machine's MariaDB.
+// server with the SqlUsuario / SqlPassword login of App.config, which db/FH_ADS/000_logins.sql gives this machine's MariaDB.
 using System;
 using Xunit;
 

@@ -1,6 +1,5 @@
-// Waits for the freight-rate class to log in: clsMELVIFEN_Cat_Tarifa opens its own connection to the organisation's
-// server with the login the code names (user id 'sa', password '<DB_PASSWORD>'), which this machine's MariaDB does not
-// have. Move this file up to tests/ once that login reaches the SQL Server stand-in.
+// The freight-rate class: clsMELVIFEN_Cat_Tarifa opens its own connection to the organisation's server with the
+// SqlUsuario / SqlPassword login of App.config, which db/FH_ADS/000_logins.sql gives this machine's MariaDB.
 using System;
 using System.Data;
 using System.Linq;

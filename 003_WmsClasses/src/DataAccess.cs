@@ -189,6 +189,15 @@ public class DataAccess
         loData = null;
         return (lcStr);
     }
+    /// <summary>
+    /// Connection string for an entity's own server and database, with the login of the
+    /// SqlUsuario and SqlPassword settings.
+    /// </summary>
+    public static string CadenaConeccion(string servidor, string baseDatos)
+    {
+        return new SqlConnectionStringBuilder { DataSource = servidor, InitialCatalog = baseDatos,
+            UserID = ConfigurationManager.AppSettings["SqlUsuario"], Password = ConfigurationManager.AppSettings["SqlPassword"] }.ConnectionString;
+    }
     public void ObtieneTokens(string BasedeDatos)
     {
         FH.Seguridad.Proteccion loData = new FH.Seguridad.Proteccion();

@@ -80,7 +80,7 @@ public class clsMELVIFEN_Imp_OrdenProduccion
         string SPath = @"c:\tmp\";
         // The server and database come from the caller, so each entity imports into its own
         // database.
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<db-password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         //Cadena de conexion a sql
         IDbConnection tran = new SqlConnection(str_cnx);
         tran.Open();
@@ -527,7 +527,7 @@ public class clsMELVIFEN_Imp_OrdenReubicacion
         int mostrardatos = 0;
         int fincicio = 0;
 
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<db-password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         //Cadena de conexion a sql
         IDbConnection tran = new SqlConnection(str_cnx);
         tran.Open();

@@ -64,8 +64,7 @@ public class clsMELVIFEN_Cat_Cedis
                 // For this server the database name from the entity row is replaced with a fixed
                 // one and the connection string is rebuilt.
                 this.Pem_BaseDatos = "MELVIFEN";
-                this.StringConnection = "server='" + this.Pem_Servidor
-                    + "'; user id='sa'; password='<password>'; database='" + this.Pem_BaseDatos + "'";
+                this.StringConnection = DataAccess.CadenaConeccion(this.Pem_Servidor, this.Pem_BaseDatos);
                 return this.generaResultado("EXEC sp_MELVIFEN_ConsultaCedis  '" + (Cedis_Descripcion ?? "").Replace("'", "''") + "'," + EnlazarCombo);
             }
             else
@@ -90,8 +89,7 @@ public class clsMELVIFEN_Cat_Cedis
             this.Pem_BaseDatos = ds.Tables[ds.Tables.Count - 1].Rows[0]["Pem_BaseDatos"].ToString().Trim();
             this.Pem_Servidor = ds.Tables[ds.Tables.Count - 1].Rows[0]["Pem_Servidor"].ToString().Trim();
 
-            this.StringConnection = "server='" + this.Pem_Servidor
-                                + "'; user id='sa'; password='<password>'; database='" + this.Pem_BaseDatos + "'";
+            this.StringConnection = DataAccess.CadenaConeccion(this.Pem_Servidor, this.Pem_BaseDatos);
 
             return true;
         }

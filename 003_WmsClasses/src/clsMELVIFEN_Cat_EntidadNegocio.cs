@@ -115,7 +115,7 @@ public class clsMELVIFEN_Cat_EntidadNegocio : clsFHL_ClaseBase
         if (Pem_Servidor.Contains(".4.5"))
         {
             // The connection string is rebuilt from the same fields before the query runs.
-            StringConnection = "server='" + Pem_Servidor + "'; user id='sa'; password='<password>'; database='" + Pem_BaseDatos + "'";
+            StringConnection = DataAccess.CadenaConeccion(Pem_Servidor, Pem_BaseDatos);
             return generaResultado("Exec sp_MELVIFEN_ConsultaCatEntidadNegocio " +
                                                             Tipo.ToString().Trim() + "," + ID_EntidadNegocio.ToString().Trim() + ",'" + Ene_RazonSocial.ToString().Trim().Replace("'", "''") + "'");
         }
@@ -173,7 +173,7 @@ public class clsMELVIFEN_Cat_EntidadNegocio : clsFHL_ClaseBase
         {
             Pem_BaseDatos = DSconnection.Tables[DSconnection.Tables.Count - 1].Rows[0]["Pem_BaseDatos"].ToString().Trim();
             Pem_Servidor = DSconnection.Tables[DSconnection.Tables.Count - 1].Rows[0]["Pem_Servidor"].ToString().Trim();
-            StringConnection = "server='" + Pem_Servidor + "'; user id='sa'; password='<password>'; database='" + Pem_BaseDatos + "'";
+            StringConnection = DataAccess.CadenaConeccion(Pem_Servidor, Pem_BaseDatos);
 
             return true;
         }

@@ -87,7 +87,7 @@ public class clsMELVIFEN_Cat_Estado: clsFHL_ClaseBase
                 // This overrides the database name loaded by setConnectionData, so the connection
                 // string has to be rebuilt right after it.
                 this.Pem_BaseDatos = "MELVIFEN";
-                this.StringConnection = "server='" + this.Pem_Servidor + "'; user id='sa'; password='<password>'; database='" + this.Pem_BaseDatos + "'";
+                this.StringConnection = DataAccess.CadenaConeccion(this.Pem_Servidor, this.Pem_BaseDatos);
 
                 return generaResultado("sp_MELVIFEN_ConsultaCatEstado " +
                                     ID_Estado.ToString().Trim() +
@@ -194,7 +194,7 @@ public class clsMELVIFEN_Cat_Estado: clsFHL_ClaseBase
             if (this.Pem_Servidor.Contains(".4.5"))
             {
                 this.Pem_BaseDatos = "MELVIFEN";
-                this.StringConnection = "server='" + this.Pem_Servidor + "'; user id='sa'; password='<password>'; database='" + this.Pem_BaseDatos + "'";
+                this.StringConnection = DataAccess.CadenaConeccion(this.Pem_Servidor, this.Pem_BaseDatos);
 
                 return generaResultado("EXEC sp_MELVIFEN_EstadoContenidoEnTabulador " +
                                     ID_Estado.ToString().Trim() +
@@ -233,7 +233,7 @@ public class clsMELVIFEN_Cat_Estado: clsFHL_ClaseBase
 
             this.Pem_BaseDatos = loDataSet.Tables[loDataSet.Tables.Count - 1].Rows[0]["Pem_BaseDatos"].ToString().Trim();
             this.Pem_Servidor = loDataSet.Tables[loDataSet.Tables.Count - 1].Rows[0]["Pem_Servidor"].ToString().Trim();
-            this.StringConnection = "server='" + this.Pem_Servidor + "'; user id='sa'; password='<password>'; database='" + this.Pem_BaseDatos + "'";
+            this.StringConnection = DataAccess.CadenaConeccion(this.Pem_Servidor, this.Pem_BaseDatos);
 
             return true;
 

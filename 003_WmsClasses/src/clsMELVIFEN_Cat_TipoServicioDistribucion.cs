@@ -48,7 +48,7 @@ public class clsMELVIFEN_Cat_TipoServicioDistribucion : clsFHL_ClaseBase
         else if (Pem_Servidor.Contains(".4.5"))
         {
             Pem_BaseDatos = "MELVIFEN";
-            StringConnection = "server='" + Pem_Servidor + "'; user id='sa'; password='<DB_PASSWORD>'; database='" + Pem_BaseDatos + "'";
+            StringConnection = DataAccess.CadenaConeccion(Pem_Servidor, Pem_BaseDatos);
             return generaResultado("Exec sp_MELVIFEN_TipoServicioDistribucion " + this.TipoConsulta.ToString().Trim());
         }
         else
@@ -66,7 +66,7 @@ public class clsMELVIFEN_Cat_TipoServicioDistribucion : clsFHL_ClaseBase
         {
             Pem_BaseDatos = ds.Tables[ds.Tables.Count - 1].Rows[0]["Pem_BaseDatos"].ToString().Trim();
             Pem_Servidor = ds.Tables[ds.Tables.Count - 1].Rows[0]["Pem_Servidor"].ToString().Trim();
-            StringConnection = "server='" + Pem_Servidor + "'; user id='sa'; password='<DB_PASSWORD>'; database='" + Pem_BaseDatos + "'";
+            StringConnection = DataAccess.CadenaConeccion(Pem_Servidor, Pem_BaseDatos);
             return true;
         }
         else

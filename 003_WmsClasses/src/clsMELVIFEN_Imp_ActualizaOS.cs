@@ -55,7 +55,7 @@ public class clsMELVIFEN_Imp_ActualizaOS
 
         //OBtenemos a que base de datos se va a conectar
         
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<DB_PASSWORD>'; database='" + PersonaEntidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), PersonaEntidad.Trim());
         //se abre conecion y se espesifica que sera transaccional
         IDbConnection conn = new SqlConnection(str_cnx);
         conn.Open();

@@ -132,7 +132,7 @@ public class clsMELVIFEN_Imp_Facturacion
 
         XlsFile xArchivoXls = new XlsFile(true);
 
-        this.StringConnection = "server='" + Pem_Servidor + "'; user id='sa'; password='<password>'; database='" + Pem_BaseDatos + "'";
+        this.StringConnection = DataAccess.CadenaConeccion(Pem_Servidor, Pem_BaseDatos);
 
         IDbConnection cnnLocal = new System.Data.SqlClient.SqlConnection(StringConnection);
         DataSet dsResultado = new DataSet();

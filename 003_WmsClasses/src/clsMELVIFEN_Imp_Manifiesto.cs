@@ -105,7 +105,7 @@ public class clsMELVIFEN_Imp_Manifiesto
         int iexiste_aux = 0;
 
 
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
 
         System.Data.IDbConnection coneccion = new System.Data.SqlClient.SqlConnection(str_cnx);
         coneccion.Open();

@@ -72,7 +72,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
         int ErrorEnArchivo = 0;
         int contLineVac = 0;
         //conexion -  servidor/bd
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
 
         //abrir conexion
         IDbConnection sqlDataConnection = new SqlConnection(str_cnx);

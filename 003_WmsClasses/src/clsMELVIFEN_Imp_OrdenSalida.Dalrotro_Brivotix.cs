@@ -60,7 +60,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
 
         int error = 0;
         int row_vacias = 0;
-        str_cnx = @"server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         SqlConnection conx = new SqlConnection(str_cnx);
         conx.Open();
         SqlTransaction trans = conx.BeginTransaction();
@@ -438,7 +438,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
 
         int error = 0;
         int row_vacias = 0;
-        str_cnx = @"server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         SqlConnection conx = new SqlConnection(str_cnx);
         conx.Open();
         SqlTransaction trans = conx.BeginTransaction();

@@ -12,8 +12,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
 
     public bool OrdenSalidaELVERIX(string Server_MapPath, string IDPersona, AsyncFileUpload fuLEnt, Page oPagina, string Entidad, string servidorpro)
     {
-                str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='YOUR_PASSWORD'; " +
-                          "database='" + Entidad.Trim() + "'";
+                str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
                 
                 string Destino = "";
                 string Prioridad = "";

@@ -62,7 +62,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         int intErrores = 0;
         int noBlanco = 0;
         int no = 0;
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         IDbConnection Conn = new SqlConnection(str_cnx);
         Conn.Open();
         IDbTransaction myTrans = Conn.BeginTransaction();
@@ -552,7 +552,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         int contador = 0;
         int noBlanco = 0;
 
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         IDbConnection Conn = new SqlConnection(str_cnx);
         Conn.Open();
         IDbTransaction myTrans = Conn.BeginTransaction();

@@ -75,7 +75,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         int intContadorExFin = 0;
 
         
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='YOUR_DB_PASSWORD'; database='" + Entidad.Trim()+ "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         IDbConnection MiConexion = new SqlConnection(str_cnx);
 
         MiConexion.Open();

@@ -52,7 +52,7 @@ using System.IO;
             int error4 = 0;
 
             DataSet Ds_Datos = new DataSet();
-            str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='YOUR_PASSWORD'; database='" + Entidad.Trim() + "'";
+            str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
             IDbConnection conn = new SqlConnection(str_cnx);
             conn.Open();
 
@@ -315,7 +315,7 @@ using System.IO;
             string tipoImp = "";
 
             DataSet Ds_Datos = new DataSet();
-            str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='YOUR_PASSWORD'; database='" + Entidad.Trim() + "'";
+            str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
             IDbConnection conn = new SqlConnection(str_cnx);
             conn.Open();
             int error4 = 0;

@@ -70,7 +70,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         int validaResultado = 0; //bandera para error en el resultado de excel
         int rowsExcel = 0;
 
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         IDbConnection conn = new SqlConnection((string)str_cnx);
         conn.Open();
 

@@ -29,7 +29,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida: clsMELVIFEN_ClaseBase_Importac
         int Error = 0;
         int Error_Generar = 0;
         int Empty = 0;
-        str_cnx = "server='"+servidorpro.Trim()+"'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         //Conectamos con la bd
         IDbConnection Conn = new SqlConnection(str_cnx); //Usando SQL Server   
         Conn.Open();

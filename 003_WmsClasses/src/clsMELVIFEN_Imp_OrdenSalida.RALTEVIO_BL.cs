@@ -66,7 +66,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         String sClaveTransportista = "";
         String sClaveIncidencia = "";
         DataSet oDataSet = new DataSet();
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         String ruta_archivo = "c:\\tmp\\";
         int iFlag = 0;
         int iTotalErrore = 0, no_esta_vacio = 0;

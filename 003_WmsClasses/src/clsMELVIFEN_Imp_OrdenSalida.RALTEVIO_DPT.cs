@@ -67,7 +67,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         int exito = 0;
         int error = 0;
         int error2 = 0;
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         System.Data.IDbConnection cnnLocal = new System.Data.SqlClient.SqlConnection(str_cnx);
         cnnLocal.Open();
         System.Data.IDbTransaction TransaccionLocal = cnnLocal.BeginTransaction();

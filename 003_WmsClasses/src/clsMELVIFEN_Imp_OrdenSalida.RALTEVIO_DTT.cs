@@ -64,7 +64,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         int iError_Validacion = 0;
         int iError_Procedimiento = 0;
         int LineasinCompletar = 0;
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         IDbConnection con = new SqlConnection(str_cnx);
         con.Open();
         IDbTransaction transaction = con.BeginTransaction();

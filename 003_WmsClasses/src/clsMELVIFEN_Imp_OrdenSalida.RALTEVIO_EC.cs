@@ -88,7 +88,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
    int error_tipo = 0;
    int errorlinea = 0;
    int error_tipo2 = 0;
-       str_cnx = "server='"+servidorpro.Trim()+"'; user id='sa'; password='YOUR_PASSWORD'; database='" + Entidad.Trim() +"'";
+       str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
                             System.Data.IDbConnection cnn = new SqlConnection(str_cnx);
                             cnn.Open();
                             IDbTransaction transaction = cnn.BeginTransaction();

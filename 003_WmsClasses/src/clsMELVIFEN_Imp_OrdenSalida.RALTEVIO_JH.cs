@@ -67,7 +67,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         int errorDatosEnc;
         errorDatosEnc = 0;
         downl = 0;
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         IDbConnection conexion = new SqlConnection(str_cnx); conexion.Open(); IDbTransaction transaccion = conexion.BeginTransaction();
         if (fuLEnt.HasFile == true)
         {

@@ -33,7 +33,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         int lb_error = 0;
         int lb_ErrorGral = 0;
 
-        str_cnx = "server='" +servidorpro.Trim()+"'; user id='sa'; password='<password>'; database='" +Entidad.Trim()+"'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         System.Data.IDbConnection oConexion = new System.Data.SqlClient.SqlConnection(str_cnx);
         oConexion.Open();
         System.Data.IDbTransaction oTransaccion = oConexion.BeginTransaction();

@@ -71,7 +71,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         int vacios = 0;
 
         //Valida la cadena
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
 
         IDbConnection sqlConexion = new SqlConnection(str_cnx);
         sqlConexion.Open();

@@ -25,7 +25,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         int iExitoso = 0;
         int iRegistroNull = 0;
 
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         IDbConnection cnx = new SqlConnection(str_cnx);
         cnx.Open();
         IDbTransaction tran = cnx.BeginTransaction();

@@ -73,7 +73,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
 
 
 
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='YOUR_PASSWORD'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
 
         // The transaction starts before the file check so that the duplicate lookup and every
         // insert share it.
@@ -509,7 +509,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
 
 
 
-        str_cnx = "server='"+ servidorpro.Trim() +"'; user id='sa'; password='YOUR_PASSWORD'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
 
         IDbConnection conn = new SqlConnection(str_cnx);
         conn.Open();

@@ -314,8 +314,8 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
         int ErrorSQL = 0,FilasVacias=0;
         SqlConnectionStringBuilder cnxDatos = new SqlConnectionStringBuilder();
         cnxDatos.DataSource = servidorpro.Trim();
-        cnxDatos.UserID = "sa";
-        cnxDatos.Password = "<password>";
+        cnxDatos.UserID = System.Configuration.ConfigurationManager.AppSettings["SqlUsuario"];
+        cnxDatos.Password = System.Configuration.ConfigurationManager.AppSettings["SqlPassword"];
         cnxDatos.InitialCatalog = Entidad.Trim();
         str_cnx = cnxDatos.ConnectionString;
         IDbConnection cnx = new SqlConnection(str_cnx);

@@ -86,7 +86,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsFHL_ClaseBase
       
         string st = "c:\\tmp\\";
 
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         IDbConnection oConnection = new System.Data.SqlClient.SqlConnection(str_cnx);
         oConnection.Open();
         // All rows and the confirm step share this transaction, so a rollback discards every row

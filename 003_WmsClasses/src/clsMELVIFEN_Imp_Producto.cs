@@ -194,7 +194,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsFHL_ClaseBase
         DataSet ds124 = new DataSet();
 
         string savePath = @"c:\tmp\";
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
 
         // The connection and transaction are opened before the file is checked, and every early
         // return rolls them back and closes them. When there is no uploaded file they are also

@@ -57,7 +57,7 @@ public class clsMELVIFEN_Zona
         else if (Pem_Servidor.Contains(".4.5")) //SE HACE ESTO YA QUE SE TIENE UN ERROR CON EL SERVIDOR 5 Y CON SU BASE
         {
             Pem_BaseDatos = "MELVIFEN";
-            StringConnection = "server='" + Pem_Servidor + "'; user id='sa'; password='<password>'; database='" + Pem_BaseDatos + "'";
+            StringConnection = DataAccess.CadenaConeccion(Pem_Servidor, Pem_BaseDatos);
             return generaResultado("execute sp_MELVIFEN_Zona 1");
         }
         else
@@ -107,7 +107,7 @@ public class clsMELVIFEN_Zona
             Pem_BaseDatos = ltsTablas.Tables[ltsTablas.Tables.Count - 1].Rows[0]["Pem_BaseDatos"].ToString().Trim();
             Pem_Servidor = ltsTablas.Tables[ltsTablas.Tables.Count - 1].Rows[0]["Pem_Servidor"].ToString().Trim();
 
-            StringConnection = "server='" + Pem_Servidor + "'; user id='sa'; password='<password>'; database='" + Pem_BaseDatos + "'";
+            StringConnection = DataAccess.CadenaConeccion(Pem_Servidor, Pem_BaseDatos);
 
             return true;
         }

@@ -70,7 +70,7 @@ namespace FH_WMS
             int Proce = 0;
             int factura = 0;
 
-            str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+            str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
             IDbConnection cnx = new SqlConnection(str_cnx);
             if (fuLEnt.HasFile)
             {
@@ -507,7 +507,7 @@ namespace FH_WMS
             {
                 string sExcelConnectionString = "provider=microsoft.jet.oledb.4.0;data source=" + Archivo + ";extended properties=\"excel 8.0;hdr=yes;\"";
 
-                string sSQLConnectionString = "server=10.10.4.4;user id=sa;password=<password>;database=fh_IXLATO;connection reset=false";
+                string sSQLConnectionString = DataAccess.CadenaConeccion(System.Configuration.ConfigurationManager.AppSettings["infoFH_IXLATO"], "fh_IXLATO") + ";connection reset=false";
                 Resultado = Resultado + "incio cadena conexion XLS y SQL " + "<br/>";
 
                 string truncate = "delete from " + TablaVal;
@@ -650,7 +650,7 @@ namespace FH_WMS
             {
                 string sExcelConnectionString = "provider=microsoft.jet.oledb.4.0;data source=" + Archivo + ";extended properties=\"excel 8.0;hdr=yes;\"";
 
-                string sSQLConnectionString = "server=10.10.4.4;user id=sa;password=<password>;database=fh_IXLATO;connection reset=false";
+                string sSQLConnectionString = DataAccess.CadenaConeccion(System.Configuration.ConfigurationManager.AppSettings["infoFH_IXLATO"], "fh_IXLATO") + ";connection reset=false";
 
 
 

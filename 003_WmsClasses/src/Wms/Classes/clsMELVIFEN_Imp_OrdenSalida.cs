@@ -362,7 +362,7 @@ namespace Wms.Classes
             DataSet ds = new System.Data.DataSet();
             string pathFile = "c:\\tmp\\";
             int blnError = 0;
-            str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+            str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
             System.Data.IDbConnection oConection = new SqlConnection(str_cnx);
             oConection.Open();
             System.Data.IDbTransaction oTrans = oConection.BeginTransaction();
