@@ -70,6 +70,8 @@ public class ProcessesIBostonTests : IDisposable
         Assert.True(oe.Afecta_Entrada(), oe.Error_OrdenEntrada);
         Assert.Equal("2", One("SELECT ID_Estatus FROM FHL_OrdenEntrada WHERE ID_Incidencia = @p0", oe.ID_Incidencia));
         string sent = Sent("MELVIFEN_Wst_43R", clave);
+        // with the login of the PartnerGatewayUsuario / PartnerGatewayPassword settings (App.config: wms / wms)
+        Assert.Contains("\nAuthorization: Basic " + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("wms:wms")) + "\n", sent);
         Assert.Contains("<ID_Incidencia>" + oe.ID_Incidencia + "</ID_Incidencia><Referencia>Ref " + clave + "</Referencia><Tipo>ENTRADA</Tipo>", sent);
         Assert.Contains("<Partida><Prd_ClaveProducto>" + clave + "</Prd_ClaveProducto><Cantidad>10</Cantidad><Lote></Lote><Tarima>T1</Tarima></Partida>"
             + "<Partida><Prd_ClaveProducto>" + clave + "</Prd_ClaveProducto><Cantidad>5</Cantidad>", sent);

@@ -130,7 +130,7 @@ public class clsMELVIFEN_WS_Interfaz : clsFHL_ClaseBase
             String _action = "http://integration.partner.example/int/services/mexico3pl/v1/MEXICO3PLPortType/" + XML;
             clsFHL_Bitacora_Base.Escribe("_action : " + _action);
 
-            String authString = "USUARIO_SERVICIO:CONTRASENA_SERVICIO";
+            String authString = System.Configuration.ConfigurationManager.AppSettings["PartnerGatewayUsuario"] + ":" + System.Configuration.ConfigurationManager.AppSettings["PartnerGatewayPassword"];
             auth = "Basic " + Base64Encode(authString);
             clsFHL_Bitacora_Base.Escribe("Mensaje : " + ID_Incidencia);
             clsFHL_Bitacora_Base.Escribe(stringXML);
