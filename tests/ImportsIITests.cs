@@ -437,6 +437,7 @@ public class ImportsIITests
         importa(mala, Hoja(1, F("Clave Producto"), Fila(36, 3, "Sin clave")));
         Assert.Equal("Es necesario la Clave del producto (columna 1)", Celda("c:\\tmp\\log_" + mala, 2, 40));
         Assert.False(importa(TestDb.Unique("PM") + ".xls", Hoja(1, F("Clave Producto"), Fila(36, 3, "Sin clave"))));
+        Assert.False(importa(TestDb.Unique("PM") + ".xls", new byte[0]));          // no file
     }
 
     [Fact]
@@ -599,6 +600,7 @@ public class ImportsIITests
         string sinAuxiliar = TestDb.Unique("MAN") + ".xls"; var f6 = fila(pedido()); f6[5] = null;
         importa(sinAuxiliar, Hoja(1, F("Operador"), f6));
         Assert.Equal("/ Archivo con campo nulo (columna 6)", Celda("c:\\tmp\\log_" + sinAuxiliar, 2, 21));
+        Assert.False(importa(TestDb.Unique("MAN") + ".xls", new byte[0]));          // no file
     }
 
     [Fact]

@@ -723,4 +723,25 @@ public class ImportsITests
         Assert.False(new clsMELVIFEN_Imp_OrdenSalida().OrdenADUANA_AEPTOstandar("", Persona, fu, fu.Page, Db, 0, "127.0.0.1"));
         Assert.Equal("No se Genero las Salidas", Log(archivo, 1, 50));
     }
+
+    /// <summary>Every outbound-order import called without a file reports that nothing was imported.</summary>
+    [Fact]
+    public void Imports_called_without_a_file_return_false()
+    {
+        var imports = new[] { "OrdenSalidaRALTEVIO_DPT", "OrdenSalidaRALTEVIO_DTT", "OrdenSalidaRALTEVIO_BL", "OrdenSalidaRALTEVIO_PIP", "OrdenSalidaELVERIX" }
+            .Select(m => (Func<AsyncFileUpload, bool>)(fu => (bool)typeof(clsMELVIFEN_Imp_OrdenSalida).GetMethod(m).Invoke(new clsMELVIFEN_Imp_OrdenSalida(), Args(fu, Db))))
+            .Concat(new Func<AsyncFileUpload, bool>[] {
+                fu => new clsMELVIFEN_Imp_OrdenSalida().OrdenSKYstandar("", Persona, fu, fu.Page, Db, 0, "127.0.0.1"),
+                fu => new clsMELVIFEN_Imp_OrdenSalida().OrdenSalidaBrivotix("", Persona, fu, fu.Page, Db, 0, "", "127.0.0.1", "20/12/2026"),
+                fu => new clsMELVIFEN_Imp_OrdenSalida().OrdenDeSalidaLorsaVo("", Persona, fu, fu.Page, Db, 0, "", "127.0.0.1"),
+                fu => new clsMELVIFEN_Imp_OrdenSalida().OrdenSalida("", Persona, fu, fu.Page, Db, 0, "", "127.0.0.1"),
+                fu => new clsMELVIFEN_Imp_OrdenSalida().OrdenSalidaEvroria("", Persona, fu, fu.Page, Db, 0, "", "127.0.0.1", ""),
+                fu => new clsMELVIFEN_Imp_OrdenSalida().OrdenSalidaHAGGARsears("", Persona, fu, fu.Page, Db, 0, "", "127.0.0.1", "1,1"),
+                fu => new clsMELVIFEN_Imp_OrdenSalida().OrdenHAGGARstandar("", Persona, fu, fu.Page, Db, 0, "", "127.0.0.1", ""),
+                fu => new clsMELVIFEN_Imp_OrdenSalida().OrdenSalidaHAGGARnordaza("", Persona, fu, fu.Page, Db, 0, "", "127.0.0.1", "1,1"),
+                fu => new clsMELVIFEN_Imp_OrdenSalida().OrdenSalidaHAGGARcimaco("", Persona, fu, fu.Page, Db, 0, "", "127.0.0.1", "1,1"),
+                fu => new clsMELVIFEN_Imp_OrdenSalida().OrdenADUANA_AEPTOstandar("", Persona, fu, fu.Page, Db, 0, "127.0.0.1"),
+                fu => new clsMELVIFEN_Imp_OrdenSalida().OrdenUNIKentregas("", Persona, fu, fu.Page, Db, 0, "127.0.0.1", "1", "") });
+        Assert.All(imports, importa => Assert.False(importa(Post(TestDb.Unique("V") + ".xls", new byte[0]))));
+    }
 }

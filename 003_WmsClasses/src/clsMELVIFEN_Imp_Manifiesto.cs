@@ -523,6 +523,12 @@ public class clsMELVIFEN_Imp_Manifiesto
                 return false;
             }
         }
+        else
+        {
+            objTransaction.Rollback();
+            coneccion.Close();
+            return false;
+        }
         return true;
                 
     }

@@ -857,6 +857,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
         {
             trans.Rollback();
             conx.Close();
+            return false;
         }
         return true;
     }

@@ -618,6 +618,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                 {
                     otra.Rollback();
                     ocnn.Close();
+                    return false;
                 }
 
                 return Resultado == 0;

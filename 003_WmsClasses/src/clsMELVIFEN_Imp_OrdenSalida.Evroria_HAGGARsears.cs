@@ -511,6 +511,12 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
             }
             
         }
+        else
+        {
+            myTrans.Rollback();
+            Conn.Close();
+            return false;
+        }
 
         return true;
     }
@@ -757,6 +763,12 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                 #endregion
             }
 
+        }
+        else
+        {
+            myTrans.Rollback();
+            Conn.Close();
+            return false;
         }
         return true;
     }

@@ -272,7 +272,9 @@ using System.IO;
             }
             else
             {
-                return true;
+                miTrans.Rollback();
+                conn.Close();
+                return false;
             }
         }
 
@@ -510,9 +512,9 @@ using System.IO;
             else
             {
                 file.Close();
-                miTrans.Commit();
+                miTrans.Rollback();
                 conn.Close();
-                return true;
+                return false;
                             }
         }
     }

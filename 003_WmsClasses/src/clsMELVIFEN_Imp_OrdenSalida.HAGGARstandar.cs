@@ -466,6 +466,12 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                 return false;
             }
         }
+        else
+        {
+            IDTran.Rollback();
+            IDConexion.Close();
+            return false;
+        }
 
 
 

@@ -469,6 +469,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         {
             oTransaction.Rollback();
             oConection.Close();
+            return false;
         }
 
         return true;

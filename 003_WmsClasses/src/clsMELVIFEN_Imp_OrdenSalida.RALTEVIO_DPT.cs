@@ -545,6 +545,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         {
             TransaccionLocal.Rollback();
             cnnLocal.Close();
+            return false;
         }
         return true;
     }

@@ -584,6 +584,12 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                 return false;
             }
         }
+        else
+        {
+            transaction.Rollback();
+            con.Close();
+            return false;
+        }
         return true;
     }
 }

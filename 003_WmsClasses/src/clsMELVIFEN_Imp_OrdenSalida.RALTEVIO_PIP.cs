@@ -597,6 +597,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
             {
                 oTransaccion.Rollback();
                 oConexion.Close();
+                return false;
             }
             return lb_ErrorGral == 0;
 	}

@@ -322,6 +322,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         {
             tran.Rollback();
             cnx.Close();
+            return false;
         }
         return true;
     }

@@ -460,6 +460,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         {
             trans.Rollback();
             conn.Close();
+            return false;
         }
         return true;
     }
@@ -924,6 +925,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         {
             trans.Rollback();
             conn.Close();
+            return false;
         }
         return true;
     }

@@ -274,6 +274,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
         else
         {
             Rollback();
+            return false;
         }
         return true;
     }//function   
@@ -453,6 +454,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
         {
             MiTransaccion.Rollback();
             cnx.Close();
+            return false;
         }
 
         return true;

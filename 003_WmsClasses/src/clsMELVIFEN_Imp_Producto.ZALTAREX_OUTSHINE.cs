@@ -629,6 +629,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsFHL_ClaseBase
         else
         {
             oTran.Rollback(); oConnection.Close();
+            return false;
         }
         }
         catch

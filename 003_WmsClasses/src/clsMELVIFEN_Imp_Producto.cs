@@ -198,7 +198,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsFHL_ClaseBase
 
         // The connection and transaction are opened before the file is checked, and every early
         // return rolls them back and closes them. When there is no uploaded file they are also
-        // rolled back and closed, and the method returns true.
+        // rolled back and closed, and the method returns false.
         System.Data.IDbConnection odbConn = new SqlConnection(str_cnx);
         odbConn.Open();
         System.Data.IDbTransaction odbTran = odbConn.BeginTransaction();
@@ -738,6 +738,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsFHL_ClaseBase
         {
             odbTran.Rollback();
             odbConn.Close();
+            return false;
         }
         }
         catch
@@ -746,9 +747,8 @@ public partial class clsMELVIFEN_Imp_Producto : clsFHL_ClaseBase
             finally { odbConn.Close(); }
             throw;
         }
-        // true means the file was committed, or no file was uploaded. A file whose rows failed
-        // and were rolled back returns false; the details have to be read from the log
-        // workbook.
+        // true means the file was committed. A file whose rows failed and were rolled back
+        // returns false; the details have to be read from the log workbook.
         return error == 0; 
     }
 }

@@ -501,7 +501,11 @@ namespace Wms.Classes
                 return true;
                 }
             else
+            {
+                oTrans.Rollback();
+                oConection.Close();
                 return false;
+            }
         }
         //FIN CLIENTE SYNONIX
 
