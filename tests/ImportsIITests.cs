@@ -269,6 +269,16 @@ public class ImportsIITests
         Assert.False(importa(mala, Hoja(1, F("No.", "Control", "Bultos"), F(null, control, "tres"))));
         Assert.Equal("El numero de bultos debe ser un entero mayor a cero: tres", Celda("c:\\tmp\\log_" + mala, 2, 5));
         Assert.Equal("No se generaron los registros", Celda("c:\\tmp\\log_" + mala, 1, 5));
+
+        // a wrong header, or no file, releases the transaction and its connection
+        foreach (byte[] contenido in new[] { Hoja(1, F("Numero")), new byte[0] })
+        {
+            var fu = Sube("fuLent", TestDb.Unique("B") + ".xls", contenido);
+            Sesion(Db);
+            var b = new clsMELVIFEN_Imp_Bulto { fuLent = fu, oPagina = fu.Page };
+            Assert.False(b.ImportarEntidadNegocioExcel());
+            Assert.Null(b.oConexion);
+        }
     }
 
     [Fact]
@@ -296,6 +306,16 @@ public class ImportsIITests
         Assert.False(importa(mala, Hoja(1, cab, Fila(39, 1, "999999999", 4, referencia, 5, "Nadie"))));
         Assert.Equal("No existe la entidad de negocio 999999999", Celda("c:\\tmp\\log_" + mala, 2, 43));
         Assert.Equal("No se generaron las Entidades", Celda("c:\\tmp\\log_" + mala, 1, 43));
+
+        // a wrong header, or no file, releases the transaction and its connection
+        foreach (byte[] contenido in new[] { Hoja(1, F("Entidad")), new byte[0] })
+        {
+            var fu = Sube("fuLent", TestDb.Unique("EN") + ".xls", contenido);
+            Sesion(Db);
+            var en = new clsFHL_Imp_EntidadNegocio { fuLent = fu, oPagina = fu.Page };
+            Assert.False(en.ImportarEntidadNegocioExcel());
+            Assert.Null(en.oConexion);
+        }
     }
 
     [Fact]
@@ -630,6 +650,11 @@ public class ImportsIITests
         string mala = TestDb.Unique("TAB") + ".xls";
         Assert.False(importa(mala, Hoja(1, cab, fila("uno"))));
         Assert.Equal("Se esperaba un valor de tipo entero en la columna ID Origen(5).", Celda("c:\\tmp\\log_" + mala, 2, 26));
+
+        // a file that is no workbook fails, and its transaction and connection are released
+        var t = new clsMELVIFEN_Imp_Tabulador { BaseDeDatos = Db, ID_PersonaUsuario = Persona, carpetaGuardaArchivo = "c:\\tmp\\" };
+        Assert.ThrowsAny<Exception>(() => t.importaTabulador_FH_CLIENTE(Sube("fuFile", TestDb.Unique("TAB") + ".xls", Encoding.ASCII.GetBytes("no es un libro"))));
+        Assert.Null(t.oConexion);
     }
 
     [Fact]

@@ -259,6 +259,8 @@ public class clsFHL_Imp_EntidadNegocio:clsFHL_ClaseBase
                     CancelaImportacion(flxlPartidas, MensajeDeResultado);
 
             }
+            else
+                Rollback();
         }
         catch (Exception exc)
         {
@@ -288,6 +290,7 @@ public class clsFHL_Imp_EntidadNegocio:clsFHL_ClaseBase
     
     private   bool CancelaImportacion(XlsFile flxlPartidas, string TextoError)
     {
+        Rollback();
 
         flxlPartidas.Open(savePath  + NombreArchivoLocal());
         flxlPartidas.SetCellValue(1, 43, TextoError);

@@ -125,6 +125,7 @@ public class clsMELVIFEN_Imp_Bulto : clsFHL_ClaseBase
                 else CancelaImportacion(flxlPartidas, MensajeDeResultado);
                    
             }
+            else Rollback();
 
         }
         catch (Exception Mensaje)
@@ -156,6 +157,7 @@ public class clsMELVIFEN_Imp_Bulto : clsFHL_ClaseBase
 
     private bool CancelaImportacion(XlsFile flxlPartidas, string TextoError)
     {
+        Rollback();
         flxlPartidas.Open(savePath + ArchivoSubido());
         flxlPartidas.SetCellValue(1, 5, TextoError);
         flxlPartidas.SetCellValue(1, 6, Sentencia.ToString());

@@ -50,9 +50,17 @@ public class clsMELVIFEN_Imp_Tabulador : clsMELVIFEN_ClaseBase_Importacion
                 return false;
             }
 
-            fuFile.SaveAs(rutaGuardaArchivo);
-            flxlPartidas = new FlexCel.XlsAdapter.XlsFile(true);
-            flxlPartidas.Open(rutaGuardaArchivo);
+            try
+            {
+                fuFile.SaveAs(rutaGuardaArchivo);
+                flxlPartidas = new FlexCel.XlsAdapter.XlsFile(true);
+                flxlPartidas.Open(rutaGuardaArchivo);
+            }
+            catch
+            {
+                Rollback();
+                throw;
+            }
             if (!validaColumnas())
             {
                 Rollback();
@@ -190,9 +198,17 @@ public class clsMELVIFEN_Imp_Tabulador : clsMELVIFEN_ClaseBase_Importacion
                 return false;
             }
 
-            fuFile.SaveAs(rutaGuardaArchivo);
-            flxlPartidas = new FlexCel.XlsAdapter.XlsFile(true);
-            flxlPartidas.Open(rutaGuardaArchivo);
+            try
+            {
+                fuFile.SaveAs(rutaGuardaArchivo);
+                flxlPartidas = new FlexCel.XlsAdapter.XlsFile(true);
+                flxlPartidas.Open(rutaGuardaArchivo);
+            }
+            catch
+            {
+                Rollback();
+                throw;
+            }
             if (!validaColumnas())
             {
                 Rollback();
