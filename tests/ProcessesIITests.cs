@@ -11,6 +11,14 @@ public class ProcessesIITests
     const string Db = "FH_RENVEVEL";
 
     static DataTable Last(DataSet ds) => ds.Tables[ds.Tables.Count - 1];
+    /// <summary>Runs a save on a thread whose culture writes a comma as the decimal separator.</summary>
+    static DataSet ConComaDecimal(Func<DataSet> guarda)
+    {
+        var cultura = System.Threading.Thread.CurrentThread.CurrentCulture;
+        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("es-ES");
+        try { return guarda(); }
+        finally { System.Threading.Thread.CurrentThread.CurrentCulture = cultura; }
+    }
     static void Ticket(string id, string referencia = null, int entidad = 0) =>
         TestDb.Query(Db, "INSERT INTO MELVIFEN_Incidencia (ID_Incidencia, Inc_Referencia, ID_PersonaEntidad) VALUES (@p0, @p1, @p2)", id, referencia, entidad);
 
@@ -264,15 +272,15 @@ public class ProcessesIITests
         Assert.Equal(2, c.CargaTipoMovimiento().Tables[0].Rows.Count);
 
         c.ID_ConceptosCuentas = new Random().Next(100000, 999999);
-        c.ccc_Cantidad = 2; c.ccc_Total = 150.5f; c.ID_TipoRegistroConcepto = 1;
+        c.ccc_Cantidad = 2.5m; c.ccc_Total = 123456.78m; c.ID_TipoRegistroConcepto = 1;
         c.ccc_FechaAplicacion = new DateTime(2024, 4, 10);
-        Assert.Equal(0, Convert.ToInt32(Last(c.GuardaMovimiento()).Rows[0]["Error"]));
+        Assert.Equal(0, Convert.ToInt32(Last(ConComaDecimal(c.GuardaMovimiento)).Rows[0]["Error"]));
         c.ccc_FechaAplicacion = DateTime.MinValue;          // no date: today
         Last(c.GuardaMovimiento());
         Assert.Equal(2, c.CargaMovimiento().Tables[0].Rows.Count);
         c.FechaIni = new DateTime(2024, 4, 1); c.FechaFin = new DateTime(2024, 4, 30);
         DataRow m = c.CargaMovimientoFechas().Tables[0].Rows.Cast<DataRow>().Single();
-        Assert.Equal(150.5m, m["ccc_Total"]);
+        Assert.Equal(new object[] { 2.5m, 123456.78m }, new[] { m["ccc_Cantidad"], m["ccc_Total"] });
 
         Assert.Equal(1, Convert.ToInt32(Last(c.GuardaCuenta()).Rows[0]["Error"]) * 0 + Convert.ToInt32(Last(new clsMELVIFEN_Contabilidad { BasedeDatos = Db, NumeroCuenta = num, DescripcionCuenta = "Otra" }.GuardaCuenta()).Rows[0]["Error"]));
         c.ID_CuentaContable = -1;
@@ -430,10 +438,10 @@ public class ProcessesIITests
     public void ProductoValuado_saves_queries_loads_by_product_and_fills_its_combos()
     {
         int prod = new Random().Next(100000, 999999);
-        var v = new clsMELVIFEN_ProductoValuado { BasedeDatos = Db, ID_Producto = prod, ID_TipoValor = 2, ID_Moneda = 1, Pval_Valor = 12.5f, ID_PersonaUsuario = 4 };
-        Assert.Equal(0, Convert.ToInt32(Last(v.GuardaProductoValuado()).Rows[0]["Error"]));
+        var v = new clsMELVIFEN_ProductoValuado { BasedeDatos = Db, ID_Producto = prod, ID_TipoValor = 2, ID_Moneda = 1, Pval_Valor = 123456.78m, ID_PersonaUsuario = 4 };
+        Assert.Equal(0, Convert.ToInt32(Last(ConComaDecimal(v.GuardaProductoValuado)).Rows[0]["Error"]));
         v.ID_TipoValor = 3; v.GuardaProductoValuado();
-        Assert.Single(v.ConsultaProductoValuado().Tables[0].Rows);
+        Assert.Equal(123456.78m, v.ConsultaProductoValuado().Tables[0].Rows.Cast<DataRow>().Single()["Pval_Valor"]);
         Assert.Equal(2, new clsMELVIFEN_ProductoValuado { BasedeDatos = Db, ID_Producto = prod }.CargaProductoValuado().Tables[0].Rows.Count);
         Assert.Equal(2, v.CargaGrupo().Tables[0].Rows.Count);
         Assert.Equal(3, v.TipoValor().Tables[0].Rows.Count);

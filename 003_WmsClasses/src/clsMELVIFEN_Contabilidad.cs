@@ -67,10 +67,10 @@ public class clsMELVIFEN_Contabilidad
                                     + " ," + ID_CuentaContable.ToString() + ","  
                                     + ID_Estatus.ToString() + "," 
                                     + ID_PersonaUsuario.ToString() + "  ";
-        // Floats go into the SQL text in the current culture, so a comma decimal separator would
-        // split the value into two arguments.
+        // The amounts go into the SQL text in the invariant culture, so a comma culture cannot
+        // split a value into two arguments.
         loData.Sentencia = loData.Sentencia 
-                                    + " ," + ccc_Cantidad.ToString() + "," + ccc_Total.ToString() + ",'" + fechaAplica.ToString() + "'," + ID_TipoRegistroConcepto.ToString() + "  ";
+                                    + " ," + ccc_Cantidad.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + ccc_Total.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",'" + fechaAplica.ToString() + "'," + ID_TipoRegistroConcepto.ToString() + "  ";
           
             loData.GetData(ref ldstasa);
 
@@ -171,15 +171,15 @@ public class clsMELVIFEN_Contabilidad
         set { this.lIID_Naturaleza = value; }
     }
 
-    float lIccc_Cantidad;
-    public float ccc_Cantidad
+    decimal lIccc_Cantidad;
+    public decimal ccc_Cantidad
     {
         get { return this.lIccc_Cantidad; }
         set { this.lIccc_Cantidad = value; }
     }
 
-    float lIccc_Total;
-    public float ccc_Total
+    decimal lIccc_Total;
+    public decimal ccc_Total
     {
         get { return this.lIccc_Total; }
         set { this.lIccc_Total = value; }

@@ -20,7 +20,7 @@ public class clsMELVIFEN_ProductoValuado
            
     string lSt_DataBase;
 
-    float lst_Pval_Valor;
+    decimal lst_Pval_Valor;
 
     /// <summary>
     /// Created once and passed by ref to every call, so each method returns this same instance.
@@ -53,9 +53,9 @@ public class clsMELVIFEN_ProductoValuado
     public System.Data.DataSet GuardaProductoValuado()
     {        
         loData.DataBase = BasedeDatos;
-        // Pval_Valor is a float turned into text with the current culture, so its decimal
-        // separator depends on the thread's culture settings.
-        loData.Sentencia = "Execute sp_MELVIFEN_ProductoValuado 1," + ID_PersonaUsuario.ToString()  + "," + ID_ProductoValuado.ToString()  + "," + ID_Producto.ToString()  + "," + ID_TipoValor.ToString(  )+ "," + ID_ValorGrupo.ToString()  + "," + ID_Entidad.ToString()  + "," + ID_Moneda.ToString()  + "," + Pval_Valor.ToString()  + " ";
+        // Pval_Valor is turned into text with the invariant culture, so its decimal separator is
+        // always a point.
+        loData.Sentencia = "Execute sp_MELVIFEN_ProductoValuado 1," + ID_PersonaUsuario.ToString()  + "," + ID_ProductoValuado.ToString()  + "," + ID_Producto.ToString()  + "," + ID_TipoValor.ToString(  )+ "," + ID_ValorGrupo.ToString()  + "," + ID_Entidad.ToString()  + "," + ID_Moneda.ToString()  + "," + Pval_Valor.ToString(System.Globalization.CultureInfo.InvariantCulture)  + " ";
         loData.GetData(ref dsPrdValuado);
         return dsPrdValuado;
     }
@@ -134,7 +134,7 @@ public class clsMELVIFEN_ProductoValuado
         get { return lI_ID_PersonaUsuario; }
     }//--
 
-    public float Pval_Valor
+    public decimal Pval_Valor
     {
         set { lst_Pval_Valor = value; }
         get { return lst_Pval_Valor; }
