@@ -194,6 +194,8 @@ public class ProcessesITests : IDisposable
         string envio = op.Resultado.Tables[0].Rows[0]["ID_Incidencia"].ToString();
         var lineas = TestDb.Query(Db, "SELECT Osd_Cantidad FROM FHL_OrdenSalidaDetalle WHERE ID_Incidencia = @p0 AND ID_Producto = @p1", envio, p);
         Assert.Equal(100m, Convert.ToDecimal(lineas.Rows[0][0]));
+        // the grid listing runs its own query, not the shipping ticket's save that ran before it
+        Assert.Equal(r, op.ConsultaCabListadoGrid().Tables[0].Rows[0]["Opr_Referencia"]);
 
         // a pallet goes through its process steps in order
         var t = new clsFHL_Prc_OrdenProduccionTarima { DataBase = Db, Opt_Clave = tarimasOp.Rows[0]["Opt_Clave"].ToString(), ID_PersonaUsuario = 1, ID_Proceso = 1 };

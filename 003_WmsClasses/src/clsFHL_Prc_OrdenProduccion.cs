@@ -10,6 +10,7 @@ public class clsFHL_Prc_OrdenProduccion : clsFHL_ClaseBase
 {
 
     private DataAccess oData = new DataAccess();
+    private string sentenciaGenerada;
 
     public clsFHL_Prc_OrdenProduccion()
 	{
@@ -171,7 +172,7 @@ public DataSet ConsultaEstacionProduccion()
                      (FechaInicioConsulta == System.DateTime.MinValue ? "" : ",@Opr_FechaInicio = '" + FechaInicioConsulta.ToString("yyyyMMdd HH:mm:ss") + "'") +
                      (FechaTerminoConsulta == System.DateTime.MinValue ? "" : ",@Opr_FechaTermino = '" + FechaTerminoConsulta.ToString("yyyyMMdd HH:mm:ss") + "'");
 
-        if (this.Sentencia != null && this.Sentencia.Trim().Length > 0)
+        if (this.Sentencia != null && this.Sentencia.Trim().Length > 0 && this.Sentencia != sentenciaGenerada)
         {
             oData.Sentencia = Sentencia;
         }
@@ -262,6 +263,7 @@ public DataSet ConsultaEstacionProduccion()
         oData.GetData(ref ODataSet);
 
         this.Sentencia = oData.Sentencia;
+        sentenciaGenerada = oData.Sentencia;
 
         return ODataSet;
     }
