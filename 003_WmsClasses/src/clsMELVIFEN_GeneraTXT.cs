@@ -88,6 +88,10 @@ public class clsMELVIFEN_GeneraTXT : clsFHL_ClaseBase
             dirBaseDeDatosRes += TipoArchivo.Trim() + "\\";
         }
         dirBaseDeDatosRes += Path.GetFileName(RutaDeSalida);
+        if (string.Equals(dirBaseDeDatosRes, RutaDeSalida, StringComparison.OrdinalIgnoreCase))
+        {
+            return boRegresa;
+        }
         creaRutaDeSalida(dirBaseDeDatosRes);
         if (Resultado != null && Resultado.Tables.Count > 0)
         {
