@@ -267,7 +267,7 @@ public class MELVIFEN_Prc_GeneraExcel : System.Web.UI.Page
         {
             xlr.AddTable("Cusal", ds.Tables[0]);
             xlr.SetValue("Hoja1", 0);
-            xlr.AddTable("Cusald", ds.Tables[0]);
+            xlr.AddTable("Cusald", ds.Tables[1]);
             xlr.SetValue("Hoja2", 1);
         }
         else if (lsPlantilla.Trim() == "InventarioSystemToSystem")
