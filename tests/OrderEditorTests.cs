@@ -146,6 +146,10 @@ public class OrderEditorTests
         var s = NewScene();
         s.B.Post(Cph + "imgGuardar");
         Assert.Equal("Es necesario el Cliente Destino", s.B.Message);
+        TestDb.Query(Db, "INSERT INTO MELVIFEN_EntidadNegocio (Ene_RazonSocial, ID_Estatus) VALUES (@p0, 1)", "Sin entrega " + s.K);
+        s.B.Post(Cph + "imgBuscaDestino", Cph + "txtBuscaDestino", "Sin entrega " + s.K);
+        s.B.Post(Cph + "imgGuardar");                          // a destination without delivery addresses
+        Assert.Equal("Es necesario el lugar de entrega destino", s.B.Message);
         Assert.Empty(TestDb.Query(Db, "SELECT 1 FROM FHL_OrdenSalida WHERE ID_PersonaUsuario = @p0", s.User).Rows);
 
         s.B.Post(Cph + "imgBuscaDestino", Cph + "txtBuscaDestino", "Cliente " + s.K);

@@ -349,7 +349,7 @@ namespace WMS_m
                 clsMELVIFEN_Utils.muestraError(this, "Es necesario el Cliente Destino");
                 return false;
             }
-            else if (ddl_ID_EntidadNegocioDireccionDestino.SelectedValue.ToString() == "-1" || ddl_ID_EntidadNegocioDireccionDestino.SelectedItem.ToString() == "")
+            else if (ddl_ID_EntidadNegocioDireccionDestino.SelectedValue.ToString() == "-1" || Convert.ToString(ddl_ID_EntidadNegocioDireccionDestino.SelectedItem) == "")
             {
                 clsMELVIFEN_Utils.muestraError(this, "Es necesario el lugar de entrega destino");
                 return false;
@@ -781,13 +781,11 @@ namespace WMS_m
         }
         private void calculaTiempoEstimadoServicio()
         {
-            if (ddl_ID_EntidadNegocioClienteDestino.SelectedValue != "")
+            if (ddl_ID_EntidadNegocioClienteDestino.SelectedValue != "" && ddl_ID_EntidadNegocioDireccionDestino.SelectedValue != "")
             {
                 clsMELVIFEN_Prc_OrdenSalida_Mobil oOSA = new clsMELVIFEN_Prc_OrdenSalida_Mobil(Session["sBase"].ToString());
 
                 oOSA.ID_EntidadNegocio = int.Parse(ddl_ID_EntidadNegocioClienteDestino.SelectedValue);
-                // This parse throws when the address list is empty. The empty catch below covers
-                // only the label and date block.
                 oOSA.ID_EntidadNegocioDireccion = int.Parse(ddl_ID_EntidadNegocioDireccionDestino.SelectedValue);
                 if (ddl_ID_Prioridad.SelectedValue == "1")
                 {
