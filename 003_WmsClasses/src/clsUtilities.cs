@@ -117,8 +117,8 @@ public class ClsUtilities
             return;
         }
 
-        // The attachment is created before this check, so it is not disposed when the parameter
-        // row is missing.
+        // The attachment is created before this check; without the parameter row it is disposed
+        // unsent, so the caller can delete the file.
         if (dsc.Tables[0].Rows.Count > 0)
         {
             try
@@ -160,6 +160,8 @@ public class ClsUtilities
             }
 
         }
+        else if (data != null)
+            data.Dispose();
     }
     /// <summary>
     /// Same as the file overload, but the attachment content comes from Mem_Archivo. Archivo still
