@@ -30,7 +30,7 @@ public class CatalogsFtoZTestsTarifa
 
         var d = new clsMELVIFEN_Cat_Tarifa { ID_PersonaEntidad = ent, ID_Tabulador = a, TabDet_Monto = 150, TabDet_UnidadMedida = "KM", TabDet_TiempoEntrega = "", ID_PersonaUsuario = 1 };
         Assert.True(d.guardaDetalle());
-        d.TabDet_Monto = 200;
+        d = new clsMELVIFEN_Cat_Tarifa { ID_PersonaEntidad = ent, ID_Tabulador = a, TabDet_Monto = 200, ID_PersonaUsuario = 1 };   // unit and delivery time unset
         Assert.True(d.guardaDetalle());
         Assert.True(d.MuestraTodosDet());
         Assert.Equal(2, d.dsResultado.Tables[0].Rows.Count);

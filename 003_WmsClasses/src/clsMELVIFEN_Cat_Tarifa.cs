@@ -133,14 +133,14 @@ public class clsMELVIFEN_Cat_Tarifa
 	    qry += TabDet_Cantidad <= 0 ? "" : "@TabDet_Cantidad = " + TabDet_Cantidad.ToString() + ", "; 
 	    qry += TabDet_PrecioUnitario <= 0 ? "" : "@TabDet_PrecioUnitario = " + TabDet_PrecioUnitario.ToString() + ", "; 
 	    qry += TabDet_Monto <= 0 ? "" : "@TabDet_Monto = " + TabDet_Monto.ToString() + ", "; 
-	    // The string fields must be non-null, because Trim is called before the length check.
-	    qry += TabDet_UnidadMedida.Trim().Length <= 0 ? "" : "@TabDet_UnidadMedida = '" + TabDet_UnidadMedida.ToString().Trim().Replace("'", "''") + "', ";
+	    // A string field that is unset (null) or blank is left out.
+	    qry += string.IsNullOrWhiteSpace(TabDet_UnidadMedida) ? "" : "@TabDet_UnidadMedida = '" + TabDet_UnidadMedida.ToString().Trim().Replace("'", "''") + "', ";
 	    qry += TabDet_RangoUnidadI <= 0 ? "" : "@TabDet_RangoUnidadI = " + TabDet_RangoUnidadI.ToString() + ", "; 
 	    qry += TabDet_RangoUnidadF <= 0 ? "" : "@TabDet_RangoUnidadF = " + TabDet_RangoUnidadF.ToString() + ", "; 
 	    qry += TabDet_CostoUnidad <= 0 ? "" : "@TabDet_CostoUnidad = " + TabDet_CostoUnidad.ToString() + ", "; 
 	    qry += TabDet_MinimoUnidad <= 0 ? "" : "@TabDet_MinimoUnidad = " + TabDet_MinimoUnidad.ToString() + ", "; 
 	    qry += TabDet_CostoManiobraPorUnidad <= 0 ? "" : "@TabDet_CostoManiobraPorUnidad = " + TabDet_CostoManiobraPorUnidad.ToString() + ", "; 
-	    qry += TabDet_TiempoEntrega.Trim().Length <= 0 ? "" : "@TabDet_TiempoEntrega = '" + TabDet_TiempoEntrega.ToString().Trim().Replace("'", "''") + "', "; 
+	    qry += string.IsNullOrWhiteSpace(TabDet_TiempoEntrega) ? "" : "@TabDet_TiempoEntrega = '" + TabDet_TiempoEntrega.ToString().Trim().Replace("'", "''") + "', "; 
 	    qry += TabDet_CostoAF <= 0 ? "" : "@TabDet_CostoAF = " + TabDet_CostoAF.ToString() + ", "; 
 	    qry += TabDet_CostoFleteDirecto <= 0 ? "" : "@TabDet_CostoFleteDirecto = " + TabDet_CostoFleteDirecto.ToString() + ", ";
 
