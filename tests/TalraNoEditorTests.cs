@@ -112,7 +112,8 @@ public class TalraNoEditorTests
         Assert.Equal(store, row[2].ToString());
         Assert.Equal(new DateTime(2026, 12, 20, 10, 30, 0), Convert.ToDateTime(row[4]));
 
-        // the available products of the warehouse, then both added at once
+        // the available products of the warehouse, then both added at once, as lines whose ids pass 32767
+        TestDb.Query(Db, "ALTER TABLE FHL_OrdenSalidaDetalle AUTO_INCREMENT = 40000");
         b.Post("imgBuscaProducto");
         Assert.Contains("Producto de prueba", b.Body);
         b.Post("imgGuardaDetalleMasivo", "txtID_Producto_Seleccionado", prd[0] + ",3,F-1|" + prd[1] + ",2,F-2|");

@@ -572,7 +572,7 @@ namespace WMS_m
                     osa.BaseDeDatos = Session["sBase"].ToString();
                     osa.ID_Incidencia = Session["ID_incidencia"].ToString().Trim();
                     osa.ID_PersonaUsuario = int.Parse(Session["ID_persona"].ToString());
-                    osa.ID_OrdenSalidaDetalle = Convert.ToInt16(txtID_OrdenSalidaDetalle.Value.Trim());
+                    osa.ID_OrdenSalidaDetalle = Convert.ToInt32(txtID_OrdenSalidaDetalle.Value.Trim());
                     ds = osa.eliminaDeatalle();
                     if (ds.Tables[0].Rows[0]["Error"].ToString().Trim() == "0")
                     {
