@@ -414,12 +414,17 @@ public class ImportsITests
         Assert.Equal(0, Lineas(db, falta));
     }
 
+    /// <summary>The origin address (11) and the delivery address (13) are each sent in their own place.</summary>
     [Fact]
-    public void Evroria_ImportsTwoLines_RefusesBlankContactoAndRepeatedFile() =>
+    public void Evroria_ImportsTwoLines_RefusesBlankContactoAndRepeatedFile()
+    {
         TresCasos("FH_EVRORIA", fu => new clsMELVIFEN_Imp_OrdenSalida().OrdenSalidaEvroria("", Persona, fu, fu.Page, "FH_EVRORIA", 0, "", "127.0.0.1", ""),
             (referencia, producto) => Fila(36, 1, "PA1", 3, referencia, 6, "1", 10, "10", 11, "11", 12, "12", 13, "13", 24, "Juan",
                 26, "20/12/2026", 27, "21/12/2026", 30, producto, 33, "5", 35, "L1"),
             50, "Se generaron las Salidas", 24, "Es necesario el contacto");
+        Assert.Equal(new object[] { "11", "13" }, TestDb.Query("FH_EVRORIA", "SELECT ID_EntidadNegocioDireccionOrigen, " +
+            "ID_EntidadNegocioDireccionDestino FROM MELVIFEN_ImportacionSal ORDER BY ID_ImportacionSal DESC LIMIT 1").Rows[0].ItemArray);
+    }
 
     [Fact]
     public void Holster_ImportsTwoLines_RefusesBlankNotasAndRepeatedFile() =>

@@ -30,6 +30,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         String ImpSal_ClaveDirDestino = "";
         String ImpSal_ExDestino = "";
         String ImpSal_ExOrigen = "";
+        String ImpSal_DirOrigen = "";
         String ImpSal_DirEntrega = "";
         String ImpSal_Contacto = "";
         String ImpSal_FechaCompromisoini = "";
@@ -218,7 +219,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         //ExDestino
                         if (xlsxPrueba.GetCellValue(i, 11) != null)
                         {
-                            ImpSal_ExDestino = xlsxPrueba.GetCellValue(i, 11).ToString();
+                            ImpSal_DirOrigen = xlsxPrueba.GetCellValue(i, 11).ToString();
                             no = 0;
                         }
                         else
@@ -421,7 +422,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         if (intErrores == 0)
                         {
                             //guardamos los datos en store en tabla temporal
-                            oData.Sentencia = " execute sp_MELVIFEN_ImpSal " + IDPersona.ToString() + ",'" + EscaparSql(ImpSal_Origen.Trim()) + "','" + EscaparSql(ImpSal_Referencia.Trim()) + "','" + EscaparSql(ImpSal_FechaSolicitud.Trim()) + "','" + EscaparSql(ImpSal_HoraSolicitud.Trim()) + "','" + EscaparSql(ImpSal_ClaveAlmDestino.Trim()) + "','" + EscaparSql(ImpSal_ExOrigen.Trim()) + "','" + EscaparSql(ImpSal_ExDestino.Trim()) + "','" + EscaparSql(ImpSal_DirEntrega.Trim()) + "','" + EscaparSql(ImpSal_ExDestino.Trim()) + "','" + EscaparSql(ImpSal_FechaCompromisoini.Trim()) + "','" + EscaparSql(ImpSal_FechaCompromisofin.Trim()) + "','" + EscaparSql(ImpSal_Telefono.Trim()) + "','" + EscaparSql(ImpSal_Documento.Trim()) + "','" + EscaparSql(ImpSal_NumDocumento.Trim()) + "','" + EscaparSql(ImpSal_ClaveDirDestino.Trim()) + "','" + EscaparSql(ImpSal_LineEmpaque.Trim()) + "','" + EscaparSql(ImpSal_LinePrefijo.Trim()) + "','" + EscaparSql(ImpSal_LineSubfijo.Trim()) + "','" + EscaparSql(ImpSal_LineGrupo.Trim()) + "','" + EscaparSql(ImpSal_LineClave.Trim()) + "','" + EscaparSql(ImpSal_LineDesc.Trim()) + "','" + EscaparSql(ImpSal_LineNKG.Trim()) + "','" + EscaparSql(ImpSal_LineKG.Trim()) + "','" + EscaparSql(ImpSal_LineTipoEmpaque.Trim()) + "','" + EscaparSql(ImpSal_LineUdmEmpaque.Trim()) + "','" + EscaparSql(ImpSal_LineCantEmpaque.Trim()) + "','" + EscaparSql(ImpSal_LineCantidad.Trim()) + "','" + EscaparSql(ImpSal_LineUdmCantidad.Trim()) + "','" + EscaparSql(ImpSal_Cajas.Trim()) + "','" + EscaparSql(ImpSal_Tarimas.Trim()) + "','" + EscaparSql(ImpSal_Piezas.Trim()) + "','" + EscaparSql(ImpSal_Lote.Trim()) + "','" + EscaparSql(ImpSal_Consumo.Trim()) + "','" + EscaparSql(ImpSal_Comentario.Trim()) + "','" + EscaparSql(ImpSal_ObservacionH.Trim()) + "','" + EscaparSql(ImpSal_ObservacionH.Trim()) + "','" + i.ToString() + "','" + EscaparSql(fileName.ToString().Trim()) + "'";
+                            oData.Sentencia = " execute sp_MELVIFEN_ImpSal " + IDPersona.ToString() + ",'" + EscaparSql(ImpSal_Origen.Trim()) + "','" + EscaparSql(ImpSal_Referencia.Trim()) + "','" + EscaparSql(ImpSal_FechaSolicitud.Trim()) + "','" + EscaparSql(ImpSal_HoraSolicitud.Trim()) + "','" + EscaparSql(ImpSal_ClaveAlmDestino.Trim()) + "','" + EscaparSql(ImpSal_ExOrigen.Trim()) + "','" + EscaparSql(ImpSal_DirOrigen.Trim()) + "','" + EscaparSql(ImpSal_DirEntrega.Trim()) + "','" + EscaparSql(ImpSal_ExDestino.Trim()) + "','" + EscaparSql(ImpSal_FechaCompromisoini.Trim()) + "','" + EscaparSql(ImpSal_FechaCompromisofin.Trim()) + "','" + EscaparSql(ImpSal_Telefono.Trim()) + "','" + EscaparSql(ImpSal_Documento.Trim()) + "','" + EscaparSql(ImpSal_NumDocumento.Trim()) + "','" + EscaparSql(ImpSal_ClaveDirDestino.Trim()) + "','" + EscaparSql(ImpSal_LineEmpaque.Trim()) + "','" + EscaparSql(ImpSal_LinePrefijo.Trim()) + "','" + EscaparSql(ImpSal_LineSubfijo.Trim()) + "','" + EscaparSql(ImpSal_LineGrupo.Trim()) + "','" + EscaparSql(ImpSal_LineClave.Trim()) + "','" + EscaparSql(ImpSal_LineDesc.Trim()) + "','" + EscaparSql(ImpSal_LineNKG.Trim()) + "','" + EscaparSql(ImpSal_LineKG.Trim()) + "','" + EscaparSql(ImpSal_LineTipoEmpaque.Trim()) + "','" + EscaparSql(ImpSal_LineUdmEmpaque.Trim()) + "','" + EscaparSql(ImpSal_LineCantEmpaque.Trim()) + "','" + EscaparSql(ImpSal_LineCantidad.Trim()) + "','" + EscaparSql(ImpSal_LineUdmCantidad.Trim()) + "','" + EscaparSql(ImpSal_Cajas.Trim()) + "','" + EscaparSql(ImpSal_Tarimas.Trim()) + "','" + EscaparSql(ImpSal_Piezas.Trim()) + "','" + EscaparSql(ImpSal_Lote.Trim()) + "','" + EscaparSql(ImpSal_Consumo.Trim()) + "','" + EscaparSql(ImpSal_Comentario.Trim()) + "','" + EscaparSql(ImpSal_ObservacionH.Trim()) + "','" + EscaparSql(ImpSal_ObservacionH.Trim()) + "','" + i.ToString() + "','" + EscaparSql(fileName.ToString().Trim()) + "'";
                             ds = oData.GetData(Conn, myTrans);
                             if (ds.Tables[0].Rows.Count > 0)
                             {

@@ -5,8 +5,8 @@ DROP PROCEDURE IF EXISTS sp_MELVIFEN_ImpSal;
 DELIMITER //
 CREATE PROCEDURE sp_MELVIFEN_ImpSal(IN ID_PersonaUsuario VARCHAR(50), IN ImpSal_Origen VARCHAR(100), IN ImpSal_Referencia VARCHAR(100),
   IN ImpSal_FechaSolicitud VARCHAR(50) /* [6] almacen */, IN ImpSal_HoraSolicitud VARCHAR(50), IN ImpSal_ClaveAlmDestino VARCHAR(50),
-  IN ImpSal_ExOrigen VARCHAR(50) /* [10] */, IN ImpSal_ExDestino VARCHAR(50) /* [13] */, IN ImpSal_DirEntrega VARCHAR(50) /* [12] */,
-  IN ImpSal_ExDestino2 VARCHAR(50), IN ImpSal_FechaCompromisoini VARCHAR(50), IN ImpSal_FechaCompromisofin VARCHAR(50),
+  IN ImpSal_ExOrigen VARCHAR(50) /* [10] */, IN ImpSal_DirOrigen VARCHAR(50) /* [11] */, IN ImpSal_DirEntrega VARCHAR(50) /* [12] */,
+  IN ImpSal_ExDestino VARCHAR(50) /* [13] */, IN ImpSal_FechaCompromisoini VARCHAR(50), IN ImpSal_FechaCompromisofin VARCHAR(50),
   IN ImpSal_Telefono VARCHAR(100), IN ImpSal_Documento VARCHAR(255) /* [3] */, IN ImpSal_NumDocumento VARCHAR(255),
   IN ImpSal_ClaveDirDestino VARCHAR(50), IN ImpSal_LineEmpaque VARCHAR(255), IN ImpSal_LinePrefijo VARCHAR(255),
   IN ImpSal_LineSubfijo VARCHAR(255), IN ImpSal_LineGrupo VARCHAR(255), IN ImpSal_LineClave VARCHAR(255), IN ImpSal_LineDesc VARCHAR(255),
@@ -20,5 +20,7 @@ BEGIN
   CALL sp_MELVIFEN_ImpSal_Linea(ID_PersonaUsuario, ImpSal_Documento, ImpSal_NumDocumento, ImpSal_LineUdmCantidad, ImpSal_Piezas,
     ImpSal_Consumo, ImpSal_FechaSolicitud, ImpSal_ExOrigen, ImpSal_DirEntrega, ImpSal_ExDestino, ImpSal_LineTipoEmpaque,
     ImpSal_LineUdmEmpaque, ImpSal_LineNKG, ImpSal_Comentario, LineaExcel, Archivo);
+  UPDATE MELVIFEN_ImportacionSal SET ID_EntidadNegocioDireccionOrigen = NULLIF(ImpSal_DirOrigen, '')
+    WHERE ImpSal_Archivo = Archivo AND ImpSal_LineaExcel = LineaExcel;
 END //
 DELIMITER ;
